@@ -1,0 +1,104 @@
+using UnityEngine;
+using HobaDebuger;
+
+using Object = UnityEngine.Object;
+
+namespace SOLVATOR
+{
+	// UIGo
+	// 指引前往
+	[AddComponentMenu("GUISingletons/UIGo")]
+	public class UIGo : IBaseUI<UIGo>
+	{
+		protected const float EndDis = 4.0f;
+
+		public Transform m_anchorTrans;
+		public UISprite m_goImg;
+
+		// data
+		protected Vector3 m_destPos;
+		protected bool m_reached;
+
+		// alloc
+		protected NavMeshPath m_navMeshPath;
+
+		protected override void Awake()
+		{
+			m_navMeshPath = new NavMeshPath();
+			base.Awake();
+		}
+
+		public override void reset( object A , object a , object B )
+		{
+			base.reset( A , a , B );
+			m_destPos = ( Vector3 )A;
+			m_reached = false;
+		}
+
+		protected override void Update()
+		{
+			base.Update();
+			
+			Unit unit = MonoSingleton<SceneCamera>.Instance.CtrlUnit;
+			if( unit == null )
+			{
+				hide();
+				return;
+			}
+			if( unit.m_navMeshAgent == null )
+			{
+				hide();
+				return;
+			}
+
+			Vector3 curPos = unit.m_cachedTransform.localPosition;
+			if( m_reached )
+			{
+				if( SOLVATOR.Util.p2pDisNoY( curPos , m_destPos , 12.0f ) )
+				{
+					m_uiWidget.alpha = 0.0f;
+					return;
+				}
+				m_reached = false;
+			}
+			if( !m_reached )
+			{
+				if( SOLVATOR.Util.p2pDisNoY( curPos , m_destPos , EndDis ) )
+				{
+					m_uiWidget.alpha = 0.0f;
+					m_reached = true;
+					return;
+				}
+			}
+			if( unit.m_navMeshAgent.CalculatePath( m_destPos , m_navMeshPath ) )
+			{
+				int checkPoints = m_navMeshPath.corners.Length;
+				Vector3 checkPoint;
+				if( checkPoints > 1 )
+				{
+					checkPoint = m_navMeshPath.corners[1];
+				}
+				else
+				{
+					checkPoint = m_navMeshPath.corners[0];
+				}
+				Vector3 dir = ( checkPoint - curPos ).normalized;
+
+				Vector2 unitPos = SOLVATOR.Util.p2p( curPos , MonoSingleton<SceneCamera>.Instance.UnityCamera , false );
+				unitPos.x -= SOLVATOR.Util.gResolutionX * 0.5f;
+				unitPos.y -= SOLVATOR.Util.gResolutionY * 0.5f;
+
+				Vector2 chkPos = SOLVATOR.Util.p2p( curPos + dir , MonoSingleton<SceneCamera>.Instance.UnityCamera , false );
+				chkPos.x -= SOLVATOR.Util.gResolutionX * 0.5f;
+				chkPos.y -= SOLVATOR.Util.gResolutionY * 0.5f;
+
+				m_anchorTrans.up = new Vector3( chkPos.x - unitPos.x , chkPos.y - unitPos.y , 0.0f ).normalized;
+				m_uiWidget.alpha = 1.0f;
+			}
+			else
+			{
+				m_uiWidget.alpha = 0.0f;
+			}
+		}
+	}
+}

@@ -1,0 +1,70 @@
+using System;
+using System.Collections;
+using UnityEngine;
+
+namespace SOLVATOR
+{
+    [AddComponentMenu("GUISingletons/UIUnlockFunction")]
+    public class UIUnlockFunction : IBaseUI<UIUnlockFunction>
+    {
+        public UISprite m_imgFunction;
+
+        protected UISprite m_imgTarget;
+        protected Action m_callbackFun;
+
+        protected override void Awake()
+        {
+            base.Awake();
+            IBaseUIShareData.regeditSceneReleaseUI(this);
+        }
+
+        public override void reset(object A, object a, object B)
+        {
+            base.reset(A, a, B);
+            m_imgTarget = (UISprite)A;
+            m_callbackFun = (Action)a;
+            if (m_imgTarget == null)
+            {
+                hide();
+                return;
+            }
+
+            m_imgFunction.spriteName = m_imgTarget.spriteName;
+            m_imgFunction.cachedTransform.localPosition = Vector3.zero;
+            StartCoroutine(runAni());
+            MonoSingleton<EffectMng>.Instance.playUIEffect(
+                "eft_ui_unlock",
+                new Vector3(0, 0, 0)
+            );
+            MonoSingleton<AudioMng>.Instance.playUISE("se_ui_unlock");
+        }
+
+        private IEnumerator runAni()
+        {
+            yield return new WaitForSeconds(1.8f);
+            Vector2 screenPos = GameUtil.ScreenPos(
+                                    m_imgTarget.cachedTransform.position,
+                                    UICamera.mainCamera,
+                                    true
+                                );
+            Vector3 nguiPos = Vector3.zero;
+            nguiPos.x = screenPos.x - GameUtil.screenWidth * 0.5f;
+            nguiPos.y = screenPos.y - GameUtil.screenHeight * 0.5f;
+            iTween.MoveTo(
+                m_imgFunction.gameObject,
+                iTween.Hash(
+                    "islocal", true,
+                    "position", nguiPos,
+                    "time", 1.0f,
+                    "easetype", iTween.EaseType.spring
+                )
+            );
+            yield return new WaitForSeconds(1.8f);
+            hide();
+            if (m_callbackFun != null)
+            {
+                m_callbackFun();
+            }
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+using SOLVATOR;
+using ProtoBuf;
+
+namespace SOLVATOR
+{
+	[ProtoContract]
+	public class RoleInfoList
+	{
+		[ProtoMember(1, DataFormat = DataFormat.Default, IsRequired = true, IsPacked = false, Options = MemberSerializationOptions.Required)]
+		public List<RoleInfo> roleInfos
+		{
+			get;
+			set;
+		}
+	}
+}

@@ -1,0 +1,603 @@
+using UnityEngine;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using ProtoBuf;
+
+#region 域访问
+
+namespace SOLVATOR
+{
+    /// <summary>
+    /// 职业数据得益于墨守成用户数据结构设计，原先是每个玩家有且只有三个职业的数据，并且按照顺序排序，也就是战士、刺客、法师排序。
+    /// 后来为了持久化插入一个精魄魔灵结构，这样每个玩家并不一定会拥有三个职业。所以为了兼容旧结构，一切总的职业数据依然按照三个职业的数据进行组织。
+    /// 为了不增加结构复杂度导致代码混乱，兼容类可以不修改，但将会被精魄魔灵结构取而代之。
+    /// </summary>
+    [ProtoContract()]
+    public class VocationData
+    {
+        #region backup member
+
+        [ProtoMember(1)]
+        public uint vocation { get; set; }
+
+        [ProtoMember(2, Options = MemberSerializationOptions.OverwriteList)]
+        public List<Item> equips { get; set; }
+
+        [ProtoMember(3, Options = MemberSerializationOptions.OverwriteList)]
+        public List<Item> fashions { get; set; }
+
+        [ProtoMember(4, Options = MemberSerializationOptions.OverwriteList)]
+        public List<int> skillIDs { get; set; }
+
+        [ProtoMember(5, Options = MemberSerializationOptions.OverwriteList)]
+        public List<Gem> gems { get; set; }
+
+        [ProtoMember(6, Options = MemberSerializationOptions.OverwriteList)]
+        public List<Wing> wings { get; set; }
+
+        #endregion
+        // 以下成员不被原先流程采用/复制
+        // 精魄魔灵列表
+        public List<SpriteInfo> spriteInfos;
+        // 转生
+        public int level;
+        // 魔晶列表
+        public List<Egg> eggs;
+        // 称号
+        public List<Title> titles;
+        // 最新战鬼
+        public DevilInfo devilInfo;
+
+        #region logic member
+
+        public string name
+        {
+            get
+            {
+                return staticName((Vocation)vocation);
+            }
+        }
+
+        public static string staticName(Vocation A)
+        {
+            switch (A)
+            {
+                case Vocation.warrior:
+                    return "狂剑士";
+                case Vocation.assassin:
+                    return "影舞者";
+                case Vocation.magician:
+                    return "忍者喵";
+            }
+            return string.Empty;
+        }
+
+        public Wing curWing
+        {
+            get
+            {
+                if (wings != null)
+                {
+                    int i = 0;
+                    int count = wings.Count;
+                    while (i < count)
+                    {
+                        if (wings[i].isDressed && !wings[i].isTimeout)
+                        {
+                            return wings[i];
+                        }
+                        ++i;
+                    }
+                }
+                return null;
+            }
+        }
+
+        public Sex sex
+        {
+            get
+            {
+                return staticSex((Vocation)vocation);
+            }
+        }
+
+        public static Sex staticSex(Vocation A)
+        {
+            switch (A)
+            {
+                case Vocation.warrior:
+                    return Sex.Boy;
+                case Vocation.assassin:
+                    return Sex.Girl;
+                case Vocation.magician:
+                    return Sex.Boy;
+            }
+            return Sex.None;
+        }
+
+        public string photo
+        {
+            get
+            {
+                return staticPhoto((Vocation)vocation);
+            }
+        }
+
+        public static string staticPhoto(Vocation A)
+        {
+            switch (A)
+            {
+                case Vocation.warrior:
+                    return "5030";
+                case Vocation.assassin:
+                    return "5031";
+                case Vocation.magician:
+                    return "5032";
+            }
+            return string.Empty;
+        }
+
+        public string logo
+        {
+            get
+            {
+                return staticLogo((Vocation)vocation);
+            }
+        }
+
+        public static string staticLogo(Vocation A)
+        {
+            switch (A)
+            {
+                case Vocation.warrior:
+                    return "r_w";
+                case Vocation.assassin:
+                    return "r_a";
+                case Vocation.magician:
+                    return "r_r";
+            }
+            return string.Empty;
+        }
+
+        public Dictionary<int, int> suitDict
+        {
+            get
+            {
+                Dictionary<int, int> suitCnt = new Dictionary<int, int>();
+                foreach (Item baseID in equips)
+                {
+                    if (baseID.suitID < 0)
+                    {
+                        continue;
+                    }
+                    int[] itemID = MonoSingleton<ResTableMng>.Instance.getInfo<SuitInfoTab>(baseID.suitID).equips;
+                    int[] array = itemID;
+                    int i = 0;
+                    int len = array.Length;
+                    while (i < len)
+                    {
+                        if (array[i] == baseID.baseID)
+                        {
+                            if (suitCnt.ContainsKey(baseID.suitID))
+                            {
+                                suitCnt[baseID.suitID] = suitCnt[baseID.suitID] + 1;
+                            }
+                            else
+                            {
+                                suitCnt[baseID.suitID] = 1;
+                            }
+                            break;
+                        }
+                        i++;
+                    }
+                }
+                return suitCnt;
+            }
+        }
+        protected UnitAttrSet _cacheAttrSet;
+
+        public UnitAttrSet attrSet
+        {
+            get
+            {
+                if (_cacheAttrSet == null)
+                {
+                    // 职业基础属性
+                    _cacheAttrSet = (UnitAttrSet)MonoSingleton<CSLightMng>.Instance.callScriptStaticFun(string.Format("CSUnit_{0}", (Vocation)vocation), "genBaseAttr", new object[]
+                    {
+                        this
+                    });
+                    if (equips != null)
+                    {
+                        foreach (Item current in equips)
+                        {
+                            current.attrAddition(_cacheAttrSet);
+                        }
+                        Dictionary<int, SuitInfoTab> suitInfoTbl = MonoSingleton<ResTableMng>.Instance.getTable<SuitInfoTab>();
+                        UnitAttrSet attrSet = new UnitAttrSet();
+                        attrSet.zero();
+                        foreach (int suitID in suitDict.Keys)
+                        {
+                            if (suitDict[suitID] >= 2)
+                            {
+                                CommonThreeFlag[] attrUps = suitInfoTbl[suitID].attrUps;
+                                for (int i = 0; i < attrUps.Length; i++)
+                                {
+                                    CommonThreeFlag threeFlag = attrUps[i];
+                                    if (threeFlag.count > suitDict[suitID])
+                                    {
+                                        break;
+                                    }
+                                    MonoSingleton<LocalMng>.Instance.getSuitAttr(attrSet, suitInfoTbl[suitID], threeFlag.count, false);
+                                }
+                            }
+                        }
+                        _cacheAttrSet.addAttr(attrSet);
+                    }
+                    if (titles != null)
+                    {
+                        foreach (Title current in titles)
+                        {
+                            if (current.isDressed)
+                            {
+                                TitleInfoTab titleInfo = MonoSingleton<ResTableMng>.Instance.getInfo<TitleInfoTab>(current.baseID);
+                                UnitAttrSet attrSet = new UnitAttrSet();
+                                attrSet.zero();
+                                MonoSingleton<LocalMng>.Instance.getTitleAttr(attrSet, titleInfo);
+                                _cacheAttrSet.addAttr(attrSet);
+                                break;
+                            }
+                        }
+                    }
+                    // 结算宝石
+                    if (gems != null)
+                    {
+                        foreach (Gem current in gems)
+                        {
+                            current.attrAddition(_cacheAttrSet);
+                        }
+                    }
+                    if (spriteInfos != null)
+                    {
+                        foreach (SpriteInfo current in spriteInfos)
+                        {
+                            if (current.isFight)
+                            {
+                                _cacheAttrSet.addAttr(current.attrSet);
+                            }
+                            else
+                            {
+                                _cacheAttrSet.addAttrPercent(current.attrSet, SpriteInfo.unFightAttrAddition);
+                            }
+                        }
+                    }
+                    if (eggs != null)
+                    {
+                        _cacheAttrSet.addAttr(Egg.getTotalAttr(eggs));
+                    }
+
+                    if (devilInfo != null)
+                    {
+                        DevilInfoTab tab = MonoSingleton<ResTableMng>.Instance.getInfo<DevilInfoTab>(devilInfo.baseID);
+
+                        for (int i = 0; i < devilInfo.star; ++i)
+                        {
+                            MonoSingleton<LocalMng>.Instance.genAttrFromCommonData(_cacheAttrSet, tab.getRoleAttr(i + 1, devilInfo.level), false);
+                        }
+                    }
+
+
+                    if (wings != null && curWing != null)
+                    {
+                        WingInfoTab tab = MonoSingleton<ResTableMng>.Instance.getInfo<WingInfoTab>(curWing.baseID);
+                        for (int i = 0, len = tab.attrUPs.Length; i < len; ++i)
+                        {
+                            MonoSingleton<LocalMng>.Instance.genAttrFromCommonData(_cacheAttrSet, tab.attrUPs[i], false);
+                        }
+                    }
+                }
+                return _cacheAttrSet;
+            }
+        }
+
+        protected int _cachePower;
+
+        public int power
+        {
+            get
+            {
+                if (_cachePower <= 0)
+                {
+                    _cachePower = (int)MonoSingleton<CSLightMng>.Instance.callScriptStaticFun("CSItemPower", "formula", new object[]
+                    {
+                        attrSet
+                    }); 
+
+                    //装配技能需要重新计算战斗力
+                    if (skillIDs != null)
+                    {
+                        foreach (var skillID in skillIDs)
+                        {
+                            SkillInfoTab skillTab = MonoSingleton<ResTableMng>.Instance.getInfo<SkillInfoTab>(skillID);
+                            if (skillTab != null)
+                            {
+                                _cachePower += skillTab.power;
+                            }
+                        }
+                    }
+
+                    if (spriteInfos != null)
+                    {
+                        foreach (SpriteInfo curSpriteInfo in spriteInfos)
+                        {
+                            if (curSpriteInfo.isFight)
+                            {
+                                SkillInfoTab skillTab = MonoSingleton<ResTableMng>.Instance.getInfo<SkillInfoTab>(curSpriteInfo.skillID);
+                                if (skillTab != null)
+                                {
+                                    _cachePower += skillTab.power;
+                                }
+                                break;
+                            }
+                        }
+                    }
+                }
+                return _cachePower;
+            }
+        }
+
+        public VocationData clone()
+        {
+            using (MemoryStream ms = new MemoryStream())
+            {
+                ProtoBuf.Serializer.Serialize(ms, this);
+                ms.Seek(0, SeekOrigin.Begin);
+                VocationData data = (VocationData)ProtoBuf.Serializer.Deserialize(ms, typeof(VocationData));
+
+                // 复制不被复制的属性
+                data._cacheAttrSet = this._cacheAttrSet;
+                data._cachePower = this._cachePower;
+
+                data.spriteInfos = spriteInfos;
+                data.level = level;
+                data.eggs = eggs;
+                data.titles = titles;
+                data.wings = wings;
+                data.devilInfo = devilInfo;
+
+                return data;
+            }
+        }
+
+
+        /// <summary>
+        /// 单个数据段更新
+        /// </summary>
+        public void mergeUpdate(VocationData A)
+        {
+            if (A.equips != null)
+            {
+                equipUpdate(A);
+            }
+            if (A.fashions != null)
+            {
+                fashions = A.fashions;
+            }
+            if (A.skillIDs != null)
+            {
+                skillIDs = A.skillIDs;
+            }
+            if (A.gems != null)
+            {
+                gemUpdate(A);
+            }
+            if (A.eggs != null)
+            {
+                eggUpdate(A);
+            }
+            if (A.titles != null)
+            {
+                titleUpdate(A);
+            }
+            if (A.devilInfo != null)
+            {
+                devilInfo = A.devilInfo;
+            }
+            _cacheAttrSet = null;
+            _cachePower = 0;
+        }
+
+        public void equipUpdate(VocationData A)
+        {
+            if (A.equips == null)
+            {
+                return;
+            }
+            foreach (Item equip in A.equips)
+            {
+                if (equip.baseID == 0)
+                {
+                    continue;
+                }
+                ItemInfoTab itemInfo = MonoSingleton<ResTableMng>.Instance.getInfo<ItemInfoTab>(equip.baseID);
+                equips[(int)((byte)itemInfo.equipPart - 1)] = equip;
+            }
+            _cacheAttrSet = null;
+            _cachePower = 0;
+        }
+
+        public void skillUpdate(VocationData A)
+        {
+            if (A.skillIDs == null)
+            {
+                return;
+            }
+            skillIDs = A.skillIDs;
+
+            _cacheAttrSet = null;
+            _cachePower = 0;
+        }
+
+        public void gemUpdate(VocationData A)
+        {
+            if (A.gems == null)
+            {
+                return;
+            }
+            foreach (Gem gem in A.gems)
+            {
+                if (gem.baseID == 0)
+                {
+                    continue;
+                }
+                gems[gem.baseID - 1] = gem;
+            }
+
+            _cacheAttrSet = null;
+            _cachePower = 0;
+        }
+
+        public void eggUpdate(VocationData A)
+        {
+            if (A.eggs == null)
+            {
+                return;
+            }
+            eggs = A.eggs;
+
+            _cacheAttrSet = null;
+            _cachePower = 0;
+        }
+
+        public void titleUpdate(VocationData A)
+        {
+            if (A.titles == null)
+            {
+                return;
+            }
+            titles = A.titles;
+
+            _cacheAttrSet = null;
+            _cachePower = 0;
+        }
+
+        public void wingUpdate(VocationData A)
+        {
+            if (A == null || A.wings == null)
+            {
+                return;
+            }
+            wings = A.wings;
+
+            _cacheAttrSet = null;
+            _cachePower = 0;
+        }
+
+        public void ownerUpdate(RoleInfo A)
+        {
+            spriteInfos = A.spriteInfos;
+            level = A.level;
+            eggs = A.eggs;
+            titles = A.titles;
+            devilInfo = null;
+            for (int i = A.vocations.Count - 1; i >= 0; --i)
+            {
+                if (A.vocations[i].vocation == vocation)
+                {
+                    List<DevilInfo> arr = A.fightDevils;
+                    if(arr != null && i < arr.Count)
+                    {
+                        devilInfo = arr[i];
+                    }
+                    break;
+                }
+            }
+
+            _cacheAttrSet = null;
+            _cachePower = 0;
+        }
+
+        public Item getEquip(EquipPart A)
+        {
+            return equips[(byte)A - 1];
+        }
+
+        public Gem getGem(EquipPart A, int a)
+        {
+            return gems[(byte)A + a * 8 - 1];
+        }
+
+        public bool isSameRender(VocationData A)
+        {
+            if (!isSameModel(A))
+            {
+                return false;
+            }
+            if (!isSameEquipEffect(A))
+            {
+                return false;
+            }
+            else
+            {
+                return true;
+            }
+        }
+
+        public bool isSameModel(VocationData A)
+        {
+            int[] modelIDs = MonoSingleton<UnitGenerator>.Instance.getEquipModelIDArray(this, true);
+            int[] theOtherModelIDs = MonoSingleton<UnitGenerator>.Instance.getEquipModelIDArray(A, true);
+            for (int i = 0; i < 5; i++)
+            {
+                if (modelIDs[i] != theOtherModelIDs[i])
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        public bool isSameEquipEffect(VocationData A)
+        {
+            if (equips == A.equips)
+            {
+                return true;
+            }
+            if (equips == null || A.equips == null)
+            {
+                return false;
+            }
+
+            for (int i = 0, len = equips.Count; i < len; i++)
+            {
+                int[] bones = equips[i].boneEffects;
+                int[] otherBones = A.equips[i].boneEffects;
+                if (bones != otherBones)
+                {
+                    if (bones == null || otherBones == null)
+                    {
+                        return false;
+                    }
+                    int boneCount = bones.Length;
+                    int otherBoneCount = otherBones.Length;
+                    if (boneCount != otherBoneCount)
+                    {
+                        return false;
+                    }
+                    for (int j = 0; j < boneCount; ++j)
+                    {
+                        if (bones[j] != otherBones[j])
+                        {
+                            return false;
+                        }
+                    }
+                }
+            }
+            return true;
+        }
+
+        #endregion
+    }
+}
+#endregion

@@ -1,0 +1,10 @@
+using GameNet.Protocol;
+
+namespace SOLVATOR
+{
+    public class EggInfoTab
+    {
+        public int id;
+        public CommonFlagData[] eggs;
+    }
+}

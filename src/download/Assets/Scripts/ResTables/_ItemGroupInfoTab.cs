@@ -1,0 +1,11 @@
+using UnityEngine;
+using GameNet.Protocol;
+
+namespace SOLVATOR
+{
+    public class ItemGroupInfoTab
+    {
+        public int id;
+        public CommonFlagData[] flagDatas;
+    }
+}

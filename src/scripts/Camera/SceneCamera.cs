@@ -1,0 +1,556 @@
+using System;
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using GameNet.Protocol;
+
+namespace SOLVATOR
+{
+	[AddComponentMenu("MonoSingletons/SceneCamera")]
+	public class SceneCamera : MonoSingleton<SceneCamera>
+	{
+		protected class CloudTransInfo
+		{
+			public GameObject go;
+			public Shader oirShader;
+			public Material mat;
+			public bool leave;
+		}
+
+		private Camera m_cacheCamera;
+		private Camera m_customCamera;
+		private Unit m_attachUnit;
+		private bool m_ctrlUnitEnable = true;
+		protected float m_tempViewRemainTime = -1f;
+		protected float m_tempViewBackRemainTime = -1f;
+
+		public GameObject m_shakerObj;
+		public float m_shakerMinDis = 8f;
+		public float m_shakerMaxDis = 20f;
+		protected bool m_imageEffectBloomEnable;
+		protected float m_imageEffectBloomIntensity = 0.75f;
+
+		public float m_cameraPitchSpeed = 30f;
+		public float m_cameraYawSpeed = 30f;
+		public float m_cameraScrollSpeed = 150f;
+		private Vector3 m_lastPos;
+		private Vector3 m_tempSmoothVelocityPos;
+		private Vector3 m_lastLookAtPos;
+		private Vector3 m_tempSmoothVelocityLook;
+		public bool m_cloudTransEnable = true;
+		public Shader m_cloudTransShader;
+		protected List<CloudTransInfo> m_cloudTransMats = new List<CloudTransInfo>();
+		protected Unit m_tempViewUnit;
+		protected float m_tempViewSmoothTime;
+
+		private int m_zoomHash;
+
+		public Camera UnityCamera
+		{
+			get
+			{
+				return m_cacheCamera;
+			}
+		}
+
+		public Camera CustomCamera
+		{
+			get
+			{
+				if(m_customCamera == null || m_customCamera.Equals(null))
+				{
+					m_customCamera = Camera.main;
+				}
+				return m_customCamera;
+			}
+		}
+
+		public Camera ValidCamera
+		{
+			get
+			{
+				if(UnityCamera != null && UnityCamera.enabled)
+				{
+					return UnityCamera;
+				}
+				return CustomCamera;
+			}
+		}
+
+		public Unit AttachUnit
+		{
+			get
+			{
+				if(m_attachUnit == null || m_attachUnit.Equals(null))
+				{
+					return null;
+				}
+				return m_attachUnit;
+			}
+		}
+
+		public Unit CtrlUnit
+		{
+			get
+			{
+				if(!m_ctrlUnitEnable)
+				{
+					return null;
+				}
+				if(m_attachUnit == null || m_attachUnit.Equals(null))
+				{
+					return null;
+				}
+				if(!m_attachUnit.gameObject.activeSelf)
+				{
+					return null;
+				}
+				if(m_attachUnit.IsDie)
+				{
+					return null;
+				}
+				return m_attachUnit;
+			}
+		}
+
+		public bool CtrlUnitEnable
+		{
+			get
+			{
+				return m_ctrlUnitEnable;
+			}
+			set
+			{
+				m_ctrlUnitEnable = value;
+			}
+		}
+
+		public bool AudioListenerEnable
+		{
+			get
+			{
+				AudioListener component = GetComponent<AudioListener>();
+				return component != null && component.enabled;
+			}
+			set
+			{
+				AudioListener component = GetComponent<AudioListener>();
+				if(component != null)
+				{
+					component.enabled = value;
+				}
+			}
+		}
+
+		public bool ImageEffectBloomEnable
+		{
+			get
+			{
+				return m_imageEffectBloomEnable;
+			}
+			set
+			{
+				m_imageEffectBloomEnable = value;
+				checkImageEffectBloom();
+			}
+		}
+
+		public float ImageEffectBloomIntensity
+		{
+			get
+			{
+				return m_imageEffectBloomIntensity;
+			}
+			set
+			{
+				m_imageEffectBloomIntensity = value;
+				checkImageEffectBloom();
+			}
+		}
+
+		public void checkImageEffectBloom()
+		{
+			Camera validCamera = ValidCamera;
+			if(validCamera != null)
+			{
+				if(m_imageEffectBloomEnable)
+				{
+					BloomFast bloomFast = validCamera.GetComponent<BloomFast>();
+					if(bloomFast == null)
+					{
+						bloomFast = validCamera.gameObject.AddComponent<BloomFast>();
+					}
+					if(!bloomFast.enabled)
+					{
+						bloomFast.enabled = true;
+					}
+					bloomFast.intensity = m_imageEffectBloomIntensity;
+				}
+				else
+				{
+					BloomFast bloomFast2 = validCamera.GetComponent<BloomFast>();
+					if(bloomFast2 != null && bloomFast2.enabled)
+					{
+						bloomFast2.enabled = false;
+					}
+				}
+			}
+		}
+
+		public bool IsTempViewUnit
+		{
+			get
+			{
+				return m_tempViewUnit != null;
+			}
+		}
+
+		protected override void Awake()
+		{
+			base.Awake();
+			m_cacheCamera = base.gameObject.GetComponent<Camera>();
+			DontDestroyOnLoad(m_shakerObj);
+		}
+
+		private void LateUpdate()
+		{
+			if(m_tempViewRemainTime > 0f && m_tempViewUnit != null && !m_tempViewUnit.Equals(null))
+			{
+				tempViewUnit(m_tempViewUnit, m_tempViewRemainTime - Time.unscaledDeltaTime, m_tempViewBackRemainTime, m_tempViewSmoothTime);
+				updateByAttachUnit(m_tempViewUnit, false);
+				updateCloudTrans(m_tempViewUnit);
+			}
+			else if(m_attachUnit != null && !m_attachUnit.Equals(null))
+			{
+				if(m_tempViewBackRemainTime > 0f)
+				{
+					tempViewUnit(m_tempViewUnit, m_tempViewRemainTime, m_tempViewBackRemainTime - Time.unscaledDeltaTime, m_tempViewSmoothTime);
+					float cameraSmoothTime = m_attachUnit.m_cameraSmoothTime;
+					m_attachUnit.m_cameraSmoothTime = m_tempViewSmoothTime;
+					updateByAttachUnit(m_attachUnit, false);
+					updateCloudTrans(m_attachUnit);
+					m_attachUnit.m_cameraSmoothTime = cameraSmoothTime;
+				}
+				else
+				{
+					updateByAttachUnit(m_attachUnit, false);
+					updateCloudTrans(m_attachUnit);
+					m_tempViewUnit = null;
+				}
+			}
+			else
+			{
+				m_tempViewUnit = null;
+			}
+		}
+
+		public void attachToUnit(Unit A)
+		{
+			if(m_attachUnit != A)
+			{
+				m_attachUnit = A;
+				if(m_attachUnit != null)
+				{
+					updateByAttachUnit(m_attachUnit, true);
+				}
+				MonoSingleton<LocalMng>.Instance.sendMsg(new CMessage(CmdEnum.lCtrlUnit));
+			}
+		}
+
+		public void setViewYaw(float A)
+		{
+			if(AttachUnit != null)
+			{
+				AttachUnit.m_cameraYaw = A;
+			}
+		}
+
+		public void setViewPitch(float A)
+		{
+			if(AttachUnit != null)
+			{
+				AttachUnit.m_cameraPitch = A;
+			}
+		}
+
+		public void setViewHeight(float A)
+		{
+			if(AttachUnit != null)
+			{
+				AttachUnit.m_cameraDis = A;
+			}
+		}
+
+		public void setSmoothTime(float A)
+		{
+			if(AttachUnit != null)
+			{
+				AttachUnit.m_cameraSmoothTime = A;
+			}
+		}
+
+		public void setFollowBack(bool A)
+		{
+			if(AttachUnit != null)
+			{
+				AttachUnit.m_cameraFollowBack = A;
+			}
+		}
+
+		public void tempViewUnit(Unit A, float a, float B, float b)
+		{
+			m_tempViewUnit = A;
+			m_tempViewRemainTime = a;
+			m_tempViewBackRemainTime = B;
+			m_tempViewSmoothTime = b;
+			if(AttachUnit != null && A != null)
+			{
+				A.m_cameraYaw = AttachUnit.m_cameraYaw;
+				A.m_cameraPitch = AttachUnit.m_cameraPitch;
+				A.m_cameraDis = AttachUnit.m_cameraDis;
+				A.m_cameraSmoothTime = b;
+				A.m_cameraFollowBack = AttachUnit.m_cameraFollowBack;
+			}
+		}
+
+		private void updateByAttachUnit(Unit A, bool a = false)
+		{
+			Vector3 vector = A.m_cachedTransform.position;
+			Vector3 lookAtPos = vector;
+			if(A.m_cameraLookAtPos == LookAtPos.Body)
+			{
+				lookAtPos.y += A.Height * 0.5f;
+			}
+			else if(A.m_cameraLookAtPos == LookAtPos.Head)
+			{
+				lookAtPos.y += A.Height;
+			}
+			Vector3 vector2;
+			if(A.m_cameraFollowBack)
+			{
+				A.m_cameraFollowBackYaw = Mathf.Repeat(A.m_cachedTransform.localRotation.eulerAngles.y + 180f, 360f);
+				vector2 = lookAtPos + MathDLL.toVector3xz(A.m_cameraFollowBackYaw, A.m_cameraFollowBackPitch, A.m_cameraFollowBackDis);
+			}
+			else
+			{
+				vector2 = lookAtPos + MathDLL.toVector3xz(A.m_cameraYaw, A.m_cameraPitch, A.m_cameraDis);
+			}
+			if(a || !MathDLL.MathAproximately(vector2, m_lastPos, 0.01f))
+			{
+				if(A.m_cameraCheckHit)
+				{
+					Vector3 vector3 = vector;
+					vector3.y += A.Height * 0.5f;
+					Vector3 vector4 = vector2 - vector3;
+					float distance = Vector3.Distance(vector2, vector3);
+					RaycastHit raycastHit;
+					if(Physics.Raycast(vector3, vector4, out raycastHit, distance, 1536))
+					{
+						vector2 = Vector3.Lerp(raycastHit.point, vector3, 0.3f);
+					}
+				}
+				m_lastPos.x = MathDLL.SmoothDamp(m_lastPos.x, vector2.x, ref m_tempSmoothVelocityPos.x, A.m_cameraSmoothTime);
+				m_lastPos.y = MathDLL.SmoothDamp(m_lastPos.y, vector2.y, ref m_tempSmoothVelocityPos.y, A.m_cameraSmoothTime);
+				m_lastPos.z = MathDLL.SmoothDamp(m_lastPos.z, vector2.z, ref m_tempSmoothVelocityPos.z, A.m_cameraSmoothTime);
+				m_cachedTransform.localPosition = m_lastPos;
+				m_lastLookAtPos.x = MathDLL.SmoothDamp(m_lastLookAtPos.x, lookAtPos.x, ref m_tempSmoothVelocityLook.x, A.m_cameraSmoothTime);
+				m_lastLookAtPos.y = MathDLL.SmoothDamp(m_lastLookAtPos.y, lookAtPos.y, ref m_tempSmoothVelocityLook.y, A.m_cameraSmoothTime);
+				m_lastLookAtPos.z = MathDLL.SmoothDamp(m_lastLookAtPos.z, lookAtPos.z, ref m_tempSmoothVelocityLook.z, A.m_cameraSmoothTime);
+				m_cachedTransform.LookAt(m_lastLookAtPos);
+			}
+			else if(!MathDLL.MathAproximately(lookAtPos, m_lastLookAtPos, 0.01f))
+			{
+				m_lastLookAtPos.x = MathDLL.SmoothDamp(m_lastLookAtPos.x, lookAtPos.x, ref m_tempSmoothVelocityLook.x, A.m_cameraSmoothTime);
+				m_lastLookAtPos.y = MathDLL.SmoothDamp(m_lastLookAtPos.y, lookAtPos.y, ref m_tempSmoothVelocityLook.y, A.m_cameraSmoothTime);
+				m_lastLookAtPos.z = MathDLL.SmoothDamp(m_lastLookAtPos.z, lookAtPos.z, ref m_tempSmoothVelocityLook.z, A.m_cameraSmoothTime);
+				m_cachedTransform.LookAt(m_lastLookAtPos);
+			}
+		}
+
+		private void updateCloudTrans(Unit A)
+		{
+			if(m_cloudTransEnable)
+			{
+				Vector3 vector = A.m_cachedTransform.position;
+				Vector3 position = m_cachedTransform.position;
+				for(int i = 0; i < m_cloudTransMats.Count; i++)
+				{
+					m_cloudTransMats[i].leave = true;
+				}
+				Vector3 normalized = (vector - position).normalized;
+				position -= normalized * 100f;
+				float num = Vector3.Distance(position, vector) - 0.5f;
+				RaycastHit[] array = Physics.RaycastAll(position, normalized, num, 1);
+				int j = 0;
+				int num2 = array.Length;
+				while(j < num2)
+				{
+					RaycastHit raycastHit = array[j];
+					Renderer renderer = raycastHit.collider.renderer;
+					if(renderer != null)
+					{
+						Material material = renderer.material;
+						if(material != null)
+						{
+							Shader shader = material.shader;
+							if(shader != null)
+							{
+								GameObject gameObject = raycastHit.collider.gameObject;
+								if(!cloudContains(gameObject))
+								{
+									CloudTransInfo item = new CloudTransInfo
+									{
+										go = gameObject,
+										mat = material,
+										oirShader = shader,
+										leave = false
+									};
+									m_cloudTransMats.Add(item);
+									material.shader = m_cloudTransShader;
+									material.SetFloat("_Alpha", 0.3f);
+								}
+							}
+						}
+					}
+					j++;
+				}
+				int k = 0;
+				int count = m_cloudTransMats.Count;
+				while(k < count)
+				{
+					CloudTransInfo cloudTransInfo = m_cloudTransMats[k];
+					if(cloudTransInfo.leave)
+					{
+						m_cloudTransMats.RemoveAt(k);
+						count--;
+						k--;
+						cloudTransInfo.mat.shader = cloudTransInfo.oirShader;
+					}
+					k++;
+				}
+			}
+		}
+
+		private bool cloudContains(GameObject A)
+		{
+			for(int i = 0; i < m_cloudTransMats.Count; i++)
+			{
+				if(m_cloudTransMats[i].go == A)
+				{
+					m_cloudTransMats[i].leave = false;
+					return true;
+				}
+			}
+			return false;
+		}
+
+		public void shakeScreen3D(int A, Vector3 a, float B = 1f, float b = -1f)
+		{
+			float num = Vector3.Distance(a, m_cachedTransform.position);
+			if(num > m_shakerMaxDis)
+			{
+				return;
+			}
+			if(num > m_shakerMinDis)
+			{
+				float num2 = 1f - (num - m_shakerMinDis) / (m_shakerMaxDis - m_shakerMinDis);
+				A = Mathf.Max(1, Mathf.RoundToInt((float)A * num2));
+			}
+			shakeScreen(A, B, b);
+		}
+
+		public void shakeScreen(int A, float a = 1f, float B = -1f)
+		{
+			if(A > 0)
+			{
+				iTween component = m_shakerObj.GetComponent<iTween>();
+				if(component != null)
+				{
+					UnityEngine.Object.Destroy(component);
+					m_shakerObj.transform.localPosition = Vector3.zero;
+				}
+				StartCoroutine(shakeScreenCoroutine(A, a, B));
+			}
+		}
+
+		private IEnumerator shakeScreenCoroutine(int A, float a, float B)
+		{
+			if(B > 0f)
+			{
+				yield return new WaitForSeconds(B);
+			}
+			else
+			{
+				yield return new WaitForEndOfFrame();
+			}
+			iTween.ShakePosition(m_shakerObj, iTween.Hash(new object[]
+			{
+				"amount",
+				0.05f * Vector3.one * Mathf.Min(10, A),
+				"time",
+				a
+			}));
+			yield return 0;
+		}
+
+		public void zoomScreen(int A, float a = 0.5f, float B = 0.3f, float b = -1f)
+		{
+			if(A != 0)
+			{
+				m_zoomHash++;
+				StartCoroutine(zoomScreenCoroutine(A, a, B, b, m_zoomHash));
+			}
+		}
+
+		private IEnumerator zoomScreenCoroutine(int A, float a, float B, float b, int C)
+		{
+			if(b > 0f)
+			{
+				yield return new WaitForSeconds(b);
+			}
+			if(AttachUnit == null)
+			{
+				yield break;
+			}
+			yield return 0;
+			if(m_zoomHash != C)
+			{
+				yield break;
+			}
+			if(AttachUnit == null)
+			{
+				yield break;
+			}
+			float oriDis = AttachUnit.m_cameraDis;
+			float disMin = AttachUnit.m_cameraDisMin;
+			float startTime = Time.time;
+			while(true)
+			{
+				if(AttachUnit == null)
+				{
+					yield break;
+				}
+				if(m_zoomHash != C)
+				{
+					AttachUnit.m_cameraDis = oriDis;
+					yield break;
+				}
+				float timed = Time.time - startTime;
+				if(timed < a)
+				{
+					AttachUnit.m_cameraDis = Mathf.Lerp(AttachUnit.m_cameraDis, disMin, Mathf.Pow(timed / a, (float)A));
+				}
+				else if(timed < a + B)
+				{
+					AttachUnit.m_cameraDis = Mathf.Lerp(disMin, oriDis, Mathf.Pow((timed - a) / B, (float)A));
+				}
+				else
+				{
+					AttachUnit.m_cameraDis = oriDis;
+					yield break;
+				}
+				yield return 0;
+			}
+		}
+	}
+}

@@ -1,0 +1,19 @@
+namespace SOLVATOR
+{
+	using UnityEngine;
+
+	public class DamageMultiDelay : DamageMulti
+	{
+		public float			m_damDelay = -1;
+
+		#region function
+		protected override void updateDamageResultSet(DamageResultSet A)
+		{
+			if (m_timeElapse < m_damDelay)
+				return;
+
+			base.updateDamageResultSet(A);
+		}
+		#endregion
+	}
+}
