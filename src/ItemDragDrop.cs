@@ -46,12 +46,19 @@ namespace SOLVATOR
             if (dragEnable == false) return;
 
             Vector3 cursor = UICamera.currentTouch.pos;
-            cursor.x = cursor.x * ServerConfig.guiScale;
-            cursor.y = cursor.y * ServerConfig.guiScale;
-            cursor.x = cursor.x - ServerConfig.guiWidth * 0.5f;
-            cursor.y = cursor.y - ServerConfig.guiHeigh * 0.5f;
+            cursor.x = cursor.x * ConfigUtility.pixelSizeAdjustment;
+            cursor.y = cursor.y * ConfigUtility.pixelSizeAdjustment;
+            cursor.x = cursor.x - ConfigUtility.uiWidth * 0.5f;
+            cursor.y = cursor.y - ConfigUtility.uiHeight * 0.5f;
 
             IBaseUI<UIDragDropMng>.simpleShow(imgIcon.spriteName, cursor, 0);
+        }
+
+        void OnDrop(GameObject go)
+        {
+            current = go.GetComponent<ItemDragDrop>();
+            if (current == null || current == this || System.Array.IndexOf(acceptGroups, current.group) < 0) return;
+            current.callbackObj.SendMessage(current.callbackFun, new ItemDragDrop[] { current, this }, SendMessageOptions.DontRequireReceiver);
         }
     }
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using proto;
 using System;
 
 namespace SOLVATOR

@@ -1,13 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using SimpleJson;
 
-using SprotodefAPP.V0;
-using SprotodefCommon.V0;
-using GameNet.Dll;
 using GameNet.Protocol;
-using GameNet.KCPSharp;
 
 namespace SOLVATOR
 {
@@ -221,8 +216,8 @@ public partial class LocalMng : MonoSingleton<LocalMng>
 
     void Update()
     {
-        DayOfWeek start = TimeUtil.DayOfWeek((double)(m_enterGameStartTime - NetMng.TomorrowDelaySecond));
-        DayOfWeek now = TimeUtil.DayOfWeek((double)(NetMng.Instance.CurServerTime32 - NetMng.TomorrowDelaySecond));
+        DayOfWeek start = TCPSession.GetDayOfWeek((double)(m_enterGameStartTime - NetMng.TomorrowDelaySecond));
+        DayOfWeek now = TCPSession.GetDayOfWeek((double)(NetMng.Instance.CurServerTime32 - NetMng.TomorrowDelaySecond));
         if (start != now && SceneMng.Instance.isTownScene)
         {
             clearYesterdayData();
@@ -487,7 +482,7 @@ public partial class LocalMng : MonoSingleton<LocalMng>
                 if (A.str.Contains("物品不足"))
                 {
                     int start = A.str.IndexOf("物品不足") + "物品不足".Length;
-                    int itemID = StringParser.ToInt(A.str.Substring(start));
+                    int itemID = ConfigUtility.ParseInt(A.str.Substring(start));
                     ItemInfoTab itemInfo = MonoSingleton<ResTableMng>.Instance.getInfo<ItemInfoTab>(itemID);
                     if (itemInfo != null && !string.IsNullOrEmpty(itemInfo.quickObtain))
                     {

@@ -85,8 +85,8 @@ namespace SOLVATOR
 		{
 			if (m_uiWidget != null)
 			{
-				m_uiWidget.width = Mathf.RoundToInt(d.n.bph);
-				m_uiWidget.height = Mathf.RoundToInt(d.n.bpi);
+				m_uiWidget.width = Mathf.RoundToInt(ConfigUtility.uiWidth);
+				m_uiWidget.height = Mathf.RoundToInt(ConfigUtility.uiHeight);
 			}
 		}
 
@@ -180,36 +180,36 @@ namespace SOLVATOR
 					case UIShowAniType.Left:
 						if (m_cachedTransform != null)
 						{
-							m_cachedTransform.localPosition = new Vector3(m_cacheOffsetOriPos.x - d.n.bph, m_cacheOffsetOriPos.y, m_cacheOffsetOriPos.z);
-							iTween.MoveTo(m_cachedTransform.gameObject, iTween.Hash("islocal", true, "position", m_cacheOffsetOriPos, "time", 0.4f, "easetype", iTween.A.easeInOutQuint));
+							m_cachedTransform.localPosition = new Vector3(m_cacheOffsetOriPos.x - ConfigUtility.uiWidth, m_cacheOffsetOriPos.y, m_cacheOffsetOriPos.z);
+							iTween.MoveTo(m_cachedTransform.gameObject, iTween.Hash("islocal", true, "position", m_cacheOffsetOriPos, "time", 0.4f, "easetype", iTween.EaseType.easeInOutQuint));
 						}
 						break;
 					case UIShowAniType.Right:
 						if (m_cachedTransform != null)
 						{
-							m_cachedTransform.localPosition = new Vector3(m_cacheOffsetOriPos.x + d.n.bph, m_cacheOffsetOriPos.y, m_cacheOffsetOriPos.z);
-							iTween.MoveTo(m_cachedTransform.gameObject, iTween.Hash("islocal", true, "position", m_cacheOffsetOriPos, "time", 0.4f, "easetype", iTween.A.easeInOutQuint));
+							m_cachedTransform.localPosition = new Vector3(m_cacheOffsetOriPos.x + ConfigUtility.uiWidth, m_cacheOffsetOriPos.y, m_cacheOffsetOriPos.z);
+							iTween.MoveTo(m_cachedTransform.gameObject, iTween.Hash("islocal", true, "position", m_cacheOffsetOriPos, "time", 0.4f, "easetype", iTween.EaseType.easeInOutQuint));
 						}
 						break;
 					case UIShowAniType.Top:
 						if (m_cachedTransform != null)
 						{
-							m_cachedTransform.localPosition = new Vector3(m_cacheOffsetOriPos.x, m_cacheOffsetOriPos.y + d.n.bpi, m_cacheOffsetOriPos.z);
-							iTween.MoveTo(m_cachedTransform.gameObject, iTween.Hash("islocal", true, "position", m_cacheOffsetOriPos, "time", 0.5f, "easetype", iTween.A.easeInOutSine));
+							m_cachedTransform.localPosition = new Vector3(m_cacheOffsetOriPos.x, m_cacheOffsetOriPos.y + ConfigUtility.uiHeight, m_cacheOffsetOriPos.z);
+							iTween.MoveTo(m_cachedTransform.gameObject, iTween.Hash("islocal", true, "position", m_cacheOffsetOriPos, "time", 0.5f, "easetype", iTween.EaseType.easeInOutSine));
 						}
 						break;
 					case UIShowAniType.Bottom:
 						if (m_cachedTransform != null)
 						{
-							m_cachedTransform.localPosition = new Vector3(m_cacheOffsetOriPos.x, m_cacheOffsetOriPos.y - d.n.bpi, m_cacheOffsetOriPos.z);
-							iTween.MoveTo(m_cachedTransform.gameObject, iTween.Hash("islocal", true, "position", m_cacheOffsetOriPos, "time", 0.5f, "easetype", iTween.A.easeInOutSine));
+							m_cachedTransform.localPosition = new Vector3(m_cacheOffsetOriPos.x, m_cacheOffsetOriPos.y - ConfigUtility.uiHeight, m_cacheOffsetOriPos.z);
+							iTween.MoveTo(m_cachedTransform.gameObject, iTween.Hash("islocal", true, "position", m_cacheOffsetOriPos, "time", 0.5f, "easetype", iTween.EaseType.easeInOutSine));
 						}
 						break;
 					case UIShowAniType.CenterScale:
 						if (m_cachedTransform != null)
 						{
 							m_cachedTransform.localScale = new Vector3(m_cacheOffsetOriScale.x * 0.2f, m_cacheOffsetOriScale.y * 0.2f, m_cacheOffsetOriScale.z * 0.2f);
-							iTween.ScaleTo(m_cachedTransform.gameObject, iTween.Hash("islocal", true, "scale", m_cacheOffsetOriScale, "time", 0.5f, "easetype", iTween.A.easeInOutSine));
+							iTween.ScaleTo(m_cachedTransform.gameObject, iTween.Hash("islocal", true, "scale", m_cacheOffsetOriScale, "time", 0.5f, "easetype", iTween.EaseType.easeInOutSine));
 						}
 						break;
 					case UIShowAniType.Alpha:

@@ -87,8 +87,8 @@ namespace SOLVATOR
 			// From manager
 			if (MonoSingleton<WWWResourceMng>.Instance.hasResByKey(WWWResourceMng.K_GUI_PREFAB))
 			{
-				d.M tmpRes = MonoSingleton<WWWResourceMng>.Instance.getRes(WWWResourceMng.K_GUI_PREFAB);
-				tmpPrefab = tmpRes.bkl.Load(key, typeof(GameObject)) as GameObject;
+				d.BundleRes tmpRes = MonoSingleton<WWWResourceMng>.Instance.getRes(WWWResourceMng.K_GUI_PREFAB);
+				tmpPrefab = tmpRes.bundle.Load(key, typeof(GameObject)) as GameObject;
 			}
 
 			// From local resource

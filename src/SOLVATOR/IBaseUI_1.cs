@@ -28,7 +28,7 @@ namespace SOLVATOR
 			get { return instance != null && !instance.Equals(null); }
 		}
 
-		public static void simpleShow(object t, object t1, object t2)
+		public static void simpleShow(object t = null, object t1 = null, object t2 = null)
 		{
 			if (IBaseUI<T>.instance == null || IBaseUI<T>.instance.Equals(null))
 			{

@@ -305,11 +305,7 @@ namespace SOLVATOR
 			}
 			m_topDamageList = guildBossDamageList;
 			List<GuildBossDamage> damages = m_topDamageList.damages;
-			if (LocalMng.bea == null)
-			{
-				LocalMng.bea = ((GuildBossDamage x, GuildBossDamage y) => y.damage - x.damage);
-			}
-			damages.Sort(LocalMng.bea);
+			damages.Sort((GuildBossDamage x, GuildBossDamage y) => y.damage - x.damage);
 			int j = 0;
 			int count = m_topDamageList.damages.Count;
 			while (j < count)
@@ -581,11 +577,11 @@ namespace SOLVATOR
 							{
 								','
 							});
-							LevelNeedExpList.Add((uint)ConverterEx.ToUIntFast(array[1].Trim()));
+							LevelNeedExpList.Add((uint)ConfigUtility.ParseInt(array[1].Trim()));
 						}
 						catch (Exception arg)
 						{
-							DebugEx.LogError(string.Format("loadTable(UpgradeExpTable) has wrong line({0}):{1}\n whole error info:{2}", num, text, arg));
+							d.DebugLog.Log(d.A.b, string.Format("loadTable(UpgradeExpTable) has wrong line({0}):{1}\n whole error info:{2}", num, text, arg));
 						}
 					}
 				}

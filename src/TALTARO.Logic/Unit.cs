@@ -1108,15 +1108,15 @@ namespace SOLVATOR
 			if(string.IsNullOrEmpty(boneName))
 				boneTrans = m_cachedTransform;
 			else
-				boneTrans = UnitExtend.FindInChildren<Transform>(m_cachedTransform, boneName);
+				boneTrans = ConfigUtility.FindInChildren<Transform>(m_cachedTransform, boneName);
 			
 			removeBoneEffect(effectName, boneTrans, -1);
 			
 			Transform eftTrans = EffectMng.Instance.genEffect(effectName, Vector3.zero, Quaternion.identity, boneTrans, -1);
 			if(eftTrans != null)
 			{
-				UnitExtend.SetLayerRecursively(eftTrans.gameObject, gameObject.layer);
-				eftTrans.localPosition = UnitExtend.DivideScale(new Vector3(offsetX, offsetY, offsetZ), m_cachedTransform.localScale);
+				ConfigUtility.SetLayerRecursively(eftTrans.gameObject, gameObject.layer);
+				eftTrans.localPosition = ConfigUtility.DivideScale(new Vector3(offsetX, offsetY, offsetZ), m_cachedTransform.localScale);
 				
 				BoneEffect boneEffect = new BoneEffect();
 				boneEffect.eftTrans = eftTrans;
@@ -1170,14 +1170,14 @@ namespace SOLVATOR
 				return null;
 			if(boneName == "self")
 				return m_cachedTransform;
-			return UnitExtend.FindInChildren<Transform>(m_cachedTransform, boneName);
+			return ConfigUtility.FindInChildren<Transform>(m_cachedTransform, boneName);
 		}
 		
 		public Vector3 getBoneOffset(string boneName)
 		{
 			if(string.IsNullOrEmpty(boneName))
 				return Vector3.zero;
-			Transform bone = UnitExtend.FindInChildren<Transform>(m_cachedTransform, boneName);
+			Transform bone = ConfigUtility.FindInChildren<Transform>(m_cachedTransform, boneName);
 			if(bone != null)
 				return bone.position - m_cachedTransform.position;
 			return Vector3.zero;
@@ -1203,7 +1203,7 @@ namespace SOLVATOR
 						return new Vector3(cc.radius * 2, cc.height, cc.radius * 2);
 					}
 					// world bounds -> local size
-					return UnitExtend.DivideScale(m_cacheCollider.bounds.size, m_cachedTransform.localScale);
+					return ConfigUtility.DivideScale(m_cacheCollider.bounds.size, m_cachedTransform.localScale);
 				}
 				return Vector3.zero;
 			}
@@ -1652,7 +1652,7 @@ namespace SOLVATOR
 		#region gui
 		public Vector2 getHeadScreen2DPos()
 		{
-			Vector2 ret = UnitExtend.GetScreenPosition( 
+			Vector2 ret = ConfigUtility.GetScreenPosition( 
 									m_cachedTransform.position + new Vector3(0, Height, 0), 
 									SceneCamera.Instance.ValidCamera,
 									true)
@@ -1666,7 +1666,7 @@ namespace SOLVATOR
 		
 		public Vector2 getBodyScreen2DPos()
 		{
-			Vector2 ret = UnitExtend.GetScreenPosition( 
+			Vector2 ret = ConfigUtility.GetScreenPosition( 
 									m_cachedTransform.position + new Vector3(0, Height*0.5f, 0),
 									SceneCamera.Instance.ValidCamera,
 									true);
@@ -1680,7 +1680,7 @@ namespace SOLVATOR
 		
 		public Vector2 getFootScreen2DPos()
 		{
-			Vector2 ret = UnitExtend.GetScreenPosition(	
+			Vector2 ret = ConfigUtility.GetScreenPosition(	
 									m_cachedTransform.position,
 									SceneCamera.Instance.ValidCamera,
 									true);
@@ -2439,7 +2439,7 @@ namespace SOLVATOR
 				if(m_navMeshAgent.CalculatePath(point, path))
 				{
 					Vector3 realDest = path.corners[path.corners.Length-1];
-					if(UnitExtend.UEquals(realDest, point, checkDis)) // equals target destination
+					if(ConfigUtility.Equal(realDest, point, checkDis)) // equals target destination
 						return true;
 				}
 				
@@ -2513,9 +2513,9 @@ namespace SOLVATOR
 				if(m_bNavMoving)
 				{
 					Vector3 srcPos = m_cachedTransform.position;
-					if( Mathf.Abs(m_curNavDestPos.x - srcPos.x) < UnitExtend.MoveArriveDis &&
+					if( Mathf.Abs(m_curNavDestPos.x - srcPos.x) < ConfigUtility.MoveArriveDis &&
 						Mathf.Abs(m_curNavDestPos.y - srcPos.y) < 1 &&
-						Mathf.Abs(m_curNavDestPos.z - srcPos.z) < UnitExtend.MoveArriveDis)
+						Mathf.Abs(m_curNavDestPos.z - srcPos.z) < ConfigUtility.MoveArriveDis)
 					{
 						stopMove();
 					}

@@ -101,7 +101,7 @@ namespace SOLVATOR
 	[ProtoContract]
 	public class WCRecordList
 	{
-		[ProtoMember(1,Options=MemberSerializationOptions.Required)]
+		[ProtoMember(1,IsRequired = true)]
 		public List<WCRecord> records{ get; set; }
 	}
 	
@@ -139,7 +139,7 @@ namespace SOLVATOR
             }
         }
 
-        [ProtoMember(3, Options = MemberSerializationOptions.Required)]
+        [ProtoMember(3, IsRequired = true)]
         public List<TopInfo> vsInfos { get; set; }
 
         [ProtoMember(4)]
@@ -167,9 +167,9 @@ namespace SOLVATOR
 				CommonThreeFlag ct = new CommonThreeFlag();
 				CommonFlagData cfd = new CommonFlagData();
 				string[] array3 = array[i].Split(":"[0]);
-				ct.count=d.n.f(array3[0]);
-				cfd.ID= d.n.f(array3[1]);
-				cfd.Count= d.n.f(array3[2]);
+				ct.count=ConfigUtility.ParseInt(array3[0]);
+				cfd.ID= ConfigUtility.ParseInt(array3[1]);
+				cfd.Count= ConfigUtility.ParseInt(array3[2]);
 				ct.cfd = cfd;
 				
 				array2[i] = ct;

@@ -68,7 +68,7 @@ namespace SOLVATOR
 		public string				m_hitEffect		= string.Empty;
 		public string				m_hitSE			= string.Empty;
 
-		[d.b]
+		[d.Marker]
 		public int					m_tempLastUpdateFrames = 0;
 		public Unit					m_tempTargetUnit = null;
 		public bool					m_tempCrit = false;
@@ -314,7 +314,7 @@ namespace SOLVATOR
 					var reads = stringReader.ReadLine().Split(',');
 					for (int j = 0; j < 8; ++j)
 					{
-						s_weaponArmorTable[i, j] = reads[j + 1].Trim().ToFloat() * 0.01f;
+						s_weaponArmorTable[i, j] = reads[j + 1].Trim().ParseNum() * 0.01f;
 					}
 				}
 				stringReader.Close();

@@ -1,7 +1,5 @@
 using UnityEngine;
 using GameNet.Protocol;
-using GameFramework;
-using Qarth;
 
 namespace SOLVATOR
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using GameNet.Protocol;
-using Qarth;
 using ui;
 
 namespace SOLVATOR

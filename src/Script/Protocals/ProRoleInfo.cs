@@ -60,7 +60,7 @@ namespace SOLVATOR
 			set;
 		}
 
-		[ProtoMember(8, IsRequired = false, Options = MemberSerializationOptions.OverwriteList)]
+		[ProtoMember(8, IsRequired = false, OverwriteList = true)]
 		public List<VocationData> vocations
 		{
 			get;
@@ -200,7 +200,7 @@ namespace SOLVATOR
 			set;
 		}
 
-		[ProtoMember(30, IsRequired = false, Options = MemberSerializationOptions.OverwriteList)]
+		[ProtoMember(30, IsRequired = false, OverwriteList = true)]
 		public int[] mapWholeScores
 		{
 			get;
@@ -245,7 +245,7 @@ namespace SOLVATOR
 			set;
 		}
 
-		[ProtoMember(34, IsRequired = false, Options = MemberSerializationOptions.OverwriteList)]
+		[ProtoMember(34, IsRequired = false, OverwriteList = true)]
 		public List<SpriteInfo> spriteInfos
 		{
 			get;
@@ -305,7 +305,7 @@ namespace SOLVATOR
 			set;
 		}
 
-		[ProtoMember(40, IsRequired = false, Options = MemberSerializationOptions.OverwriteList)]
+		[ProtoMember(40, IsRequired = false, OverwriteList = true)]
 		public List<DevilInfo> serverFightDevils
 		{
 			get;
@@ -352,14 +352,14 @@ namespace SOLVATOR
 			set;
 		}
 
-		[ProtoMember(42, IsRequired = false, Options = MemberSerializationOptions.OverwriteList)]
+		[ProtoMember(42, IsRequired = false, OverwriteList = true)]
 		public List<Egg> eggs
 		{
 			get;
 			set;
 		}
 
-		[ProtoMember(43, IsRequired = false, Options = MemberSerializationOptions.OverwriteList)]
+		[ProtoMember(43, IsRequired = false, OverwriteList = true)]
 		public List<Title> titles
 		{
 			get;
@@ -706,7 +706,7 @@ namespace SOLVATOR
 			{
 				Serializer.Serialize<RoleInfo>(memoryStream, this);
 				memoryStream.Seek(0L, SeekOrigin.Begin);
-				RoleInfo roleInfo = (RoleInfo)Serializer.Deserialize(memoryStream, typeof(RoleInfo));
+				RoleInfo roleInfo = (RoleInfo)Serializer.Deserialize(typeof(RoleInfo), memoryStream);
 				this.updateVocationData();
 				t = roleInfo;
 			}
@@ -719,7 +719,7 @@ namespace SOLVATOR
 			{
 				Serializer.Serialize<RoleInfo>(memoryStream, A);
 				memoryStream.Seek(0L, SeekOrigin.Begin);
-				Serializer.Merge(memoryStream, this, typeof(RoleInfo));
+				Serializer.Merge(memoryStream, this);
 				if (A.level != 0 || A.vocations != null || A.titles != null || A.spriteInfos != null)
 				{
 					this.updateVocationData();

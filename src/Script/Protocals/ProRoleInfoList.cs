@@ -7,7 +7,7 @@ namespace SOLVATOR
 	[ProtoContract]
 	public class RoleInfoList
 	{
-		[ProtoMember(1, DataFormat = DataFormat.Default, IsRequired = true, IsPacked = false, Options = MemberSerializationOptions.Required)]
+		[ProtoMember(1, DataFormat = DataFormat.Default, IsRequired = true, IsPacked = false)]
 		public List<RoleInfo> roleInfos
 		{
 			get;

@@ -172,7 +172,7 @@ namespace SOLVATOR
 			{
 				Serializer.Serialize<SpriteInfo>(memoryStream, this);
 				memoryStream.Seek(0L, SeekOrigin.Begin);
-				result = (SpriteInfo)Serializer.Deserialize(memoryStream, typeof(SpriteInfo));
+				result = (SpriteInfo)Serializer.Deserialize(typeof(SpriteInfo), memoryStream);
 			}
 			return result;
 		}

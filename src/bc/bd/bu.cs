@@ -217,8 +217,8 @@ namespace d
                                     {
                                         if (token.m_recvHead)
                                         {
-                                            f binaryReader = new f(e.Buffer);
-                                            int bodyLen = binaryReader.a();
+                                            SOLVATOR.PacketParser binaryReader = new SOLVATOR.PacketParser(e.Buffer);
+                                            int bodyLen = binaryReader.getShort();
                                             if (bodyLen < 0 || bodyLen > e.Buffer.Length)
                                             {
                                                 this.LogWarning(string.Format(ta.aax.SP(), bodyLen, e.Buffer.Length));
@@ -237,8 +237,8 @@ namespace d
                                         {
                                             byte[] array = new byte[num + 2];
                                             Array.Copy(e.Buffer, 0, array, 2, num);
-                                            G binaryWriter = new G(array);
-                                            binaryWriter.A((short)2);
+                                            SOLVATOR.PacketPacker binaryWriter = new SOLVATOR.PacketPacker(array);
+                                            binaryWriter.setShort((short)num);
                                             if (!this.m_onRecvData(this.m_socketHashCode, array))
                                             {
                                                 return;

@@ -329,13 +329,13 @@ namespace SOLVATOR
 			if(A.m_cameraFollowBack)
 			{
 				A.m_cameraFollowBackYaw = Mathf.Repeat(A.m_cachedTransform.localRotation.eulerAngles.y + 180f, 360f);
-				vector2 = lookAtPos + MathDLL.toVector3xz(A.m_cameraFollowBackYaw, A.m_cameraFollowBackPitch, A.m_cameraFollowBackDis);
+				vector2 = lookAtPos + ConfigUtility.toVector3xz(A.m_cameraFollowBackYaw, A.m_cameraFollowBackPitch, A.m_cameraFollowBackDis);
 			}
 			else
 			{
-				vector2 = lookAtPos + MathDLL.toVector3xz(A.m_cameraYaw, A.m_cameraPitch, A.m_cameraDis);
+				vector2 = lookAtPos + ConfigUtility.toVector3xz(A.m_cameraYaw, A.m_cameraPitch, A.m_cameraDis);
 			}
-			if(a || !MathDLL.MathAproximately(vector2, m_lastPos, 0.01f))
+			if(a || !ConfigUtility.Equal(vector2, m_lastPos, 0.01f))
 			{
 				if(A.m_cameraCheckHit)
 				{
@@ -349,20 +349,20 @@ namespace SOLVATOR
 						vector2 = Vector3.Lerp(raycastHit.point, vector3, 0.3f);
 					}
 				}
-				m_lastPos.x = MathDLL.SmoothDamp(m_lastPos.x, vector2.x, ref m_tempSmoothVelocityPos.x, A.m_cameraSmoothTime);
-				m_lastPos.y = MathDLL.SmoothDamp(m_lastPos.y, vector2.y, ref m_tempSmoothVelocityPos.y, A.m_cameraSmoothTime);
-				m_lastPos.z = MathDLL.SmoothDamp(m_lastPos.z, vector2.z, ref m_tempSmoothVelocityPos.z, A.m_cameraSmoothTime);
+				m_lastPos.x = ConfigUtility.SmoothDamp(m_lastPos.x, vector2.x, ref m_tempSmoothVelocityPos.x, A.m_cameraSmoothTime);
+				m_lastPos.y = ConfigUtility.SmoothDamp(m_lastPos.y, vector2.y, ref m_tempSmoothVelocityPos.y, A.m_cameraSmoothTime);
+				m_lastPos.z = ConfigUtility.SmoothDamp(m_lastPos.z, vector2.z, ref m_tempSmoothVelocityPos.z, A.m_cameraSmoothTime);
 				m_cachedTransform.localPosition = m_lastPos;
-				m_lastLookAtPos.x = MathDLL.SmoothDamp(m_lastLookAtPos.x, lookAtPos.x, ref m_tempSmoothVelocityLook.x, A.m_cameraSmoothTime);
-				m_lastLookAtPos.y = MathDLL.SmoothDamp(m_lastLookAtPos.y, lookAtPos.y, ref m_tempSmoothVelocityLook.y, A.m_cameraSmoothTime);
-				m_lastLookAtPos.z = MathDLL.SmoothDamp(m_lastLookAtPos.z, lookAtPos.z, ref m_tempSmoothVelocityLook.z, A.m_cameraSmoothTime);
+				m_lastLookAtPos.x = ConfigUtility.SmoothDamp(m_lastLookAtPos.x, lookAtPos.x, ref m_tempSmoothVelocityLook.x, A.m_cameraSmoothTime);
+				m_lastLookAtPos.y = ConfigUtility.SmoothDamp(m_lastLookAtPos.y, lookAtPos.y, ref m_tempSmoothVelocityLook.y, A.m_cameraSmoothTime);
+				m_lastLookAtPos.z = ConfigUtility.SmoothDamp(m_lastLookAtPos.z, lookAtPos.z, ref m_tempSmoothVelocityLook.z, A.m_cameraSmoothTime);
 				m_cachedTransform.LookAt(m_lastLookAtPos);
 			}
-			else if(!MathDLL.MathAproximately(lookAtPos, m_lastLookAtPos, 0.01f))
+			else if(!ConfigUtility.Equal(lookAtPos, m_lastLookAtPos, 0.01f))
 			{
-				m_lastLookAtPos.x = MathDLL.SmoothDamp(m_lastLookAtPos.x, lookAtPos.x, ref m_tempSmoothVelocityLook.x, A.m_cameraSmoothTime);
-				m_lastLookAtPos.y = MathDLL.SmoothDamp(m_lastLookAtPos.y, lookAtPos.y, ref m_tempSmoothVelocityLook.y, A.m_cameraSmoothTime);
-				m_lastLookAtPos.z = MathDLL.SmoothDamp(m_lastLookAtPos.z, lookAtPos.z, ref m_tempSmoothVelocityLook.z, A.m_cameraSmoothTime);
+				m_lastLookAtPos.x = ConfigUtility.SmoothDamp(m_lastLookAtPos.x, lookAtPos.x, ref m_tempSmoothVelocityLook.x, A.m_cameraSmoothTime);
+				m_lastLookAtPos.y = ConfigUtility.SmoothDamp(m_lastLookAtPos.y, lookAtPos.y, ref m_tempSmoothVelocityLook.y, A.m_cameraSmoothTime);
+				m_lastLookAtPos.z = ConfigUtility.SmoothDamp(m_lastLookAtPos.z, lookAtPos.z, ref m_tempSmoothVelocityLook.z, A.m_cameraSmoothTime);
 				m_cachedTransform.LookAt(m_lastLookAtPos);
 			}
 		}

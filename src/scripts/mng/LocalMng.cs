@@ -739,7 +739,7 @@ namespace SOLVATOR
             }
             return "5055";
         }
-        public bool isGemCanUpgrade(Gem gem, VocationData voc, bool checkCount)
+        public bool isGemCanUpgrade(Gem gem, VocationData voc, bool checkCount = true)
         {
             int[] costs = gem.strengthenCost;
             if (costs != null)
@@ -754,7 +754,7 @@ namespace SOLVATOR
 
             return false;
         }
-        public Gem hasCanUpgradeGem(VocationData voc, bool checkCount)
+        public Gem hasCanUpgradeGem(VocationData voc, bool checkCount = true)
         {
             for (int i = 0, imax = voc.gems.Count; i < imax; ++i)
             {

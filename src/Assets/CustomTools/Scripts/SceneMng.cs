@@ -117,16 +117,16 @@ namespace SOLVATOR
             GameObject go = safeFindGo(fullPath);
             if (go != null)
             {
-                Vector2 pos = d.n.A(go.transform.position, MonoSingleton<SceneCamera>.Instance.ValidCamera, true); // screen position
-                pos.x = pos.x - d.n.bph * 0.5f;
-                pos.y = pos.y - d.n.bpi * 0.5f;
+                Vector2 pos = ConfigUtility.GetScreenPosition(go.transform.position, MonoSingleton<SceneCamera>.Instance.ValidCamera, true); // screen position
+                pos.x = pos.x - ConfigUtility.uiWidth * 0.5f;
+                pos.y = pos.y - ConfigUtility.uiHeight * 0.5f;
                 return pos;
             }
 
             return new Vector3();
         }
 
-        public static Vector3 safeGetPos(string fullPath, bool local)
+        public static Vector3 safeGetPos(string fullPath, bool local = false)
         {
             GameObject go = safeFindGo(fullPath);
             if (go != null)
@@ -261,7 +261,7 @@ namespace SOLVATOR
         
         #region 加载场景调用顺序：loadSceneAsync->check assetbundle update ok->loading ui show-> callBackLoadResDone ->set select scene ->load scene -> load scene ok -> set scene process -> return ok
         // 异步加载场景
-        public void loadSceneAsync(int sceneID, float archorProcess, bool goon)
+        public void loadSceneAsync(int sceneID, float archorProcess = 0f, bool goon = false)
         {          
             SceneInfoTab curInfo = MonoSingleton<ResTableMng>.Instance.getInfo<SceneInfoTab>(sceneID);
             if (curInfo == null)
@@ -273,7 +273,7 @@ namespace SOLVATOR
                     return;
             
                 m_nextLoadingSceneID = sceneID;
-                B.a(D.z.E, (object)("loadSceneAsync() multi called by scene id: " + sceneID));
+                DebugLog.Warn(D.z.E, (object)("loadSceneAsync() multi called by scene id: " + sceneID));
                 return;
             }
                        
@@ -306,7 +306,7 @@ namespace SOLVATOR
             
             SceneInfoTab sceneBase = MonoSingleton<ResTableMng>.Instance.getInfo<SceneInfoTab>(m_curLoadingSceneID);
             d.BundleRes sceneRes = MonoSingleton<WWWResourceMng>.Instance.getResFromList(0);
-            string sceneName = sceneRes.resName.Substring(sceneRes.resName.LastIndexOf('/') + 1).Replace(".unity3d", string.Empty);
+            string sceneName = sceneRes.localPath.Substring(sceneRes.localPath.LastIndexOf('/') + 1).Replace(".unity3d", string.Empty);
             AsyncOperation buildSceneAsync = Application.LoadLevelAsync(sceneName);
             IBaseUI<UILoading>.Instance.setProcesser(buildSceneAsync, processStart, processWeight);
             yield return buildSceneAsync; // wait scene 'Awake' is done
@@ -323,7 +323,7 @@ namespace SOLVATOR
                 BundleRes lightMapRes = MonoSingleton<WWWResourceMng>.Instance.getResFromList(1);
                 if (lightMapRes != null)
                 {
-                    LightMapAsset lightMapAsset = lightMapRes.assetBundle.mainAsset as LightMapAsset;
+                    LightMapAsset lightMapAsset = lightMapRes.bundle.mainAsset as LightMapAsset;
                     int count = lightMapAsset.lightmapFar.Length;
                     LightmapData[] lightMapDatas = new LightmapData[count];
                     for (int i = 0; i < count; ++i)
@@ -364,13 +364,13 @@ namespace SOLVATOR
             if (m_renderSettingJson != null)
             {           
                 RenderSettings.fog = Convert.ToBoolean(m_renderSettingJson["fog"]);
-                RenderSettings.fogColor = C.Y.b((string)m_renderSettingJson["fogColor"], 0);
+                RenderSettings.fogColor = NGUITools.ParseColor((string)m_renderSettingJson["fogColor"], 0);
                 RenderSettings.fogMode = (FogMode)Convert.ToInt32(m_renderSettingJson["fogMode"]);
                 RenderSettings.fogDensity = Convert.ToSingle(m_renderSettingJson["fogDensity"]);
                 RenderSettings.fogStartDistance = Convert.ToSingle(m_renderSettingJson["fogStartDistance"]);
                 RenderSettings.fogEndDistance = Convert.ToSingle(m_renderSettingJson["fogEndDistance"]);
 
-                RenderSettings.ambientLight = C.Y.b((string)m_renderSettingJson["ambientLight"], 0);
+                RenderSettings.ambientLight = NGUITools.ParseColor((string)m_renderSettingJson["ambientLight"], 0);
             }
         }
         

@@ -143,7 +143,7 @@ namespace SOLVATOR
                     					
                     float checkRadius = unit.Radius + radius;
                     
-                    float dis = n.A(unit.m_cachedTransform.localPosition, srcPos);
+                    float dis = ConfigUtility.A(unit.m_cachedTransform.localPosition, srcPos);
                     if (dis > checkRadius * checkRadius)
                         continue;
 

@@ -8,12 +8,12 @@ namespace SOLVATOR
 	public partial class WWWResourceMng : MonoSingleton<WWWResourceMng>
 	{		
 		///----dict
-		private Dictionary<string, ResMold> m_mapRes = new Dictionary<string, ResMold>();
+		private Dictionary<string, d.BundleRes> m_mapRes = new Dictionary<string, d.BundleRes>();
 		//List
-		private List<ResMold> m_listRes = new List<ResMold>();
+		private List<d.BundleRes> m_listRes = new List<d.BundleRes>();
 		//backstage
-		private Queue<ResMold> m_queueResBackstage = new Queue<ResMold>();
-		private LimitedCache<ResMold> m_cacheResBackstage = new LimitedCache<ResMold>();
+		private Queue<d.BundleRes> m_queueResBackstage = new Queue<d.BundleRes>();
+		private LimitedCache<d.BundleRes> m_cacheResBackstage = new LimitedCache<d.BundleRes>();
 
 		//key
 		public static string K_TABLE = "TABLE";
@@ -64,7 +64,7 @@ namespace SOLVATOR
 			base.Awake();
 			
 			//
-			m_localStreamAssetPath = ResUtility.GetLocalAssetivePath(true);
+			m_localStreamAssetPath = ConfigUtility.GetLocalAssetivePath(true);
 		}
 		
 		protected override void Start()
@@ -105,32 +105,32 @@ namespace SOLVATOR
 			//
 			switch (Application.platform) {
 			case RuntimePlatform.IPhonePlayer:
-				m_webUpdateHostUrl = string.Format("http://{0}/{1}/{2}/iphone/", m_webUpdateHostBest, m_pathRootFolder, ResUtility.ResPatchFolder);
+				m_webUpdateHostUrl = string.Format("http://{0}/{1}/{2}/iphone/", m_webUpdateHostBest, m_pathRootFolder, ConfigUtility.ResPatchFolder);
 				break;
 			case RuntimePlatform.Android:
-				m_webUpdateHostUrl = string.Format("http://{0}/{1}/{2}/android/", m_webUpdateHostBest, m_pathRootFolder, ResUtility.ResPatchFolder);
+				m_webUpdateHostUrl = string.Format("http://{0}/{1}/{2}/android/", m_webUpdateHostBest, m_pathRootFolder, ConfigUtility.ResPatchFolder);
 				break;
 			case RuntimePlatform.WindowsPlayer:
-				m_webUpdateHostUrl = string.Format("http://{0}/{1}/{2}/win/", m_webUpdateHostBest, m_pathRootFolder, ResUtility.ResPatchFolder);
+				m_webUpdateHostUrl = string.Format("http://{0}/{1}/{2}/win/", m_webUpdateHostBest, m_pathRootFolder, ConfigUtility.ResPatchFolder);
 				break;
 			case RuntimePlatform.WindowsWebPlayer:
-				m_webUpdateHostUrl = string.Format("http://{0}/{1}/{2}/winWeb/", m_webUpdateHostBest, m_pathRootFolder, ResUtility.ResPatchFolder);
+				m_webUpdateHostUrl = string.Format("http://{0}/{1}/{2}/winWeb/", m_webUpdateHostBest, m_pathRootFolder, ConfigUtility.ResPatchFolder);
 				break;
 
 			case RuntimePlatform.WindowsEditor:
-				m_webUpdateHostUrl = string.Format("http://{0}/{1}/{2}/android/", m_webUpdateHostLocal, m_pathRootFolder, ResUtility.ResPatchFolder);
+				m_webUpdateHostUrl = string.Format("http://{0}/{1}/{2}/android/", m_webUpdateHostLocal, m_pathRootFolder, ConfigUtility.ResPatchFolder);
 				break;
 			case RuntimePlatform.OSXPlayer:
-				m_webUpdateHostUrl = string.Format("http://{0}/{1}/{2}/osx/", m_webUpdateHostBest, m_pathRootFolder, ResUtility.ResPatchFolder);
+				m_webUpdateHostUrl = string.Format("http://{0}/{1}/{2}/osx/", m_webUpdateHostBest, m_pathRootFolder, ConfigUtility.ResPatchFolder);
 				break;
 			case RuntimePlatform.OSXWebPlayer:
-				m_webUpdateHostUrl = string.Format("http://{0}/{1}/{2}/osxWeb/", m_webUpdateHostBest, m_pathRootFolder, ResUtility.ResPatchFolder);
+				m_webUpdateHostUrl = string.Format("http://{0}/{1}/{2}/osxWeb/", m_webUpdateHostBest, m_pathRootFolder, ConfigUtility.ResPatchFolder);
 				break;
 			case RuntimePlatform.OSXEditor:
-				m_webUpdateHostUrl = string.Format("http://{0}/{1}/{2}/iphone/", m_webUpdateHostLocal, m_pathRootFolder, ResUtility.ResPatchFolder);
+				m_webUpdateHostUrl = string.Format("http://{0}/{1}/{2}/iphone/", m_webUpdateHostLocal, m_pathRootFolder, ConfigUtility.ResPatchFolder);
 				break;
 			case RuntimePlatform.WP8Player:{
-				m_webUpdateHostUrl = string.Format("http://{0}/{1}/{2}/wp8/", m_webUpdateHostBest, m_pathRootFolder, ResUtility.ResPatchFolder);
+				m_webUpdateHostUrl = string.Format("http://{0}/{1}/{2}/wp8/", m_webUpdateHostBest, m_pathRootFolder, ConfigUtility.ResPatchFolder);
 				break;
 			}
 			default:				
@@ -154,7 +154,7 @@ namespace SOLVATOR
 			//
 			yield return www;
 			if (string.IsNullOrEmpty(www.error)) {
-				addRes(K_GUI_NGUI_BASE, resPath, url, ResUtility.CloneBundle(www.assetBundle), 0, true, false);
+				addRes(K_GUI_NGUI_BASE, resPath, url, ConfigUtility.CloneBundle(www.assetBundle), 0, true, false);
 			}
 			
 			
@@ -174,7 +174,7 @@ namespace SOLVATOR
 				while ((line = reader.ReadLine()) != null) {
 					string[] keyValue = line.Split(',');
 					string key = keyValue[0];
-					int version = ResUtility.ParseInt(keyValue[1]);
+					int version = ConfigUtility.ParseInt(keyValue[1]);
 					if(!m_mapLocalResVersion.ContainsKey(key)){
 						m_mapLocalResVersion.Add(key, version);
 					}
@@ -195,10 +195,10 @@ namespace SOLVATOR
 		{
 			if(!string.IsNullOrEmpty(key)){
 				if(m_mapRes.ContainsKey(key)){
-					DebugH.LogError(LogChannel.Res, string.Format("addRes() repeat! key: {0} path: {1}", key, strBundlePath));
+					d.DebugLog.Error(D.z.Res, string.Format("addRes() repeat! key: {0} path: {1}", key, strBundlePath));
 					return ;
 				}
-				ResMold mold = new ResMold();
+				d.BundleRes mold = new d.BundleRes();
 				if(key == K_EFFECT){
 					// 特效的话，需要保留下来并复制一份(bundle调用完UnLoadAssetBundle过后就会destroy)
 					EffectMng.Instance.InitializeFromAssetBundle(bundle);
@@ -210,10 +210,10 @@ namespace SOLVATOR
 				mold.localPath = resPath;
 				m_mapRes.Add(key, mold);
 				//
-				DebugH.Log(LogChannel.Res, string.Format("addRes(dict) succ! key: {0} path: {1}", key, strBundlePath));
+				d.DebugLog.Log(D.z.Res, string.Format("addRes(dict) succ! key: {0} path: {1}", key, strBundlePath));
 			}else if(bBackstage){
 				//var null
-				ResMold mold = new ResMold();
+				d.BundleRes mold = new d.BundleRes();
 				mold.bundle = bundle;
 				mold.bundle.name = strBundlePath;
 				mold.version = version;
@@ -222,17 +222,17 @@ namespace SOLVATOR
 				//
 				addCacheBackstageRes(mold);
 				//
-				DebugH.Log(LogChannel.Res, string.Format("addRes(backstage) succ! key: {0} path: {1}", key, strBundlePath));
+				d.DebugLog.Log(D.z.Res, string.Format("addRes(backstage) succ! key: {0} path: {1}", key, strBundlePath));
 			}else{
 				//multi
-				ResMold mold = new ResMold();
+				d.BundleRes mold = new d.BundleRes();
 				mold.bundle = bundle;
 				mold.bundle.name = strBundlePath;
 				mold.version = version;
 				mold.localPath = resPath;
 				m_listRes.Add(mold);
 				//
-				DebugH.Log(LogChannel.Res, string.Format("addRes(list) succ! path: {0}", strBundlePath));
+				d.DebugLog.Log(D.z.Res, string.Format("addRes(list) succ! path: {0}", strBundlePath));
 			}
 			
 			//直接加载AssetBundle内部的Asset到内存 中
@@ -243,7 +243,7 @@ namespace SOLVATOR
 			}
 		}
 		
-		public ResMold getResFromList(int index)
+		public d.BundleRes getResFromList(int index)
 		{
 			if(index < m_listRes.Count){
 				return m_listRes[index];
@@ -251,25 +251,25 @@ namespace SOLVATOR
 			return null;
 		}
 		
-		public ResMold getRes(string key)
+		public d.BundleRes getRes(string key)
 		{
-			ResMold mt = null;
+			d.BundleRes mt = null;
 			m_mapRes.TryGetValue(key, out mt);
 			if(mt != null){
 				return mt;
 			}
-			DebugH.LogError(LogChannel.Res, string.Format("getRes() not has key: {0}", key));
+			d.DebugLog.Error(D.z.Res, string.Format("getRes() not has key: {0}", key));
 			return null;
 		}
 		
-		public ResMold getResByPath(string resPath)
+		public d.BundleRes getResByPath(string resPath)
 		{
-			foreach(KeyValuePair<string, ResMold> kvp in m_mapRes){
+			foreach(KeyValuePair<string, d.BundleRes> kvp in m_mapRes){
 				if(kvp.Value.localPath == resPath){
 					return kvp.Value;
 				}
 			}
-			DebugH.LogError(LogChannel.Res, string.Format("getResByPath() not has path: {0}", resPath));
+			d.DebugLog.Error(D.z.Res, string.Format("getResByPath() not has path: {0}", resPath));
 			return null;
 		}
 		
@@ -281,7 +281,7 @@ namespace SOLVATOR
 		
 		public UnityEngine.Object getObjFromRes(string key, string path)
 		{
-			ResMold mt = null;
+			d.BundleRes mt = null;
 			m_mapRes.TryGetValue(key, out mt);
 			if(mt != null){
 				//
@@ -290,7 +290,7 @@ namespace SOLVATOR
 				if(obj != null){
 					return obj;
 				}
-				DebugH.LogError(LogChannel.Res, string.Format("getObjFromRes() key {0} not has obj: {1}", key, path));
+				d.DebugLog.Error(D.z.Res, string.Format("getObjFromRes() key {0} not has obj: {1}", key, path));
 			}
 			return null;
 		}
@@ -298,7 +298,7 @@ namespace SOLVATOR
 		//补充obj的类型
 		public UnityEngine.Object getObjFromRes(string key, string path, System.Type type)
 		{
-			ResMold mt = null;
+			d.BundleRes mt = null;
 			m_mapRes.TryGetValue(key, out mt);
 			if(mt != null){
 				//
@@ -307,7 +307,7 @@ namespace SOLVATOR
 				if(obj != null){
 					return obj;
 				}
-				DebugH.LogError(LogChannel.Res, string.Format("getObjFromRes() key {0} not has obj: {1} with type: {2}", key, path, type));
+				d.DebugLog.Error(D.z.Res, string.Format("getObjFromRes() key {0} not has obj: {1} with type: {2}", key, path, type));
 			}
 			return null;
 		}
@@ -315,7 +315,7 @@ namespace SOLVATOR
 		//
 		public void releaseRes(string key, bool unloadAllLoadedObjects, bool bRemove = true)
 		{
-			ResMold mt = null;
+			d.BundleRes mt = null;
 			m_mapRes.TryGetValue(key, out mt);
 			if(mt != null){
 				mt.unloadBundle(unloadAllLoadedObjects);
@@ -328,8 +328,8 @@ namespace SOLVATOR
 		
 		public void releaseAllMapAssetBundle(bool unloadAllLoadedObjects)
 		{
-			foreach(KeyValuePair<string, ResMold> kvp in m_mapRes){
-				ResMold r = kvp.Value;
+			foreach(KeyValuePair<string, d.BundleRes> kvp in m_mapRes){
+				d.BundleRes r = kvp.Value;
 				//
 				r.unloadBundle(unloadAllLoadedObjects);
 			}
@@ -338,7 +338,7 @@ namespace SOLVATOR
 		
 		public void releaseAllListAssetBundle(bool unloadAllLoadedObjects)
 		{
-			foreach(ResMold r in m_listRes){
+			foreach(d.BundleRes r in m_listRes){
 				r.unloadBundle(unloadAllLoadedObjects);
 			}
 			m_listRes.Clear();
@@ -408,15 +408,15 @@ namespace SOLVATOR
 				}
 				//
 				if(m_wwwMain.isDone && string.IsNullOrEmpty(m_wwwMain.error)){
-					DebugH.Log(LogChannel.Res, string.Format("load res succ: {0}", url));
+					d.DebugLog.Log(D.z.Res, string.Format("load res succ: {0}", url));
 					break;
 				}
 				
 				//
 				if(bTimeOut){
-					DebugH.LogError(LogChannel.Res, string.Format("load res time out({0}): {1}", i + 1, url));
+					d.DebugLog.Error(D.z.Res, string.Format("load res time out({0}): {1}", i + 1, url));
 				}else{
-					DebugH.LogError(LogChannel.Res, string.Format("load res failed({0}): {1}", m_wwwMain.error, url));
+					d.DebugLog.Error(D.z.Res, string.Format("load res failed({0}): {1}", m_wwwMain.error, url));
 				}
 				
 				i ++;

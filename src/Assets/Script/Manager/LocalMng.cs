@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using GameNet;
-using GameNet.Cmd;
 using GameNet.Protocol;
 
 namespace SOLVATOR
@@ -10,7 +9,6 @@ namespace SOLVATOR
     //==========================================================
     public partial class LocalMng : MonoSingleton<LocalMng>
     {
-        public delegate void OnSendLocalMsg(CMessage msg);
 
         private delegate bool TownGuideDelegate(GuideStep step);
 
@@ -317,16 +315,16 @@ namespace SOLVATOR
                 m_vipBaseInfos.Clear();
             }
             VipInfoTab info = new VipInfoTab();
-            info.needRMB = ConfigUtility.toInt(fieldDatas[1]);
+            info.needRMB = ConfigUtility.ParseInt(fieldDatas[1]);
             info.powerDesc = fieldDatas[2];
-            info.buyCoinCount = ConfigUtility.toInt(fieldDatas[3]);
-            info.buyFatigueCount = ConfigUtility.toInt(fieldDatas[4]);
-            info.buyPVPCount = ConfigUtility.toInt(fieldDatas[5]);
-            info.vipMoneySweepMap = ConfigUtility.intToBool(fieldDatas[6]);
-            info.resetMapCount = ConfigUtility.toInt(fieldDatas[7]);
-            info.vipMapLottery = ConfigUtility.intToBool(fieldDatas[8]);
-            info.resetLhmyCount = ConfigUtility.toInt(fieldDatas[9]);
-            info.storeNormalBuyCount = ConfigUtility.toInt(fieldDatas[10]);
+            info.buyCoinCount = ConfigUtility.ParseInt(fieldDatas[3]);
+            info.buyFatigueCount = ConfigUtility.ParseInt(fieldDatas[4]);
+            info.buyPVPCount = ConfigUtility.ParseInt(fieldDatas[5]);
+            info.vipMoneySweepMap = ConfigUtility.ParseBool(fieldDatas[6]);
+            info.resetMapCount = ConfigUtility.ParseInt(fieldDatas[7]);
+            info.vipMapLottery = ConfigUtility.ParseBool(fieldDatas[8]);
+            info.resetLhmyCount = ConfigUtility.ParseInt(fieldDatas[9]);
+            info.storeNormalBuyCount = ConfigUtility.ParseInt(fieldDatas[10]);
             m_vipBaseInfos.Add(info);
         }
 

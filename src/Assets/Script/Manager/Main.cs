@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using GameNet;
-using GameNet.Cmd;
 using GameNet.Protocol;
 
 namespace SOLVATOR

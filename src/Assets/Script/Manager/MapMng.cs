@@ -1,6 +1,5 @@
 using UnityEngine;
 using GameNet;
-using GameNet.Cmd;
 using GameNet.Protocol;
 
 namespace SOLVATOR

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using GameNet.Protocol;
-using HobaDebuger;
 
 using Object = UnityEngine.Object;
 
@@ -169,7 +168,7 @@ public class UIGlobal : IBaseUI<UIGlobal>
 
 		public void onOpenChatPanel()
 		{
-			IBaseUI<UIChat>.simpleToggleShowHide( UIChat.EChannel.eGeneral , null , 0 );
+			IBaseUI<UIChat>.simpleToggleShowHide( ChatMng.FProto.eGeneral , null , 0 );
 		}
 	}
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using HobaDebuger;
 
 using Object = UnityEngine.Object;
 
@@ -54,7 +53,7 @@ namespace SOLVATOR
 			Vector3 curPos = unit.m_cachedTransform.localPosition;
 			if( m_reached )
 			{
-				if( SOLVATOR.Util.p2pDisNoY( curPos , m_destPos , 12.0f ) )
+				if( ConfigUtility.p2pDisNoY( curPos , m_destPos , 12.0f ) )
 				{
 					m_uiWidget.alpha = 0.0f;
 					return;
@@ -63,7 +62,7 @@ namespace SOLVATOR
 			}
 			if( !m_reached )
 			{
-				if( SOLVATOR.Util.p2pDisNoY( curPos , m_destPos , EndDis ) )
+				if( ConfigUtility.p2pDisNoY( curPos , m_destPos , EndDis ) )
 				{
 					m_uiWidget.alpha = 0.0f;
 					m_reached = true;
@@ -84,13 +83,13 @@ namespace SOLVATOR
 				}
 				Vector3 dir = ( checkPoint - curPos ).normalized;
 
-				Vector2 unitPos = SOLVATOR.Util.p2p( curPos , MonoSingleton<SceneCamera>.Instance.UnityCamera , false );
-				unitPos.x -= SOLVATOR.Util.gResolutionX * 0.5f;
-				unitPos.y -= SOLVATOR.Util.gResolutionY * 0.5f;
+				Vector2 unitPos = ConfigUtility.GetScreenPosition( curPos , MonoSingleton<SceneCamera>.Instance.UnityCamera , false );
+				unitPos.x -= ConfigUtility.uiWidth * 0.5f;
+				unitPos.y -= ConfigUtility.uiHeight * 0.5f;
 
-				Vector2 chkPos = SOLVATOR.Util.p2p( curPos + dir , MonoSingleton<SceneCamera>.Instance.UnityCamera , false );
-				chkPos.x -= SOLVATOR.Util.gResolutionX * 0.5f;
-				chkPos.y -= SOLVATOR.Util.gResolutionY * 0.5f;
+				Vector2 chkPos = ConfigUtility.GetScreenPosition( curPos + dir , MonoSingleton<SceneCamera>.Instance.UnityCamera , false );
+				chkPos.x -= ConfigUtility.uiWidth * 0.5f;
+				chkPos.y -= ConfigUtility.uiHeight * 0.5f;
 
 				m_anchorTrans.up = new Vector3( chkPos.x - unitPos.x , chkPos.y - unitPos.y , 0.0f ).normalized;
 				m_uiWidget.alpha = 1.0f;

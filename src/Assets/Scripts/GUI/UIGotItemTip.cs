@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using HobaDebuger;
 using GameNet.Protocol;
 using Object = UnityEngine.Object;
 

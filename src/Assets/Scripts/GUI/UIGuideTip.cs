@@ -1,5 +1,4 @@
 using UnityEngine;
-using HobaDebuger;
 
 namespace SOLVATOR
 {
@@ -117,14 +116,14 @@ namespace SOLVATOR
 
 			// 布局
 			Vector2 targetWHS = m_targetWidget.localSize;
-			Vector2 targetScale = SOLVATOR.Util.getScale( m_targetWidget.cachedTransform , m_cachedTransform.parent , true , false );
+			Vector2 targetScale = ConfigUtility.getScale( m_targetWidget.cachedTransform , m_cachedTransform.parent , true , false );
 			targetWHS.Scale( targetScale );
-			Vector2 uiPos = SOLVATOR.Util.p2p( m_targetWidget.cachedTransform.position , UICamera.mainCamera , true );
+			Vector2 uiPos = ConfigUtility.GetScreenPosition( m_targetWidget.cachedTransform.position , UICamera.mainCamera , true );
 			Vector2 offset = Vector2.Scale( targetWHS , m_targetWidget.pivotOffset - new Vector2( 0.5f , 0.5f ) );
 			uiPos.x -= offset.x;
 			uiPos.y -= offset.y;
 			Vector2 screenSize = uiPos;
-			screenSize.y = SOLVATOR.Util.gResolutionY - uiPos.y;
+			screenSize.y = ConfigUtility.uiHeight - uiPos.y;
 			Vector3 contentPos = Vector3.zero;
 			contentPos.y = screenSize.y;
 			if( showArrow )
@@ -144,7 +143,7 @@ namespace SOLVATOR
 			}
 			else
 			{
-				if( ( screenSize.x + m_leftArrowBg.width ) < SOLVATOR.Util.gResolutionX - 50.0f )
+				if( ( screenSize.x + m_leftArrowBg.width ) < ConfigUtility.uiWidth - 50.0f )
 				{
 					m_leftArrowBg.gameObject.SetActive( true );
 					m_rightArrowBg.gameObject.SetActive( false );
@@ -157,8 +156,8 @@ namespace SOLVATOR
 					contentPos.x = screenSize.x - targetWHS.x * 0.5f - m_leftArrowBg.width * 0.5f;
 				}
 			}
-			contentPos.x -= SOLVATOR.Util.gResolutionX * 0.5f;
-			contentPos.y = SOLVATOR.Util.gResolutionY * 0.5f - contentPos.y;
+			contentPos.x -= ConfigUtility.uiWidth * 0.5f;
+			contentPos.y = ConfigUtility.uiHeight * 0.5f - contentPos.y;
 			m_content.cachedTransform.localPosition = contentPos;
 
 			// 区域
@@ -168,7 +167,7 @@ namespace SOLVATOR
 			m_targetRect.height = targetWHS.y;
 
 			// 检测
-			m_targetParentUI = ComponentUtil.findInParents<IBaseUIAction>( m_targetWidget.gameObject );
+			m_targetParentUI = NGUITools.FindInParents<IBaseUIAction>( m_targetWidget.gameObject );
 			m_frameCount = 0;
 
 			// voice guide

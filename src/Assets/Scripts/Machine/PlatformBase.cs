@@ -167,12 +167,12 @@ namespace SOLVATOR
 		public virtual void Pay(int storeID)
 		{
 			// 充值指令发送间隔限制
-			if (CommonDefine.realtimeSinceStartup - m_lastRequestOrderIDTime < 1f)
+			if (ConfigUtility.realTime - m_lastRequestOrderIDTime < 1f)
 			{
 				return;
 			}
 
-			m_lastRequestOrderIDTime = CommonDefine.realtimeSinceStartup;
+			m_lastRequestOrderIDTime = ConfigUtility.realTime;
 
 			StoreChargeInfo chargeInfo = new StoreChargeInfo();
 			chargeInfo.storeID = storeID;

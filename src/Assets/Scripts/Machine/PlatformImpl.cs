@@ -24,7 +24,7 @@ namespace SOLVATOR
 			m_webUpdateHostRemotes = new string[] { "203.0.113.15:8080" };
 			m_dataRootFolder = "Data_sdk185";
 			m_baseResCfg = "Data_sdk185/baseResCfg";
-			CommonDefine.CurPlatform = PlatformFlag.Android_sdk185;
+			ConfigUtility.CurPlatform = PlatformFlag.Android_sdk185;
 
 			// 消息接收器GO不要动名称
 			gameObject.name = "AndroidSDKManager";

@@ -175,7 +175,7 @@ namespace SOLVATOR
 			{
 				if (!(string.IsNullOrEmpty(webUpdateUrl)))
 				{
-					CommonDefine.submitWebUpdateUrl(webUpdateUrl);
+					ConfigUtility.submitWebUpdateUrl(webUpdateUrl);
 				}
 				else
 				{
@@ -300,6 +300,14 @@ namespace SOLVATOR
 			if (IsThirdPlatform)
 			{
 				m_curPlatform.ProcessLoginSucc();
+			}
+		}
+
+		public void gameFinishedTrigger(GameObject go)
+		{
+			if (IsThirdPlatform)
+			{
+				m_curPlatform.SendMessage("OnGameFinished", go, SendMessageOptions.DontRequireReceiver);
 			}
 		}
 

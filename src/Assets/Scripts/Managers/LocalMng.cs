@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using GameUtil;
 using GameNet.Protocol;
-using GameResource;
 using System.IO;
 
 namespace SOLVATOR
@@ -354,11 +352,11 @@ namespace SOLVATOR
                     {
                         string[] handVals = str.Split(new char[] { ',' });
 
-                        SpriteLevelNeedExpList.Add((uint)StringConvert.toNumber(handVals[1].Trim()));
+                        SpriteLevelNeedExpList.Add((uint)ConfigUtility.ParseInt(handVals[1].Trim()));
                     }
                     catch (System.Exception inner)
                     {
-                        Log.error("loadTable(loadSpriteLevelTable) has wrong line(" + nLine + "):" + str + "\n whole error info:" + inner);
+                        d.DebugLog.Log(d.A.b, "loadTable(loadSpriteLevelTable) has wrong line(" + nLine + "):" + str + "\n whole error info:" + inner);
                     }
                 }
             }

@@ -54,7 +54,7 @@ namespace SOLVATOR
         private void resetInput()
         {
             // 检查输入框数值
-            int num = Mathf.Clamp(NumExt.ParseInt(m_inputNum.value), option.minNum, option.maxNum);
+            int num = Mathf.Clamp(ConfigUtility.ParseInt(m_inputNum.value), option.minNum, option.maxNum);
             m_inputNum.value = num.ToString();
 
             if (option.singlePrice != null)
@@ -73,7 +73,7 @@ namespace SOLVATOR
 
         public void onOK()
         {
-            int num = Mathf.Clamp(NumExt.ParseInt(m_inputNum.value), option.minNum, option.maxNum);
+            int num = Mathf.Clamp(ConfigUtility.ParseInt(m_inputNum.value), option.minNum, option.maxNum);
             if (option.callbackObj != null && !option.callbackObj.Equals(null))
             {
                 option.callbackObj.SendMessage(option.callbackFun, new object[] { option.viewItem, num, option.callbackParam }, SendMessageOptions.DontRequireReceiver);
@@ -89,7 +89,7 @@ namespace SOLVATOR
         public void onNumReduce()
         {
             // 检查输入框数值
-            int num = Mathf.Clamp(NumExt.ParseInt(m_inputNum.value), option.minNum, option.maxNum);
+            int num = Mathf.Clamp(ConfigUtility.ParseInt(m_inputNum.value), option.minNum, option.maxNum);
             num -= 1;
             m_inputNum.value = num.ToString();
         }
@@ -97,7 +97,7 @@ namespace SOLVATOR
         public void onNumAdd()
         {
             // 检查输入框数值
-            int num = Mathf.Clamp(NumExt.ParseInt(m_inputNum.value), option.minNum, option.maxNum);
+            int num = Mathf.Clamp(ConfigUtility.ParseInt(m_inputNum.value), option.minNum, option.maxNum);
             num += 1;
             m_inputNum.value = num.ToString();
         }

@@ -188,12 +188,12 @@ namespace SOLVATOR
 
             if (Mathf.Abs(m_vCurThumbPos.x - m_vSmoothDestPos.x) > 0.1f)
             {
-                m_vCurThumbPos.x = NumExt.SmoothDamp(m_vCurThumbPos.x, m_vSmoothDestPos.x, ref m_vSmoothVelocity.x, m_smoothTime);
+                m_vCurThumbPos.x = ConfigUtility.SmoothDamp(m_vCurThumbPos.x, m_vSmoothDestPos.x, ref m_vSmoothVelocity.x, m_smoothTime);
                 bUpdate = true;
             }
             if (Mathf.Abs(m_vCurThumbPos.y - m_vSmoothDestPos.y) > 0.1f)
             {
-                m_vCurThumbPos.y = NumExt.SmoothDamp(m_vCurThumbPos.y, m_vSmoothDestPos.y, ref m_vSmoothVelocity.y, m_smoothTime);
+                m_vCurThumbPos.y = ConfigUtility.SmoothDamp(m_vCurThumbPos.y, m_vSmoothDestPos.y, ref m_vSmoothVelocity.y, m_smoothTime);
                 bUpdate = true;
             }
             if (bUpdate)
@@ -235,8 +235,8 @@ namespace SOLVATOR
                     vDestPos = vDir * fLen;
 
 
-                    vDestPos.x = NumExt.SmoothDamp(vCompass.x, vDestPos.x, ref m_compassFollowSmoothVelocity.x, m_compassFollowSmoothTime);
-                    vDestPos.y = NumExt.SmoothDamp(vCompass.y, vDestPos.y, ref m_compassFollowSmoothVelocity.y, m_compassFollowSmoothTime);
+                    vDestPos.x = ConfigUtility.SmoothDamp(vCompass.x, vDestPos.x, ref m_compassFollowSmoothVelocity.x, m_compassFollowSmoothTime);
+                    vDestPos.y = ConfigUtility.SmoothDamp(vCompass.y, vDestPos.y, ref m_compassFollowSmoothVelocity.y, m_compassFollowSmoothTime);
                     // 移动罗盘跟随摇杆
                     m_compass.cachedTransform.localPosition = vDestPos;
                 }
@@ -297,7 +297,7 @@ namespace SOLVATOR
         {
             m_isPress = true;
 
-            Vector2 vDir = UICamera.currentTouch.pos * NumExt.fPixelSizeAdjustment;
+            Vector2 vDir = UICamera.currentTouch.pos * ConfigUtility.pixelSizeAdjustment;
             vDir.x = Math.Max(m_thumbRadius, vDir.x);
             vDir.y = Math.Max(m_thumbRadius, vDir.y);  // 不能让摇杆移动摇杆去背景外面
             Vector2 vTempDir = vDir.normalized;
@@ -341,7 +341,7 @@ namespace SOLVATOR
             m_isDrag = true;
 
             Vector2 vTarget = (Vector2)UICamera.mainCamera.WorldToScreenPoint(m_thumb.cachedTransform.position);
-            if (!NumExt.Equal(UICamera.currentTouch.pos, vTarget, 0.5f))
+            if (!ConfigUtility.Equal(UICamera.currentTouch.pos, vTarget, 0.5f))
             {
                 Vector2 vMinCompass = (Vector2)UICamera.mainCamera.WorldToScreenPoint(m_compass.cachedTransform.position);
                 Vector2 vMinDir = (UICamera.currentTouch.pos - vMinCompass).normalized;

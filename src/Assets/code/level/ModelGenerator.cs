@@ -16,10 +16,10 @@ public class ModelGenerator : MonoSingleton<ModelGenerator>
      **/
     public GameObject generateStandaloneFromResMap(string A, string a, string B)
     {
-        WWWResourceInfo info = MonoSingleton<WWWResourceMng>.Instance.getRes(A);
+        d.BundleRes info = MonoSingleton<WWWResourceMng>.Instance.getRes(A);
         if (info != null)
         {
-            return generateStandalone(info.data, a, B);
+            return generateStandalone(info.bundle, a, B);
         }
         return null;
     }

@@ -3,9 +3,7 @@ using System;
 using SOLVATOR;
 using System.Collections.Generic;
 
-using JSONMODE;
 using System.IO;
-using protocol;
 
 namespace SOLVATOR
 {

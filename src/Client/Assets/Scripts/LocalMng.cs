@@ -995,7 +995,7 @@ namespace SOLVATOR
 		private IEnumerator delayUIWinPVP(MapDoneReward pDoneReward)
 		{
 			yield return new WaitForSeconds(2f);
-			IBaseUI<UIPVPWin>.simpleShow(pDoneReward);
+			IBaseUI<UIWinPVP>.simpleShow(pDoneReward);
 		}
 		/// <summary>
 		/// 处理竞技场列表的通知
@@ -1101,7 +1101,7 @@ namespace SOLVATOR
 		private IEnumerator delayUIWinPVP2(MapDoneReward pDoneReward)
 		{
 			yield return new WaitForSeconds(2f);
-			IBaseUI<UIPVPWin>.simpleShow(pDoneReward);
+			IBaseUI<UIWinPVP>.simpleShow(pDoneReward);
 		}
 		/// <summary>
 		/// 处理竞技场列表的通知（结算2）

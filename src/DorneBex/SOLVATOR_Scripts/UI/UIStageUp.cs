@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
 using GameNet.Protocol;
-using Logic.Module;
-using Logic.Module.Talk;
-using Logic.Table;
 
 // 升阶UI
 namespace SOLVATOR

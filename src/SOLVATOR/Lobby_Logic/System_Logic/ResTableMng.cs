@@ -1,9 +1,7 @@
-using SoCore;
 using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.IO;
-using LogType = SoDefine.LogType;
 
 namespace SOLVATOR
 {
@@ -143,7 +141,7 @@ namespace SOLVATOR
             }
             else
             {
-                SoLog.Log(LogType.Error, string.Format("getInfo() table {0} not has key: {1}", typeof(T), id));
+                d.DebugLog.Log(D.z.Error, string.Format("getInfo() table {0} not has key: {1}", typeof(T), id));
                 return default(T);
             }
         }
@@ -169,8 +167,8 @@ namespace SOLVATOR
         public void initLoad()
         {
             //表资源
-            ResourceItem tableRes = WWWResourceMng.Instance.getRes(WWWResourceMng.K_TABLE);
-            AssetBundle tableSet = tableRes.AB;
+            d.BundleRes tableRes = WWWResourceMng.Instance.getRes(WWWResourceMng.K_TABLE);
+            AssetBundle tableSet = tableRes.bundle;
             if(tableSet == null)
             {
                 return;
@@ -212,8 +210,8 @@ namespace SOLVATOR
             //普通数据表
             loadTableToList(tableSet, "VipTable", MonoSingleton<LocalMng>.Instance.loadVipInfoTable, false);
             loadTableToList(tableSet, "BuyCountCostTable", MonoSingleton<LocalMng>.Instance.loadBuyCountCostTable, false);
-            StringUtils.loadFilterStrings(getStringReader(tableSet, "FilterStringTable"));
-            StringUtils.loadRandomEngNames(getStringReader(tableSet, "RandomNameTable"));
+            ConfigUtility.loadFilterStrings(getStringReader(tableSet, "FilterStringTable"));
+            ConfigUtility.loadRandomEngNames(getStringReader(tableSet, "RandomNameTable"));
             UnitGenerator.Instance.loadDefaultModelsTable(getStringReader(tableSet, "DefaultModelsTable"));
             UnitGenerator.Instance.loadCreateModelsTable(getStringReader(tableSet, "CreateModelsTable"));
             LocalMng.Instance.loadLevelTable(getStringReader(tableSet, "LevelTable"));
@@ -227,10 +225,10 @@ namespace SOLVATOR
             //设置首次载入版本号
             if (FirstLoadVersion == 0)
             {
-                FirstLoadVersion = tableRes.Version;
+                FirstLoadVersion = tableRes.version;
             }
 
-            SoLog.LogInfo(LogType.Error, string.Format("init tables({0}) complete!", tableRes.Version));
+            d.DebugLog.Log(D.z.Error, string.Format("init tables({0}) complete!", tableRes.version));
         }
 
         StringReader getStringReader(AssetBundle ab, string resName)
@@ -238,7 +236,7 @@ namespace SOLVATOR
             TextAsset asset = ab.Load(resName) as TextAsset;
             if(asset == null)
             {
-                SoLog.Log(LogType.Error, string.Format("getStringReader() AssetBundle {0} not has file: {1}", ab.name, resName));
+                d.DebugLog.Log(D.z.Error, string.Format("getStringReader() AssetBundle {0} not has file: {1}", ab.name, resName));
                 return null;
             }
             return new StringReader(asset.text);
@@ -270,13 +268,13 @@ namespace SOLVATOR
                             int id = split[0].Trim().ParseInt();
                             if (doTrim && id == 0)
                             {
-                                SoLog.Log(LogType.Error, string.Format("loadTable({0}) has zero head line({1}): {2}", resName, lineFlag, line));
+                                d.DebugLog.Log(D.z.Error, string.Format("loadTable({0}) has zero head line({1}): {2}", resName, lineFlag, line));
                                 continue;
                             }
                             
                             if (table.ContainsKey(id))
                             {
-                                SoLog.Log(LogType.Error, string.Format("loadTable({0}) has repeat id({1}) line({2})", resName, id, lineFlag));
+                                d.DebugLog.Log(D.z.Error, string.Format("loadTable({0}) has repeat id({1}) line({2})", resName, id, lineFlag));
                             }
                             else
                             {
@@ -285,7 +283,7 @@ namespace SOLVATOR
                         }
                         catch (Exception ex)
                         {
-                            SoLog.LogWarning(LogType.Error, string.Format("loadTable({0}) has wrong line({1}):{2}\n whole error info:{3}", resName, lineFlag, line, ex));
+                            d.DebugLog.Warn(D.z.Error, string.Format("loadTable({0}) has wrong line({1}):{2}\n whole error info:{3}", resName, lineFlag, line, ex));
                             continue;
                         }
                     }
@@ -316,7 +314,7 @@ namespace SOLVATOR
                             int id = split[0].Trim().ParseInt();
                             if (doTrim && id == 0)
                             {
-                                SoLog.Log(LogType.Error, string.Format("loadTableToList({0}) has zero head line({1}): {2}", resName, lineFlag, line));
+                                d.DebugLog.Log(D.z.Error, string.Format("loadTableToList({0}) has zero head line({1}): {2}", resName, lineFlag, line));
                                 continue;
                             }
 
@@ -326,7 +324,7 @@ namespace SOLVATOR
                         }
                         catch (Exception ex)
                         {
-                            SoLog.LogWarning(LogType.Error, string.Format("loadTableToList({0}) has wrong line({1}):{2}\n whole error info:{3}", resName, lineFlag, line, ex));
+                            d.DebugLog.Warn(D.z.Error, string.Format("loadTableToList({0}) has wrong line({1}):{2}\n whole error info:{3}", resName, lineFlag, line, ex));
                             continue;
                         }
                     }
@@ -369,13 +367,13 @@ namespace SOLVATOR
                             int id = split[0].Trim().ParseInt();
                             if (doTrim && id == 0)
                             {
-                                SoLog.Log(LogType.Error, string.Format("loadTableToDict({0}) has zero head line({1}): {2}", resName, lineFlag, line));
+                                d.DebugLog.Log(D.z.Error, string.Format("loadTableToDict({0}) has zero head line({1}): {2}", resName, lineFlag, line));
                                 continue;
                             }
                             
                             if (table.ContainsKey(id))
                             {
-                                SoLog.Log(LogType.Error, string.Format("loadTableToDict({0}) has repeat id({1}) line({2})", resName, id, lineFlag));
+                                d.DebugLog.Log(D.z.Error, string.Format("loadTableToDict({0}) has repeat id({1}) line({2})", resName, id, lineFlag));
                             }
                             else
                             {
@@ -388,7 +386,7 @@ namespace SOLVATOR
                         }
                         catch (Exception ex)
                         {
-                            SoLog.LogWarning(LogType.Error, string.Format("loadTableToDict({0}) has wrong line({1}):{2}\n whole error info:{3}", resName, lineFlag, line, ex));
+                            d.DebugLog.Warn(D.z.Error, string.Format("loadTableToDict({0}) has wrong line({1}):{2}\n whole error info:{3}", resName, lineFlag, line, ex));
                             continue;
                         }
                     }

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Text;
-using GameFramework;
-using Qarth;
 using ui;
 
 namespace SOLVATOR

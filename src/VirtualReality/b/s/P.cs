@@ -3,7 +3,7 @@ using UnityEngine;
 
 
 namespace b {
-    public class P : global::B.X {
+    public class P : global::a.S {
         public P() {
             type = (global::B.o) typeof(Transform);
             A = (Type) type;
@@ -15,7 +15,7 @@ namespace b {
             return (Transform) value;
         }
 
-        public class ut : global::B.X.ub {
+        public class ut : global::a.R {
             public ut(Type type) : base(type) {
             }
 

@@ -172,7 +172,7 @@ namespace SOLVATOR
         {
             if (this.m_groupLogoPanel.activeSelf)
             {
-                DayOfWeek week = TimeHelper.dayOfWeek((double) (MonoSingleton<NetMng>.Instance.CurServerTime32 - NetMng.TomorrowDelaySecond));
+                DayOfWeek week = TCPSession.GetDayOfWeek((double) (MonoSingleton<NetMng>.Instance.CurServerTime32 - NetMng.TomorrowDelaySecond));
                 this.m_logoLeftBtn.isEnabled = ((week == DayOfWeek.Sunday) || (week == DayOfWeek.Monday)) || ((week == DayOfWeek.Wednesday) || (week == DayOfWeek.Friday));
                 this.m_logoRightBtn.isEnabled = ((week == DayOfWeek.Sunday) || (week == DayOfWeek.Tuesday)) || ((week == DayOfWeek.Thursday) || (week == DayOfWeek.Saturday));
             }

@@ -1,5 +1,4 @@
 using System;
-using WordData;
 
 namespace SOLVATOR
 {
@@ -223,7 +222,7 @@ namespace SOLVATOR
 
         public CommonFlagData() {
         }
-        public CommonFlagData(CommonFlag flag, int count) {
+        public CommonFlagData(CommonFlag flag, int count = 0) {
             ID = (byte)flag;
             Count = count;
         }
@@ -248,8 +247,8 @@ namespace SOLVATOR
             }
             string[] sArray = str.Split(new char[] { ':' });
             if (sArray.Length == 2) {
-                data.ID = sArray[0].ToInt();
-                data.Count = sArray[1].ToInt();
+                data.ID = sArray[0].ParseInt();
+                data.Count = sArray[1].ParseInt();
             } else {
                 throw new Exception("CommonFlagData.parseItem error: "+str);
             }

@@ -1,11 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
-using LitJson;
 using System.IO;
 using System;
-using LuaInterface;
 using SOLVATOR;
-using Plat;
 
 namespace SOLVATOR
 {
@@ -127,7 +124,7 @@ namespace SOLVATOR
             {
                 StreamReader f = cfgFile.OpenText();
                 string jsonStr = f.ReadToEnd();
-                Dictionary<string, object> writtenObj = JSONCodec.decode(jsonStr) as Dictionary<string, object>;
+                Dictionary<string, object> writtenObj = MiniJSON.Json.Deserialize(jsonStr) as Dictionary<string, object>;
                 f.Close();
 
                 if (writtenObj.ContainsKey("history_account"))
@@ -246,7 +243,7 @@ namespace SOLVATOR
             try
             {
                 StreamWriter f = System.IO.File.CreateText(Application.persistentDataPath + "/config.jsoncfg");
-                f.Write(JSONCodec.encode(saveObj));
+                f.Write(MiniJSON.Json.Serialize(saveObj));
                 f.Close();
             }
             catch (System.Exception excep)

@@ -1,4 +1,3 @@
-using TextUtils;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -741,14 +740,14 @@ namespace SOLVATOR
 
         public void onGuildJoinSettingChange()
         {
-            int tmp = Mathf.Clamp(m_groupGuildJoinSettingInput.value.ToInt(), 1, 100);
+            int tmp = Mathf.Clamp(m_groupGuildJoinSettingInput.value.ParseInt(), 1, 100);
             m_groupGuildJoinSettingInput.value = tmp.ToString();
         }
 
         public void onGuildJoinSettingOK()
         {
             GuildInfo guildInfo = new GuildInfo();
-            guildInfo.needLevel = Mathf.Clamp(m_groupGuildJoinSettingInput.value.ToInt(), 1, 100);
+            guildInfo.needLevel = Mathf.Clamp(m_groupGuildJoinSettingInput.value.ParseInt(), 1, 100);
             MonoSingleton<NetMng>.Instance.SendProto(CmdEnum.GuildInfoUpdate, guildInfo);
         }
 

@@ -1,6 +1,6 @@
 namespace b
 {
-    public class Q : J
+    public class Q : global::a.S
     {
         public Q()
         {
@@ -12,20 +12,20 @@ namespace b
             function = new uu(type);
         }
 
-        public override object ConvertTo(A.A context, object value, B.o targetType)
+        public override object ConvertTo(global::A.A context, object value, global::B.o targetType)
         {
             return (SOLVATOR.Unit)value;
         }
 
-        public class uu : J.un
+        public class uu : global::a.R
         {
             public uu(System.Type targetType) : base(targetType)
             {
             }
 
-            public override A.A.tb New(A.A context, C.U<A.A.tb> args)
+            public override global::A.A.tb New(global::A.A context, BetterList<global::A.A.tb> args)
             {
-                var e = new A.A.tb();
+                var e = new global::A.A.tb();
 
                 e.type = typeof(SOLVATOR.Unit);
                 e.value = new SOLVATOR.Unit();
@@ -33,13 +33,13 @@ namespace b
                 return e;
             }
 
-            public override A.A.tb StaticValueGet(A.A context, string memberName)
+            public override global::A.A.tb StaticValueGet(global::A.A context, string memberName)
             {
-                A.A.tb e;
+                global::A.A.tb e;
 
                 if (memberName == ta.aax.lo())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(float);
                     e.value = SOLVATOR.Unit.ComboValidGap;
@@ -49,7 +49,7 @@ namespace b
 
                 if (memberName == ta.aax.lP())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(bool);
                     e.value = SOLVATOR.Unit.s_aiPauseAllUnits;
@@ -60,7 +60,7 @@ namespace b
                 return base.StaticValueGet(context, memberName);
             }
 
-            public override void StaticValueSet(A.A context, string memberName, object value)
+            public override void StaticValueSet(global::A.A context, string memberName, object value)
             {
                 if (memberName == ta.aax.lo())
                 {
@@ -77,13 +77,13 @@ namespace b
                 base.StaticValueSet(context, memberName, value);
             }
 
-            public override A.A.tb MemberValueGet(A.A context, object target, string memberName, bool flag = false)
+            public override global::A.A.tb MemberValueGet(global::A.A context, object target, string memberName, bool flag = false)
             {
-                A.A.tb e;
+                global::A.A.tb e;
 
                 if (memberName == ta.aax.md())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(bool);
                     e.value = ((SOLVATOR.Unit)target).AIEnable;
@@ -93,7 +93,7 @@ namespace b
 
                 if (memberName == ta.aax.mE())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(bool);
                     e.value = ((SOLVATOR.Unit)target).AIListenAllDamage;
@@ -103,7 +103,7 @@ namespace b
 
                 if (memberName == ta.aax.me())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(float);
                     e.value = ((SOLVATOR.Unit)target).AIRadius;
@@ -113,7 +113,7 @@ namespace b
 
                 if (memberName == ta.aax.mF())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(float);
                     e.value = ((SOLVATOR.Unit)target).AIUpdateRate;
@@ -123,7 +123,7 @@ namespace b
 
                 if (memberName == ta.aax.mf())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(UnityEngine.Vector3);
                     e.value = ((SOLVATOR.Unit)target).BoundSize;
@@ -133,7 +133,7 @@ namespace b
 
                 if (memberName == ta.aax.mG())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(UnityEngine.Vector3);
                     e.value = ((SOLVATOR.Unit)target).BoundSizeScaled;
@@ -143,7 +143,7 @@ namespace b
 
                 if (memberName == ta.aax.mg())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(SOLVATOR.UnitState);
                     e.value = ((SOLVATOR.Unit)target).BuffStateSet;
@@ -153,7 +153,7 @@ namespace b
 
                 if (memberName == ta.aax.mH())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(UnityEngine.Color);
                     e.value = ((SOLVATOR.Unit)target).CampColor;
@@ -163,7 +163,7 @@ namespace b
 
                 if (memberName == ta.aax.mh())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(float);
                     e.value = ((SOLVATOR.Unit)target).CurAngularSpeed;
@@ -173,7 +173,7 @@ namespace b
 
                 if (memberName == ta.aax.mI())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(float);
                     e.value = ((SOLVATOR.Unit)target).CurMoveSpeed;
@@ -183,7 +183,7 @@ namespace b
 
                 if (memberName == ta.aax.mi())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(float);
                     e.value = ((SOLVATOR.Unit)target).CurMoveSpeedScale;
@@ -193,7 +193,7 @@ namespace b
 
                 if (memberName == ta.aax.mJ())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(bool);
                     e.value = ((SOLVATOR.Unit)target).EnableAnimator;
@@ -203,7 +203,7 @@ namespace b
 
                 if (memberName == ta.aax.mj())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(bool);
                     e.value = ((SOLVATOR.Unit)target).EnableParticles;
@@ -213,7 +213,7 @@ namespace b
 
                 if (memberName == ta.aax.mK())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(bool);
                     e.value = ((SOLVATOR.Unit)target).EnableRenders;
@@ -223,7 +223,7 @@ namespace b
 
                 if (memberName == ta.aax.mk())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(SOLVATOR.UnitAttrSet);
                     e.value = ((SOLVATOR.Unit)target).FinalAttrSet;
@@ -233,7 +233,7 @@ namespace b
 
                 if (memberName == ta.aax.mL())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(SOLVATOR.SkillIndex);
                     e.value = ((SOLVATOR.Unit)target).GhostBySkill;
@@ -243,7 +243,7 @@ namespace b
 
                 if (memberName == ta.aax.ml())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(bool);
                     e.value = ((SOLVATOR.Unit)target).GhostEnable;
@@ -253,7 +253,7 @@ namespace b
 
                 if (memberName == ta.aax.mM())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(float);
                     e.value = ((SOLVATOR.Unit)target).Height;
@@ -263,7 +263,7 @@ namespace b
 
                 if (memberName == ta.aax.mm())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(bool);
                     e.value = ((SOLVATOR.Unit)target).IsAttacker;
@@ -273,7 +273,7 @@ namespace b
 
                 if (memberName == ta.aax.mN())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(bool);
                     e.value = ((SOLVATOR.Unit)target).IsBoss;
@@ -283,7 +283,7 @@ namespace b
 
                 if (memberName == ta.aax.mn())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(bool);
                     e.value = ((SOLVATOR.Unit)target).IsCanAttack;
@@ -293,7 +293,7 @@ namespace b
 
                 if (memberName == ta.aax.mO())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(bool);
                     e.value = ((SOLVATOR.Unit)target).IsCanAttacked;
@@ -303,7 +303,7 @@ namespace b
 
                 if (memberName == ta.aax.mo())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(bool);
                     e.value = ((SOLVATOR.Unit)target).IsCanAttackLock;
@@ -313,7 +313,7 @@ namespace b
 
                 if (memberName == ta.aax.mP())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(bool);
                     e.value = ((SOLVATOR.Unit)target).IsCaptain;
@@ -323,7 +323,7 @@ namespace b
 
                 if (memberName == ta.aax.mp())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(bool);
                     e.value = ((SOLVATOR.Unit)target).IsClone;
@@ -333,7 +333,7 @@ namespace b
 
                 if (memberName == ta.aax.mQ())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(bool);
                     e.value = ((SOLVATOR.Unit)target).IsDie;
@@ -343,7 +343,7 @@ namespace b
 
                 if (memberName == ta.aax.mq())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(bool);
                     e.value = ((SOLVATOR.Unit)target).IsDizzi;
@@ -353,7 +353,7 @@ namespace b
 
                 if (memberName == ta.aax.mR())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(bool);
                     e.value = ((SOLVATOR.Unit)target).IsFlesh;
@@ -363,7 +363,7 @@ namespace b
 
                 if (memberName == ta.aax.mr())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(bool);
                     e.value = ((SOLVATOR.Unit)target).IsGold;
@@ -373,7 +373,7 @@ namespace b
 
                 if (memberName == ta.aax.mS())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(bool);
                     e.value = ((SOLVATOR.Unit)target).IsHero;
@@ -383,7 +383,7 @@ namespace b
 
                 if (memberName == ta.aax.ms())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(bool);
                     e.value = ((SOLVATOR.Unit)target).IsHitBacking;
@@ -393,7 +393,7 @@ namespace b
 
                 if (memberName == ta.aax.mT())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(bool);
                     e.value = ((SOLVATOR.Unit)target).IsInvincible;
@@ -403,7 +403,7 @@ namespace b
 
                 if (memberName == ta.aax.mt())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(bool);
                     e.value = ((SOLVATOR.Unit)target).IsMachine;
@@ -413,7 +413,7 @@ namespace b
 
                 if (memberName == ta.aax.mU())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(bool);
                     e.value = ((SOLVATOR.Unit)target).IsNavMoving;
@@ -423,7 +423,7 @@ namespace b
 
                 if (memberName == ta.aax.mu())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(bool);
                     e.value = ((SOLVATOR.Unit)target).IsOrgan;
@@ -433,7 +433,7 @@ namespace b
 
                 if (memberName == ta.aax.mV())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(bool);
                     e.value = ((SOLVATOR.Unit)target).IsRage;
@@ -443,7 +443,7 @@ namespace b
 
                 if (memberName == ta.aax.mv())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(bool);
                     e.value = ((SOLVATOR.Unit)target).IsReflection;
@@ -453,7 +453,7 @@ namespace b
 
                 if (memberName == ta.aax.mW())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(bool);
                     e.value = ((SOLVATOR.Unit)target).IsRigidBody;
@@ -463,7 +463,7 @@ namespace b
 
                 if (memberName == ta.aax.mw())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(bool);
                     e.value = ((SOLVATOR.Unit)target).IsStone;
@@ -473,7 +473,7 @@ namespace b
 
                 if (memberName == ta.aax.mX())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(bool);
                     e.value = ((SOLVATOR.Unit)target).IsStoneInv;
@@ -483,7 +483,7 @@ namespace b
 
                 if (memberName == ta.aax.mx())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(bool);
                     e.value = ((SOLVATOR.Unit)target).IsStrong;
@@ -493,7 +493,7 @@ namespace b
 
                 if (memberName == ta.aax.mY())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(bool);
                     e.value = ((SOLVATOR.Unit)target).IsWood;
@@ -503,7 +503,7 @@ namespace b
 
                 if (memberName == ta.aax.my())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(object);
                     e.value = ((SOLVATOR.Unit)target).m_aiInstance;
@@ -513,7 +513,7 @@ namespace b
 
                 if (memberName == ta.aax.mZ())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(SOLVATOR.Unit.AI_IsAttacker);
                     e.value = ((SOLVATOR.Unit)target).m_aiIsAttacker;
@@ -523,7 +523,7 @@ namespace b
 
                 if (memberName == ta.aax.mz())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(SOLVATOR.DamageMng.OnUnitDamageResultFun);
                     e.value = ((SOLVATOR.Unit)target).m_aiOnUnitDamaged;
@@ -533,7 +533,7 @@ namespace b
 
                 if (memberName == ta.aax.NA())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(SOLVATOR.Unit.AI_Update);
                     e.value = ((SOLVATOR.Unit)target).m_aiUpdate;
@@ -543,7 +543,7 @@ namespace b
 
                 if (memberName == ta.aax.Na())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(UnityEngine.Animator);
                     e.value = ((SOLVATOR.Unit)target).m_animator;
@@ -553,7 +553,7 @@ namespace b
 
                 if (memberName == ta.aax.NB())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(SOLVATOR.UnitArmorType);
                     e.value = ((SOLVATOR.Unit)target).m_armorType;
@@ -563,7 +563,7 @@ namespace b
 
                 if (memberName == ta.aax.IL())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(UnityEngine.Transform);
                     e.value = ((SOLVATOR.Unit)target).m_cachedTransform;
@@ -573,7 +573,7 @@ namespace b
 
                 if (memberName == ta.aax.Nb())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(bool);
                     e.value = ((SOLVATOR.Unit)target).m_cameraCheckHit;
@@ -583,7 +583,7 @@ namespace b
 
                 if (memberName == ta.aax.NC())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(float);
                     e.value = ((SOLVATOR.Unit)target).m_cameraDis;
@@ -593,7 +593,7 @@ namespace b
 
                 if (memberName == ta.aax.Nc())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(float);
                     e.value = ((SOLVATOR.Unit)target).m_cameraDisMax;
@@ -603,7 +603,7 @@ namespace b
 
                 if (memberName == ta.aax.ND())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(float);
                     e.value = ((SOLVATOR.Unit)target).m_cameraDisMin;
@@ -613,7 +613,7 @@ namespace b
 
                 if (memberName == ta.aax.Nd())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(bool);
                     e.value = ((SOLVATOR.Unit)target).m_cameraFollowBack;
@@ -623,7 +623,7 @@ namespace b
 
                 if (memberName == ta.aax.NE())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(float);
                     e.value = ((SOLVATOR.Unit)target).m_cameraFollowBackDis;
@@ -633,7 +633,7 @@ namespace b
 
                 if (memberName == ta.aax.Ne())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(float);
                     e.value = ((SOLVATOR.Unit)target).m_cameraFollowBackPitch;
@@ -643,7 +643,7 @@ namespace b
 
                 if (memberName == ta.aax.NF())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(float);
                     e.value = ((SOLVATOR.Unit)target).m_cameraFollowBackYaw;
@@ -653,7 +653,7 @@ namespace b
 
                 if (memberName == ta.aax.Nf())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(SOLVATOR.LookAtPos);
                     e.value = ((SOLVATOR.Unit)target).m_cameraLookAtPos;
@@ -663,7 +663,7 @@ namespace b
 
                 if (memberName == ta.aax.NG())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(float);
                     e.value = ((SOLVATOR.Unit)target).m_cameraPitch;
@@ -673,7 +673,7 @@ namespace b
 
                 if (memberName == ta.aax.Ng())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(float);
                     e.value = ((SOLVATOR.Unit)target).m_cameraPitchMax;
@@ -683,7 +683,7 @@ namespace b
 
                 if (memberName == ta.aax.NH())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(float);
                     e.value = ((SOLVATOR.Unit)target).m_cameraPitchMin;
@@ -693,7 +693,7 @@ namespace b
 
                 if (memberName == ta.aax.Nh())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(float);
                     e.value = ((SOLVATOR.Unit)target).m_cameraSmoothTime;
@@ -703,7 +703,7 @@ namespace b
 
                 if (memberName == ta.aax.NI())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(float);
                     e.value = ((SOLVATOR.Unit)target).m_cameraYaw;
@@ -713,7 +713,7 @@ namespace b
 
                 if (memberName == ta.aax.Ni())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(SOLVATOR.CampType);
                     e.value = ((SOLVATOR.Unit)target).m_campType;
@@ -723,7 +723,7 @@ namespace b
 
                 if (memberName == ta.aax.NJ())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(SOLVATOR.CampType);
                     e.value = ((SOLVATOR.Unit)target).m_canAttackCampTypeSet;
@@ -733,7 +733,7 @@ namespace b
 
                 if (memberName == ta.aax.Nj())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(float);
                     e.value = ((SOLVATOR.Unit)target).m_createTime;
@@ -743,7 +743,7 @@ namespace b
 
                 if (memberName == ta.aax.NK())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(object);
                     e.value = ((SOLVATOR.Unit)target).m_customData;
@@ -753,7 +753,7 @@ namespace b
 
                 if (memberName == ta.aax.Nk())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(string);
                     e.value = ((SOLVATOR.Unit)target).m_dieEffect;
@@ -763,7 +763,7 @@ namespace b
 
                 if (memberName == ta.aax.NL())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(bool);
                     e.value = ((SOLVATOR.Unit)target).m_dieHide;
@@ -773,7 +773,7 @@ namespace b
 
                 if (memberName == ta.aax.Nl())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(string);
                     e.value = ((SOLVATOR.Unit)target).m_dieSE;
@@ -783,7 +783,7 @@ namespace b
 
                 if (memberName == ta.aax.NM())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(System.Collections.Generic.Dictionary<int, SOLVATOR.UnitDropGroup>);
                     e.value = ((SOLVATOR.Unit)target).m_dropGroups;
@@ -793,7 +793,7 @@ namespace b
 
                 if (memberName == ta.aax.Nm())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(float);
                     e.value = ((SOLVATOR.Unit)target).m_fixHeight;
@@ -803,7 +803,7 @@ namespace b
 
                 if (memberName == ta.aax.NN())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(float);
                     e.value = ((SOLVATOR.Unit)target).m_followDis;
@@ -813,7 +813,7 @@ namespace b
 
                 if (memberName == ta.aax.Nn())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(SOLVATOR.Unit);
                     e.value = ((SOLVATOR.Unit)target).m_followTarget;
@@ -823,7 +823,7 @@ namespace b
 
                 if (memberName == ta.aax.NO())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(string);
                     e.value = ((SOLVATOR.Unit)target).m_guiPhoto;
@@ -833,7 +833,7 @@ namespace b
 
                 if (memberName == ta.aax.No())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(bool);
                     e.value = ((SOLVATOR.Unit)target).m_guiShowHP;
@@ -843,7 +843,7 @@ namespace b
 
                 if (memberName == ta.aax.NP())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(bool);
                     e.value = ((SOLVATOR.Unit)target).m_guiShowName;
@@ -853,7 +853,7 @@ namespace b
 
                 if (memberName == ta.aax.jh())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(string);
                     e.value = ((SOLVATOR.Unit)target).m_hitEffect;
@@ -863,7 +863,7 @@ namespace b
 
                 if (memberName == ta.aax.jI())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(string);
                     e.value = ((SOLVATOR.Unit)target).m_hitSE;
@@ -873,7 +873,7 @@ namespace b
 
                 if (memberName == ta.aax.Np())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(int);
                     e.value = ((SOLVATOR.Unit)target).m_minUpdateDis;
@@ -883,7 +883,7 @@ namespace b
 
                 if (memberName == ta.aax.NQ())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(string);
                     e.value = ((SOLVATOR.Unit)target).m_moveFootEffect;
@@ -893,7 +893,7 @@ namespace b
 
                 if (memberName == ta.aax.Nq())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(string);
                     e.value = ((SOLVATOR.Unit)target).m_moveFootSE;
@@ -903,7 +903,7 @@ namespace b
 
                 if (memberName == ta.aax.NR())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(UnityEngine.NavMeshAgent);
                     e.value = ((SOLVATOR.Unit)target).m_navMeshAgent;
@@ -913,7 +913,7 @@ namespace b
 
                 if (memberName == ta.aax.Nr())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(float);
                     e.value = ((SOLVATOR.Unit)target).m_originalAngularSP;
@@ -923,7 +923,7 @@ namespace b
 
                 if (memberName == ta.aax.NS())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(float);
                     e.value = ((SOLVATOR.Unit)target).m_originalMoveSP;
@@ -933,7 +933,7 @@ namespace b
 
                 if (memberName == ta.aax.Ns())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(SOLVATOR.VocationData);
                     e.value = ((SOLVATOR.Unit)target).m_playerData;
@@ -943,7 +943,7 @@ namespace b
 
                 if (memberName == ta.aax.NT())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(int);
                     e.value = ((SOLVATOR.Unit)target).m_scriptIndex;
@@ -953,7 +953,7 @@ namespace b
 
                 if (memberName == ta.aax.Nt())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(SOLVATOR.ShadowType);
                     e.value = ((SOLVATOR.Unit)target).m_shadowType;
@@ -963,7 +963,7 @@ namespace b
 
                 if (memberName == ta.aax.NU())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(string);
                     e.value = ((SOLVATOR.Unit)target).m_title;
@@ -973,7 +973,7 @@ namespace b
 
                 if (memberName == ta.aax.Nu())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(SOLVATOR.UnitType);
                     e.value = ((SOLVATOR.Unit)target).m_unitType;
@@ -983,7 +983,7 @@ namespace b
 
                 if (memberName == ta.aax.NV())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(SOLVATOR.UnitWeaponType);
                     e.value = ((SOLVATOR.Unit)target).m_weaponType;
@@ -993,7 +993,7 @@ namespace b
 
                 if (memberName == ta.aax.Nv())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(int);
                     e.value = ((SOLVATOR.Unit)target).NavAvoidancePriority;
@@ -1003,7 +1003,7 @@ namespace b
 
                 if (memberName == ta.aax.NW())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(UnityEngine.ObstacleAvoidanceType);
                     e.value = ((SOLVATOR.Unit)target).NavAvoidanceType;
@@ -1013,7 +1013,7 @@ namespace b
 
                 if (memberName == ta.aax.Nw())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(bool);
                     e.value = ((SOLVATOR.Unit)target).NavEnable;
@@ -1023,7 +1023,7 @@ namespace b
 
                 if (memberName == ta.aax.NX())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(UnityEngine.NavMeshObstacle);
                     e.value = ((SOLVATOR.Unit)target).NavObstacle;
@@ -1033,7 +1033,7 @@ namespace b
 
                 if (memberName == ta.aax.Nx())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(float);
                     e.value = ((SOLVATOR.Unit)target).NavRadius;
@@ -1043,7 +1043,7 @@ namespace b
 
                 if (memberName == ta.aax.NY())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(float);
                     e.value = ((SOLVATOR.Unit)target).Radius;
@@ -1053,7 +1053,7 @@ namespace b
 
                 if (memberName == ta.aax.Ny())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(float);
                     e.value = ((SOLVATOR.Unit)target).RadiusForward;
@@ -1063,7 +1063,7 @@ namespace b
 
                 if (memberName == ta.aax.NZ())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(float);
                     e.value = ((SOLVATOR.Unit)target).RadiusForwardFight;
@@ -1073,7 +1073,7 @@ namespace b
 
                 if (memberName == ta.aax.Nz())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(UnityEngine.SkinnedMeshRenderer);
                     e.value = ((SOLVATOR.Unit)target).SMRender;
@@ -1083,7 +1083,7 @@ namespace b
 
                 if (memberName == ta.aax.nA())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(bool);
                     e.value = ((SOLVATOR.Unit)target).TriggerEnable;
@@ -1093,7 +1093,7 @@ namespace b
 
                 if (memberName == ta.aax.na())
                 {
-                    e = new A.A.tb();
+                    e = new global::A.A.tb();
 
                     e.type = typeof(UnityEngine.Color);
                     e.value = ((SOLVATOR.Unit)target).TypeColor;
@@ -1104,7 +1104,7 @@ namespace b
                 return base.MemberValueGet(context, target, memberName, flag);
             }
 
-            public override void MemberValueSet(A.A context, object target, string memberName, object value, bool flag = false)
+            public override void MemberValueSet(global::A.A context, object target, string memberName, object value, bool flag = false)
             {
                 if (memberName == ta.aax.md())
                 {

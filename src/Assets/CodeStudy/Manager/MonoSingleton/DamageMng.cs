@@ -11,7 +11,7 @@ namespace SOLVATOR {
 
 		private OnUnitDamageResultFun m_onUnitDamageResultFun = null ;
 
-		private C.U<IDamage> m_listDamage = new C.U<IDamage>() ;
+		private BetterList<IDamage> m_listDamage = new BetterList<IDamage>() ;
 
 		public float MaxUpdateCostPerFrame = 0.03F /*30毫秒*/ ;
 
@@ -45,14 +45,42 @@ namespace SOLVATOR {
 
 		public void addDamage(IDamage damage)
 		{
-			m_listDamage.A(damage) ;
+			m_listDamage.Add(damage) ;
+		}
+
+		// updates the damages round-robin within the frame's budget, reports their results and drops the finished ones
+		private void Update()
+		{
+			float beginTime = Time.realtimeSinceStartup;
+			float curTime = Utility.curTime;
+			int count = m_listDamage.size;
+			for (int updated = 0; updated < count && updated < MaxUpdateCountPerFrame; ++updated)
+			{
+				if (Time.realtimeSinceStartup - beginTime > MaxUpdateCostPerFrame)
+					break;
+				if (m_lastFrameUpdateIndex >= m_listDamage.size)
+					m_lastFrameUpdateIndex = 0;
+
+				IDamage damage = m_listDamage[m_lastFrameUpdateIndex];
+				DamageResultSet resultSet = damage.updateDamage(curTime);
+				if (m_onUnitDamageResultFun != null)
+				{
+					foreach (DamageResult result in resultSet.listDamageResult)
+						m_onUnitDamageResultFun(damage, result);
+				}
+
+				if (resultSet.finish)
+					m_listDamage.RemoveAt(m_lastFrameUpdateIndex);
+				else
+					++m_lastFrameUpdateIndex;
+			}
 		}
 
 		public override void Clear()
 		{
 			base.Clear();
 
-			m_listDamage.a();
+			m_listDamage.Clear();
 			m_lastFrameUpdateIndex = 0;
 		}
 

@@ -128,7 +128,7 @@ namespace SOLVATOR {
 			Transform tmpBone = null;
 			if (!string.IsNullOrEmpty(bonePath))
 			{
-				tmpBone = GameUtil.getChildComponent<Transform>(parent, bonePath);
+				tmpBone = ConfigUtility.FindInChildren<Transform>(parent, bonePath);
 			}
 
 			if (tmpBone == null)
@@ -145,7 +145,7 @@ namespace SOLVATOR {
 			Transform tmpBone = null;
 			if (!string.IsNullOrEmpty(bonePath))
 			{
-				tmpBone = GameUtil.getChildComponent<Transform>(parent, bonePath);
+				tmpBone = ConfigUtility.FindInChildren<Transform>(parent, bonePath);
 			}
 			
 			if (tmpBone == null)

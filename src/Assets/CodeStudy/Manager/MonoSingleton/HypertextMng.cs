@@ -3,7 +3,6 @@ namespace SOLVATOR
     using System.Text;
     using UnityEngine;
     using Common;
-    using LogSystem;
 
     ///<summary>
     ///所有超链接文字的处理，使用方式参见Hypertext.cs
@@ -15,16 +14,16 @@ namespace SOLVATOR
             string[] datas = tag.m_curHyperText.Split('@');
             if (datas.Length < 2)
             {
-                GameLog.write(LogLevel.Error, "Invalid hypertext: " + tag.m_curHyperText);
+                d.DebugLog.Log(d.A.b, "Invalid hypertext: " + tag.m_curHyperText);
                 return;
             }
-            HT link = (HT)GameUtil.parseInt(datas[0]);
+            HT link = (HT)ConfigUtility.ParseInt(datas[0]);
             switch (link)
             {
                 case HT.CHAT_LINK_USER_INFO:
                     {
                         //  处理用户信息超链接
-                        GameUtil.showUserInfo(datas[1]);
+                        ConfigUtility.showUserInfo(datas[1]);
                         break;
                     }
                 case HT.CHAT_LINK_ITEM_INFO:
@@ -35,7 +34,7 @@ namespace SOLVATOR
                     {
                         //  道具弹出，需要分享地图ID
                         Item item = Item.fromBase64String(datas[1]);
-                        int mapID = GameUtil.parseInt(datas[2]);
+                        int mapID = ConfigUtility.ParseInt(datas[2]);
                         item.checkSourceMapID(mapID);
                         break;
                     }
@@ -48,12 +47,12 @@ namespace SOLVATOR
                     }
                 case HT.CHAT_LINK_ITEM:
                     {
-                        int mapID = GameUtil.parseInt(datas[1]);
+                        int mapID = ConfigUtility.ParseInt(datas[1]);
                         if (mapID > 0)
                         {
                             //  通过id得到ItemInfoTab信息
                             ItemInfoTab iit = MonoSingleton<ResTableMng>.Instance.getInfo<ItemInfoTab>(mapID);
-                            if (iit == null || iit.type == enItemType.None)
+                            if (iit == null || iit.type == ItemType.None)
                                 break;
 
                             //  根据iit直接弹出ui
@@ -63,7 +62,7 @@ namespace SOLVATOR
                     break;
                 case HT.CHAT_LINK_USER_INFO_FULL:
                     {
-                        UIPlayerMenu.showMenu_1((uint)GameUtil.parseInt(datas[1]), datas[2]);
+                        UIPlayerMenu.showMenu_1((uint)ConfigUtility.ParseInt(datas[1]), datas[2]);
                     }
                     break;
                 case HT.CHAT_LINK_SCRIPT:
@@ -80,7 +79,7 @@ namespace SOLVATOR
                     }
                     break;
                 default:
-                    GameLog.write(LogLevel.Error, "Unknown hypertext: " + tag.m_curHyperText);
+                    d.DebugLog.Log(d.A.b, "Unknown hypertext: " + tag.m_curHyperText);
                     break;
             }
         }

@@ -32,16 +32,16 @@ namespace SOLVATOR
 
                 if (bNewSetting)
                 {
-                    if (d.unity_time - lastRandomBackTime >= RandomBackInterval)
+                    if (ConfigUtility.time - lastRandomBackTime >= RandomBackInterval)
                     {
-                        lastRandomBackTime = d.unity_time;
+                        lastRandomBackTime = ConfigUtility.time;
                         imgBgName = "white";
                     }
-                    if (d.unity_time - lastRandomTipTime >= RandomTipInterval)
+                    if (ConfigUtility.time - lastRandomTipTime >= RandomTipInterval)
                     {
                         if (UILoading.s_listTip.Count > 0)
                         {
-                            lastRandomTipTime = d.unity_time;
+                            lastRandomTipTime = ConfigUtility.time;
                             strTip = UILoading.s_listTip[Random.Range(0, UILoading.s_listTip.Count)];
                         }
                         else
@@ -213,9 +213,9 @@ namespace SOLVATOR
                 }
 
                 m_processBar.value = m_simulateCurUpdateProcess;
-                if (d.unity_time - Option.lastRandomTipTime >= Option.RandomTipInterval && UILoading.s_listTip.Count > 0)
+                if (ConfigUtility.time - Option.lastRandomTipTime >= Option.RandomTipInterval && UILoading.s_listTip.Count > 0)
                 {
-                    Option.lastRandomTipTime = d.unity_time;
+                    Option.lastRandomTipTime = ConfigUtility.time;
                     option.strTip = UILoading.s_listTip[Random.Range(0, UILoading.s_listTip.Count)];
                     m_tipText.text = option.strTip;
                 }

@@ -21,7 +21,7 @@ namespace ScriptBinding
             {
             }
 
-            public override global::A.A.tb New(global::A.A environment, global::C.U<global::A.A.tb> args)
+            public override global::A.A.tb New(global::A.A environment, BetterList<global::A.A.tb> args)
             {
                 global::A.A.tb result = new global::A.A.tb();
                 result.type = (global::B.o)typeof(SOLVATOR.UnitAttrSet);
@@ -30,7 +30,7 @@ namespace ScriptBinding
                 return result;
             }
 
-            public override global::A.A.tb StaticCall(global::A.A environment, string Function, global::C.U<global::A.A.tb> args)
+            public override global::A.A.tb StaticCall(global::A.A environment, string Function, BetterList<global::A.A.tb> args)
             {
                 if (Function == ta.aax.In())
                 {
@@ -52,7 +52,7 @@ namespace ScriptBinding
                 return base.StaticCall(environment, Function, args);
             }
 
-            public override global::A.A.tb MemberCall(global::A.A environment, object Member, string Function, global::C.U<global::A.A.tb> args, bool UseValueType = false)
+            public override global::A.A.tb MemberCall(global::A.A environment, object Member, string Function, BetterList<global::A.A.tb> args, bool UseValueType = false)
             {
                 if (Function == ta.aax.nC())
                 {

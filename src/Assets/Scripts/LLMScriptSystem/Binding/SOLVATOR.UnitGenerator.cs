@@ -35,7 +35,7 @@ namespace ScriptBinding
             {
             }
 
-            public override global::A.A.tb New(global::A.A environment, global::C.U<global::A.A.tb> args)
+            public override global::A.A.tb New(global::A.A environment, BetterList<global::A.A.tb> args)
             {
                 global::A.A.tb result = new global::A.A.tb();
                 result.type = (global::B.o)typeof(SOLVATOR.UnitGenerator);
@@ -44,7 +44,7 @@ namespace ScriptBinding
                 return result;
             }
 
-            public override global::A.A.tb StaticCall(global::A.A environment, string Function, global::C.U<global::A.A.tb> args)
+            public override global::A.A.tb StaticCall(global::A.A environment, string Function, BetterList<global::A.A.tb> args)
             {
                 if (Function == ta.aax.nv())
                 {

@@ -35,7 +35,7 @@ namespace ScriptBinding
             {
             }
 
-            public override global::A.A.tb New(global::A.A environment, global::C.U<global::A.A.tb> args)
+            public override global::A.A.tb New(global::A.A environment, BetterList<global::A.A.tb> args)
             {
                 global::A.A.tb result = new global::A.A.tb();
                 result.type = (global::B.o)typeof(SOLVATOR.UnitMng);

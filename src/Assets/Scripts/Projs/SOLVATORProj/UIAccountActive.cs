@@ -22,17 +22,17 @@ namespace SOLVATOR
 		{
 			base.reset(param1, param2, param3);
 
-			m_activeCodeInput.onValidate = d.n.A;
-			m_activeCodeInput.keyboardType = UIInput.B.NamePhonePad;
+			m_activeCodeInput.onValidate = ConfigUtility.A;
+			m_activeCodeInput.keyboardType = UIInput.KeyboardType.NamePhonePad;
 
 			string tUrl;
 			if (string.IsNullOrEmpty(MonoSingleton<Config>.Instance.AccountActiveCodeUrl))
 			{
-				tUrl = MonoSingleton<HypertextMng>.Instance.genHypertext(d.l.I, string.Empty, "[00ff00]点击领取[-]");
+				tUrl = MonoSingleton<HypertextMng>.Instance.genHypertext(HT.CHANT_LINK_SN, string.Empty, "[00ff00]点击领取[-]");
 			}
 			else
 			{
-				tUrl = MonoSingleton<HypertextMng>.Instance.genHypertext(d.l.a, MonoSingleton<Config>.Instance.AccountActiveCodeUrl, "[00ff00]点击领取[-]");
+				tUrl = MonoSingleton<HypertextMng>.Instance.genHypertext(HT.CHAT_LINK_URL, MonoSingleton<Config>.Instance.AccountActiveCodeUrl, "[00ff00]点击领取[-]");
 			}
 			m_activeCodeUrl.text = string.Format("没有激活码？ {0}", tUrl);
 		}
@@ -64,7 +64,7 @@ namespace SOLVATOR
 			WWWForm wwwForm = new WWWForm();
 			wwwForm.AddField("account", MonoSingleton<NetMng>.Instance.m_curLoginInfo.account);
 			wwwForm.AddField("code", m_activeCodeInput.value);
-			wwwForm.AddField("platform", d.n.boh.ToString());
+			wwwForm.AddField("platform", ConfigUtility.CurPlatform.ToString());
 			WWW www = new WWW(url, wwwForm);
 
 			yield return www;
@@ -127,7 +127,7 @@ namespace SOLVATOR
 
 			WWWForm wwwForm = new WWWForm();
 			wwwForm.AddField("account", MonoSingleton<NetMng>.Instance.m_curLoginInfo.account);
-			wwwForm.AddField("platform", d.n.boh.ToString());
+			wwwForm.AddField("platform", ConfigUtility.CurPlatform.ToString());
 			WWW www = new WWW(url, wwwForm);
 
 			yield return www;

@@ -43,7 +43,7 @@ namespace SOLVATOR
 			}
 		}
 
-		public override void reset(object param1, object param2, object param3)
+		public override void reset(object param1, object param2 = null, object param3 = null)
 		{
 			base.reset(param1, param2, param3);
 
@@ -57,12 +57,12 @@ namespace SOLVATOR
 			{
 			case AccountMngHandle.Regedit:
 				{
-					m_accountMngInput1.onValidate = d.n.A;
-					m_accountMngInput2.onValidate = d.n.a;
-					m_accountMngInput3.onValidate = d.n.B;
-					m_accountMngInput1.keyboardType = UIInput.B.NamePhonePad;
-					m_accountMngInput2.keyboardType = UIInput.B.NamePhonePad;
-					m_accountMngInput3.keyboardType = UIInput.B.EmailAddress;
+					m_accountMngInput1.onValidate = ConfigUtility.A;
+					m_accountMngInput2.onValidate = ConfigUtility.a;
+					m_accountMngInput3.onValidate = ConfigUtility.B;
+					m_accountMngInput1.keyboardType = UIInput.KeyboardType.NamePhonePad;
+					m_accountMngInput2.keyboardType = UIInput.KeyboardType.NamePhonePad;
+					m_accountMngInput3.keyboardType = UIInput.KeyboardType.EmailAddress;
 					m_accountMngPrefix1.text = "新账号:\n[ff0000](必填)";
 					m_accountMngPrefix2.text = "密码:\n[ff0000](必填)";
 					m_accountMngPrefix3.text = "邮箱:";
@@ -74,12 +74,12 @@ namespace SOLVATOR
 
 			case AccountMngHandle.BindMail:
 				{
-					m_accountMngInput1.onValidate = d.n.A;
-					m_accountMngInput2.onValidate = d.n.a;
-					m_accountMngInput3.onValidate = d.n.B;
-					m_accountMngInput1.keyboardType = UIInput.B.NamePhonePad;
-					m_accountMngInput2.keyboardType = UIInput.B.NamePhonePad;
-					m_accountMngInput3.keyboardType = UIInput.B.EmailAddress;
+					m_accountMngInput1.onValidate = ConfigUtility.A;
+					m_accountMngInput2.onValidate = ConfigUtility.a;
+					m_accountMngInput3.onValidate = ConfigUtility.B;
+					m_accountMngInput1.keyboardType = UIInput.KeyboardType.NamePhonePad;
+					m_accountMngInput2.keyboardType = UIInput.KeyboardType.NamePhonePad;
+					m_accountMngInput3.keyboardType = UIInput.KeyboardType.EmailAddress;
 					m_accountMngPrefix1.text = "账号:\n[ff0000](必填)";
 					m_accountMngPrefix2.text = "密码:\n[ff0000](必填)";
 					m_accountMngPrefix3.text = "邮箱:\n[ff0000](必填)";
@@ -91,12 +91,12 @@ namespace SOLVATOR
 
 			case AccountMngHandle.ModifyPassword:
 				{
-					m_accountMngInput1.onValidate = d.n.A;
-					m_accountMngInput2.onValidate = d.n.a;
-					m_accountMngInput3.onValidate = d.n.a;
-					m_accountMngInput1.keyboardType = UIInput.B.NamePhonePad;
-					m_accountMngInput2.keyboardType = UIInput.B.NamePhonePad;
-					m_accountMngInput3.keyboardType = UIInput.B.NamePhonePad;
+					m_accountMngInput1.onValidate = ConfigUtility.A;
+					m_accountMngInput2.onValidate = ConfigUtility.a;
+					m_accountMngInput3.onValidate = ConfigUtility.a;
+					m_accountMngInput1.keyboardType = UIInput.KeyboardType.NamePhonePad;
+					m_accountMngInput2.keyboardType = UIInput.KeyboardType.NamePhonePad;
+					m_accountMngInput3.keyboardType = UIInput.KeyboardType.NamePhonePad;
 					m_accountMngPrefix1.text = "账号:\n[ff0000](必填)";
 					m_accountMngPrefix2.text = "原密码:\n[ff0000](必填)";
 					m_accountMngPrefix3.text = "新密码:\n[ff0000](必填)";
@@ -108,12 +108,12 @@ namespace SOLVATOR
 
 			case AccountMngHandle.FindPassword:
 				{
-					m_accountMngInput1.onValidate = d.n.A;
-					m_accountMngInput2.onValidate = d.n.B;
-					m_accountMngInput3.onValidate = d.n.a;
-					m_accountMngInput1.keyboardType = UIInput.B.NamePhonePad;
-					m_accountMngInput2.keyboardType = UIInput.B.EmailAddress;
-					m_accountMngInput3.keyboardType = UIInput.B.NamePhonePad;
+					m_accountMngInput1.onValidate = ConfigUtility.A;
+					m_accountMngInput2.onValidate = ConfigUtility.B;
+					m_accountMngInput3.onValidate = ConfigUtility.a;
+					m_accountMngInput1.keyboardType = UIInput.KeyboardType.NamePhonePad;
+					m_accountMngInput2.keyboardType = UIInput.KeyboardType.EmailAddress;
+					m_accountMngInput3.keyboardType = UIInput.KeyboardType.NamePhonePad;
 					m_accountMngPrefix1.text = "账号:\n[ff0000](必填)";
 					m_accountMngPrefix2.text = "邮箱:\n[ff0000](必填)";
 					m_accountMngPrefix3.text = "新密码:\n[ff0000](必填)";
@@ -142,7 +142,7 @@ namespace SOLVATOR
 			case CmdEnum.ConnectSucc:
 				{
 					LoginInfo loginfo = new LoginInfo();
-					loginfo.otherInfo = d.n.boi;
+					loginfo.otherInfo = ConfigUtility.deviceInfo;
 
 					switch (m_curType)
 					{
@@ -201,7 +201,7 @@ namespace SOLVATOR
 					UIMsgbox.option.callbackFun = "callbaceAccountMngOK";
 					UIMsgbox.option.callbackParam = ret.ret;
 					IBaseUI<UIMsgbox>.simpleShow();
-					MonoSingleton<NetMng>.Instance.m_mainTcpSession.releaseSocket();
+					MonoSingleton<NetMng>.Instance.m_mainTcpSession.Close();
 				}
 				break;
 			}
@@ -254,7 +254,7 @@ namespace SOLVATOR
 					UIFloatMng.Instance.genTopTip("[ff0000]密码长度不能小于6位", 28);
 					return;
 				}
-				if (!string.IsNullOrEmpty(m_accountMngInput3.value) && !d.n.a(m_accountMngInput3.value))
+				if (!string.IsNullOrEmpty(m_accountMngInput3.value) && !ConfigUtility.a(m_accountMngInput3.value))
 				{
 					UIFloatMng.Instance.genTopTip("[ff0000]邮箱格式不正确", 28);
 					return;
@@ -272,7 +272,7 @@ namespace SOLVATOR
 					UIFloatMng.Instance.genTopTip("[ff0000]密码长度不正确", 28);
 					return;
 				}
-				if (!d.n.a(m_accountMngInput3.value))
+				if (!ConfigUtility.a(m_accountMngInput3.value))
 				{
 					UIFloatMng.Instance.genTopTip("[ff0000]邮箱格式不正确", 28);
 					return;
@@ -303,7 +303,7 @@ namespace SOLVATOR
 					UIFloatMng.Instance.genTopTip("[ff0000]账号长度不正确", 28);
 					return;
 				}
-				if (string.IsNullOrEmpty(m_accountMngInput2.value) || !d.n.a(m_accountMngInput2.value))
+				if (string.IsNullOrEmpty(m_accountMngInput2.value) || !ConfigUtility.a(m_accountMngInput2.value))
 				{
 					UIFloatMng.Instance.genTopTip("[ff0000]邮箱格式不正确", 28);
 					return;
@@ -315,7 +315,7 @@ namespace SOLVATOR
 				}
 			}
 
-			MonoSingleton<NetMng>.Instance.m_mainTcpSession.createConnect(MonoSingleton<NetMng>.Instance.m_strAccountServerHost, MonoSingleton<NetMng>.Instance.m_nAccountServerPort, false, false);
+			MonoSingleton<NetMng>.Instance.m_mainTcpSession.Connect(MonoSingleton<NetMng>.Instance.m_strAccountServerHost, MonoSingleton<NetMng>.Instance.m_nAccountServerPort, false, false);
 			MonoSingleton<NetMng>.Instance.showWaitServerMsgbox("连接服务器...", false, this);
 		}
 	}

@@ -34,7 +34,7 @@ namespace SOLVATOR
 					return null;
 				}
 
-				if (d.n.A(ctrlUnit.m_cachedTransform.localPosition, m_targetUnit.m_cachedTransform.localPosition) > 25f)
+				if (ConfigUtility.A(ctrlUnit.m_cachedTransform.localPosition, m_targetUnit.m_cachedTransform.localPosition) > 25f)
 				{
 					return null;
 				}
@@ -118,7 +118,7 @@ namespace SOLVATOR
 			if (targetUnit != m_tempUnit)
 			{
 				m_tempUnit = targetUnit;
-				m_targetName.text = string.Format("[{0}]{1}", C.Y.A(targetUnit.TypeColor), targetUnit.name);
+				m_targetName.text = string.Format("[{0}]{1}", NGUITools.EncodeColor(targetUnit.TypeColor), targetUnit.name);
 				m_targetBarHPImg2.cachedTransform.localScale = Vector3.one;
 			}
 
@@ -139,7 +139,7 @@ namespace SOLVATOR
 			}
 			m_targetBarHPCountLabel.text = string.Format("x{0}", barCount);
 
-			m_targetBarHP.value = d.n.A(barCurCount, nOneBarHp);
+			m_targetBarHP.value = ConfigUtility.safeDivide(barCurCount, nOneBarHp);
 			Color curColor = getBarColor(barCount);
 			m_targetBarHPImg.color = curColor;
 			m_targetBarHPImg2.color = new Color(curColor.r, curColor.g, curColor.b, 0.5f);

@@ -350,7 +350,7 @@ namespace SOLVATOR {
         /// 开启宝箱
         /// </summary>
         public void onOpenBox() {
-            var msg = new GameNet.Protocol.Land();
+            var msg = new Land();
             msg.baseID = m_curViewItemLandWar.land.baseID;
             msg.dbid = m_curViewItemLandWar.land.dbid;
             NetMng.Instance.SendProto(CmdEnum.LandBox, msg);
@@ -371,7 +371,7 @@ namespace SOLVATOR {
             if(m_attackLandItem.land.buffSet != 0) {
                 return;
             }
-            var msg = new GameNet.Protocol.Land();
+            var msg = new Land();
             msg.baseID = m_attackLandItem.land.baseID;
             msg.dbid = m_attackLandItem.land.dbid;
             NetMng.Instance.SendProto(CmdEnum.LandRefreshBuff, msg);
@@ -388,7 +388,7 @@ namespace SOLVATOR {
                 onOpenBuff();
                 return;
             }
-            var msg = new GameNet.Protocol.Land();
+            var msg = new Land();
             msg.baseID = m_attackLandItem.land.baseID;
             msg.dbid = m_attackLandItem.land.dbid;
             NetMng.Instance.SendProto(CmdEnum.LandStart, msg);

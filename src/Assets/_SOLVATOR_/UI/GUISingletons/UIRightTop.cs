@@ -1,5 +1,4 @@
 using UnityEngine;
-using CSLight;
 
 namespace SOLVATOR {
     [AddComponentMenu("GUISingletons/UIRightTop")]

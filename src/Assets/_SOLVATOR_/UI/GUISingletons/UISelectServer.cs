@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using CSLight;
 using GameNet;
 using GameNet.Protocol;
 
@@ -223,7 +222,7 @@ namespace SOLVATOR {
                 ServerInfo serverInfo = serverList.servers[m_curGlobalIndex];
                 if ((serverInfo.gameServerStatus & 1) != 1) {
                     MonoSingleton<NetMng>.Instance.m_curGameServerInfo = serverInfo;
-                    MonoSingleton<NetMng>.Instance.m_mainTcpSession.connect(serverInfo.gameServerHost, serverInfo.gameServerport, true, true);
+                    MonoSingleton<NetMng>.Instance.m_mainTcpSession.Connect(serverInfo.gameServerHost, serverInfo.gameServerport, true, true);
                     MonoSingleton<NetMng>.Instance.showWaitServerMsgbox("连接游戏服务器...", true, this);
                     
                     MonoSingleton<PlatformMng>.Instance.SelectGameServer((uint)serverInfo.serverID, serverInfo.serverName);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CSLight;
 using GameNet.Protocol;
 
 namespace SOLVATOR {

@@ -41,7 +41,7 @@ namespace SOLVATOR
             ByteOrderConvert orderChecker = new ByteOrderConvert();
             orderChecker.u = 0xAABBCCDD;
             s_byteOrder = (orderChecker.c1 == 0xDD) ? 1 : 2;
-            UnityEngine.Debug.Log(string.Format(Common.ParseMultiParam("#{0:x}#{1:x}#{2:x}#{3:x}"), orderChecker.c1, orderChecker.c2, orderChecker.c3, orderChecker.c4));
+            UnityEngine.Debug.Log(string.Format("#{0:x}#{1:x}#{2:x}#{3:x}", orderChecker.c1, orderChecker.c2, orderChecker.c3, orderChecker.c4));
         }
 
         public void loadByte(byte[] _byte)

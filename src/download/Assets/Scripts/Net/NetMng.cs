@@ -95,7 +95,7 @@ namespace SOLVATOR
 
         void Update()
         {
-            lock (TCPSession.s_jLock)
+            lock (d.TcpSocket.SyncRoot)
             {
                 m_mainTcpSession.Update();
                 m_chatTcpSession.Update();
@@ -124,7 +124,7 @@ namespace SOLVATOR
                         tcpSession = m_chatTcpSession;
                     else
                     {
-                        DebugEx.Log(LogType.Debug, string.Format("[{0}]Obsolete socket msg, CMD ID: {1}(0x{2:x000}), msgHash({3})",
+                        d.DebugLog.Log(D.z.Debug, string.Format("[{0}]Obsolete socket msg, CMD ID: {1}(0x{2:x000}), msgHash({3})",
                             DateTime.Now.ToString("yyyy/MM/dd HH:mm"), netMsg.m_protoBody.cmd, (int)netMsg.m_protoBody.cmd, netMsg.m_socketHashCode));
                         continue;
                     }
@@ -168,17 +168,17 @@ namespace SOLVATOR
 
         public void closeAllTcpSession()
         {
-            lock (TCPSession.s_jLock)
+            lock (d.TcpSocket.SyncRoot)
             {
-                m_mainTcpSession.ShutdownConnect();
-                m_chatTcpSession.ShutdownConnect();
+                m_mainTcpSession.Close();
+                m_chatTcpSession.Close();
                 m_queueNetMsg.Clear();
             }
         }
 
         private void onPostNetMsg(CMessage _msg)
         {
-            lock (TCPSession.s_jLock)
+            lock (d.TcpSocket.SyncRoot)
             {
                 m_queueNetMsg.Enqueue(_msg);
             }
@@ -196,7 +196,7 @@ namespace SOLVATOR
                 }
                 catch (Exception ex)
                 {
-                    DebugEx.LogError(LogType.Debug, string.Format("ping({0}) do dns failed: {1}", strDomainOrHost, ex.Message));
+                    d.DebugLog.Error(D.z.Debug, string.Format("ping({0}) do dns failed: {1}", strDomainOrHost, ex.Message));
                     return -1;
                 }
             }
@@ -217,13 +217,13 @@ namespace SOLVATOR
         {
             try
             {
-                DateTime timeStart = new DateTime(TCPSession.TickBase);				//我们的起始时间
+                DateTime timeStart = new DateTime(TCPSession.BaseTimeTicks);				//我们的起始时间
                 DateTime timeResult = timeStart.AddSeconds(totalSeconds);	//时间计算结果
                 return timeResult.ToString(format);							//输出格式化后的字符串
             }
             catch (FormatException)
             {
-                DebugEx.LogError(LogType.Debug, string.Format("format ({0}) is not invalid", format));
+                d.DebugLog.Error(D.z.Debug, string.Format("format ({0}) is not invalid", format));
             }
             return string.Empty;
         }
@@ -288,12 +288,12 @@ namespace SOLVATOR
             try
             {
                 DateTime result = DateTime.ParseExact(date, format, System.Globalization.CultureInfo.InvariantCulture, DateTimeStyles.AllowInnerWhite);
-                TimeSpan span = new TimeSpan(result.Ticks - TCPSession.TickBase);
+                TimeSpan span = new TimeSpan(result.Ticks - TCPSession.BaseTimeTicks);
                 return Convert.ToUInt32(span.TotalSeconds);
             }
             catch (FormatException)
             {
-                DebugEx.LogError(LogType.Debug, string.Format("({0}) is not in the correct format({1})", date, format));
+                d.DebugLog.Error(D.z.Debug, string.Format("({0}) is not in the correct format({1})", date, format));
             }
             return 0;
         }
@@ -391,9 +391,9 @@ namespace SOLVATOR
             if (_tcpSession == null)
                 _tcpSession = m_mainTcpSession;
             if (_msg != null)
-                _tcpSession.SendProto(_cmd, _msg);
+                _tcpSession.Send(_cmd, _msg);
             else
-                _tcpSession.SendProto(_cmd);
+                _tcpSession.Send(_cmd);
         }
 
         //发送消息给gameSvr
@@ -420,9 +420,9 @@ namespace SOLVATOR
             if (_tcpSession.IsConnectedWithMsg)
             {
                 if (_msg != null)
-                    _tcpSession.SendProto(_cmd, _msg);
+                    _tcpSession.Send(_cmd, _msg);
                 else
-                    _tcpSession.SendProto(_cmd);
+                    _tcpSession.Send(_cmd);
                 return true;
             }
             else
@@ -453,6 +453,6 @@ namespace SOLVATOR
         public System.DayOfWeek CurServerDayOfWeek { get { return m_mainTcpSession.CurServerDayOfWeek; } }
         public uint CurClientDaySeconds { get { return m_mainTcpSession.CurClientDaySeconds; } }
         public uint CurServerDaySeconds { get { return m_mainTcpSession.CurServerDaySeconds; } }
-        public uint utcToLocalTime(uint utcSeconds) { return m_mainTcpSession.utcToLocalTime(utcSeconds); }
+        public uint utcToLocalTime(uint utcSeconds) { return m_mainTcpSession.UtcToLocal(utcSeconds); }
     }
 }

@@ -138,7 +138,7 @@ namespace SOLVATOR
                 string[] infos = scriptSource.Split(';');
                 foreach (string info in infos)
                 {
-                    int mapId = MyStringUtil.toValue(info);
+                    int mapId = ConfigUtility.ParseInt(info);
                     SceneInfoTab mapInfo = MonoSingleton<ResTableMng>.Instance.getInfo<SceneInfoTab>(mapId);
                     if (!bReturnID)
                     {
@@ -174,7 +174,7 @@ namespace SOLVATOR
                 foreach (string info in infos)
                 {
                     string[] nums = info.Split(':');
-                    ItemQuality iqq = (ItemQuality)(byte)(MyStringUtil.toValue(nums[0]));
+                    ItemQuality iqq = (ItemQuality)(byte)(ConfigUtility.ParseInt(nums[0]));
                     if (iq < iqq)
                     {
                         return iqq;

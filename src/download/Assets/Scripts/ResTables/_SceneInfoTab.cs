@@ -96,7 +96,7 @@ namespace SOLVATOR
 
         public string lockIcon
         {
-            get { return (MyStringUtil.toValue(icon) + 6).ToString(); }
+            get { return (ConfigUtility.ParseInt(icon) + 6).ToString(); }
         }
 
         public static int getMapID(int difficulty, int section, int mapIndex)

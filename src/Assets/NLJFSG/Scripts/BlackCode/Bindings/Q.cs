@@ -46,11 +46,11 @@ namespace B
             env.A(new global::b.O());
             env.A(new global::b.P());
             env.A(new global::b.Q());
-            env.A(new global::b.R());
-            env.A(new global::b.S());
-            env.A(new global::b.T());
+            env.A(new global::ScriptBinding.UnitAttrSetBinding());
+            env.A(new global::ScriptBinding.UnitGeneratorBinding());
+            env.A(new global::ScriptBinding.UnitMngBinding());
             env.A(new global::b.L());
-            env.A(new global::b.U());
+            env.A(new global::ScriptBinding.UtilityBinding());
             env.A(new global::b.V());
             env.A(new global::b.W());
             env.A(new global::a.S(typeof(SOLVATOR.AccountMngHandle), null));

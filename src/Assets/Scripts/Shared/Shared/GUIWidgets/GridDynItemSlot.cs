@@ -1,9 +1,8 @@
 using UnityEngine;
-using UnityTuple;
 
 namespace SOLVATOR
 {
-	public class GridDynItemSlot : UIGridDyn.a
+	public class GridDynItemSlot : UIGridDyn.IDynItem
 	{
 		public Item item;
 		private int depthBase;

@@ -1,9 +1,8 @@
 using UnityEngine;
-using UnityTuple;
 
 namespace SOLVATOR
 {
-	public class GridDynItemSocial : UIGridDyn.a
+	public class GridDynItemSocial : UIGridDyn.IDynItem
 	{
 		public SocialInfo socialInfo;
 		private int depthBase;

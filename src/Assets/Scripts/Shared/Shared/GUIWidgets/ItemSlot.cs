@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityTuple;
 
 namespace SOLVATOR
 {
@@ -25,7 +24,7 @@ namespace SOLVATOR
 		public GameObject dragCallBackObj;
 		public string dragCallBackFun;
 
-		public static ItemSlot dynamicCreate( Item item, ItemInfoTab itemInfo, int depth, bool drag, Transform parent, GameObject callBackObj, string callBackFun, GameObject dragCallBackObj = null, string dragCallBackFun = null )
+		public static ItemSlot dynamicCreate( Item item, ItemInfoTab itemInfo, int depth, bool drag, Transform parent, GameObject callBackObj = null, string callBackFun = null, GameObject dragCallBackObj = null, string dragCallBackFun = null )
 		{
 			ItemSlot slot = IBaseUIShareData.cloneUIPrefab("ItemSlot").GetComponent< ItemSlot >();
 			slot.setParent(depth, drag, parent, Vector3.zero, Vector3.one);
@@ -102,7 +101,7 @@ namespace SOLVATOR
 			}
 		}
 
-		public void setData( Item data, ItemInfoTab info, string flagSprite1 = null, string emptyIcon = null, string flagSprite2 = null )
+		public void setData( Item data, ItemInfoTab info = null, string flagSprite1 = null, string emptyIcon = null, string flagSprite2 = null )
 		{
 			if( info == null && data != null && data.baseID != 0 )
 			{
@@ -201,7 +200,7 @@ namespace SOLVATOR
 				setEffectQuality( ItemQuality.Normal );
 		}
 
-		public void setDataEx( CommonFlagData flagData, string flagSprite1 = null, string emptyIcon = null )
+		public void setDataEx( CommonFlagData flagData = null, string flagSprite1 = null, string emptyIcon = null )
 		{
 			if( flagData == null )
 				setData( null, null, flagSprite1, emptyIcon, null );
@@ -245,7 +244,7 @@ namespace SOLVATOR
 			{
 				SOLVATOR.IBaseUI< UIShow >.simpleShow( item, itemBase );
 				if( SOLVATOR.IBaseUI< UIShow >.isSimpleShow() )
-					SOLVATOR.IBaseUI< UIShow >.Instance.setParentUI( c.A.F< SOLVATOR.IBaseUIAction >( this.gameObject ) );
+					SOLVATOR.IBaseUI< UIShow >.Instance.setParentUI( NGUITools.FindInParents< SOLVATOR.IBaseUIAction >( this.gameObject ) );
 			}
 		}
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityTuple;
 using System.Collections;
 using System.Collections.Generic;
 

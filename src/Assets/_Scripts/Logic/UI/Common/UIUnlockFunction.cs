@@ -42,14 +42,14 @@ namespace SOLVATOR
         private IEnumerator runAni()
         {
             yield return new WaitForSeconds(1.8f);
-            Vector2 screenPos = GameUtil.ScreenPos(
+            Vector2 screenPos = ConfigUtility.GetScreenPosition(
                                     m_imgTarget.cachedTransform.position,
                                     UICamera.mainCamera,
                                     true
                                 );
             Vector3 nguiPos = Vector3.zero;
-            nguiPos.x = screenPos.x - GameUtil.screenWidth * 0.5f;
-            nguiPos.y = screenPos.y - GameUtil.screenHeight * 0.5f;
+            nguiPos.x = screenPos.x - ConfigUtility.uiWidth * 0.5f;
+            nguiPos.y = screenPos.y - ConfigUtility.uiHeight * 0.5f;
             iTween.MoveTo(
                 m_imgFunction.gameObject,
                 iTween.Hash(

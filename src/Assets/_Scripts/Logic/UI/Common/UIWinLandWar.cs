@@ -89,7 +89,7 @@ namespace SOLVATOR
             temp.baseID = m_land.baseID;
             temp.dbid = m_land.dbid;
             temp.isWin = true;
-            temp.msg = GameUtil.DontContainHide(m_inputMsg.value);
+            temp.msg = ConfigUtility.fixString(m_inputMsg.value);
             MonoSingleton<NetMng>.Instance.waitSendProto(CmdEnum.LandFinish, temp);
         }
     }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using GameNet;
-using GameNet.Msg;
 using GameNet.Protocol;
 
 namespace SOLVATOR

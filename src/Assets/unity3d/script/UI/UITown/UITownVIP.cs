@@ -1,6 +1,5 @@
 using UnityEngine;
 using GameNet;
-using GameNet.Msg;
 using GameNet.Protocol;
 
 namespace SOLVATOR
@@ -49,7 +48,7 @@ namespace SOLVATOR
             if (vipLevel < maxi)
             {
                 VipInfoTab baseVipN = MonoSingleton<LocalMng>.Instance.getBaseVipByVipLevel(vipLevelN);
-                m_nextVipProcessBar.value = CommonHelper.ratio((float)roleInfo.totalChargeRmb, (float)baseVipN.needRMB);
+                m_nextVipProcessBar.value = ConfigUtility.safeDivide((float)roleInfo.totalChargeRmb, (float)baseVipN.needRMB);
                 m_nextVipProcessLabel.text = string.Format("{0}/{1}", roleInfo.totalChargeRmb, baseVipN.needRMB);
                 m_nextVip.text = string.Format("再冲{0}元成为VIP{1}", baseVipN.needRMB - roleInfo.totalChargeRmb,
                     vipLevelN);

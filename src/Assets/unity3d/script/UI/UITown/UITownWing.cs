@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using GameNet;
-using GameNet.Msg;
 using GameNet.Protocol;
 
 namespace SOLVATOR
@@ -83,8 +82,8 @@ namespace SOLVATOR
 
                     m_toggleJobs[i].value = (m_curVocDataIndex == i);
                     VocationData vocData = MonoSingleton<LocalMng>.Instance.m_roleInfo.vocations[i];
-                    UISprite buttonTextSprite = CommonHelper.findChildComponent<UISprite>(m_toggleJobs[i].transform, "Background");
-                    UISprite checkMarkTextSprite = CommonHelper.findChildComponent<UISprite>(m_toggleJobs[i].transform, "Checkmark");
+                    UISprite buttonTextSprite = ConfigUtility.FindInChildren<UISprite>(m_toggleJobs[i].transform, "Background");
+                    UISprite checkMarkTextSprite = ConfigUtility.FindInChildren<UISprite>(m_toggleJobs[i].transform, "Checkmark");
                     if (vocData.vocation == 1)
                     {
                         buttonTextSprite.spriteName = "wa_label";

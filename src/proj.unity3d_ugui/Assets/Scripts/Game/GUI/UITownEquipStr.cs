@@ -1,4 +1,3 @@
-using Helpers;
 using GameNet.Protocol;
 using System;
 using System.Collections;
@@ -125,8 +124,8 @@ namespace SOLVATOR
 					this.m_toggleJobs[j].gameObject.SetActive(true);
 					this.m_toggleJobs[j].value = (this.m_curVocDataIndex == j);
 					VocationData vocationData = LocalMng.Instance.m_roleInfo.vocations[j];
-					UISprite uISprite = Util.FindComponent<UISprite>(this.m_toggleJobs[j].transform, "Background");
-					UISprite uISprite2 = Util.FindComponent<UISprite>(this.m_toggleJobs[j].transform, "Checkmark");
+					UISprite uISprite = ConfigUtility.FindInChildren<UISprite>(this.m_toggleJobs[j].transform, "Background");
+					UISprite uISprite2 = ConfigUtility.FindInChildren<UISprite>(this.m_toggleJobs[j].transform, "Checkmark");
 					if (vocationData.vocation == 1u)
 					{
 						uISprite.spriteName = "wa_label";

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using UnityEngine;
 
-using Helpers;
 
 namespace SOLVATOR
 {
@@ -25,7 +24,7 @@ namespace SOLVATOR
             A.ReadLine();
 
             string[] ts = A.ReadLine().Split( ',' );
-            s_viewItemGroupID = ts[ 0 ].ToInt();
+            s_viewItemGroupID = ts[ 0 ].ParseInt();
             s_viewDesc = ts[ 1 ];
 
             A.Close();

@@ -417,7 +417,7 @@ namespace SOLVATOR
             using (var ms = new MemoryStream ()) {
                 Serializer.Serialize (ms, this);
                 ms.Seek (0, SeekOrigin.Begin);
-                clone = (UnitAttrSet)Serializer.Deserialize (ms, typeof(UnitAttrSet));
+                clone = (UnitAttrSet)Serializer.Deserialize(typeof(UnitAttrSet), ms);
             }
             return clone;
         }

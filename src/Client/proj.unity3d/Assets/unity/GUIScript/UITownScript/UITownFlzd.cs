@@ -233,13 +233,13 @@ namespace SOLVATOR
 				return;
 			}
 			switch (msg.m_protoBody.cmd) {
-				case GameNet.Protocol.CmdEnum.lRoleInfoUpdate:
-				case GameNet.Protocol.CmdEnum.lMapUpdate:
-				case GameNet.Protocol.CmdEnum.lSocialUpdate:
-				case GameNet.Protocol.CmdEnum.lFlzdUpdate:
+				case CmdEnum.lRoleInfoUpdate:
+				case CmdEnum.lMapUpdate:
+				case CmdEnum.lSocialUpdate:
+				case CmdEnum.lFlzdUpdate:
 					reset(m_requestData ? -1 : m_curSelectedStar, 0, false);
 					break;
-				case GameNet.Protocol.CmdEnum.lGuildUpdate:
+				case CmdEnum.lGuildUpdate:
 					break;
 			}
 		}
@@ -354,7 +354,7 @@ namespace SOLVATOR
 			if (armsDbid2 > 0) {
 				map.armsDbids.Add(armsDbid2);
 			}
-			MonoSingleton<NetMng>.Instance.SendProto(GameNet.Protocol.CmdEnum.BattleStart, map);
+			MonoSingleton<NetMng>.Instance.SendProto(CmdEnum.BattleStart, map);
 			yield return 0;
 		}
 	}

@@ -119,7 +119,7 @@ namespace SOLVATOR
         }
 
         // 设置物品数据.
-        public void setData(StoreItem item, StoreInfoTab baseData, string flagName = null)
+        public void setData(StoreItem item, StoreInfoTab baseData = null, string flagName = null)
         {
             storeItem = item;
             storeItemBase = baseData;

@@ -102,7 +102,7 @@ namespace SOLVATOR
                 dict.Add("storeID", storeID);
                 dict.Add("orderID", cpOrderID);
                 dict.Add("account", MonoSingleton<NetMng>.Instance.m_curLoginInfo.account);
-                return MiniJSON.jsonEncode(dict);
+                return MiniJSON.Json.Serialize(dict);
             }
         }
 

@@ -24,7 +24,7 @@ namespace SOLVATOR
         [ProtoBuf.ProtoMember(4)]
         public uint _compressPos { get; set; }
 
-        [ProtoBuf.ProtoMember(5, Options = ProtoBuf.MemberSerializationOptions.OverwriteList)]
+        [ProtoBuf.ProtoMember(5, OverwriteList = true)]
         public byte[] _compressBytes = new byte[13];
 
         #endregion
@@ -237,7 +237,7 @@ namespace SOLVATOR
             {
                 ProtoBuf.Serializer.Serialize(ms, this);
                 ms.Seek(0, SeekOrigin.Begin);
-                TownAoiData data = (TownAoiData)ProtoBuf.Serializer.Deserialize(ms, typeof(TownAoiData));
+                TownAoiData data = (TownAoiData)ProtoBuf.Serializer.Deserialize(typeof(TownAoiData), ms);
                 data.lastAoiTime = lastAoiTime;
                 return data;
             }
@@ -255,7 +255,7 @@ namespace SOLVATOR
             return data;
         }
 
-        public static TownAoiData fromRoleInfo(RoleInfo A, int a)
+        public static TownAoiData fromRoleInfo(RoleInfo A, int a = 0)
         {
             VocationData v = A.vocations[a];
             TownAoiData data = fromVoctionData(v);

@@ -21,19 +21,19 @@ namespace SOLVATOR
         [ProtoMember(1)]
         public uint vocation { get; set; }
 
-        [ProtoMember(2, Options = MemberSerializationOptions.OverwriteList)]
+        [ProtoMember(2, OverwriteList = true)]
         public List<Item> equips { get; set; }
 
-        [ProtoMember(3, Options = MemberSerializationOptions.OverwriteList)]
+        [ProtoMember(3, OverwriteList = true)]
         public List<Item> fashions { get; set; }
 
-        [ProtoMember(4, Options = MemberSerializationOptions.OverwriteList)]
+        [ProtoMember(4, OverwriteList = true)]
         public List<int> skillIDs { get; set; }
 
-        [ProtoMember(5, Options = MemberSerializationOptions.OverwriteList)]
+        [ProtoMember(5, OverwriteList = true)]
         public List<Gem> gems { get; set; }
 
-        [ProtoMember(6, Options = MemberSerializationOptions.OverwriteList)]
+        [ProtoMember(6, OverwriteList = true)]
         public List<Wing> wings { get; set; }
 
         #endregion
@@ -353,7 +353,7 @@ namespace SOLVATOR
             {
                 ProtoBuf.Serializer.Serialize(ms, this);
                 ms.Seek(0, SeekOrigin.Begin);
-                VocationData data = (VocationData)ProtoBuf.Serializer.Deserialize(ms, typeof(VocationData));
+                VocationData data = (VocationData)ProtoBuf.Serializer.Deserialize(typeof(VocationData), ms);
 
                 // 复制不被复制的属性
                 data._cacheAttrSet = this._cacheAttrSet;

@@ -31,7 +31,7 @@ namespace SOLVATOR
         void LateUpdate()
         {
             Vector2 touchPos;
-            bool isTouchUp = Utility.GetTouchUp(out touchPos);
+            bool isTouchUp = ConfigUtility.GetTouchUp(out touchPos);
             if (isTouchUp)
             {
                 hide();

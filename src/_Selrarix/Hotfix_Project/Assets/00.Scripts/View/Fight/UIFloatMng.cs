@@ -173,7 +173,7 @@ namespace SOLVATOR
         }
         public FloatTextArgs genTopTip(string str, int fontSize = 28)
         {
-            FloatTextArgs fta = genFloatText(str, m_defaultFont, fontSize, 700, new Vector2(0f, Utility.screenHeight * 0.1f),
+            FloatTextArgs fta = genFloatText(str, m_defaultFont, fontSize, 700, new Vector2(0f, ConfigUtility.uiHeight * 0.1f),
                                              new Vector2(0f, -45f), 0.5f, 3f, 0.5f, 1,
                                              FontStyle.Normal, iTween.EaseType.easeInOutCubic,
                                              iTween.EaseType.easeInOutCubic, iTween.EaseType.linear,
@@ -182,7 +182,7 @@ namespace SOLVATOR
         }
         public FloatTextArgs genBottomTip(string str, int fontSize = 28)
         {
-            FloatTextArgs fta = genFloatText(str, m_defaultFont, fontSize, 700, new Vector2(0f, Utility.screenHeight * -0.28f),
+            FloatTextArgs fta = genFloatText(str, m_defaultFont, fontSize, 700, new Vector2(0f, ConfigUtility.uiHeight * -0.28f),
                                              new Vector2(0f, -35f), 0.5f, 2f, 0.5f, 1,
                                              FontStyle.Normal, iTween.EaseType.linear,
                                              iTween.EaseType.easeOutElastic, iTween.EaseType.easeInSine,

@@ -104,12 +104,12 @@ namespace SOLVATOR {
 			base.Update();
 			if (m_curTab == Tab.eShow)
 			{
-				if (CommonUtil.isTouchDown)
+				if (ConfigUtility.isTouchDown())
 				{
 					reset(m_curTab, 0, 0);
 				}
 
-				if (CommonUtil.isBackKeyDown())
+				if (ConfigUtility.isBackKeyDown())
 				{
 					hide();
 				}

@@ -140,7 +140,7 @@ namespace SOLVATOR {
 			{
 				int curHP = unit.FinalAttrSet.curHP;
 				int maxHP = unit.FinalAttrSet.maxHP;
-				spr.fillAmount = CommonUtil.safeDivide(curHP, maxHP);
+				spr.fillAmount = ConfigUtility.safeDivide(curHP, maxHP);
 				sprV.color = curHP <= 0 ? Color.red : Color.white;
 			}
 		}

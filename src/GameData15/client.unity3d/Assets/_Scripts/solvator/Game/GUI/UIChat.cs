@@ -163,7 +163,7 @@ namespace SOLVATOR {
 		
 		public void onClickSend()
 		{
-			string mChatMsg = CommonUtil.fixString(m_inputMsg.value);
+			string mChatMsg = ConfigUtility.fixString(m_inputMsg.value);
 			if (string.IsNullOrEmpty(mChatMsg))
 			{
 				return;

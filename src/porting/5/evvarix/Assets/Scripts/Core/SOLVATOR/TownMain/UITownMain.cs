@@ -148,23 +148,23 @@ namespace SOLVATOR
         {
             RoleInfo roleInfo = MonoSingleton<LocalMng>.Instance.m_roleInfo;
 
-            int preMoney = m_labelMoney.text.ToInt();
-            int preVipMoney = m_labelVipMoney.text.ToInt();
-            int preFatigue = m_labelFatigue.text.Split('/')[0].ToInt();
-            int prePower = m_labelPower.text.ToInt();
+            int preMoney = m_labelMoney.text.ParseInt();
+            int preVipMoney = m_labelVipMoney.text.ParseInt();
+            int preFatigue = m_labelFatigue.text.Split('/')[0].ParseInt();
+            int prePower = m_labelPower.text.ParseInt();
 
             m_labelMoney.text = roleInfo.money + string.Empty;
             m_labelVipMoney.text = roleInfo.vipMoney + string.Empty;
             resetFatigueText();
             m_photo.spriteName = roleInfo.photo;
             m_labelLv.text = string.Format("Lv.{0}", roleInfo.level);
-            m_barExp.value = GameUtil.bigDiv(roleInfo.exp.Value, MonoSingleton<LocalMng>.Instance.getLevelExp(roleInfo.level));
+            m_barExp.value = ConfigUtility.safeDivide(roleInfo.exp.Value, MonoSingleton<LocalMng>.Instance.getLevelExp(roleInfo.level));
             m_labelPower.text = roleInfo.power + string.Empty;
 
-            int curMoney = m_labelMoney.text.ToInt();
-            int curVipMoney = m_labelVipMoney.text.ToInt();
-            int curFatigue = m_labelFatigue.text.Split('/')[0].ToInt();
-            int curPower = m_labelPower.text.ToInt();
+            int curMoney = m_labelMoney.text.ParseInt();
+            int curVipMoney = m_labelVipMoney.text.ParseInt();
+            int curFatigue = m_labelFatigue.text.Split('/')[0].ParseInt();
+            int curPower = m_labelPower.text.ParseInt();
 
             if (preMoney != 0 && preMoney != curMoney)
             {
@@ -190,8 +190,8 @@ namespace SOLVATOR
                 iTween.ScaleTo(m_labelPower.gameObject, iTween.Hash("islocal", true, "scale", new Vector3(1f, 1f, 1f), "time", 0.3f, "easetype", iTween.EaseType.easeInBounce));
 
                 Vector2 topPos = m_labelPower.cachedTransform.position.To2DUI(UICamera.currentCamera, true);
-                topPos.x -= GameUtil.width * 0.5f;
-                topPos.y -= GameUtil.height * 0.5f;
+                topPos.x -= ConfigUtility.uiWidth * 0.5f;
+                topPos.y -= ConfigUtility.uiHeight * 0.5f;
                 int diffPower = curPower - prePower;
 
                 if (diffPower > 0)
@@ -413,7 +413,7 @@ namespace SOLVATOR
         {
             base.Update();
 
-            if (GameUtil.minT)
+            if (ConfigUtility.flag300)
             {
                 resetFatigueText();
                 resetLotteryFlag();
@@ -421,7 +421,7 @@ namespace SOLVATOR
                 resetLandWarFlag();
             }
 
-            if (GameUtil.shortT)
+            if (ConfigUtility.flag010)
             {
                 resetActivityFlag();
             }

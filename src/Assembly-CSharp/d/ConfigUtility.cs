@@ -1,4 +1,4 @@
-namespace d {
+namespace SOLVATOR {
 	using System;
 	using System.Collections.Generic;
 	using System.IO;
@@ -9,46 +9,46 @@ namespace d {
 	using UnityEngine;
 	using SOLVATOR;
 	
-	public static class n {
+	public static class ConfigUtility {
 		public const string bnx = "      ";
 		public const string bny = "\n      ";
-		static n() {
+		static ConfigUtility() {
 			bnz = new char[]{',', ':', ';'};
-			boa = 0.1f;
+			MoveArriveDis = 0.1f;
 			bob = 0.001f;
 			boc = (byte)Application.platform;
 			bod = 201;
 			boe = 0;
 			bof = 0;
-			bog = string.Empty;
-			boh = SOLVATOR.PlatformFlag.EditorTest;
-			boi = string.Empty;
-			boj = 60f;
-			bok = 0f;
-			bol = 0f;
-			bom = false;
-			bon = false;
-			boo = false;
-			bop = false;
-			boq = false;
-			bor = false;
-			bos = false;
-			bot = false;
-			bou = false;
-			bov = false;
-			bow = 1f;
-			box = false;
-			boy = false;
+			clientVersion = bod + "." + boe + "." + bof;
+			CurPlatform = SOLVATOR.PlatformFlag.EditorTest;
+			deviceInfo = string.Empty;
+			fps = 60f;
+			time = 0f;
+			realTime = 0f;
+			flag0005 = false;
+			flag001 = false;
+			flag002 = false;
+			flag005 = false;
+			flag010 = false;
+			flag020 = false;
+			flag050 = false;
+			flag100 = false;
+			flag300 = false;
+			activitySwitch = false;
+			activitySwitchAlpha = 1f;
+			networkAvailable = false;
+			networkIsWifi = false;
 			boz = false;
 			bpa = 0.15f;
 			bpb = ((RuntimePlatform.Android != Application.platform) ? 30f : 30f);
 			bpc = ((RuntimePlatform.Android != Application.platform) ? 30f : 30f);
 			bpd = ((RuntimePlatform.Android != Application.platform) ? 150f : 150f);
-			bpe = 0;
-			bpf = 0;
-			bpg = 0f;
-			bph = 0f;
-			bpi = 0f;
+			screenWidth = 0;
+			screenHeight = 0;
+			pixelSizeAdjustment = 0f;
+			uiWidth = 0f;
+			uiHeight = 0f;
 			bpj = new string[]{aax.sg(), aax.sH(), aax.sh(), aax.sI(), aax.si(), aax.sJ(), aax.sj(), aax.sK(), aax.sk(), aax.sL(), aax.sl(), aax.sM(), aax.sm(), aax.sN(), aax.sn(), aax.sO(), aax.so(), aax.sP(), aax.sp(), aax.sQ(), aax.sq(), aax.sR(), aax.sr(), aax.sS(), aax.ss(), aax.sT(), aax.st(), aax.sU(), aax.su(), aax.sV(), aax.sv()};
 			bpk = new List<string>();
 			bpl = new List<string>();
@@ -61,35 +61,36 @@ namespace d {
 		
 		public static char[] bnz;
 		
-		public static float boa;
+		public static float MoveArriveDis;
 		public static float bob;
 		
 		public static byte boc;
 		public static ushort bod;
 		public static ushort boe;
 		public static ushort bof;
-		public static string bog;
-		public static PlatformFlag boh;
-		public static string boi;
+		public static string clientVersion;
+		public static PlatformFlag CurPlatform;
+		public static string deviceInfo;
+		public static string ResPatchFolder = "patch";
 		
-		public static float boj;
-		public static float bok;
-		public static float bol;
-		public static bool bom;
-		public static bool bon;
-		public static bool boo;
-		public static bool bop;
+		public static float fps;
+		public static float time;
+		public static float realTime;
+		public static bool flag0005;
+		public static bool flag001;
+		public static bool flag002;
+		public static bool flag005;
 		
-		public static bool boq;
-		public static bool bor;
-		public static bool bos;
-		public static bool bot;
-		public static bool bou;
-		public static bool bov;
+		public static bool flag010;
+		public static bool flag020;
+		public static bool flag050;
+		public static bool flag100;
+		public static bool flag300;
+		public static bool activitySwitch;
 		
-		public static float bow;
-		public static bool box;
-		public static bool boy;
+		public static float activitySwitchAlpha;
+		public static bool networkAvailable;
+		public static bool networkIsWifi;
 		
 		public static bool boz;
 		public static float bpa;
@@ -98,11 +99,11 @@ namespace d {
 		public static float bpc;
 		public static float bpd;
 		
-		public static int bpe;
-		public static int bpf;
-		public static float bpg;
-		public static float bph;
-		public static float bpi;
+		public static int screenWidth;
+		public static int screenHeight;
+		public static float pixelSizeAdjustment;
+		public static float uiWidth;
+		public static float uiHeight;
 		
 		public static readonly string[] bpj;
 		public static List<string> bpk;
@@ -117,7 +118,7 @@ namespace d {
 		public static bool A(float speed) {
 			float phase;
 			int step;
-			phase = (bok * speed);
+			phase = (time * speed);
 			step = ((int)(phase));
 			return ((step % 2) == 0);
 		}
@@ -125,10 +126,22 @@ namespace d {
 			float phase;
 			int step;
 			float fraction;
-			phase = (bok * speed);
+			phase = (time * speed);
 			step = ((int)(phase));
 			fraction = (phase - step);
 			return ((step % 2) == 0 ? fraction : (1f - fraction));
+		}
+		public static bool checkNetworkAvailable() {
+			return Application.internetReachability != NetworkReachability.NotReachable;
+		}
+		public static bool checkNetworkIsWifi() {
+			return Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork;
+		}
+		public static bool isBackKeyDown() {
+			return Input.GetKeyDown(KeyCode.Escape);
+		}
+		public static void showUserInfo(string dbid) {
+			UIPlayerMenu.showMenu_1((uint)ParseInt(dbid), string.Empty);
 		}
 		
 		public static byte[] A() {
@@ -145,7 +158,7 @@ namespace d {
 			}
 			return A(new byte[]{165, 78}, BitConverter.GetBytes(SystemInfo.graphicsDeviceID));
 		}
-		public static void A(string url) {
+		public static void submitWebUpdateUrl(string url) {
 			if (url.Contains(aax.sX())) {
 				Application.OpenURL(url);
 			} else {
@@ -154,19 +167,19 @@ namespace d {
 		}
 		
 		public static Vector2 A(bool flipY = true) {
-			if (UICamera.aiw != null) {
+			if (UICamera.currentTouch != null) {
 				Vector2 position;
-				position = UICamera.aiw.pos;
-				position.x *= bpg;
-				position.y *= bpg;
+				position = UICamera.currentTouch.pos;
+				position.x *= pixelSizeAdjustment;
+				position.y *= pixelSizeAdjustment;
 				if (flipY) {
-					position.y = (bpi - position.y);
+					position.y = (uiHeight - position.y);
 				}
 				return position;
 			}
 			return Vector2.zero;
 		}
-		public static Vector2 A(Vector3 worldPosition, Camera camera, bool checkInFront = true) {
+		public static Vector2 GetScreenPosition(Vector3 worldPosition, Camera camera, bool checkInFront = true) {
 			if (camera != null) {
 				Transform cameraTransform;
 				Vector3 cameraPosition;
@@ -175,10 +188,10 @@ namespace d {
 				cameraTransform = camera.transform;
 				cameraPosition = cameraTransform.position;
 				aheadPosition = cameraPosition + (cameraTransform.forward * 0.01f);
-				if ((n.A(aheadPosition, worldPosition) < n.A(cameraPosition, worldPosition)) || !checkInFront) {
+				if ((A(aheadPosition, worldPosition) < A(cameraPosition, worldPosition)) || !checkInFront) {
 					screenPosition = ((Vector2)(camera.WorldToScreenPoint(worldPosition)));
-					screenPosition.x *= bpg;
-					screenPosition.y *= bpg;
+					screenPosition.x *= pixelSizeAdjustment;
+					screenPosition.y *= pixelSizeAdjustment;
 					return screenPosition;
 				}
 				return new Vector2(99999f, 99999f);
@@ -187,8 +200,8 @@ namespace d {
 		}
 		public static Vector3 A(Vector3 screenPosition, Camera camera) {
 			if (camera != null) {
-				screenPosition.x /= bpg;
-				screenPosition.y /= bpg;
+				screenPosition.x /= pixelSizeAdjustment;
+				screenPosition.y /= pixelSizeAdjustment;
 				return camera.ScreenToWorldPoint(screenPosition);
 			}
 			return Vector3.zero;
@@ -198,34 +211,34 @@ namespace d {
 				Touch touch = Input.GetTouch(touchIndex);
 				if (touch.phase == TouchPhase.Began) {
 					position = touch.position;
-					position.x *= bpg;
-					position.y *= bpg;
+					position.x *= pixelSizeAdjustment;
+					position.y *= pixelSizeAdjustment;
 					return true;
 				}
 			}
 			if (Input.GetMouseButtonDown(0) || Input.GetMouseButtonDown(1) || Input.GetMouseButtonDown(2)) {
 				position = Input.mousePosition;
-				position.x *= bpg;
-				position.y *= bpg;
+				position.x *= pixelSizeAdjustment;
+				position.y *= pixelSizeAdjustment;
 				return true;
 			}
 			position = Vector2.zero;
 			return false;
 		}
-		public static bool a(out Vector2 position) {
+		public static bool GetTouchUp(out Vector2 position) {
 			for (int touchIndex = 0; touchIndex < Input.touchCount; touchIndex++) {
 				Touch touch = Input.GetTouch(touchIndex);
 				if (touch.phase == TouchPhase.Ended) {
 					position = touch.position;
-					position.x *= bpg;
-					position.y *= bpg;
+					position.x *= pixelSizeAdjustment;
+					position.y *= pixelSizeAdjustment;
 					return true;
 				}
 			}
 			if (Input.GetMouseButtonUp(0) || Input.GetMouseButtonUp(1) || Input.GetMouseButtonUp(2)) {
 				position = Input.mousePosition;
-				position.x *= bpg;
-				position.y *= bpg;
+				position.x *= pixelSizeAdjustment;
+				position.y *= pixelSizeAdjustment;
 				return true;
 			}
 			position = Vector2.zero;
@@ -239,7 +252,7 @@ namespace d {
 				button.disabledSprite = disabledSprite;
 			}
 		}
-		public static void A(StringReader reader) {
+		public static void loadFilterStrings(StringReader reader) {
 			bpk.Clear();
 			if (reader != null) {
 				string line;
@@ -252,7 +265,7 @@ namespace d {
 				reader.Close();
 			}
 		}
-		public static void a(StringReader reader) {
+		public static void loadRandomEngNames(StringReader reader) {
 			bpl.Clear();
 			bpm.Clear();
 			bpn.Clear();
@@ -265,7 +278,7 @@ namespace d {
 					if ((columns = line.Split(new char[]{','})).Length < 2) {
 						continue;
 					}
-					switch (f(columns[1])) {
+					switch (ParseInt(columns[1])) {
 						case 0:
 							bpl.Add(columns[0]);
 							continue;
@@ -338,7 +351,7 @@ namespace d {
 		public static bool a(string text) {
 			return Regex.IsMatch(text, aax.sx());
 		}
-		public static bool B(string text) {
+		public static bool IsValidText(this string text) {
 			foreach (string word in bpk) {
 				if (text.Contains(word)) {
 					return false;
@@ -346,7 +359,7 @@ namespace d {
 			}
 			return true;
 		}
-		public static string b(string text) {
+		public static string fixString(string text) {
 			string mask;
 			mask = aax.sY();
 			foreach (string word in bpk) {
@@ -420,7 +433,7 @@ namespace d {
 						second %= length;
 					}
 					count = Convert.ToInt32(amount, 16) * length / 255;
-					n.A(data, first, second, count);
+					A(data, first, second, count);
 				}
 				return Convert.ToBase64String(data);
 			} catch (Exception) {
@@ -458,7 +471,7 @@ namespace d {
 						second %= length;
 					}
 					count = Convert.ToInt32(parts[index * 2 + 1], 16) * length / 255;
-					n.A(data, first, second, count, true);
+					A(data, first, second, count, true);
 				}
 				return Encoding.UTF8.GetString(data, 0, data.Length);
 			} catch (Exception) {
@@ -481,7 +494,7 @@ namespace d {
 				first = block * Convert.ToInt32(positions.Substring(0, 1), 16);
 				second = block * Convert.ToInt32(positions.Substring(1, 1), 16);
 				count = Convert.ToInt32(parts[index * 2 + 1], 16);
-				n.A(data, first, second, count);
+				A(data, first, second, count);
 			}
 			return data;
 		}
@@ -502,12 +515,12 @@ namespace d {
 				first = block * Convert.ToInt32(positions.Substring(0, 1), 16);
 				second = block * Convert.ToInt32(positions.Substring(1, 1), 16);
 				count = Convert.ToInt32(parts[index * 2 + 1], 16);
-				n.A(data, first, second, count, true);
+				A(data, first, second, count, true);
 			}
 			return data;
 		}
 		
-		public static AssetBundle A(AssetBundle bundle) {
+		public static AssetBundle CloneBundle(AssetBundle bundle) {
 			UnityEngine.Object[] assets;
 			TextAsset textAsset;
 			byte[] data;
@@ -528,7 +541,7 @@ namespace d {
 			parts = text.Split(bnz, 2);
 			return new Vector2(float.Parse(parts[0]), float.Parse(parts[1]));
 		}
-		public static Vector3 c(string text) {
+		public static Vector3 ParseVector(this string text) {
 			string[] parts;
 			if (string.IsNullOrEmpty(text)) {
 				return Vector3.zero;
@@ -584,7 +597,7 @@ namespace d {
 			dy = (from.y - to.y);
 			return dx * dx + dy * dy;
 		}
-		public static bool A(Vector3 first, Vector3 second, float tolerance) {
+		public static bool Equal(Vector3 first, Vector3 second, float tolerance) {
 			if (Mathf.Abs(first.x - second.x) > tolerance) {
 				return false;
 			}
@@ -596,7 +609,7 @@ namespace d {
 			}
 			return true;
 		}
-		public static bool a(Vector3 first, Vector3 second, float tolerance) {
+		public static bool p2pDisNoY(Vector3 first, Vector3 second, float tolerance) {
 			if (Mathf.Abs(first.x - second.x) > tolerance) {
 				return false;
 			}
@@ -605,7 +618,7 @@ namespace d {
 			}
 			return true;
 		}
-		public static bool A(Vector2 first, Vector2 second, float tolerance) {
+		public static bool Equal(Vector2 first, Vector2 second, float tolerance) {
 			if (Mathf.Abs(first.x - second.x) > tolerance) {
 				return false;
 			}
@@ -666,13 +679,13 @@ namespace d {
 			}
 			return current;
 		}
-		public static float A(float current, float target, ref float velocity, float smoothTime) {
+		public static float SmoothDamp(float current, float target, ref float velocity, float smoothTime) {
 			return Mathf.SmoothDamp(current, target, ref velocity, smoothTime, float.PositiveInfinity, Time.unscaledDeltaTime);
 		}
 		public static float a(float current, float target, ref float velocity, float smoothTime) {
 			return Mathf.SmoothDampAngle(current, target, ref velocity, smoothTime, float.PositiveInfinity, Time.unscaledDeltaTime);
 		}
-		public static Vector3 A(float yaw, float pitch, float distance) {
+		public static Vector3 toVector3xz(float yaw, float pitch, float distance) {
 			float cosYaw;
 			float cosPitch;
 			float sinYaw;
@@ -708,7 +721,7 @@ namespace d {
 			return true;
 		}
 		
-		public static bool F(string text) {
+		public static bool ParseBool(this string text) {
 			bool flag;
 			int number;
 			flag = false;
@@ -719,13 +732,13 @@ namespace d {
 			int.TryParse(text, out number);
 			return number > 0;
 		}
-		public static int f(string text) {
+		public static int ParseInt(this string text) {
 			int value;
 			value = 0;
 			int.TryParse(text, out value);
 			return value;
 		}
-		public static float G(string text) {
+		public static float ParseNum(this string text) {
 			float value;
 			value = 0f;
 			float.TryParse(text, out value);
@@ -737,7 +750,7 @@ namespace d {
 			long.TryParse(text, out value);
 			return value;
 		}
-		public static int[] A(string text, char separator = ';') {
+		public static int[] ParseIDs(this string text, char separator = ';') {
 			string[] parts;
 			int count;
 			int[] values;
@@ -746,7 +759,7 @@ namespace d {
 			count = parts.Length;
 			values = new int[count];
 			for (index = 0; index < count; index++) {
-				values[index] = f(parts[index]);
+				values[index] = ParseInt(parts[index]);
 			}
 			return values;
 		}
@@ -754,17 +767,17 @@ namespace d {
 			return value / Mathf.RoundToInt((Mathf.Pow(10f, digit)) + Mathf.Epsilon) % 10;
 		}
 		
-		public static float A(float dividend, float divisor) {
+		public static float safeDivide(float dividend, float divisor) {
 			if (divisor > Mathf.Epsilon || divisor < -1.401298E-45f) {
 				return dividend / divisor;
 			}
 			return 0f;
 		}
-		public static Vector3 C(Vector3 dividend, Vector3 divisor) {
+		public static Vector3 DivideScale(Vector3 dividend, Vector3 divisor) {
 			Vector3 result;
-			result.x = n.A(dividend.x, divisor.x);
-			result.y = n.A(dividend.y, divisor.y);
-			result.z = n.A(dividend.z, divisor.z);
+			result.x = safeDivide(dividend.x, divisor.x);
+			result.y = safeDivide(dividend.y, divisor.y);
+			result.z = safeDivide(dividend.z, divisor.z);
 			return result;
 		}
 		
@@ -789,7 +802,7 @@ namespace d {
 			}
 			return result;
 		}
-		public static Vector3 A(Transform target, Transform root, bool includeSelf, bool includeRoot) {
+		public static Vector3 getScale(Transform target, Transform root, bool includeSelf, bool includeRoot) {
 			Vector3 scale;
 			Transform parent;
 			scale = (includeSelf ? target.localScale : Vector3.one);
@@ -833,14 +846,14 @@ namespace d {
 				}
 			}
 		}
-		public static void A(GameObject target, int layer) {
+		public static void SetLayerRecursively(GameObject target, int layer) {
 			target.layer = layer;
 			Transform targetTransform = target.transform;
 			for (int index = 0, count = targetTransform.childCount; index < count; index++) {
-				n.A(targetTransform.GetChild(index).gameObject, layer);
+				SetLayerRecursively(targetTransform.GetChild(index).gameObject, layer);
 			}
 		}
-		public static T A<T>(Transform root, string name) where T : Component {
+		public static T FindInChildren<T>(Transform root, string name) where T : Component {
 			if (root != null) {
 				if (root.gameObject.name.Equals(name)) {
 					T component = root.GetComponent<T>();
@@ -849,7 +862,7 @@ namespace d {
 					}
 				}
 				for (int index = 0, count = root.childCount; index < count; index++) {
-					T found = n.A<T>(root.GetChild(index), name);
+					T found = FindInChildren<T>(root.GetChild(index), name);
 					if (found != null) {
 						return found;
 					}
@@ -857,7 +870,7 @@ namespace d {
 			}
 			return null;
 		}
-		public static bool a() {
+		public static bool isTouchDown() {
 			for (int touchIndex = 0; touchIndex < Input.touchCount; touchIndex++) {
 				if (Input.GetTouch(touchIndex).phase == TouchPhase.Began) {
 					return true;
@@ -884,12 +897,12 @@ namespace d {
 			return false;
 		}
 		
-		[b]public static bool H(string path) {
+		[d.Marker]public static bool H(string path) {
 			FileInfo file;
 			file = new FileInfo(path);
 			return file.Exists;
 		}
-		[b]public static long h(string path) {
+		[d.Marker]public static long h(string path) {
 			FileInfo file;
 			file = new FileInfo(path);
 			if (!file.Exists) {
@@ -965,7 +978,7 @@ namespace d {
 			return builder.ToString();
 		}
 		
-		public static string a(bool withPrefix) {
+		public static string GetLocalAssetivePath(bool withPrefix) {
 			switch (Application.platform) {
 				case RuntimePlatform.Android:
 					return (withPrefix ? aax.TA() : string.Empty) + Application.dataPath + aax.Ta();

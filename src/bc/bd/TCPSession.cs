@@ -1,10 +1,11 @@
 using UnityEngine;
 
-namespace d
+namespace SOLVATOR
 {
     using System;
+    using d;
 
-    public class NetClient : H
+    public class TCPSession : H
     {
         public static long BaseTimeTicks = DateTime.Parse(ta.aax.Sf()).Ticks;
         private const int ReConnectMaxCount = 2;
@@ -19,7 +20,7 @@ namespace d
         private float m_lastTryConnectTime;
         private bool m_isConnecting;
         
-        private O m_postNetMsgFun;
+        private TcpDelegate m_postNetMsgFun;
         private int m_remainReConnectCount;
         private bool m_enableReconnect;
         private bool m_enableHeartMsg;
@@ -29,11 +30,11 @@ namespace d
         private uint m_clientSvnTime;
         private uint m_serverSvnTime;
         public uint LocalTimeOffset;
-        public NetClient(O postNetMsgFun)
+        public TCPSession(TcpDelegate postNetMsgFun)
         {
             this.m_postNetMsgFun = postNetMsgFun;
             this.m_tcpSocket = new TcpSocket(new TcpSocket.ConnectHandler(this.OnConnect), new TcpSocket.ConnectFailedHandler(this.OnConnectFailed), new TcpSocket.RecvDataHandler(this.OnRecvData), new TcpSocket.DisconnectHandler(this.OnDisconnect), this);
-            NetClient nm =this;
+            TCPSession nm =this;
             TimeSpan ts = new TimeSpan(DateTime.Now.Ticks - BaseTimeTicks);
             double dTotalSecs = ts.TotalSeconds;
             TimeSpan ts2 = new TimeSpan(DateTime.UtcNow.Ticks - BaseTimeTicks);
@@ -180,15 +181,15 @@ namespace d
         }
         public void A(string msg)
         {
-            d.B.A(D.z.B, msg);
+            d.DebugLog.Log(D.z.B, msg);
         }
         public void a(string msg)
         {
-            d.B.a(D.z.B, msg);
+            d.DebugLog.Warn(D.z.B, msg);
         }
         public void B(string msg)
         {
-            d.B.amo(D.z.B, msg);
+            d.DebugLog.Error(D.z.B, msg);
         }
         public int Connect(string host, int port, bool enableReconnect = true, bool enableHeartMsg = true)
         {
@@ -197,15 +198,15 @@ namespace d
             {
                 this.m_tcpSocket.Close(false);
                 this.m_hadRecvMsg = false;
-                this.m_lastSendHeartMsgTime = n.bok;
-                this.m_lastRecvHeartMsgTime = n.bok;
+                this.m_lastSendHeartMsgTime = ConfigUtility.time;
+                this.m_lastRecvHeartMsgTime = ConfigUtility.time;
                 this.m_heartMsgTimeDely = 0f;
                 this.m_enableHeartMsg = enableHeartMsg;
                 this.m_curSocketHashCode = this.m_tcpSocket.Connect(host, port);
                 this.m_curConnectHost = host;
                 this.m_curConnectPort = port;
                 this.m_enableReconnect = enableReconnect;
-                this.m_lastTryConnectTime = n.bok;
+                this.m_lastTryConnectTime = ConfigUtility.time;
                 this.m_isConnecting = true;
                 this.m_clientSvnTime = 0;
                 this.m_serverSvnTime = 0;
@@ -243,7 +244,7 @@ namespace d
                 }
                 if (!message.EncodeBody())
                 {
-                    d.B.amo(D.z.B, ta.aax.SG());
+                    d.DebugLog.Error(D.z.B, ta.aax.SG());
                     this.m_tcpSocket.Close(false);
                     this.OnDisconnect(this.m_curSocketHashCode);
                 }
@@ -264,8 +265,8 @@ namespace d
             {
                 this.m_isConnecting = false;
                 this.m_remainReConnectCount = 2;
-                this.m_lastSendHeartMsgTime = n.bok - 10f + 1f;
-                this.m_lastRecvHeartMsgTime = n.bok - 10f + 1f;
+                this.m_lastSendHeartMsgTime = ConfigUtility.time - 10f + 1f;
+                this.m_lastRecvHeartMsgTime = ConfigUtility.time - 10f + 1f;
                 GameNet.Protocol.CMessage message = new GameNet.Protocol.CMessage();
                 message.SetProtoObj(SOLVATOR.CmdEnum.ConnectSucc);
                 message.m_socketHashCode = socketHashCode;
@@ -300,7 +301,7 @@ namespace d
                 message.m_socketHashCode = socketHashCode;
                 if (!message.DecodeBody())
                 {
-                    d.B.amo(D.z.B, ta.aax.Sg());
+                    d.DebugLog.Error(D.z.B, ta.aax.Sg());
                     this.m_tcpSocket.Close(false);
                     this.OnDisconnect(this.m_curSocketHashCode);
                     return false;
@@ -309,7 +310,7 @@ namespace d
                 if ((int)message.m_protoBody.cmd == 0)
                 {
                     SOLVATOR.HeartMsg msg = (SOLVATOR.HeartMsg)message.GetProtoObj(typeof(SOLVATOR.HeartMsg));
-                    this.m_lastRecvHeartMsgTime = n.bok;
+                    this.m_lastRecvHeartMsgTime = ConfigUtility.time;
                     this.m_heartMsgTimeDely = (this.m_lastRecvHeartMsgTime - this.m_lastSendHeartMsgTime) * 0.5f;
                     this.m_clientSvnTime = this.CurClientTime32;
                     this.m_serverSvnTime = this.UtcToLocal(msg.serverTime);
@@ -346,11 +347,11 @@ namespace d
                 {
                     return false;
                 }
-                if (n.bok - this.m_lastTryConnectTime < 3f)
+                if (ConfigUtility.time - this.m_lastTryConnectTime < 3f)
                 {
                     return false;
                 }
-                this.m_lastTryConnectTime = n.bok;
+                this.m_lastTryConnectTime = ConfigUtility.time;
                 if (this.m_remainReConnectCount < 0)
                 {
                     return false;
@@ -362,7 +363,7 @@ namespace d
                     this.OnConnectFailed(this.m_curSocketHashCode);
                     return false;
                 }
-                d.B.a(D.z.B, ta.aax.SH() + this.m_remainReConnectCount);
+                d.DebugLog.Warn(D.z.B, ta.aax.SH() + this.m_remainReConnectCount);
                 this.Connect(this.m_curConnectHost, this.m_curConnectPort, this.m_enableReconnect, this.m_enableHeartMsg);
                 return true;
             }
@@ -374,16 +375,16 @@ namespace d
             {
                 if (this.IsConnected)
                 {
-                    if (this.EnableHeartMsg && n.bok - this.m_lastSendHeartMsgTime > 10f)
+                    if (this.EnableHeartMsg && ConfigUtility.time - this.m_lastSendHeartMsgTime > 10f)
                     {
                         if (this.m_lastSendHeartMsgTime - this.m_lastRecvHeartMsgTime > 10f)
                         {
                             this.Connect(this.m_curConnectHost, this.m_curConnectPort, true, true);
-                            d.B.a(D.z.B, ta.aax.Sh());
+                            d.DebugLog.Warn(D.z.B, ta.aax.Sh());
                         }
                         else
                         {
-                            this.m_lastSendHeartMsgTime = n.bok;
+                            this.m_lastSendHeartMsgTime = ConfigUtility.time;
                             this.Send(SOLVATOR.CmdEnum.KeepLive);
                         }
                     }

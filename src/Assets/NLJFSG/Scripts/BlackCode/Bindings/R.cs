@@ -1,0 +1,9 @@
+namespace B
+{
+    public class R : global::a.S
+    {
+        public R() : base(typeof(SOLVATOR.AudioMng), null)
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace B
+{
+    public class S : global::a.S
+    {
+        public S() : base(typeof(UnityEngine.Behaviour), null)
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace B
+{
+    public class T : global::a.S
+    {
+        public T() : base(typeof(global::Bezier), null)
+        {
+        }
+    }
+}

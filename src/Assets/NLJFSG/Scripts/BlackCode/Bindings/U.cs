@@ -1,0 +1,9 @@
+namespace B
+{
+    public class U : global::a.S
+    {
+        public U() : base(typeof(UnityEngine.BoxCollider), null)
+        {
+        }
+    }
+}

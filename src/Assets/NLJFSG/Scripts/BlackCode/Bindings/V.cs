@@ -1,0 +1,9 @@
+namespace B
+{
+    public class V : global::a.S
+    {
+        public V() : base(typeof(UnityEngine.Collider), null)
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace B
+{
+    public class W : global::a.S
+    {
+        public W() : base(typeof(UnityEngine.Color), null)
+        {
+        }
+    }
+}

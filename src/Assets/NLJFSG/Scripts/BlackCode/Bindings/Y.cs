@@ -1,0 +1,9 @@
+namespace B
+{
+    public class Y : global::a.S
+    {
+        public Y() : base(typeof(SOLVATOR.DamageMng), null)
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace B
+{
+    public class Z : global::a.S
+    {
+        public Z() : base(typeof(SOLVATOR.DamageMulti), null)
+        {
+        }
+    }
+}

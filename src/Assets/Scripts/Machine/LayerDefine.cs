@@ -1,0 +1,8 @@
+namespace SOLVATOR
+{
+	// Unity layers
+	public enum LayerDefine
+	{
+		Unit = 8
+	}
+}

@@ -1,0 +1,7 @@
+namespace SOLVATOR
+{
+	public enum PlatformLoginShowType
+	{
+		eManualEnter = 0
+	}
+}

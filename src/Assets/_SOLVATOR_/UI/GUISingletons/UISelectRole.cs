@@ -1,0 +1,96 @@
+using UnityEngine;
+using System.Collections.Generic;
+using GameNet.Protocol;
+
+namespace SOLVATOR
+{
+	[AddComponentMenu("GUISingletons/UISelectRole")]
+	public class UISelectRole : IBaseUI<UISelectRole>
+	{
+		public UIToggle[] m_toggleVocations;
+		public UIInput m_inputName;
+		public PanelModelView m_modelViewPanel;
+
+		protected static Vocation[] s_vocations = { Vocation.warrior, Vocation.magician, Vocation.assassin };
+		protected Vocation m_curVocation = Vocation.warrior;
+
+		protected override void Awake()
+		{
+			base.Awake();
+			IBaseUIShareData.regeditSceneReleaseUI(this);
+			MonoSingleton<NetMng>.Instance.regeditListener(onPostNetMsg);
+			for (int i = 0; i < m_toggleVocations.Length; i++)
+			{
+				UIEventListener.Get(m_toggleVocations[i].gameObject).onClick = onClickVocation;
+			}
+		}
+
+		protected override void OnDestroy()
+		{
+			base.OnDestroy();
+			if (MonoSingleton<NetMng>.HasInstance)
+			{
+				MonoSingleton<NetMng>.Instance.releaseListener(onPostNetMsg);
+			}
+		}
+
+		// A: vocation index to choose, -1 = the account has no role yet
+		public override void reset(object A, object a, object B)
+		{
+			base.reset(A, a, B);
+			int index = Mathf.Clamp((int)A, 0, m_toggleVocations.Length - 1);
+			m_curVocation = s_vocations[index];
+			for (int i = 0; i < m_toggleVocations.Length; i++)
+			{
+				m_toggleVocations[i].value = i == index;
+			}
+			VocationData voc = new VocationData();
+			voc.vocation = (uint)m_curVocation;
+			m_modelViewPanel.setPlayerData(voc, "CSAI_idle");
+		}
+
+		public override void clear()
+		{
+			m_modelViewPanel.clear();
+		}
+
+		void onClickVocation(GameObject go)
+		{
+			reset(System.Array.IndexOf(m_toggleVocations, go.GetComponent<UIToggle>()), null, null);
+		}
+
+		public void onClickOK()
+		{
+			if (string.IsNullOrEmpty(m_inputName.value))
+			{
+				IBaseUI<UIFloatMng>.Instance.genTopTip("[ff0000]请输入角色名字", 28);
+				return;
+			}
+			RoleInfo roleInfo = new RoleInfo();
+			roleInfo.name = m_inputName.value;
+			roleInfo.vocations = new List<VocationData>();
+			VocationData voc = new VocationData();
+			voc.vocation = (uint)m_curVocation;
+			roleInfo.vocations.Add(voc);
+			MonoSingleton<NetMng>.Instance.SendProto(CmdEnum.RoleList, roleInfo);
+			MonoSingleton<NetMng>.Instance.showWaitServerMsgbox("创建角色...", true, this);
+		}
+
+		void onPostNetMsg(CMessage msg)
+		{
+			if (!isShow() || msg.m_protoBody.cmd != CmdEnum.RoleList)
+			{
+				return;
+			}
+			RoleInfo roleInfo = (RoleInfo)msg.GetProtoObj(typeof(RoleInfo));
+			roleInfo.updateVocationData();
+			if (roleInfo.vocations == null)
+			{
+				return;
+			}
+			MonoSingleton<LocalMng>.Instance.m_roleInfo = roleInfo;
+			hide();
+			MonoSingleton<LocalMng>.Instance.startEnterStoryMap();
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace SOLVATOR
+{
+	public enum UIScreenShareType
+	{
+		FullScreen,
+		Left,
+		Right
+	}
+}

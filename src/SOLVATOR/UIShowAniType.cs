@@ -1,0 +1,13 @@
+namespace SOLVATOR
+{
+	public enum UIShowAniType
+	{
+		None,
+		Left,
+		Right,
+		Top,
+		Bottom,
+		CenterScale,
+		Alpha
+	}
+}

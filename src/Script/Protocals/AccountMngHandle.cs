@@ -1,0 +1,10 @@
+namespace SOLVATOR
+{
+	public enum AccountMngHandle
+	{
+		Regedit,
+		BindMail,
+		ModifyPassword,
+		FindPassword
+	}
+}

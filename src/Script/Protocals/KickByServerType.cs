@@ -1,0 +1,10 @@
+using SOLVATOR;
+using ProtoBuf;
+
+namespace SOLVATOR
+{
+	[ProtoContract]
+	public class KickByServerType
+	{
+	}
+}

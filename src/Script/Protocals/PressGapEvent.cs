@@ -1,0 +1,7 @@
+namespace SOLVATOR
+{
+	public enum PressGapEvent
+	{
+		None
+	}
+}

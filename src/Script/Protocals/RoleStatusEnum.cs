@@ -1,0 +1,9 @@
+namespace SOLVATOR
+{
+	// bits of RoleInfo.status
+	public enum RoleStatusEnum
+	{
+		Offline = 0,
+		Online = 1
+	}
+}

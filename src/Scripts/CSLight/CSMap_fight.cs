@@ -1,0 +1,206 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace SOLVATOR.Scripts
+{
+	// entry of a fight map: the role's vocations (one controlled, changeable) against the monsters the scene places
+	// under "__monster__" (each child named by its unit key); won when they are all dead, lost when the vocations are
+	public class CSMap_fight
+	{
+		public static CSMap_fight s_me;
+
+		protected Dictionary<Vocation, Unit> m_vocUnits = new Dictionary<Vocation, Unit>();
+		protected List<Unit> m_enemies = new List<Unit>();
+		protected List<Unit> m_killed = new List<Unit>();
+		protected float m_startTime;
+		protected int m_remainEnemyCount = 0;
+		protected bool m_finished = false;
+
+		public CSMap_fight()
+		{
+			s_me = this;
+		}
+
+		protected SceneInfoTab SceneBase
+		{
+			get { return MonoSingleton<ResTableMng>.Instance.getInfo<SceneInfoTab>(MonoSingleton<SceneMng>.Instance.m_curSceneID); }
+		}
+
+		public virtual void start()
+		{
+			m_startTime = Time.time;
+			MonoSingleton<AudioMng>.Instance.playBG("fight");
+			MonoSingleton<DamageMng>.Instance.regeditDamageResultFun(onDamageResult);
+			spawnPlayers(MonoSingleton<LocalMng>.Instance.m_roleInfo);
+			spawnEnemies();
+			showFightUI();
+		}
+
+		protected virtual void showFightUI()
+		{
+			IBaseUI<UIJoystick>.simpleShow(0, 0, 0);
+			IBaseUI<UISkill>.simpleShow(4, 0, 0);
+			IBaseUI<UIRightTop>.simpleShow(0, 0, 0);
+			IBaseUI<UITime>.simpleShow(false, 0, 0);
+			IBaseUI<UIMapTarget>.simpleShow(MonoSingleton<LocalMng>.Instance.getMapScoreDesc(SceneBase.id, 1), 0, 0);
+		}
+
+		public void clear()
+		{
+			MonoSingleton<DamageMng>.Instance.removeDamageResultFun(onDamageResult);
+			if (s_me == this)
+				s_me = null;
+		}
+
+		// all vocations are made, the main one controlled, the others wait hidden
+		protected void spawnPlayers(RoleInfo role)
+		{
+			Vector3 pos = SceneMng.safeGetPos("__born__");
+			foreach (VocationData voc in role.vocations)
+			{
+				bool main = (Vocation)voc.vocation == role.mainVocation;
+				UnitGenerator.genScriptPlayer(null, voc, delegate(Unit unit) {
+					unit.setPosition(pos);
+					unit.tag = "Player";
+					m_vocUnits[(Vocation)voc.vocation] = unit;
+					unit.m_aiUpdate = CSUnit.fightAI(unit);
+					unit.gameObject.SetActive(main);
+					if (main)
+						control(unit);
+				});
+			}
+		}
+
+		protected void control(Unit unit)
+		{
+			MonoSingleton<SceneCamera>.Instance.attachToUnit(unit);
+			MonoSingleton<LocalMng>.Instance.sendMsg(new GameNet.Protocol.CMessage(CmdEnum.lCtrlUnit));
+		}
+
+		protected virtual void spawnEnemies()
+		{
+			spawnFrom("__monster__", SceneBase.needLevel, null);
+		}
+
+		// returns the number of units placed; they join the enemies (and the group, if any) once made
+		protected int spawnFrom(string rootPath, int level, List<Unit> group)
+		{
+			GameObject root = SceneMng.safeFindGo(rootPath);
+			if (root == null)
+				return 0;
+			foreach (Transform t in root.transform)
+			{
+				UnitGenerator.genScriptUnit(int.Parse(t.name), level, t.position, t.eulerAngles.y, true, m_enemies, delegate(Unit unit) {
+					if (group != null)
+						group.Add(unit);
+				});
+			}
+			m_remainEnemyCount += root.transform.childCount;
+			return root.transform.childCount;
+		}
+
+		public Unit getVocUnit(Vocation voc)
+		{
+			Unit unit;
+			m_vocUnits.TryGetValue(voc, out unit);
+			return unit;
+		}
+
+		// the controlled vocation hands over its place to another one
+		public void changeVoc(Vocation voc)
+		{
+			Unit next = getVocUnit(voc);
+			Unit cur = MonoSingleton<SceneCamera>.Instance.CtrlUnit;
+			if (next == null || next == cur || next.IsDie)
+				return;
+			if (cur != null)
+			{
+				next.setPosition(cur.m_cachedTransform.localPosition);
+				next.AIEnable = cur.AIEnable;
+				cur.gameObject.SetActive(false);
+			}
+			next.gameObject.SetActive(true);
+			control(next);
+		}
+
+		public virtual string mapQuitTip()
+		{
+			return "现在退出将视为失败，是否返回主城？";
+		}
+
+		protected virtual void onDamageResult(IDamage damage, DamageResult result)
+		{
+			if (m_finished || (result.resultType != DamageResultType.Kill && result.resultType != DamageResultType.CritKill))
+				return;
+			Unit dead = result.damageUnit;
+			if (m_enemies.Contains(dead))
+			{
+				m_killed.Add(dead);
+				if (--m_remainEnemyCount <= 0)
+					onEnemiesDead();
+			}
+			else if (m_vocUnits.ContainsValue(dead))
+			{
+				foreach (KeyValuePair<Vocation, Unit> kv in m_vocUnits)
+				{
+					if (!kv.Value.IsDie)
+					{
+						changeVoc(kv.Key);
+						return;
+					}
+				}
+				m_finished = true;
+				lose();
+			}
+		}
+
+		protected virtual void onEnemiesDead()
+		{
+			m_finished = true;
+			win();
+		}
+
+		protected int AliveVocCount
+		{
+			get
+			{
+				int ret = 0;
+				foreach (Unit unit in m_vocUnits.Values)
+					if (!unit.IsDie)
+						++ret;
+				return ret;
+			}
+		}
+
+		// score 1ab: a and b tell whether the map's 2nd and 3rd conditions are met
+		protected bool scoreMet(CommonFlagData cond, int costSecs)
+		{
+			if (cond == null)
+				return true;
+			switch (cond.Flag)
+			{
+				case CommonFlag.eMember: return AliveVocCount >= cond.Count;
+				case CommonFlag.eTime: return costSecs <= cond.Count;
+				default: return true;
+			}
+		}
+
+		protected virtual void win()
+		{
+			int cost = Mathf.CeilToInt(Time.time - m_startTime);
+			CommonFlagData[] conds = SceneBase.sceneScore ?? new CommonFlagData[0];
+			int score = 100 + (scoreMet(conds.Length > 0 ? conds[0] : null, cost) ? 10 : 0) + (scoreMet(conds.Length > 1 ? conds[1] : null, cost) ? 1 : 0);
+			List<Item> drops = new List<Item>();
+			foreach (Unit unit in m_killed)
+				foreach (UnitDrop drop in unit.randomDrops())
+					drops.Add(drop.item);
+			Map map = MonoSingleton<LocalMng>.Instance.m_lastFightMap;
+			MonoSingleton<LocalMng>.Instance.winSFightMap(cost, score, drops, map == null ? new List<uint>() : map.armsDbids);
+		}
+
+		protected virtual void lose()
+		{
+			MonoSingleton<LocalMng>.Instance.loseMap();
+		}
+	}
+}

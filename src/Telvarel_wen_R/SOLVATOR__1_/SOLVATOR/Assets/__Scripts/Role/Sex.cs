@@ -1,0 +1,9 @@
+namespace SOLVATOR
+{
+	public enum Sex
+	{
+		None,
+		Boy,
+		Girl
+	}
+}

@@ -1,0 +1,5 @@
+namespace SOLVATOR
+{
+    // Receives the messages of a TCPSession
+    public delegate void TcpDelegate(GameNet.Protocol.CMessage msg);
+}

@@ -1,0 +1,8 @@
+namespace SOLVATOR
+{
+	// difficulty of the Lhmy maps
+	public enum MapType
+	{
+		eMapNightmare = 3
+	}
+}

@@ -1,0 +1,9 @@
+namespace b
+{
+    public class B : global::a.S
+    {
+        public B() : base(typeof(SOLVATOR.DamageSingle), null)
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace b
+{
+    public class D : global::a.S
+    {
+        public D() : base(typeof(SOLVATOR.EffectMng), null)
+        {
+        }
+    }
+}

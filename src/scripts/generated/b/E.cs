@@ -1,0 +1,9 @@
+namespace b
+{
+    public class E : global::a.S
+    {
+        public E() : base(typeof(UnityEngine.GameObject), null)
+        {
+        }
+    }
+}

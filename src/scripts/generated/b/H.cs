@@ -1,0 +1,9 @@
+namespace b
+{
+    public class H : global::a.S
+    {
+        public H() : base(typeof(UnityEngine.Mathf), null)
+        {
+        }
+    }
+}

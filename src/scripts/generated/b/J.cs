@@ -1,0 +1,9 @@
+namespace b
+{
+    public class J : global::a.S
+    {
+        public J() : base(typeof(UnityEngine.NavMesh), null)
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace b
+{
+    public class L : global::a.S
+    {
+        public L() : base(typeof(UnityEngine.Random), null)
+        {
+        }
+    }
+}

@@ -1,0 +1,32 @@
+// Stand-in for NGUI's UICamera: the current touch and the event sending that the host drives.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UICamera : MonoBehaviour
+{
+    public class MouseOrTouch
+    {
+        public Vector2 pos;
+        public Vector2 delta;
+    }
+
+    static List<UICamera> s_list = new List<UICamera>();
+
+    public static MouseOrTouch currentTouch;
+    public static Camera currentCamera;
+    public static Vector3 lastWorldPosition;
+
+    public Camera cachedCamera { get { return GetComponent<Camera>(); } }
+
+    // The first enabled UI camera.
+    public static Camera mainCamera { get { return s_list.Count > 0 ? s_list[0].cachedCamera : null; } }
+
+    void OnEnable() { s_list.Add(this); }
+    void OnDisable() { s_list.Remove(this); }
+
+    // Sends an NGUI event (OnClick, OnPress, OnDrag, OnSubmit...) to an active object.
+    public static void Notify(GameObject go, string funcName, object obj)
+    {
+        if (go != null && go.activeInHierarchy) go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
+    }
+}

@@ -1,0 +1,183 @@
+// Stand-in for UnityEngine.Object: names, fake-null after Destroy, Instantiate as a deep copy of a GameObject tree.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public class Object
+	{
+		static int s_nextId;
+		internal bool m_destroyed;
+		internal string m_name = "";
+		int m_id = ++s_nextId;
+
+		public string name
+		{
+			get => this is Component c ? c.gameObject.m_name : m_name;
+			set { if (this is Component c) c.gameObject.m_name = value; else m_name = value; }
+		}
+		public HideFlags hideFlags { get; set; }
+		public int GetInstanceID() => m_id;
+		public override string ToString() => m_destroyed ? "null" : name + " (" + GetType().FullName + ")";
+		public override bool Equals(object o) => o is Object u ? this == u : o == null && m_destroyed;
+		public override int GetHashCode() => m_id;
+
+		public static bool operator ==(Object a, Object b)
+		{
+			bool an = (object)a == null || a.m_destroyed, bn = (object)b == null || b.m_destroyed;
+			return an || bn ? an && bn : ReferenceEquals(a, b);
+		}
+		public static bool operator !=(Object a, Object b) => !(a == b);
+		public static implicit operator bool(Object o) => o != null;
+
+		public static void Destroy(Object obj) => Destroy(obj, 0f);
+		public static void Destroy(Object obj, float t) { if (obj != null) Engine.s_destroyQueue.Add((obj, Time.time + t)); }
+		public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
+		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => Engine.DestroyNow(obj);
+		public static void DestroyObject(Object obj) => Destroy(obj);
+		public static void DestroyObject(Object obj, float t) => Destroy(obj, t);
+		public static void DontDestroyOnLoad(Object target)
+		{
+			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
+			if (go != null) go.transform.root.gameObject.m_keep = true;
+		}
+
+		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
+		public static T[] FindObjectsOfType<T>() where T : Object => Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o);
+		public static Object FindObjectOfType(Type type) { Object[] all = FindObjectsOfType(type); return all.Length > 0 ? all[0] : null; }
+		public static Object[] FindObjectsOfType(Type type)
+		{
+			List<Object> list = new List<Object>();
+			foreach (GameObject go in Engine.s_objects.ToArray())
+			{
+				if (!go.activeInHierarchy) continue;
+				if (type.IsInstanceOfType(go)) list.Add(go);
+				foreach (Component c in go.m_components) if (type.IsInstanceOfType(c)) list.Add(c);
+			}
+			return list.ToArray();
+		}
+
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+		{
+			Object o = Instantiate(original);
+			Transform t = (o as GameObject)?.transform ?? (o as Component)?.transform;
+			if (t != null) { t.position = position; t.rotation = rotation; }
+			return o;
+		}
+		public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
+		public static Object Instantiate(Object original)
+		{
+			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
+			GameObject src = original as GameObject ?? (original as Component)?.gameObject;
+			if (src == null)
+			{
+				Object copy = (Object)original.MemberwiseClone();
+				copy.m_id = ++s_nextId;
+				copy.m_name = original.m_name + "(Clone)";
+				return copy;
+			}
+			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
+			List<Component> comps = new List<Component>();
+			GameObject clone = CloneTree(src, null, map, comps);
+			clone.m_name = src.m_name + "(Clone)";
+			foreach (Component c in comps) CopyFields(c, (Component)map[c], map);
+			foreach (Component c in clone.GetComponentsInChildren<Component>(true))
+				if (c is MonoBehaviour mb) mb.Refresh();
+			return map[original];
+		}
+
+		static GameObject CloneTree(GameObject src, Transform parent, Dictionary<Object, Object> map, List<Component> comps)
+		{
+			GameObject go = new GameObject(src.m_name);
+			go.m_activeSelf = src.m_activeSelf;
+			go.layer = src.layer;
+			go.tag = src.tag;
+			Transform st = src.transform, t = go.transform;
+			map[src] = go;
+			map[st] = t;
+			if (parent != null) { t.m_parent = parent; parent.m_children.Add(t); }
+			t.localPosition = st.localPosition;
+			t.localRotation = st.localRotation;
+			t.localScale = st.localScale;
+			foreach (Component c in src.m_components)
+			{
+				if (c is Transform) continue;
+				Component n = (Component)Activator.CreateInstance(c.GetType(), true);
+				n.m_gameObject = go;
+				if (n is Behaviour b) b.m_enabled = ((Behaviour)c).m_enabled;
+				go.m_components.Add(n);
+				if (n is MonoBehaviour mb) Engine.s_behaviours.Add(mb);
+				map[c] = n;
+				comps.Add(c);
+			}
+			foreach (Transform child in st.m_children) CloneTree(child.gameObject, t, map, comps);
+			return go;
+		}
+
+		// Unity copies serialized fields of scripts (public or [SerializeField]); engine components copy all their state.
+		static void CopyFields(object src, object dst, Dictionary<Object, Object> map)
+		{
+			bool script = src is MonoBehaviour || !(src is Object);
+			for (Type t = src.GetType(); t != null && t != typeof(Object) && t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (script && (f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || !Serializable(f.FieldType))) continue;
+					f.SetValue(dst, CopyValue(f.GetValue(src), map));
+				}
+		}
+
+		static bool Serializable(Type t)
+		{
+			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
+			if (t.IsArray) return Serializable(t.GetElementType());
+			if (t.IsGenericType) return t.GetGenericTypeDefinition() == typeof(List<>) && Serializable(t.GetGenericArguments()[0]);
+			if (t.IsValueType) return t.Namespace == "UnityEngine" || t.IsSerializable;
+			return t.IsSerializable && !t.IsAbstract && !typeof(Delegate).IsAssignableFrom(t) && t.Namespace?.StartsWith("System") != true;
+		}
+
+		static object CopyValue(object v, Dictionary<Object, Object> map)
+		{
+			switch (v)
+			{
+				case null: return null;
+				case Object o: return map.TryGetValue(o, out Object c) ? c : o;
+				case string _: return v;
+				case Array a:
+					Array na = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
+					for (int i = 0; i < a.Length; i++) na.SetValue(CopyValue(a.GetValue(i), map), i);
+					return na;
+				case IList l when v.GetType().IsGenericType:
+					IList nl = (IList)Activator.CreateInstance(v.GetType());
+					foreach (object e in l) nl.Add(CopyValue(e, map));
+					return nl;
+			}
+			Type t = v.GetType();
+			if (t.IsValueType || !t.IsSerializable || t.Namespace?.StartsWith("System") == true) return v;
+			object n = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+			CopyFields(v, n, map);
+			return n;
+		}
+	}
+
+	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
+
+	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
+	[AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } public AddComponentMenu(string menuName, int order) { } }
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+	public sealed class RequireComponent : Attribute
+	{
+		public Type m_Type0, m_Type1, m_Type2;
+		public RequireComponent(Type t) { m_Type0 = t; }
+		public RequireComponent(Type t, Type t1) { m_Type0 = t; m_Type1 = t1; }
+		public RequireComponent(Type t, Type t1, Type t2) { m_Type0 = t; m_Type1 = t1; m_Type2 = t2; }
+	}
+	[AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class MultilineAttribute : Attribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
+}

@@ -1,2 +1,0 @@
-// Stand-in for the Unity engine (UnityEngine.dll): called members only.
-namespace UnityEngine { }

@@ -1,0 +1,251 @@
+// Stand-in for Resources, AssetBundle (a folder, or a zip in memory), TextAsset and ScriptableObject; builds blank and text prefabs.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Reflection;
+using System.Text;
+
+namespace UnityEngine
+{
+	public class TextAsset : Object
+	{
+		byte[] m_bytes = new byte[0];
+		public TextAsset() { }
+		internal TextAsset(string name, byte[] bytes) { this.name = name; m_bytes = bytes; }
+		public byte[] bytes => m_bytes;
+		public string text => Encoding.UTF8.GetString(m_bytes).TrimStart('\uFEFF');
+		public override string ToString() => text;
+	}
+
+	public class ScriptableObject : Object
+	{
+		public static ScriptableObject CreateInstance(Type type) => (ScriptableObject)Activator.CreateInstance(type, true);
+		public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
+	}
+
+	public sealed class Resources
+	{
+		static readonly Dictionary<string, Object> s_cache = new Dictionary<string, Object>();
+		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
+		public static Object Load(string path) => Load(path, typeof(Object));
+		// A file under the resources folder; else a blank prefab of the MonoBehaviour class so named; else a blank asset of an explicit type.
+		public static Object Load(string path, Type type)
+		{
+			string key = path + "|" + type.Name;
+			if (s_cache.TryGetValue(key, out Object o) && o != null) return o;
+			string full = Path.Combine(Engine.resourcesPath, path);
+			string dir = Path.GetDirectoryName(full), file = Path.GetFileName(full);
+			string[] found = Directory.Exists(dir) ? Directory.GetFiles(dir, file + ".*") : new string[0];
+			if (found.Length > 0) o = Asset.FromFile(found[0], File.ReadAllBytes(found[0]), type);
+			else
+			{
+				Type mb = Engine.FindType(file);
+				if (mb != null && typeof(MonoBehaviour).IsAssignableFrom(mb) && (type == typeof(Object) || type == typeof(GameObject))) o = Asset.BuildPrefab(file, mb, null);
+				else if (type != typeof(Object) && type != typeof(TextAsset)) o = Asset.Blank(file, type);
+			}
+			if (o != null) s_cache[key] = o;
+			return o;
+		}
+		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { m_done = true };
+		public static void UnloadAsset(Object assetToUnload) { }
+	}
+
+	public sealed class AssetBundle : Object
+	{
+		readonly SortedDictionary<string, byte[]> m_files = new SortedDictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase);
+		readonly Dictionary<string, Object> m_loaded = new Dictionary<string, Object>();
+
+		internal static AssetBundle FromFolder(string dir)
+		{
+			AssetBundle b = new AssetBundle { name = Path.GetFileName(dir) };
+			foreach (string f in Directory.GetFiles(dir, "*", SearchOption.AllDirectories)) b.m_files[Path.GetRelativePath(dir, f).Replace('\\', '/')] = File.ReadAllBytes(f);
+			return b;
+		}
+		// The bytes of a bundle in memory are a zip archive of its files.
+		public static AssetBundle CreateFromMemoryImmediate(byte[] binary)
+		{
+			AssetBundle b = new AssetBundle { name = "memory" };
+			using (ZipArchive zip = new ZipArchive(new MemoryStream(binary), ZipArchiveMode.Read))
+				foreach (ZipArchiveEntry e in zip.Entries)
+				{
+					if (e.FullName.EndsWith("/")) continue;
+					MemoryStream ms = new MemoryStream();
+					using (Stream s = e.Open()) s.CopyTo(ms);
+					b.m_files[e.FullName] = ms.ToArray();
+				}
+			return b;
+		}
+
+		public Object mainAsset { get { Object[] all = LoadAll(); return all.Length > 0 ? all[0] : null; } }
+		public bool Contains(string name) => Find(name) != null;
+		public Object Load(string name) => Load(name, typeof(Object));
+		public Object Load(string name, Type type)
+		{
+			string file = Find(name);
+			if (file == null) return null;
+			string key = file + "|" + type.Name;
+			if (!m_loaded.TryGetValue(key, out Object o) || o == null) m_loaded[key] = o = Asset.FromFile(file, m_files[file], type);
+			return o;
+		}
+		public Object[] LoadAll() => LoadAll(typeof(Object));
+		public Object[] LoadAll(Type type)
+		{
+			List<Object> list = new List<Object>();
+			foreach (string f in m_files.Keys)
+			{
+				if (type == typeof(GameObject) && !f.EndsWith(".prefab.txt", StringComparison.OrdinalIgnoreCase)) continue;
+				Object o = Load(Asset.NameOf(f), type);
+				if (o != null && type.IsInstanceOfType(o)) list.Add(o);
+			}
+			return list.ToArray();
+		}
+		public AssetBundleRequest LoadAsync(string name, Type type) => new AssetBundleRequest { m_asset = Load(name, type), m_done = true };
+		public void Unload(bool unloadAllLoadedObjects)
+		{
+			if (unloadAllLoadedObjects) foreach (Object o in m_loaded.Values) Engine.DestroyNow(o);
+			m_destroyed = true;
+		}
+		// A name matches a file by its path or its file name, without extension.
+		string Find(string name)
+		{
+			foreach (string f in m_files.Keys)
+				if (string.Equals(Asset.NameOf(f), name, StringComparison.OrdinalIgnoreCase) || string.Equals(StripExt(f), name, StringComparison.OrdinalIgnoreCase) || string.Equals(f, name, StringComparison.OrdinalIgnoreCase)) return f;
+			return null;
+		}
+		static string StripExt(string f) { string n = Asset.NameOf(f); int slash = f.LastIndexOf('/'); return slash < 0 ? n : f.Substring(0, slash + 1) + n; }
+	}
+
+	static class Asset
+	{
+		internal static string NameOf(string file) { string n = Path.GetFileName(file); int dot = n.IndexOf('.'); return dot > 0 ? n.Substring(0, dot) : n; }
+
+		internal static Object FromFile(string file, byte[] bytes, Type type)
+		{
+			string name = NameOf(file);
+			if (file.EndsWith(".prefab.txt", StringComparison.OrdinalIgnoreCase) && (type == typeof(Object) || type == typeof(GameObject)))
+				return BuildPrefab(name, Engine.FindType(name), Encoding.UTF8.GetString(bytes));
+			if (type == typeof(Object) || type == typeof(TextAsset)) return new TextAsset(name, bytes);
+			return Blank(name, type);
+		}
+
+		// Missing art and other engine assets: a blank object of the asked type.
+		internal static Object Blank(string name, Type type)
+		{
+			if (type == typeof(GameObject)) return BuildPrefab(name, null, null);
+			if (type.IsAbstract) return null;
+			Object o = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type)
+				: type == typeof(Texture2D) || type == typeof(Texture) ? new Texture2D(4, 4)
+				: type == typeof(Material) ? new Material((Shader)null)
+				: (Object)Activator.CreateInstance(type, true);
+			o.name = name;
+			return o;
+		}
+
+		// Text prefab: "path/to/child: Type[,Type]" makes a child with components ("." is the root);
+		// "field = path[, path]" sets a root component's field to the object(s) there, or to a plain value.
+		// Then every public Component or GameObject field (or array/List of them) still empty gets a blank child named after it.
+		internal static GameObject BuildPrefab(string name, Type root, string text)
+		{
+			bool was = Engine.s_assetMode;
+			Engine.s_assetMode = true;
+			try
+			{
+				GameObject go = new GameObject(name);
+				if (root != null && typeof(Component).IsAssignableFrom(root)) go.AddComponent(root);
+				List<(string field, string value)> binds = new List<(string, string)>();
+				foreach (string raw in (text ?? "").Split('\n'))
+				{
+					string line = raw.Trim();
+					if (line.Length == 0 || line.StartsWith("#")) continue;
+					int eq = line.IndexOf('='), colon = line.IndexOf(':');
+					if (eq > 0 && (colon < 0 || eq < colon)) { binds.Add((line.Substring(0, eq).Trim(), line.Substring(eq + 1).Trim())); continue; }
+					if (colon < 0) continue;
+					GameObject node = Child(go, line.Substring(0, colon).Trim());
+					foreach (string t in line.Substring(colon + 1).Split(','))
+					{
+						Type ct = t.Trim().Length > 0 ? Engine.FindType(t.Trim()) : null;
+						if (ct != null && node.GetComponent(ct) == null) node.AddComponent(ct);
+						else if (ct == null && t.Trim().Length > 0) Debug.LogWarning("prefab " + name + ": no component type " + t.Trim());
+					}
+				}
+				foreach ((string field, string value) in binds) Bind(go, field, value);
+				foreach (Component c in go.GetComponents<MonoBehaviour>()) FillBlanks(c, 0);
+				return go;
+			}
+			finally { Engine.s_assetMode = was; }
+		}
+
+		static GameObject Child(GameObject go, string path)
+		{
+			Transform t = go.transform;
+			foreach (string part in path.Split('/'))
+			{
+				if (part.Length == 0 || part == ".") continue;
+				Transform next = t.Find(part);
+				if (next == null) { next = new GameObject(part).transform; next.SetParent(t, false); }
+				t = next;
+			}
+			return t.gameObject;
+		}
+
+		static void Bind(GameObject go, string field, string value)
+		{
+			foreach (Component c in go.GetComponents<MonoBehaviour>())
+			{
+				FieldInfo f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+				if (f == null) continue;
+				Type ft = f.FieldType, et = ElementType(ft);
+				if (et == null) f.SetValue(c, ft.IsEnum ? Enum.Parse(ft, value) : Convert.ChangeType(value, ft, System.Globalization.CultureInfo.InvariantCulture));
+				else
+				{
+					string[] paths = value.Split(',');
+					Array a = Array.CreateInstance(et, paths.Length);
+					for (int i = 0; i < paths.Length; i++)
+					{
+						GameObject node = Child(go, paths[i].Trim());
+						a.SetValue(et == typeof(GameObject) ? node : node.GetComponent(et) ?? node.AddComponent(et), i);
+					}
+					f.SetValue(c, Wrap(a, ft, et));
+				}
+				return;
+			}
+			Debug.LogWarning("prefab " + go.name + ": no field " + field);
+		}
+
+		// The Component or GameObject type a field holds (itself, or the element of an array or List), else null.
+		static Type ElementType(Type t)
+		{
+			Type e = t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : t;
+			return e == typeof(GameObject) || typeof(Component).IsAssignableFrom(e) ? e : null;
+		}
+
+		static object Wrap(Array a, Type ft, Type et)
+		{
+			if (ft.IsArray) return a;
+			if (ft == et) return a.GetValue(0);
+			IList l = (IList)Activator.CreateInstance(ft);
+			foreach (object v in a) l.Add(v);
+			return l;
+		}
+
+		static void FillBlanks(Component c, int depth)
+		{
+			if (depth > 2) return;
+			for (Type t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly && t.Assembly.GetName().Name != "Plugins"; t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+				{
+					Type et = ElementType(f.FieldType);
+					if (et == null || et.IsAbstract) continue;
+					object cur = f.GetValue(c);
+					if (cur is Object u && u != null || cur is ICollection col && col.Count > 0) continue;
+					GameObject node = Child(c.gameObject, f.Name);
+					Array a = Array.CreateInstance(et, 1);
+					a.SetValue(et == typeof(GameObject) ? node : node.GetComponent(et) ?? node.AddComponent(et), 0);
+					f.SetValue(c, Wrap(a, f.FieldType, et));
+					if (a.GetValue(0) is MonoBehaviour mb) FillBlanks(mb, depth + 1);
+				}
+		}
+	}
+}

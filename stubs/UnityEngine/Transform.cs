@@ -1,0 +1,125 @@
+// Stand-in for UnityEngine.Transform: parent/children, Find by path, local and world position, rotation, scale.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Transform : Component, IEnumerable
+	{
+		internal Transform m_parent;
+		internal readonly List<Transform> m_children = new List<Transform>();
+		Vector3 m_pos, m_scale = Vector3.one;
+		Quaternion m_rot = Quaternion.identity;
+
+		public bool hasChanged { get; set; }
+		public Vector3 localPosition { get => m_pos; set { m_pos = value; hasChanged = true; } }
+		public Quaternion localRotation { get => m_rot; set { m_rot = value; hasChanged = true; } }
+		public Vector3 localScale { get => m_scale; set { m_scale = value; hasChanged = true; } }
+		public Vector3 localEulerAngles { get => m_rot.eulerAngles; set => localRotation = Quaternion.Euler(value); }
+		public Vector3 position
+		{
+			get => m_parent == null ? m_pos : m_parent.TransformPoint(m_pos);
+			set => localPosition = m_parent == null ? value : m_parent.InverseTransformPoint(value);
+		}
+		public Quaternion rotation
+		{
+			get => m_parent == null ? m_rot : m_parent.rotation * m_rot;
+			set => localRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value;
+		}
+		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+		public Vector3 lossyScale => m_parent == null ? m_scale : Vector3.Scale(m_parent.lossyScale, m_scale);
+		public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
+		public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
+		public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
+		public Matrix4x4 localToWorldMatrix => m_parent == null ? Matrix4x4.TRS(m_pos, m_rot, m_scale) : m_parent.localToWorldMatrix * Matrix4x4.TRS(m_pos, m_rot, m_scale);
+		public Matrix4x4 worldToLocalMatrix => localToWorldMatrix.inverse;
+
+		public Vector3 TransformPoint(Vector3 p) => localToWorldMatrix.MultiplyPoint3x4(p);
+		public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
+		public Vector3 InverseTransformPoint(Vector3 p) => worldToLocalMatrix.MultiplyPoint3x4(p);
+		public Vector3 InverseTransformPoint(float x, float y, float z) => InverseTransformPoint(new Vector3(x, y, z));
+		public Vector3 TransformDirection(Vector3 d) => rotation * d;
+		public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
+		public Vector3 TransformVector(Vector3 v) => localToWorldMatrix.MultiplyVector(v);
+		public Vector3 InverseTransformVector(Vector3 v) => worldToLocalMatrix.MultiplyVector(v);
+
+		public void Translate(Vector3 t) => Translate(t, Space.Self);
+		public void Translate(Vector3 t, Space relativeTo) => position += relativeTo == Space.World ? t : TransformDirection(t);
+		public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
+		public void Translate(float x, float y, float z, Space relativeTo) => Translate(new Vector3(x, y, z), relativeTo);
+		public void Translate(Vector3 t, Transform relativeTo) => position += relativeTo == null ? t : relativeTo.TransformDirection(t);
+		public void Rotate(Vector3 euler) => Rotate(euler, Space.Self);
+		public void Rotate(Vector3 euler, Space relativeTo)
+		{
+			if (relativeTo == Space.Self) localRotation = m_rot * Quaternion.Euler(euler);
+			else rotation = Quaternion.Euler(euler) * rotation;
+		}
+		public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
+		public void Rotate(float x, float y, float z, Space relativeTo) => Rotate(new Vector3(x, y, z), relativeTo);
+		public void Rotate(Vector3 axis, float angle) => Rotate(axis, angle, Space.Self);
+		public void Rotate(Vector3 axis, float angle, Space relativeTo)
+		{
+			if (relativeTo == Space.Self) localRotation = m_rot * Quaternion.AngleAxis(angle, axis);
+			else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
+		}
+		public void RotateAround(Vector3 point, Vector3 axis, float angle)
+		{
+			Quaternion q = Quaternion.AngleAxis(angle, axis);
+			position = point + q * (position - point);
+			rotation = q * rotation;
+		}
+		public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
+		public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
+		public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
+		public void LookAt(Vector3 worldPosition, Vector3 worldUp) { Vector3 d = worldPosition - position; if (d.sqrMagnitude > 0f) rotation = Quaternion.LookRotation(d, worldUp); }
+
+		public Transform parent { get => m_parent; set => SetParent(value, true); }
+		public void SetParent(Transform p) => SetParent(p, true);
+		public void SetParent(Transform p, bool worldPositionStays)
+		{
+			if (p == m_parent) return;
+			for (Transform t = p; t != null; t = t.m_parent) if (t == this) return;
+			Vector3 pos = position, scale = lossyScale;
+			Quaternion rot = rotation;
+			if (m_parent != null) m_parent.m_children.Remove(this);
+			m_parent = p;
+			if (p != null) p.m_children.Add(this);
+			if (worldPositionStays)
+			{
+				position = pos;
+				rotation = rot;
+				Vector3 ps = p == null ? Vector3.one : p.lossyScale;
+				localScale = new Vector3(ps.x != 0f ? scale.x / ps.x : 0f, ps.y != 0f ? scale.y / ps.y : 0f, ps.z != 0f ? scale.z / ps.z : 0f);
+			}
+			Engine.RefreshTree(gameObject);
+		}
+		public Transform root { get { Transform t = this; while (t.m_parent != null) t = t.m_parent; return t; } }
+		public int childCount => m_children.Count;
+		public Transform GetChild(int index) => m_children[index];
+		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.m_parent) if (t == p) return true; return false; }
+		public void DetachChildren() { foreach (Transform t in m_children.ToArray()) t.parent = null; }
+		public int GetSiblingIndex() => m_parent == null ? 0 : m_parent.m_children.IndexOf(this);
+		public void SetSiblingIndex(int i) { if (m_parent == null) return; List<Transform> l = m_parent.m_children; l.Remove(this); l.Insert(Mathf.Clamp(i, 0, l.Count), this); }
+		public void SetAsFirstSibling() => SetSiblingIndex(0);
+		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
+
+		// Path of child names separated by '/', inactive children included.
+		public Transform Find(string name)
+		{
+			Transform t = this;
+			foreach (string part in name.Split('/'))
+			{
+				if (part.Length == 0) continue;
+				Transform next = null;
+				foreach (Transform c in t.m_children) if (c.gameObject.m_name == part && !c.m_destroyed) { next = c; break; }
+				if (next == null) return null;
+				t = next;
+			}
+			return t;
+		}
+		public Transform FindChild(string name) => Find(name);
+		public IEnumerator GetEnumerator() => m_children.ToArray().GetEnumerator();
+	}
+
+	public enum Space { World, Self }
+}
