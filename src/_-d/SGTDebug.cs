@@ -9,7 +9,7 @@ namespace d
 
 		private const int MaxExceptionCount = 20;
 
-		public List<string> m_listExceptionMsg = new List<string>();
+		private List<string> m_listExceptionMsg = new List<string>();
 
 		public void addExceptionMsg(string msg)
 		{

@@ -63,7 +63,7 @@ namespace UnityEngine
 		// Awake when first active, OnEnable/OnDisable as the live state changes; coroutines stop when the object goes inactive.
 		internal void Refresh()
 		{
-			if (m_destroyed) return;
+			if (m_destroyed || m_gameObject == null) return;
 			bool act = m_gameObject.activeInHierarchy;
 			if (act && !m_awoken) { m_awoken = true; Engine.Call(this, "Awake"); act = !m_destroyed && m_gameObject.activeInHierarchy; }
 			bool live = act && m_enabled && m_awoken;

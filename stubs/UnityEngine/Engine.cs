@@ -139,12 +139,15 @@ namespace UnityEngine
 			return any;
 		}
 
+		static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
 		internal static Type FindType(string name)
 		{
+			if (s_types.TryGetValue(name, out Type found)) return found;
 			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
 				foreach (Type t in SafeTypes(a))
-					if ((t.Name == name || t.FullName == name) && typeof(Component).IsAssignableFrom(t)) return t;
-			return null;
+					if ((t.Name == name || t.FullName == name) && typeof(Component).IsAssignableFrom(t)) found = t;
+			if (found != null) s_types[name] = found;
+			return found;
 		}
 		internal static Type[] SafeTypes(Assembly a)
 		{

@@ -82,6 +82,8 @@ namespace UnityEngine
 			List<Component> comps = new List<Component>();
 			GameObject clone = CloneTree(src, null, map, comps);
 			clone.m_name = src.m_name + "(Clone)";
+			clone.transform.position = src.transform.position;
+			clone.transform.rotation = src.transform.rotation;
 			foreach (Component c in comps) CopyFields(c, (Component)map[c], map);
 			foreach (Component c in clone.GetComponentsInChildren<Component>(true))
 				if (c is MonoBehaviour mb) mb.Refresh();
@@ -123,7 +125,7 @@ namespace UnityEngine
 			for (Type t = src.GetType(); t != null && t != typeof(Object) && t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (script && (f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || !Serializable(f.FieldType))) continue;
+					if (script && ((f.Attributes & FieldAttributes.NotSerialized) != 0 || !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || !Serializable(f.FieldType))) continue;
 					f.SetValue(dst, CopyValue(f.GetValue(src), map));
 				}
 		}
@@ -133,9 +135,11 @@ namespace UnityEngine
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
 			if (t.IsArray) return Serializable(t.GetElementType());
 			if (t.IsGenericType) return t.GetGenericTypeDefinition() == typeof(List<>) && Serializable(t.GetGenericArguments()[0]);
-			if (t.IsValueType) return t.Namespace == "UnityEngine" || t.IsSerializable;
-			return t.IsSerializable && !t.IsAbstract && !typeof(Delegate).IsAssignableFrom(t) && t.Namespace?.StartsWith("System") != true;
+			if (t.IsValueType) return t.Namespace == "UnityEngine" || Marked(t);
+			return Marked(t) && !t.IsAbstract && !typeof(Delegate).IsAssignableFrom(t) && t.Namespace?.StartsWith("System") != true;
 		}
+
+		static bool Marked(Type t) => (t.Attributes & TypeAttributes.Serializable) != 0;
 
 		static object CopyValue(object v, Dictionary<Object, Object> map)
 		{
@@ -154,7 +158,7 @@ namespace UnityEngine
 					return nl;
 			}
 			Type t = v.GetType();
-			if (t.IsValueType || !t.IsSerializable || t.Namespace?.StartsWith("System") == true) return v;
+			if (t.IsValueType || !Marked(t) || t.Namespace?.StartsWith("System") == true) return v;
 			object n = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 			CopyFields(v, n, map);
 			return n;

@@ -364,13 +364,13 @@ namespace SOLVATOR
             if (m_renderSettingJson != null)
             {           
                 RenderSettings.fog = Convert.ToBoolean(m_renderSettingJson["fog"]);
-                RenderSettings.fogColor = NGUITools.ParseColor((string)m_renderSettingJson["fogColor"], 0);
+                RenderSettings.fogColor = NGUIText.ParseColor((string)m_renderSettingJson["fogColor"], 0);
                 RenderSettings.fogMode = (FogMode)Convert.ToInt32(m_renderSettingJson["fogMode"]);
                 RenderSettings.fogDensity = Convert.ToSingle(m_renderSettingJson["fogDensity"]);
                 RenderSettings.fogStartDistance = Convert.ToSingle(m_renderSettingJson["fogStartDistance"]);
                 RenderSettings.fogEndDistance = Convert.ToSingle(m_renderSettingJson["fogEndDistance"]);
 
-                RenderSettings.ambientLight = NGUITools.ParseColor((string)m_renderSettingJson["ambientLight"], 0);
+                RenderSettings.ambientLight = NGUIText.ParseColor((string)m_renderSettingJson["ambientLight"], 0);
             }
         }
         

@@ -322,7 +322,7 @@ public class UnitGenerator : MonoSingleton<UnitGenerator>
                 list2.Add(info.matName);
                 if (data == null)
                 {
-                    data = MonoSingleton<WWWResourceMng>.Instance.getResByPath(info.assetBundlePath).data;
+                    data = MonoSingleton<WWWResourceMng>.Instance.getResByPath(info.assetBundlePath).bundle;
                 }
             }
         }

@@ -117,7 +117,7 @@ namespace SOLVATOR
         {
             get
             {
-                return WWWResourceMng.Instance.getRes(WWWResourceMng.K_TABLE).Version;
+                return WWWResourceMng.Instance.getRes(WWWResourceMng.K_TABLE).version;
             }
         }
 

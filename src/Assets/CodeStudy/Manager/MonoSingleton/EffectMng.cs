@@ -2,7 +2,6 @@ namespace SOLVATOR {
 	using UnityEngine;
 	using System.Collections;
 	using System.Collections.Generic;
-	using Common;
 
 	[AddComponentMenu("MonoSingletons/EffectMng")]
 	public class EffectMng : MonoSingleton<EffectMng> {

@@ -2,7 +2,6 @@ namespace SOLVATOR
 {
     using System.Text;
     using UnityEngine;
-    using Common;
 
     ///<summary>
     ///所有超链接文字的处理，使用方式参见Hypertext.cs

@@ -118,7 +118,7 @@ namespace SOLVATOR
 			if (targetUnit != m_tempUnit)
 			{
 				m_tempUnit = targetUnit;
-				m_targetName.text = string.Format("[{0}]{1}", NGUITools.EncodeColor(targetUnit.TypeColor), targetUnit.name);
+				m_targetName.text = string.Format("[{0}]{1}", NGUIText.EncodeColor(targetUnit.TypeColor), targetUnit.name);
 				m_targetBarHPImg2.cachedTransform.localScale = Vector3.one;
 			}
 
