@@ -11,14 +11,9 @@ namespace UnityEngine
 		public GameObject gameObject => m_gameObject;
 		public Transform transform => m_gameObject.transform;
 		public string tag { get => m_gameObject.tag; set => m_gameObject.tag = value; }
-		public bool CompareTag(string t) => m_gameObject.tag == t;
 		public Renderer renderer => m_gameObject.renderer;
 		public Collider collider => m_gameObject.collider;
 		public Camera camera => m_gameObject.camera;
-		public Rigidbody rigidbody => m_gameObject.rigidbody;
-		public Animation animation => m_gameObject.animation;
-		public AudioSource audio => m_gameObject.audio;
-		public ParticleSystem particleSystem => m_gameObject.particleSystem;
 		public Component GetComponent(Type type) => m_gameObject.GetComponent(type);
 		public Component GetComponent(string type) => m_gameObject.GetComponent(type);
 		public T GetComponent<T>() => m_gameObject.GetComponent<T>();
@@ -35,7 +30,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName, object value) => m_gameObject.SendMessage(methodName, value);
 		public void SendMessage(string methodName, SendMessageOptions options) => m_gameObject.SendMessage(methodName, options);
 		public void SendMessage(string methodName, object value, SendMessageOptions options) => m_gameObject.SendMessage(methodName, value, options);
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => m_gameObject.SendMessageUpwards(methodName, value, options);
 		public void BroadcastMessage(string methodName) => m_gameObject.BroadcastMessage(methodName);
 		public void BroadcastMessage(string methodName, object value) => m_gameObject.BroadcastMessage(methodName, value);
 		public void BroadcastMessage(string methodName, SendMessageOptions options) => m_gameObject.BroadcastMessage(methodName, options);
@@ -50,15 +44,11 @@ namespace UnityEngine
 			get => m_enabled;
 			set { if (m_enabled == value) return; m_enabled = value; (this as MonoBehaviour)?.Refresh(); }
 		}
-		public bool isActiveAndEnabled => m_enabled && m_gameObject.activeInHierarchy;
 	}
 
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool m_awoken, m_onEnabled, m_started;
-		public bool useGUILayout { get; set; } = true;
-
-		public static void print(object message) => Debug.Log(message);
 
 		// Awake when first active, OnEnable/OnDisable as the live state changes; coroutines stop when the object goes inactive.
 		internal void Refresh()
@@ -79,7 +69,6 @@ namespace UnityEngine
 			object r = value == null ? Engine.Call(this, methodName) : Engine.Call(this, methodName, value);
 			return r is IEnumerator e ? Engine.Start(this, e, methodName) : null;
 		}
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) => StartCoroutine(routine);
 		public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in Engine.s_coroutines) if (c.m_owner == this && c.m_root == routine) c.m_done = true; }
 		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.m_done = true; }
 		public void StopCoroutine(string methodName) { foreach (Coroutine c in Engine.s_coroutines) if (c.m_owner == this && c.m_name == methodName) c.m_done = true; }
@@ -89,7 +78,5 @@ namespace UnityEngine
 		public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.s_invokes.Add(new Engine.Invocation { owner = this, method = methodName, at = Time.time + time, rate = repeatRate });
 		public void CancelInvoke() => Engine.s_invokes.RemoveAll(i => i.owner == this);
 		public void CancelInvoke(string methodName) => Engine.s_invokes.RemoveAll(i => i.owner == this && i.method == methodName);
-		public bool IsInvoking() => Engine.s_invokes.Exists(i => i.owner == this);
-		public bool IsInvoking(string methodName) => Engine.s_invokes.Exists(i => i.owner == this && i.method == methodName);
 	}
 }

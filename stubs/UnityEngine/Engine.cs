@@ -13,6 +13,7 @@ namespace UnityEngine
 		public static float frameStep = 1f / 30f;
 		public static TextWriter log = Console.Error;
 		public static event Action<string> levelLoaded;
+		public static bool quit;
 		public static GameObject[] roots => s_objects.FindAll(g => g.transform.parent == null).ToArray();
 
 		internal static readonly List<GameObject> s_objects = new List<GameObject>();
@@ -66,7 +67,6 @@ namespace UnityEngine
 		internal static void LoadLevel(string name)
 		{
 			foreach (GameObject go in roots) if (!go.m_keep) DestroyNow(go);
-			Application.loadedLevelName = name;
 			levelLoaded?.Invoke(name);
 		}
 

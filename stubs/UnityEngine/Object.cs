@@ -18,8 +18,6 @@ namespace UnityEngine
 			get => this is Component c ? c.gameObject.m_name : m_name;
 			set { if (this is Component c) c.gameObject.m_name = value; else m_name = value; }
 		}
-		public HideFlags hideFlags { get; set; }
-		public int GetInstanceID() => m_id;
 		public override string ToString() => m_destroyed ? "null" : name + " (" + GetType().FullName + ")";
 		public override bool Equals(object o) => o is Object u ? this == u : o == null && m_destroyed;
 		public override int GetHashCode() => m_id;
@@ -34,8 +32,6 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj) => Destroy(obj, 0f);
 		public static void Destroy(Object obj, float t) { if (obj != null) Engine.s_destroyQueue.Add((obj, Time.time + t)); }
-		public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => Engine.DestroyNow(obj);
 		public static void DestroyObject(Object obj) => Destroy(obj);
 		public static void DestroyObject(Object obj, float t) => Destroy(obj, t);
 		public static void DontDestroyOnLoad(Object target)
@@ -44,9 +40,6 @@ namespace UnityEngine
 			if (go != null) go.transform.root.gameObject.m_keep = true;
 		}
 
-		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-		public static T[] FindObjectsOfType<T>() where T : Object => Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o);
-		public static Object FindObjectOfType(Type type) { Object[] all = FindObjectsOfType(type); return all.Length > 0 ? all[0] : null; }
 		public static Object[] FindObjectsOfType(Type type)
 		{
 			List<Object> list = new List<Object>();
@@ -165,8 +158,6 @@ namespace UnityEngine
 		}
 	}
 
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
-
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
@@ -181,7 +172,4 @@ namespace UnityEngine
 		public RequireComponent(Type t, Type t1) { m_Type0 = t; m_Type1 = t1; }
 		public RequireComponent(Type t, Type t1, Type t2) { m_Type0 = t; m_Type1 = t1; m_Type2 = t2; }
 	}
-	[AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class MultilineAttribute : Attribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
 }

@@ -135,10 +135,7 @@ namespace UnityEngine
 		{
 			if (type == typeof(GameObject)) return BuildPrefab(name, null, null);
 			if (type.IsAbstract) return null;
-			Object o = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type)
-				: type == typeof(Texture2D) || type == typeof(Texture) ? new Texture2D(4, 4)
-				: type == typeof(Material) ? new Material((Shader)null)
-				: (Object)Activator.CreateInstance(type, true);
+			Object o = type == typeof(Material) ? new Material(null) : (Object)Activator.CreateInstance(type, true);
 			o.name = name;
 			return o;
 		}

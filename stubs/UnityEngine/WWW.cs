@@ -14,8 +14,6 @@ namespace UnityEngine
 		internal float m_progress;
 		public bool isDone => m_done;
 		public float progress => m_done ? 1f : m_progress;
-		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 	public sealed class AssetBundleRequest : AsyncOperation
 	{
@@ -66,18 +64,13 @@ namespace UnityEngine
 
 		public static WWW LoadFromCacheOrDownload(string url, int version) => new WWW(url);
 		public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) => new WWW(url);
-		public static string EscapeURL(string s) => Uri.EscapeDataString(s);
-		public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s);
 		public string url { get; }
 		public bool isDone => m_done;
 		public float progress => m_done ? 1f : 0f;
-		public float uploadProgress => m_done ? 1f : 0f;
 		public string error => m_done ? m_error : null;
 		public byte[] bytes => m_done ? m_bytes : new byte[0];
-		public int size => bytes.Length;
 		public string text => Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF');
 		public ThreadPriority threadPriority { get; set; }
-		public Texture2D texture => new Texture2D(4, 4);
 		// A folder is a bundle of its files; a file's bytes are a zipped bundle.
 		public AssetBundle assetBundle
 		{

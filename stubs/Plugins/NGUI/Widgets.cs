@@ -72,7 +72,9 @@ public class UILabel : UIWidget
     public enum Effect { None, Shadow, Outline }
 
     public string text = "";
+    public UIFont bitmapFont;
     public int fontSize = 20;
+    public FontStyle fontStyle = FontStyle.Normal;
     public int spacingX;
     public Effect effectStyle = Effect.None;
     public Color effectColor = Color.black;
