@@ -18,7 +18,7 @@ namespace SOLVATOR
 		/* if m_minUpdateDis > 0 and camera is too far,no update for performance and lod render */
 		public int m_minUpdateDis = 0;
 		
-		[LuaTableAttr()]
+		[d.Marker]
 		public float m_tempCheckDis = 0f;
 		
 		/* drop data */
@@ -652,7 +652,7 @@ namespace SOLVATOR
 			mb.priority = priority;
 			mb.exitTime = exitTime;
 			mb.faceExitTime = faceExitTime;
-			mb.replayWhenFinish = replayWhenFinish;
+			mb.rePlay = replayWhenFinish;
 			
 			if(m_customMotionMap.ContainsKey(motionHash))
 				m_customMotionMap[motionHash] = mb;
@@ -1096,9 +1096,9 @@ namespace SOLVATOR
 		}
 		#endregion
 		#region bone_effect
-		public void addBoneEffect(string effectName, string boneName, float lifeTime = -1, float offsetX = 0, float offsetY = 0, float offsetZ = 0)
+		public void addBoneEffect(string effectName, string boneName = null, float lifeTime = -1, float offsetX = 0, float offsetY = 0, float offsetZ = 0, bool activeOnly = true)
 		{
-			if(!gameObject.activeSelf)
+			if(activeOnly && !gameObject.activeSelf)
 				return;
 			
 			if(m_boneEffects == null)
@@ -1692,7 +1692,7 @@ namespace SOLVATOR
 			return ret;
 		} // end of method
 		
-		public Ref<UILabel> guiRecoverHPFloatText(int v)
+		public FloatTextArgs guiRecoverHPFloatText(int v)
 		{
 			if(v==0)
 				return null;
@@ -1704,7 +1704,7 @@ namespace SOLVATOR
 											0);
 		}
 		
-		public Ref<UILabel> guiDamageHPFloatText(int v, int appendV)
+		public FloatTextArgs guiDamageHPFloatText(int v, int appendV)
 		{
 			if(v == 0 && appendV == 0)
 				return null;
@@ -1735,7 +1735,7 @@ namespace SOLVATOR
 											m_hashCode);
 		}
 		
-		public Ref<UILabel> guiCritDamageHPFloatText(int v, int appendV)
+		public FloatTextArgs guiCritDamageHPFloatText(int v, int appendV)
 		{
 			if(v == 0 && appendV == 0)
 				return null;
@@ -1766,7 +1766,7 @@ namespace SOLVATOR
 											m_hashCode);
 		}
 		
-		public Ref<UILabel> guiMissFloatText()
+		public FloatTextArgs guiMissFloatText()
 		{
 			return IBaseUI<UIFloatMng>.Instance.genFightNum("MISS", 
 										48, getBodyScreen2DPos(), 
@@ -1775,7 +1775,7 @@ namespace SOLVATOR
 										0);
 		}
 		
-		public Ref<UILabel> guiHeadTalk(string talk)
+		public FloatTextArgs guiHeadTalk(string talk)
 		{
 			return IBaseUI<UIFloatMng>.Instance.genHeadTalk(talk, getHeadScreen2DPos(), this.GetHashCode());
 		}
@@ -2233,9 +2233,9 @@ namespace SOLVATOR
 			m_cachedTransform.rotation = Quaternion.Euler(0, angle, 0);
 		}
 		
-		public void setPosition(Vector3 dest)
+		public void setPosition(Vector3 dest, bool resetNav = true)
 		{
-			if(NavEnable)
+			if(resetNav && NavEnable)
 			{
 				// remove navagent
 				m_navMeshAgent.Stop(); 
@@ -2950,7 +2950,7 @@ namespace SOLVATOR
 			return false;
 		}
 		
-		public bool useSkill(SkillIndex index, Unit target)
+		public bool useSkill(SkillIndex index, Unit target = null)
 		{
 			if(index == SkillIndex.SP4)
 			{

@@ -13,17 +13,12 @@ namespace UnityEngine
 		public string tag { get => m_gameObject.tag; set => m_gameObject.tag = value; }
 		public Renderer renderer => m_gameObject.renderer;
 		public Collider collider => m_gameObject.collider;
-		public Camera camera => m_gameObject.camera;
 		public Component GetComponent(Type type) => m_gameObject.GetComponent(type);
-		public Component GetComponent(string type) => m_gameObject.GetComponent(type);
 		public T GetComponent<T>() => m_gameObject.GetComponent<T>();
 		public T[] GetComponents<T>() => m_gameObject.GetComponents<T>();
-		public Component[] GetComponents(Type type) => m_gameObject.GetComponents(type);
-		public Component GetComponentInChildren(Type type) => m_gameObject.GetComponentInChildren(type);
 		public T GetComponentInChildren<T>() => m_gameObject.GetComponentInChildren<T>();
 		public T[] GetComponentsInChildren<T>() => m_gameObject.GetComponentsInChildren<T>();
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => m_gameObject.GetComponentsInChildren<T>(includeInactive);
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => m_gameObject.GetComponentsInChildren(type, includeInactive);
 		public T GetComponentInParent<T>() => m_gameObject.GetComponentInParent<T>();
 		public T[] GetComponentsInParent<T>(bool includeInactive = false) => m_gameObject.GetComponentsInParent<T>(includeInactive);
 		public void SendMessage(string methodName) => m_gameObject.SendMessage(methodName);

@@ -20,7 +20,7 @@ namespace UnityEngine
 		internal static readonly List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
 		internal static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
 		internal static readonly List<Invocation> s_invokes = new List<Invocation>();
-		internal static readonly List<(Object obj, float at)> s_destroyQueue = new List<(Object, float)>();
+		internal static readonly List<Object> s_destroyQueue = new List<Object>();
 		internal static readonly List<Action> s_endOfFrame = new List<Action>();
 		internal static bool s_assetMode;
 		internal class Invocation { public MonoBehaviour owner; public string method; public float at, rate; }
@@ -51,8 +51,9 @@ namespace UnityEngine
 			StepCoroutines(false);
 			Each("LateUpdate");
 			StepCoroutines(true);
-			foreach ((Object obj, float at) d in s_destroyQueue.ToArray())
-				if (d.at <= Time.time) { s_destroyQueue.Remove(d); DestroyNow(d.obj); }
+			Object[] dead = s_destroyQueue.ToArray();
+			s_destroyQueue.Clear();
+			foreach (Object o in dead) DestroyNow(o);
 			Action[] end = s_endOfFrame.ToArray();
 			s_endOfFrame.Clear();
 			foreach (Action a in end) a();

@@ -38,16 +38,13 @@ namespace UnityEngine
 
 		public Renderer renderer => GetComponent<Renderer>();
 		public Collider collider => GetComponent<Collider>();
-		public Camera camera => GetComponent<Camera>();
 
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
-		public Component AddComponent(string className) => AddComponent(Engine.FindType(className));
 		public Component AddComponent(Type type)
 		{
 			if (type == typeof(Transform)) return m_transform;
 			foreach (RequireComponent rc in type.GetCustomAttributes<RequireComponent>(true))
-				foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-					if (req != null && GetComponent(req) == null) AddComponent(req);
+				if (GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.m_gameObject = this;
 			m_components.Add(c);
@@ -56,13 +53,11 @@ namespace UnityEngine
 		}
 
 		public Component GetComponent(Type type) { foreach (Component c in m_components) if (type.IsInstanceOfType(c) && !c.m_destroyed) return c; return null; }
-		public Component GetComponent(string type) { foreach (Component c in m_components) if (c.GetType().Name == type && !c.m_destroyed) return c; return null; }
 		public T GetComponent<T>() { object c = GetComponent(typeof(T)); return c == null ? default : (T)c; }
 		public Component[] GetComponents(Type type) => m_components.FindAll(c => type.IsInstanceOfType(c) && !c.m_destroyed).ToArray();
 		public T[] GetComponents<T>() => Array.ConvertAll(GetComponents(typeof(T)), c => (T)(object)c);
 
-		public Component GetComponentInChildren(Type type) { Component[] a = GetComponentsInChildren(type, false); return a.Length > 0 ? a[0] : null; }
-		public T GetComponentInChildren<T>() { object c = GetComponentInChildren(typeof(T)); return c == null ? default : (T)c; }
+		public T GetComponentInChildren<T>() { T[] a = GetComponentsInChildren<T>(false); return a.Length > 0 ? a[0] : default; }
 		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => Array.ConvertAll(GetComponentsInChildren(typeof(T), includeInactive), c => (T)(object)c);
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)

@@ -47,13 +47,6 @@ namespace UnityEngine
 		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance, int layerMask) => new RaycastHit[0];
 	}
 
-	public struct LayerMask
-	{
-		public int value { get; set; }
-		public static implicit operator int(LayerMask m) => m.value;
-		public static implicit operator LayerMask(int v) => new LayerMask { value = v };
-	}
-
 	public sealed class Animator : Behaviour
 	{
 		readonly Dictionary<int, int> m_ints = new Dictionary<int, int>();
@@ -146,6 +139,7 @@ namespace UnityEngine
 		public bool isPlaying => m_playing;
 		public void Play() => m_playing = clip != null;
 		public void Stop() => m_playing = false;
+		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
 	}
 	public sealed class AudioListener : Behaviour { }

@@ -58,6 +58,7 @@ namespace UnityEngine
 	public sealed class Mesh : Object
 	{
 		public Bounds bounds { get; set; }
+		public int subMeshCount { get; set; } = 1;
 		public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices) { }
 	}
 	public struct CombineInstance
@@ -70,6 +71,7 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, object> m_props = new Dictionary<string, object>();
 		public Material(Shader shader) { this.shader = shader; }
+		public Material(Material source) { shader = source.shader; renderQueue = source.renderQueue; foreach (var kv in source.m_props) m_props[kv.Key] = kv.Value; }
 		public Shader shader { get; set; }
 		public int renderQueue { get; set; } = -1;
 		public bool HasProperty(string propertyName) => m_props.ContainsKey(propertyName);

@@ -12,23 +12,16 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		byte[] m_bytes = new byte[0];
-		public TextAsset() { }
 		internal TextAsset(string name, byte[] bytes) { this.name = name; m_bytes = bytes; }
 		public byte[] bytes => m_bytes;
 		public string text => Encoding.UTF8.GetString(m_bytes).TrimStart('\uFEFF');
-		public override string ToString() => text;
 	}
 
-	public class ScriptableObject : Object
-	{
-		public static ScriptableObject CreateInstance(Type type) => (ScriptableObject)Activator.CreateInstance(type, true);
-		public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-	}
+	public class ScriptableObject : Object { }
 
 	public sealed class Resources
 	{
 		static readonly Dictionary<string, Object> s_cache = new Dictionary<string, Object>();
-		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 		public static Object Load(string path) => Load(path, typeof(Object));
 		// A file under the resources folder; else a blank prefab of the MonoBehaviour class so named; else a blank asset of an explicit type.
 		public static Object Load(string path, Type type)
@@ -49,7 +42,6 @@ namespace UnityEngine
 			return o;
 		}
 		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { m_done = true };
-		public static void UnloadAsset(Object assetToUnload) { }
 	}
 
 	public sealed class AssetBundle : Object
@@ -79,7 +71,6 @@ namespace UnityEngine
 		}
 
 		public Object mainAsset { get { Object[] all = LoadAll(); return all.Length > 0 ? all[0] : null; } }
-		public bool Contains(string name) => Find(name) != null;
 		public Object Load(string name) => Load(name, typeof(Object));
 		public Object Load(string name, Type type)
 		{
@@ -135,7 +126,7 @@ namespace UnityEngine
 		{
 			if (type == typeof(GameObject)) return BuildPrefab(name, null, null);
 			if (type.IsAbstract) return null;
-			Object o = type == typeof(Material) ? new Material(null) : (Object)Activator.CreateInstance(type, true);
+			Object o = type == typeof(Material) ? new Material((Shader)null) : (Object)Activator.CreateInstance(type, true);
 			o.name = name;
 			return o;
 		}

@@ -32,10 +32,28 @@ namespace UnityEngine
 		public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
 		public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
 		public Matrix4x4 localToWorldMatrix => m_parent == null ? Matrix4x4.TRS(m_pos, m_rot, m_scale) : m_parent.localToWorldMatrix * Matrix4x4.TRS(m_pos, m_rot, m_scale);
-		public Matrix4x4 worldToLocalMatrix => localToWorldMatrix.inverse;
+		public Matrix4x4 worldToLocalMatrix
+		{
+			get
+			{
+				Quaternion inv = Quaternion.Inverse(m_rot);
+				Matrix4x4 m = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(1f / m_scale.x, 1f / m_scale.y, 1f / m_scale.z)) * Matrix4x4.TRS(inv * -m_pos, inv, Vector3.one);
+				return m_parent == null ? m : m * m_parent.worldToLocalMatrix;
+			}
+		}
 
-		public Vector3 TransformPoint(Vector3 p) => localToWorldMatrix.MultiplyPoint3x4(p);
-		public Vector3 InverseTransformPoint(Vector3 p) => worldToLocalMatrix.MultiplyPoint3x4(p);
+		public Vector3 TransformPoint(Vector3 p)
+		{
+			p = m_rot * Vector3.Scale(m_scale, p) + m_pos;
+			return m_parent == null ? p : m_parent.TransformPoint(p);
+		}
+		public Vector3 InverseTransformPoint(Vector3 p)
+		{
+			if (m_parent != null) p = m_parent.InverseTransformPoint(p);
+			p = Quaternion.Inverse(m_rot) * (p - m_pos);
+			return new Vector3(p.x / m_scale.x, p.y / m_scale.y, p.z / m_scale.z);
+		}
+
 		public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
 		public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp) { Vector3 d = worldPosition - position; if (d.sqrMagnitude > 0f) rotation = Quaternion.LookRotation(d, worldUp); }
@@ -78,6 +96,7 @@ namespace UnityEngine
 			}
 			return t;
 		}
+		public Transform FindChild(string name) => Find(name);
 		public IEnumerator GetEnumerator() => m_children.ToArray().GetEnumerator();
 	}
 

@@ -31,7 +31,7 @@ namespace MiniJSON
                     foreach (var v in e.EnumerateArray()) list.Add(ToObject(v));
                     return list;
                 case JsonValueKind.String: return e.GetString();
-                case JsonValueKind.Number: return e.TryGetInt64(out long l) ? l : e.GetDouble();
+                case JsonValueKind.Number: return e.TryGetInt64(out long l) ? (object)l : e.GetDouble();
                 case JsonValueKind.True: return true;
                 case JsonValueKind.False: return false;
                 default: return null;

@@ -1,8 +1,7 @@
 // Stand-in for NGUI's BetterList<T>: a growable list with a public size.
-using System.Collections;
 using System.Collections.Generic;
 
-public class BetterList<T> : IEnumerable<T>
+public class BetterList<T>
 {
     List<T> mList = new List<T>();
 
@@ -18,7 +17,4 @@ public class BetterList<T> : IEnumerable<T>
     public bool Remove(T item) { return mList.Remove(item); }
     public void RemoveAt(int index) { mList.RemoveAt(index); }
     public void Clear() { mList.Clear(); }
-
-    public IEnumerator<T> GetEnumerator() { return mList.GetEnumerator(); }
-    IEnumerator IEnumerable.GetEnumerator() { return mList.GetEnumerator(); }
 }

@@ -8,8 +8,6 @@ public class UIButtonColor : MonoBehaviour
 
     protected State mState = State.Normal;
 
-    public State state { get { return mState; } }
-
     public virtual void SetState(State state, bool instant)
     {
         mState = state;
@@ -89,7 +87,6 @@ public class UIInput : MonoBehaviour
     public string defaultText = "";
     public KeyboardType keyboardType = KeyboardType.Default;
     public OnValidate onValidate;
-    public int characterLimit;
     public List<EventDelegate> onChange = new List<EventDelegate>();
     public List<EventDelegate> onSubmit = new List<EventDelegate>();
     string mValue = "";
@@ -107,13 +104,12 @@ public class UIInput : MonoBehaviour
         }
     }
 
-    // Typed text: each character passes onValidate (0 drops it) and the limit.
+    // Typed text: each character passes onValidate (0 drops it).
     public void Insert(string text)
     {
         string s = mValue;
         foreach (char c in text)
         {
-            if (characterLimit > 0 && s.Length >= characterLimit) break;
             char v = onValidate != null ? onValidate(s, s.Length, c) : c;
             if (v != 0) s += v;
         }

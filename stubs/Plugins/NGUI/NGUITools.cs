@@ -27,8 +27,12 @@ public static class NGUIText
     // "RRGGBB", as in [RRGGBB] colour codes.
     public static string EncodeColor(Color c)
     {
-        return ((int)(Mathf.Clamp01(c.r) * 255f)).ToString("X2") + ((int)(Mathf.Clamp01(c.g) * 255f)).ToString("X2")
-            + ((int)(Mathf.Clamp01(c.b) * 255f)).ToString("X2");
+        return Byte(c.r).ToString("X2") + Byte(c.g).ToString("X2") + Byte(c.b).ToString("X2");
+    }
+
+    static int Byte(float f)
+    {
+        return Mathf.RoundToInt(Mathf.Clamp01(f) * 255f);
     }
 
     // Reads "RRGGBB" at offset.

@@ -8,8 +8,6 @@ public abstract class UITweener : MonoBehaviour
     public List<EventDelegate> onFinished = new List<EventDelegate>();
     float mFactor;
 
-    public float tweenFactor { get { return mFactor; } }
-
     void Update()
     {
         mFactor = duration > 0f ? Mathf.Clamp01(mFactor + Time.deltaTime / duration) : 1f;

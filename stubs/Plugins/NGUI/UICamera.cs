@@ -16,10 +16,8 @@ public class UICamera : MonoBehaviour
     public static Camera currentCamera;
     public static Vector3 lastWorldPosition;
 
-    public Camera cachedCamera { get { return GetComponent<Camera>(); } }
-
     // The first enabled UI camera.
-    public static Camera mainCamera { get { return s_list.Count > 0 ? s_list[0].cachedCamera : null; } }
+    public static Camera mainCamera { get { return s_list.Count > 0 ? s_list[0].GetComponent<Camera>() : null; } }
 
     void OnEnable() { s_list.Add(this); }
     void OnDisable() { s_list.Remove(this); }

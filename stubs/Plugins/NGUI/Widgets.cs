@@ -5,7 +5,6 @@ using UnityEngine;
 public abstract class UIRect : MonoBehaviour
 {
     public Transform cachedTransform { get { return transform; } }
-    public GameObject cachedGameObject { get { return gameObject; } }
     public abstract float alpha { get; set; }
 }
 
@@ -123,7 +122,6 @@ public class UILabel : UIWidget
 
 public class UIPanel : UIRect
 {
-    public int depth;
     public Vector4 baseClipRegion;
     float mAlpha = 1f;
 

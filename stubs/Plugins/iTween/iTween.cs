@@ -34,8 +34,11 @@ public class iTween : MonoBehaviour
         Launch(target, "rotate", Hash("rotation", rotation, "time", time));
     }
 
+    // A new tween replaces a running one of the same kind on the target.
     static void Launch(GameObject target, string type, Hashtable args)
     {
+        foreach (iTween old in target.GetComponents<iTween>())
+            if (old.mType == type) Destroy(old);
         iTween tween = target.AddComponent<iTween>();
         tween.mType = type;
         tween.mArgs = args;

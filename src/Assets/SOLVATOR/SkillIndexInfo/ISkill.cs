@@ -54,7 +54,7 @@ namespace SOLVATOR
 		public object m_scriptObj = null;
 		
 		//
-		public SkillIndex m_skillIndex = null;
+		public SkillIndex m_skillIndex = SkillIndex.None;
 		//cache
 		public int m_motionHash = 0;
 		

@@ -39,6 +39,7 @@ namespace SOLVATOR
             base.Awake();
             IBaseUIShareData.regeditSceneReleaseUI(this);
             MonoSingleton<LocalMng>.Instance.regeditListener(onSendLocalMsg);
+            m_gridRewards.m_itemPrefabName = "ItemSignIn";
         }
 
         protected override void OnDestroy()

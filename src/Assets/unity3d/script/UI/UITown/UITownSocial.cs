@@ -21,6 +21,8 @@ namespace SOLVATOR
             base.Awake();
             IBaseUIShareData.regeditSceneReleaseUI(this);
             MonoSingleton<LocalMng>.Instance.regeditListener(onSendLocalMsg);
+            m_gridFriends.m_itemPrefabName = "ItemSocial";
+            m_gridRecommends.m_itemPrefabName = "ItemSocial";
         }
 
         protected override void OnDestroy()

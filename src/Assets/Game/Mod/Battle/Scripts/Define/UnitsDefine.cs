@@ -170,6 +170,14 @@ namespace SOLVATOR
             return motion == Idle || motion == Idle2 || motion == Idle3 || motion == Idle4 || motion == Idle5;
         }
 
+        // how a motion plays: who may interrupt it (priority), when it ends and when the unit may turn (normalized time)
+        public struct MotionBase
+        {
+            public int priority;
+            public float exitTime;
+            public float faceExitTime;
+            public bool rePlay;
+        }
     }
 
     [ProtoContract]

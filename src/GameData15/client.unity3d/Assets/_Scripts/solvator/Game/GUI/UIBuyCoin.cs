@@ -32,7 +32,7 @@ namespace SOLVATOR {
 		{
 			base.reset(A, a, B);
 			
-			m_itemSlot.setData((EquipItem) null, (ItemTab) null, (Prop) null, "2120");
+			m_itemSlot.setData(null, null, null, "2120");
 			VipInfoTab curVIPInfo = MonoSingleton<LocalMng>.Instance.getCurBaseVip();
 			int storeID = (int) MonoSingleton<CSLightMng>.Instance.callScriptStaticFun("CSVipCfg", "getBuyCoinStoreID");
 			StoreItem hadBuyItem = MonoSingleton<LocalMng>.Instance.getStoreItem(storeID);

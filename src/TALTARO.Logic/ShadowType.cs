@@ -1,0 +1,9 @@
+namespace SOLVATOR
+{
+	public enum ShadowType
+	{
+		Static,
+		Projector,
+		RealTime,
+	}
+}

@@ -1,0 +1,7 @@
+namespace WidgetFx.BT
+{
+	// a behaviour-tree node (BTNodeRef.node)
+	public class A
+	{
+	}
+}

@@ -1,0 +1,4 @@
+// a control point of a CameraPathBezier (registered for scripts only)
+public class CameraPathBezierControlPoint
+{
+}

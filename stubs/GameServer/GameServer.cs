@@ -1,0 +1,256 @@
+// Stand-in for the game's servers: the loopback listener, the client's framing and the dispatch of requests
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using GameNet.Protocol;
+
+namespace SOLVATOR.Server
+{
+	public partial class GameServer
+	{
+		static HashSet<string> s_paidOrders = new HashSet<string>();
+		static DateTime s_epoch = DateTime.Parse(ta.aax.Sf());
+
+		TcpListener m_listener;
+		List<Conn> m_conns = new List<Conn>();
+		string m_tableDir;
+		// every request runs under this lock: the state is touched by one request at a time
+		object m_lock = new object();
+
+		public int Port { get; private set; }
+
+		// a test's own call: the charge with this order id counts as paid from now on
+		public static void markPaid(string orderId)
+		{
+			lock (s_paidOrders)
+			{
+				s_paidOrders.Add(orderId);
+			}
+		}
+
+		public int Start(int port, string tableDir = null)
+		{
+			m_tableDir = tableDir;
+			if (string.IsNullOrEmpty(m_tableDir) && Directory.Exists("res"))
+			{
+				string[] dirs = Directory.GetDirectories("res", "TABLE", SearchOption.AllDirectories);
+				m_tableDir = dirs.Length > 0 ? dirs[0] : null;
+			}
+			m_listener = new TcpListener(IPAddress.Loopback, port);
+			m_listener.Start();
+			Port = ((IPEndPoint)m_listener.LocalEndpoint).Port;
+			new Thread(acceptLoop) { IsBackground = true }.Start();
+			return Port;
+		}
+
+		public void Stop()
+		{
+			m_listener.Stop();
+			lock (m_lock)
+			{
+				foreach (Conn conn in m_conns.ToArray())
+				{
+					conn.close();
+				}
+			}
+		}
+
+		void acceptLoop()
+		{
+			try
+			{
+				while (true)
+				{
+					Conn conn = new Conn(this, m_listener.AcceptTcpClient());
+					lock (m_lock)
+					{
+						m_conns.Add(conn);
+					}
+					new Thread(conn.recvLoop) { IsBackground = true }.Start();
+				}
+			}
+			catch (SocketException)
+			{
+			}
+			catch (ObjectDisposedException)
+			{
+			}
+		}
+
+		// seconds since the client's epoch, UTC (the client turns them into its local time)
+		public static uint now()
+		{
+			return (uint)(DateTime.UtcNow - s_epoch).TotalSeconds;
+		}
+
+		// a request runs the method named "on" + its command: (Conn, CMessage), or (Conn, Player, CMessage) once a role plays
+		public void onRequest(Conn conn, CMessage msg)
+		{
+			MethodInfo method = GetType().GetMethod("on" + msg.m_protoBody.cmd, BindingFlags.NonPublic | BindingFlags.Instance);
+			if (method == null)
+			{
+				Console.WriteLine("GameServer: no handler for " + msg.m_protoBody.cmd);
+				return;
+			}
+			lock (m_lock)
+			{
+				if (method.GetParameters().Length == 2)
+				{
+					method.Invoke(this, new object[] { conn, msg });
+				}
+				else if (conn.m_account != null && conn.m_account.m_player != null)
+				{
+					method.Invoke(this, new object[] { conn, conn.m_account.m_player, msg });
+				}
+			}
+		}
+
+		public void onClose(Conn conn)
+		{
+			lock (m_lock)
+			{
+				m_conns.Remove(conn);
+			}
+		}
+
+		// rows of a CSV table of the game's data (col 0 the id), none when the table is not there
+		List<string[]> readTable(string name)
+		{
+			List<string[]> rows = new List<string[]>();
+			string path = m_tableDir == null ? null : Path.Combine(m_tableDir, name + ".csv");
+			if (path == null || !File.Exists(path))
+			{
+				path = m_tableDir == null ? null : Path.Combine(m_tableDir, name + ".txt");
+			}
+			if (path == null || !File.Exists(path))
+			{
+				return rows;
+			}
+			foreach (string line in File.ReadAllLines(path))
+			{
+				string[] split = line.Split(',');
+				int id;
+				if (line.Length > 0 && line[0] != '#' && int.TryParse(split[0].Trim(), out id) && id != 0)
+				{
+					rows.Add(split);
+				}
+			}
+			return rows;
+		}
+
+		List<int> readIds(string name)
+		{
+			List<int> ids = new List<int>();
+			foreach (string[] row in readTable(name))
+			{
+				ids.Add(int.Parse(row[0].Trim()));
+			}
+			return ids;
+		}
+	}
+
+	// one client connection: to the account, game or chat role of the server
+	public class Conn
+	{
+		GameServer m_server;
+		TcpClient m_client;
+		NetworkStream m_stream;
+		public Account m_account;
+		public uint m_chatDbid;
+
+		public Conn(GameServer server, TcpClient client)
+		{
+			m_server = server;
+			m_client = client;
+			m_stream = client.GetStream();
+		}
+
+		public void recvLoop()
+		{
+			try
+			{
+				byte[] head = new byte[d.TcpSocket.HeadSize];
+				while (readFull(head, 0, head.Length))
+				{
+					int len = new PacketParser(head).getShort();
+					byte[] data = new byte[d.TcpSocket.HeadSize + len];
+					Array.Copy(head, data, head.Length);
+					CMessage msg = new CMessage(data);
+					if (len < 0 || !readFull(data, head.Length, len) || !msg.DecodeBody())
+					{
+						break;
+					}
+					m_server.onRequest(this, msg);
+				}
+			}
+			catch (IOException)
+			{
+			}
+			catch (ObjectDisposedException)
+			{
+			}
+			close();
+			m_server.onClose(this);
+		}
+
+		bool readFull(byte[] buffer, int offset, int count)
+		{
+			while (count > 0)
+			{
+				int n = m_stream.Read(buffer, offset, count);
+				if (n <= 0)
+				{
+					return false;
+				}
+				offset += n;
+				count -= n;
+			}
+			return true;
+		}
+
+		public void send(CmdEnum cmd, object obj = null)
+		{
+			CMessage msg = new CMessage();
+			msg.SetProtoObj(cmd, obj);
+			if (!msg.EncodeBody())
+			{
+				Console.WriteLine("GameServer: reply too long: " + cmd);
+				return;
+			}
+			lock (this)
+			{
+				try
+				{
+					m_stream.Write(msg.m_bytes, 0, msg.m_bytes.Length);
+				}
+				catch (IOException)
+				{
+				}
+				catch (ObjectDisposedException)
+				{
+				}
+			}
+		}
+
+		// a Notice push carrying an object (RoleInfo, VocationData, ItemList, Map, Mail, MissionList, StoreItemList)
+		public void notice(NoticeEnum type, object obj)
+		{
+			send(CmdEnum.Notice, new NoticeRet { type = type, body = ProtoBody.toBytes(obj) });
+		}
+
+		// a message for the player: ret 0 toast, 1 message box, 2 system chat, 3 bottom toast ...
+		public void tip(int ret, string str)
+		{
+			send(CmdEnum.Notice, new NoticeRet { type = NoticeEnum.Msg, ret = ret, str = str });
+		}
+
+		public void close()
+		{
+			m_client.Close();
+		}
+	}
+}

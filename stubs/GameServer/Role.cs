@@ -1,0 +1,471 @@
+// Stand-in for the game's servers: a role with its heroes and bag, what it gains and pays, and the hero growth requests
+using System;
+using System.Collections.Generic;
+using GameNet.Protocol;
+using ProtoBuf;
+
+namespace SOLVATOR.Server
+{
+	public class Player
+	{
+		public RoleInfo m_role;
+		public List<Item> m_bag = new List<Item>();
+		public Dictionary<int, uint> m_storeBuys = new Dictionary<int, uint>();
+		public List<Mail> m_mails = new List<Mail>();
+		public Dictionary<int, Map> m_maps = new Dictionary<int, Map>();
+		public List<MapChest> m_chests = new List<MapChest>();
+		public HashSet<int> m_missionsDone = new HashSet<int>();
+		public List<uint> m_friends = new List<uint>();
+		public List<DevilInfo> m_devils = new List<DevilInfo>();
+		public List<PVPRecord>[] m_pvpRecords = { new List<PVPRecord>(), new List<PVPRecord>() };
+		public int m_lastSignInDay;
+		public Map m_fightMap;
+	}
+
+	public partial class GameServer
+	{
+		uint m_nextDbid = 1;
+
+		// dbid: server id (12 bits), type (4 bits), serial (16 bits)
+		uint newDbid(DbidType type)
+		{
+			return (1u << 20) | ((uint)type << 16) | (m_nextDbid++ & 0xffff);
+		}
+
+		Player findPlayer(string name)
+		{
+			foreach (Account account in m_accounts.Values)
+			{
+				if (account.m_player != null && (account.m_player.m_role.name == name))
+				{
+					return account.m_player;
+				}
+			}
+			return null;
+		}
+
+		Player findPlayer(uint dbid)
+		{
+			foreach (Account account in m_accounts.Values)
+			{
+				if (account.m_player != null && account.m_player.m_role.dbid == dbid)
+				{
+					return account.m_player;
+				}
+			}
+			return null;
+		}
+
+		Player createPlayer(string account, string name, uint vocation)
+		{
+			uint time = now();
+			RoleInfo role = new RoleInfo
+			{
+				account = account, dbid = newDbid(DbidType.Role), name = name, photoID = (int)vocation, vip = 0, level = 1, exp = 0,
+				money = 10000, vipMoney = 100, createTime = time, fatigue = 100, lastUpdateFatigueTime = time, bagCapacity = 100,
+				pvpScore = 0, pvpRemainCount = 5, pvpRemainCount2 = 5, signInFlag = 0, signInGetFlag = 0, lotteryRemainCount = 1,
+				landHasRefreshCount = 0, landRemainAttackCount = 3, presentFatigueCount = 5, guildMoney = 0, cupRaceMoney = 0,
+				lhmyMoney = 0, lhmyTodayRemainResetCount = 1, devilLotteryTotalCount = 0, mapWholeScores = new int[4],
+				guildMemberInfo = new GuildMemberInfo(), vocations = new List<VocationData> { createHero(vocation) },
+				eggs = new List<Egg>(), titles = new List<Title>(), spriteInfos = new List<SpriteInfo>()
+			};
+			List<int> eggIds = readIds("EggTable");
+			for (int i = 1; i <= Math.Max(eggIds.Count, 6); i++)
+			{
+				role.eggs.Add(new Egg { baseID = i });
+			}
+			Player player = new Player { m_role = role };
+			player.m_mails.Add(new Mail { dbid = newDbid(DbidType.Mail), title = "欢迎来到游戏", time = time, attachments = new List<Item> { new Item { baseID = (int)CommonFlag.eIngot, curCount = 50 } } });
+			return player;
+		}
+
+		// a hero: the lowest equipment of each part of its vocation, its skills (the first two learnt), 24 locked gems
+		VocationData createHero(uint vocation)
+		{
+			VocationData voc = new VocationData { vocation = vocation, equips = new List<Item>(), skillIDs = new List<int>(), gems = new List<Gem>() };
+			List<int> itemIds = readIds("ItemTable");
+			for (int part = 1; part <= 8; part++)
+			{
+				int baseID = 0;
+				foreach (int id in itemIds)
+				{
+					if (id / 100000 == (int)ItemType.Equip && id / 10000 % 10 == vocation && id / 1000 % 10 == part && (baseID == 0 || id < baseID))
+					{
+						baseID = id;
+					}
+				}
+				voc.equips.Add(new Item { dbid = baseID == 0 ? 0 : newDbid(DbidType.Item), baseID = baseID, curCount = 1 });
+			}
+			SortedDictionary<int, int> skills = new SortedDictionary<int, int>();
+			foreach (int id in readIds("SkillTable"))
+			{
+				if (id / 1000 == vocation && (!skills.ContainsKey(id / 100) || id < skills[id / 100]))
+				{
+					skills[id / 100] = id;
+				}
+			}
+			foreach (int id in skills.Values)
+			{
+				voc.skillIDs.Add(voc.skillIDs.Count < 2 && id % 100 == 0 ? id + 1 : id);
+			}
+			for (int i = 1; i <= 24; i++)
+			{
+				voc.gems.Add(new Gem { baseID = i, vocation = vocation });
+			}
+			return voc;
+		}
+
+		// the role's own values without its lists: a RoleInfoUpdate merges lists by appending
+		void pushRole(Conn c, Player p)
+		{
+			RoleInfo delta = Serializer.DeepClone(p.m_role);
+			delta.vocations = null;
+			delta.spriteInfos = null;
+			delta.eggs = null;
+			delta.titles = null;
+			delta.serverFightDevils = null;
+			delta.mapWholeScores = null;
+			c.notice(NoticeEnum.RoleInfoUpdate, delta);
+		}
+
+		VocationData getHero(Player p, uint vocation)
+		{
+			foreach (VocationData voc in p.m_role.vocations)
+			{
+				if (voc.vocation == vocation)
+				{
+					return voc;
+				}
+			}
+			return null;
+		}
+
+		int getItemCount(Player p, int baseID)
+		{
+			int count = 0;
+			foreach (Item item in p.m_bag)
+			{
+				count += item.baseID == baseID ? (int)(item.curCount ?? 1) : 0;
+			}
+			return count;
+		}
+
+		// what a CommonFlagData names: money of a kind, or count of an item; count < 0 pays. Changed bag items are collected.
+		bool gain(Player p, CommonFlagData data, List<Item> changed)
+		{
+			RoleInfo r = p.m_role;
+			int n = data.Count;
+			switch (data.Flag)
+			{
+			case CommonFlag.eItem:
+				if (n < 0 && getItemCount(p, data.ID) < -n)
+				{
+					return false;
+				}
+				for (int i = 0; i < p.m_bag.Count && n < 0; i++)
+				{
+					Item item = p.m_bag[i];
+					if (item.baseID == data.ID)
+					{
+						int take = Math.Min(-n, (int)(item.curCount ?? 1));
+						item.curCount = (uint)((item.curCount ?? 1) - take);
+						n += take;
+						changed.Add(item);
+					}
+				}
+				p.m_bag.RemoveAll(item => item.curCount == 0);
+				if (n > 0)
+				{
+					Item item = p.m_bag.Find(it => it.baseID == data.ID && data.ID / 100000 != (int)ItemType.Equip);
+					if (item == null)
+					{
+						item = new Item { dbid = newDbid(DbidType.Item), baseID = data.ID, curCount = 0 };
+						p.m_bag.Add(item);
+					}
+					item.curCount += (uint)n;
+					changed.Add(item);
+				}
+				return true;
+			case CommonFlag.eCoin:
+				return add(ref n, r.money, v => r.money = v);
+			case CommonFlag.eIngot:
+				return add(ref n, r.vipMoney, v => r.vipMoney = v);
+			case CommonFlag.ePVPScore:
+				return add(ref n, r.pvpScore, v => r.pvpScore = v);
+			case CommonFlag.eExp:
+				if (!add(ref n, r.exp, v => r.exp = v))
+				{
+					return false;
+				}
+				// a level each 100 * level exp
+				while (r.exp >= (uint)(100 * r.level))
+				{
+					r.exp -= (uint)(100 * r.level);
+					r.level++;
+				}
+				return true;
+			case CommonFlag.eFatigue:
+				return add(ref n, r.fatigue, v => r.fatigue = v);
+			case CommonFlag.eGuildMoney:
+				return add(ref n, r.guildMoney, v => r.guildMoney = v);
+			case CommonFlag.eCupRaceMoney:
+				return add(ref n, r.cupRaceMoney, v => r.cupRaceMoney = v);
+			case CommonFlag.eLhmyMoney:
+				return add(ref n, r.lhmyMoney, v => r.lhmyMoney = v);
+			}
+			return true;
+		}
+
+		static bool add(ref int n, uint? value, Action<uint> set)
+		{
+			long v = (long)(value ?? 0) + n;
+			if (v < 0)
+			{
+				return false;
+			}
+			set((uint)v);
+			return true;
+		}
+
+		// pays every cost, or none and tells the player what is short (the client routes "X不足" to where to get it)
+		bool pay(Conn c, Player p, CommonFlagData[] costs, List<Item> changed)
+		{
+			foreach (CommonFlagData cost in costs)
+			{
+				bool enough = cost.Flag == CommonFlag.eItem ? getItemCount(p, cost.ID) >= cost.Count : gain(p, new CommonFlagData(cost.ID, 0), changed) && have(p, cost);
+				if (!enough)
+				{
+					c.tip(0, cost.Flag == CommonFlag.eCoin ? "金币不足" : cost.Flag == CommonFlag.eIngot ? "钻石不足" : cost.Flag == CommonFlag.eFatigue ? "体力不足" : "物品不足");
+					return false;
+				}
+			}
+			foreach (CommonFlagData cost in costs)
+			{
+				gain(p, new CommonFlagData(cost.ID, -cost.Count), changed);
+			}
+			return true;
+		}
+
+		bool have(Player p, CommonFlagData cost)
+		{
+			RoleInfo r = p.m_role;
+			switch (cost.Flag)
+			{
+			case CommonFlag.eCoin: return (r.money ?? 0) >= cost.Count;
+			case CommonFlag.eIngot: return (r.vipMoney ?? 0) >= cost.Count;
+			case CommonFlag.ePVPScore: return (r.pvpScore ?? 0) >= cost.Count;
+			case CommonFlag.eFatigue: return (r.fatigue ?? 0) >= cost.Count;
+			case CommonFlag.eGuildMoney: return (r.guildMoney ?? 0) >= cost.Count;
+			case CommonFlag.eCupRaceMoney: return (r.cupRaceMoney ?? 0) >= cost.Count;
+			case CommonFlag.eLhmyMoney: return (r.lhmyMoney ?? 0) >= cost.Count;
+			}
+			return true;
+		}
+
+		// gives everything and pushes the role and the bag
+		void reward(Conn c, Player p, IEnumerable<CommonFlagData> gains)
+		{
+			List<Item> changed = new List<Item>();
+			foreach (CommonFlagData data in gains)
+			{
+				gain(p, data, changed);
+			}
+			pushChanges(c, p, changed);
+		}
+
+		void pushChanges(Conn c, Player p, List<Item> changed)
+		{
+			pushRole(c, p);
+			if (changed.Count > 0)
+			{
+				c.notice(NoticeEnum.BagItemUpdate, new ItemList { items = changed });
+			}
+		}
+
+		void onOtherRoleInfo(Conn c, CMessage msg)
+		{
+			RoleInfo req = (RoleInfo)msg.GetProtoObj(typeof(RoleInfo));
+			Player other = findPlayer(req.dbid);
+			if (other != null)
+			{
+				c.notice(NoticeEnum.RoleInfoUpdate, other.m_role);
+			}
+		}
+
+		void onGuideStep(Conn c, Player p, CMessage msg)
+		{
+			p.m_role.guideStepParam = ((RoleInfo)msg.GetProtoObj(typeof(RoleInfo))).guideStepParam;
+		}
+
+		void onGetBagInfo(Conn c, Player p, CMessage msg)
+		{
+			c.send(CmdEnum.GetBagInfo, new ItemList { items = p.m_bag });
+		}
+
+		// use one: a gift pack or medicine is used up (its content is the item table's script, not known here)
+		void onItemUse(Conn c, Player p, CMessage msg)
+		{
+			Item req = (Item)msg.GetProtoObj(typeof(Item));
+			List<Item> changed = new List<Item>();
+			if (!gain(p, new CommonFlagData(req.baseID, -(int)(req.curCount ?? 1)), changed))
+			{
+				c.tip(0, "物品不足");
+				return;
+			}
+			pushChanges(c, p, changed);
+			c.send(CmdEnum.ItemUse, req);
+		}
+
+		// sold items go for 100 gold each
+		void onItemSell(Conn c, Player p, CMessage msg)
+		{
+			ItemList req = (ItemList)msg.GetProtoObj(typeof(ItemList));
+			List<Item> changed = new List<Item>();
+			foreach (Item sold in req.items ?? new List<Item>())
+			{
+				Item item = p.m_bag.Find(it => it.dbid == sold.dbid);
+				if (item != null)
+				{
+					uint count = Math.Min(item.curCount ?? 1, sold.curCount ?? item.curCount ?? 1);
+					item.curCount = (item.curCount ?? 1) - count;
+					p.m_role.money += 100 * count;
+					changed.Add(item);
+				}
+			}
+			p.m_bag.RemoveAll(it => it.curCount == 0);
+			pushChanges(c, p, changed);
+			c.send(CmdEnum.ItemSell, req);
+		}
+
+		// each listed equipment (by base id) goes up one level
+		void onStrengthenEquip(Conn c, Player p, CMessage msg)
+		{
+			ItemList req = (ItemList)msg.GetProtoObj(typeof(ItemList));
+			VocationData reply = new VocationData { equips = new List<Item>() };
+			foreach (VocationData voc in p.m_role.vocations)
+			{
+				foreach (Item equip in voc.equips)
+				{
+					if (equip.baseID != 0 && req.items != null && req.items.Exists(it => it.baseID == equip.baseID))
+					{
+						equip.level++;
+						reply.vocation = voc.vocation;
+						reply.equips.Add(equip);
+					}
+				}
+			}
+			c.send(CmdEnum.StrengthenEquip, reply);
+		}
+
+		// one gem (base id 0: all of the hero's): locked opens, else a level, at the top level the next stage
+		void onStrengthenGem(Conn c, Player p, CMessage msg)
+		{
+			Gem req = (Gem)msg.GetProtoObj(typeof(Gem));
+			VocationData voc = getHero(p, req.vocation);
+			if (voc == null)
+			{
+				return;
+			}
+			foreach (Gem gem in voc.gems)
+			{
+				if (req.baseID != 0 && gem.baseID != req.baseID || gem.stage >= Gem.MaxStage && gem.level >= Gem.MaxLevel)
+				{
+					continue;
+				}
+				if (gem.stage == 0 || gem.level >= Gem.MaxLevel)
+				{
+					gem.stage++;
+					gem.level = 0;
+				}
+				else
+				{
+					gem.level++;
+				}
+			}
+			c.send(CmdEnum.StrengthenGem, new VocationData { vocation = voc.vocation, gems = voc.gems });
+		}
+
+		// ProtoInt: param the vocation, param2 the skill's index: the next level's id
+		void onUpgradeSkill(Conn c, Player p, CMessage msg)
+		{
+			ProtoInt req = (ProtoInt)msg.GetProtoObj(typeof(ProtoInt));
+			VocationData voc = getHero(p, (uint)req.param);
+			if (voc == null || req.param2 < 0 || req.param2 >= voc.skillIDs.Count)
+			{
+				return;
+			}
+			voc.skillIDs[req.param2]++;
+			c.send(CmdEnum.UpgradeSkill, new VocationData { vocation = voc.vocation, skillIDs = voc.skillIDs });
+		}
+
+		// the egg at a position goes a stage up and is embedded
+		void onEggEmbed(Conn c, Player p, CMessage msg)
+		{
+			ExchangeInfo req = (ExchangeInfo)msg.GetProtoObj(typeof(ExchangeInfo));
+			Egg egg = p.m_role.eggs.Find(e => e.baseID == req.baseID);
+			if (egg == null)
+			{
+				return;
+			}
+			egg.stage++;
+			egg.isEmbeded = true;
+			c.send(CmdEnum.EggEmbed, egg);
+		}
+
+		void onExchange(Conn c, Player p, CMessage msg)
+		{
+			c.send(CmdEnum.Exchange, msg.GetProtoObj(typeof(ExchangeInfo)));
+		}
+
+		// a sprite a level up (it joins the role at level 1)
+		void onSpriteLevelUp(Conn c, Player p, CMessage msg)
+		{
+			SpriteInfo req = (SpriteInfo)msg.GetProtoObj(typeof(SpriteInfo));
+			SpriteInfo sprite = p.m_role.spriteInfos.Find(s => s.baseID == req.baseID);
+			if (sprite == null)
+			{
+				sprite = new SpriteInfo { baseID = req.baseID, exp = 0, isFight = p.m_role.spriteInfos.Count == 0 };
+				p.m_role.spriteInfos.Add(sprite);
+			}
+			sprite.level++;
+			c.send(CmdEnum.RoleList, p.m_role);
+			c.send(CmdEnum.SpriteLevelUp, sprite);
+		}
+
+		// a wing bought for the hero of its vocation for 7 days (wings of a hero: base id / 100 % 10 = vocation)
+		void onWingBuy(Conn c, Player p, CMessage msg)
+		{
+			Wing req = (Wing)msg.GetProtoObj(typeof(Wing));
+			VocationData voc = getHero(p, (uint)(req.baseID / 100 % 10)) ?? p.m_role.vocations[0];
+			Wing wing = voc.wings == null ? null : voc.wings.Find(w => w.baseID == req.baseID);
+			if (wing == null)
+			{
+				wing = new Wing { baseID = req.baseID };
+				voc.wings = voc.wings ?? new List<Wing>();
+				voc.wings.Add(wing);
+			}
+			wing.timeout = Math.Max(wing.timeout, now()) + 7 * 24 * 3600;
+			c.notice(NoticeEnum.VocationDataUpdate, voc);
+			c.send(CmdEnum.WingBuy, wing);
+		}
+
+		// flag 1 wears it (the others of the hero come off), 2 hides it, 0 takes it off
+		void onWingDress(Conn c, Player p, CMessage msg)
+		{
+			Wing req = (Wing)msg.GetProtoObj(typeof(Wing));
+			foreach (VocationData voc in p.m_role.vocations)
+			{
+				Wing wing = voc.wings == null ? null : voc.wings.Find(w => w.baseID == req.baseID);
+				if (wing != null)
+				{
+					foreach (Wing other in voc.wings)
+					{
+						other.flag = other == wing ? req.flag : (req.flag == 1 ? 0 : other.flag);
+					}
+					c.notice(NoticeEnum.VocationDataUpdate, voc);
+					c.send(CmdEnum.WingDress, wing);
+				}
+			}
+		}
+	}
+}
