@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using GameNet.Protocol;
-using ProtoBuf;
 
 namespace SOLVATOR.Server
 {
@@ -19,7 +18,8 @@ namespace SOLVATOR.Server
 		public List<DevilInfo> m_devils = new List<DevilInfo>();
 		public List<PVPRecord>[] m_pvpRecords = { new List<PVPRecord>(), new List<PVPRecord>() };
 		public int m_lastSignInDay;
-		public Map m_fightMap;
+		public int m_battleWins;
+		public MapDoneReward m_lastReward;
 	}
 
 	public partial class GameServer
@@ -115,17 +115,10 @@ namespace SOLVATOR.Server
 			return voc;
 		}
 
-		// the role's own values without its lists: a RoleInfoUpdate merges lists by appending
+		// the whole role: the client merges it over its own (its lists are overwritten)
 		void pushRole(Conn c, Player p)
 		{
-			RoleInfo delta = Serializer.DeepClone(p.m_role);
-			delta.vocations = null;
-			delta.spriteInfos = null;
-			delta.eggs = null;
-			delta.titles = null;
-			delta.serverFightDevils = null;
-			delta.mapWholeScores = null;
-			c.notice(NoticeEnum.RoleInfoUpdate, delta);
+			c.notice(NoticeEnum.RoleInfoUpdate, p.m_role);
 		}
 
 		VocationData getHero(Player p, uint vocation)
@@ -232,7 +225,7 @@ namespace SOLVATOR.Server
 		{
 			foreach (CommonFlagData cost in costs)
 			{
-				bool enough = cost.Flag == CommonFlag.eItem ? getItemCount(p, cost.ID) >= cost.Count : gain(p, new CommonFlagData(cost.ID, 0), changed) && have(p, cost);
+				bool enough = cost.Flag == CommonFlag.eItem ? getItemCount(p, cost.ID) >= cost.Count : have(p, cost);
 				if (!enough)
 				{
 					c.tip(0, cost.Flag == CommonFlag.eCoin ? "金币不足" : cost.Flag == CommonFlag.eIngot ? "钻石不足" : cost.Flag == CommonFlag.eFatigue ? "体力不足" : "物品不足");
@@ -428,7 +421,7 @@ namespace SOLVATOR.Server
 				p.m_role.spriteInfos.Add(sprite);
 			}
 			sprite.level++;
-			c.send(CmdEnum.RoleList, p.m_role);
+			pushRole(c, p);
 			c.send(CmdEnum.SpriteLevelUp, sprite);
 		}
 

@@ -20,7 +20,7 @@ namespace UnityEngine
 		internal static readonly List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
 		internal static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
 		internal static readonly List<Invocation> s_invokes = new List<Invocation>();
-		internal static readonly List<Object> s_destroyQueue = new List<Object>();
+		internal static readonly List<(Object obj, float at)> s_destroyQueue = new List<(Object, float)>();
 		internal static readonly List<Action> s_endOfFrame = new List<Action>();
 		internal static bool s_assetMode;
 		internal class Invocation { public MonoBehaviour owner; public string method; public float at, rate; }
@@ -51,9 +51,9 @@ namespace UnityEngine
 			StepCoroutines(false);
 			Each("LateUpdate");
 			StepCoroutines(true);
-			Object[] dead = s_destroyQueue.ToArray();
-			s_destroyQueue.Clear();
-			foreach (Object o in dead) DestroyNow(o);
+			List<(Object obj, float at)> due = s_destroyQueue.FindAll(d => d.at <= Time.time);
+			s_destroyQueue.RemoveAll(d => d.at <= Time.time);
+			foreach ((Object obj, float at) d in due) DestroyNow(d.obj);
 			Action[] end = s_endOfFrame.ToArray();
 			s_endOfFrame.Clear();
 			foreach (Action a in end) a();

@@ -30,7 +30,8 @@ namespace UnityEngine
 		public static bool operator !=(Object a, Object b) => !(a == b);
 		public static implicit operator bool(Object o) => o != null;
 
-		public static void Destroy(Object obj) { if (obj != null) Engine.s_destroyQueue.Add(obj); }
+		public static void Destroy(Object obj) => Destroy(obj, 0f);
+		public static void Destroy(Object obj, float t) { if (obj != null) Engine.s_destroyQueue.Add((obj, Time.time + t)); }
 		public static void DestroyObject(Object obj) => Destroy(obj);
 		public static void DontDestroyOnLoad(Object target)
 		{

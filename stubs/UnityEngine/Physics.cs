@@ -141,6 +141,7 @@ namespace UnityEngine
 		public void Stop() => m_playing = false;
 		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
+		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
 	}
 	public sealed class AudioListener : Behaviour { }
 }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using GameNet.Protocol;
-using ui;
 
 namespace SOLVATOR
 {

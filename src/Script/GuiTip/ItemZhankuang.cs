@@ -124,9 +124,9 @@ namespace SOLVATOR
 				m_myName.text = meData.name;
 				m_myLv.text = string.Format("Lv.{0}", meData.lv);
 				m_myPower.text = string.Format("战力 {0}", meData.power);
-				ui.UIMng.setButtonFaceImage(m_myVoc1,meData.photos[0], meData.photos[0],meData.photos[0],meData.photos[0]);
-				ui.UIMng.setButtonFaceImage(m_myVoc2,meData.photos[1], meData.photos[1],meData.photos[1],meData.photos[1]);
-				ui.UIMng.setButtonFaceImage(m_myVoc3,meData.photos[2], meData.photos[2],meData.photos[2],meData.photos[2]);
+				ConfigUtility.A(m_myVoc1,meData.photos[0], meData.photos[0],meData.photos[0],meData.photos[0]);
+				ConfigUtility.A(m_myVoc2,meData.photos[1], meData.photos[1],meData.photos[1],meData.photos[1]);
+				ConfigUtility.A(m_myVoc3,meData.photos[2], meData.photos[2],meData.photos[2],meData.photos[2]);
 				m_myVoc1HP.fillAmount = (float)meData.hpRemain / 100f;
 				m_myVoc2HP.fillAmount = (float)meData.hpRemain2 / 100f;
 				m_myVoc3HP.fillAmount = (float)meData.hpRemain3 / 100f;
@@ -136,9 +136,9 @@ namespace SOLVATOR
 				m_enemyName.text = enemyData.name;
 				m_enemyLv.text = string.Format("Lv.{0}", enemyData.lv);
 				m_enemyPower.text = string.Format("战力 {0}", enemyData.power);
-				ui.UIMng.setButtonFaceImage(m_enemyVoc1,enemyData.photos[0], enemyData.photos[0],enemyData.photos[0],enemyData.photos[0]);
-				ui.UIMng.setButtonFaceImage(m_enemyVoc2,enemyData.photos[1], enemyData.photos[1],enemyData.photos[1],enemyData.photos[1]);
-				ui.UIMng.setButtonFaceImage(m_enemyVoc3,enemyData.photos[2], enemyData.photos[2],enemyData.photos[2],enemyData.photos[2]);
+				ConfigUtility.A(m_enemyVoc1,enemyData.photos[0], enemyData.photos[0],enemyData.photos[0],enemyData.photos[0]);
+				ConfigUtility.A(m_enemyVoc2,enemyData.photos[1], enemyData.photos[1],enemyData.photos[1],enemyData.photos[1]);
+				ConfigUtility.A(m_enemyVoc3,enemyData.photos[2], enemyData.photos[2],enemyData.photos[2],enemyData.photos[2]);
 				m_enemyVoc1HP.fillAmount = (float)enemyData.hpRemain / 100f;
 				m_enemyVoc2HP.fillAmount = (float)enemyData.hpRemain2 / 100f;
 				m_enemyVoc3HP.fillAmount = (float)enemyData.hpRemain3 / 100f;

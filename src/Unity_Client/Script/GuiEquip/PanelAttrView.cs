@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Text;
-using ui;
 
 namespace SOLVATOR
 {

@@ -38,7 +38,7 @@ namespace SOLVATOR
 		public override void reset(object A, object a, object B)
 		{
 			base.reset(A, a, B);
-			int index = Mathf.Clamp((int)A, 0, m_toggleVocations.Length - 1);
+			int index = Mathf.Clamp((int)A, 0, s_vocations.Length - 1);
 			m_curVocation = s_vocations[index];
 			for (int i = 0; i < m_toggleVocations.Length; i++)
 			{

@@ -51,7 +51,7 @@ namespace SOLVATOR
         public override void reset(object A, object a, object B)
         {
             base.reset(A, a, B);
-            m_curVocIndex = Mathf.Clamp((int)A, 0, m_toggleJobs.Length - 1);
+            m_curVocIndex = Mathf.Clamp((int)A, 0, 2);
             m_curTab = (Tab)a;
             for (int i = 0; i < m_toggleJobs.Length; i++)
             {

@@ -1,0 +1,191 @@
+// The start: does Unity's part for the boot scene (paths and hosts of this machine, Main with its UI root and camera),
+// runs frames at 30 per second and carries out terminal commands through NGUI's own events.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using SOLVATOR;
+using UnityEngine;
+
+public static class Boot
+{
+	static readonly Stopwatch s_clock = Stopwatch.StartNew();
+	static double s_nextFrame;
+
+	// Paths point at res/ and a per-user folder, the update host at res/ through file://, the servers at 127.0.0.1:port.
+	public static void start(string resPath, int port)
+	{
+		string res = Path.GetFullPath(resPath);
+		Engine.dataPath = res;
+		Engine.streamingAssetsPath = Path.Combine(res, "StreamingAssets");
+		Engine.resourcesPath = Path.Combine(res, "Resources");
+		Engine.persistentDataPath = Path.Combine(Path.GetTempPath(), "solvator");
+		Directory.CreateDirectory(Engine.persistentDataPath);
+		// as in the editor: no SDK platform, the update host is the one set here
+		Application.isEditor = true;
+		Application.platform = RuntimePlatform.LinuxEditor;
+
+		GameObject go = new GameObject("Main");
+		GameObject root = new GameObject("UI Root", typeof(UIRoot));
+		root.transform.parent = go.transform;
+		GameObject cam = new GameObject("Camera", typeof(Camera), typeof(UICamera));
+		cam.transform.parent = root.transform;
+		Main main = go.AddComponent<Main>();
+		main.m_uiRoot = root.GetComponent<UIRoot>();
+		main.m_uiCamera = cam.GetComponent<UICamera>();
+		WWWResourceMng resMng = go.AddComponent<WWWResourceMng>();
+		resMng.m_webUpdateHostLocal = "127.0.0.1";
+		resMng.m_webUpdateHostRemotes = new string[] { "127.0.0.1" };
+		resMng.m_webUpdateHostUrl = new Uri(Path.Combine(res, "update")).AbsoluteUri + "/";
+		// the remote config may name another account server: each scene starts with this machine's
+		Engine.levelLoaded += name =>
+		{
+			MonoSingleton<NetMng>.Instance.m_strAccountServerHost = "127.0.0.1";
+			MonoSingleton<NetMng>.Instance.m_nAccountServerPort = port;
+		};
+	}
+
+	// One frame, then a sleep to keep 30 frames a second.
+	public static void frame()
+	{
+		Engine.RunFrame();
+		s_nextFrame = Math.Max(s_nextFrame + Engine.frameStep, s_clock.Elapsed.TotalSeconds - 0.1);
+		double wait = s_nextFrame - s_clock.Elapsed.TotalSeconds;
+		if (wait > 0) Thread.Sleep(TimeSpan.FromSeconds(wait));
+	}
+
+	// show | click PATH | type PATH TEXT | toggle PATH | wait SECONDS | quit; returns what it prints.
+	public static string runCommand(string line)
+	{
+		string[] p = line.Trim().Split(new[] { ' ' }, 3);
+		UIRoot root = MonoSingleton<Main>.Instance.m_uiRoot;
+		GameObject go = p.Length > 1 ? find(root.transform, p[1]) : null;
+		try
+		{
+			switch (p[0])
+			{
+				case "": return "";
+				case "show": return show(root.transform);
+				case "wait":
+					for (float end = Time.time + float.Parse(p[1], CultureInfo.InvariantCulture); Time.time < end - 0.001f;) frame();
+					return "";
+				case "quit": MonoSingleton<Main>.Instance.quit(); return "";
+			}
+			if (go == null) return "not shown: " + (p.Length > 1 ? p[1] : "(no path)") + "\n";
+			switch (p[0])
+			{
+				case "click":
+				case "toggle":
+					UICamera.currentTouch = new UICamera.MouseOrTouch();
+					UICamera.Notify(go, "OnPress", true);
+					UICamera.Notify(go, "OnPress", false);
+					UICamera.Notify(go, "OnClick", null);
+					UICamera.currentTouch = null;
+					return "";
+				case "type":
+					UIInput input = go.GetComponent<UIInput>();
+					if (input == null) return "no input: " + p[1] + "\n";
+					input.value = "";
+					input.Insert(p.Length > 2 ? p[2] : "");
+					return "";
+			}
+			return "unknown command: " + p[0] + "\n";
+		}
+		catch (Exception e)
+		{
+			return "error: " + (e is TargetInvocationException && e.InnerException != null ? e.InnerException : e) + "\n";
+		}
+	}
+
+	// The screens shown (active IBaseUI objects) with their labels, inputs, toggles and buttons by path.
+	static string show(Transform root)
+	{
+		StringBuilder sb = new StringBuilder();
+		foreach (IBaseUIAction ui in root.GetComponentsInChildren<IBaseUIAction>())
+		{
+			sb.Append("screen ").Append(path(root, ui.transform)).Append('\n');
+			foreach (Transform t in ui.GetComponentsInChildren<Transform>())
+			{
+				string at = path(root, t);
+				UILabel label = t.GetComponent<UILabel>();
+				UIInput input = t.GetComponent<UIInput>();
+				UIToggle toggle = t.GetComponent<UIToggle>();
+				if (input != null) sb.Append("  input  ").Append(at).Append(" = ").Append(input.value).Append('\n');
+				else if (toggle != null) sb.Append("  toggle ").Append(at).Append(toggle.value ? " = on\n" : " = off\n");
+				else if (clickable(t.gameObject)) sb.Append("  button ").Append(at).Append('\n');
+				if (label != null && !string.IsNullOrEmpty(label.text)) sb.Append("  label  ").Append(at).Append(": ").Append(label.text.Replace("\n", "\\n")).Append('\n');
+			}
+		}
+		return sb.ToString();
+	}
+
+	// An object whose components take NGUI's OnClick.
+	static bool clickable(GameObject go)
+	{
+		foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+			for (Type t = mb.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+				if (t.GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) != null) return true;
+		return false;
+	}
+
+	// Names from the UI root; the n-th of active siblings with one name is "name[n]" (n from 1).
+	static string path(Transform root, Transform t)
+	{
+		string s = "";
+		for (; t != root; t = t.parent)
+		{
+			int n = 0;
+			foreach (Transform c in t.parent)
+			{
+				if (c == t) break;
+				if (c.name == t.name && c.gameObject.activeSelf) n++;
+			}
+			s = t.name + (n > 0 ? "[" + n + "]" : "") + (s.Length > 0 ? "/" + s : "");
+		}
+		return s;
+	}
+
+	static GameObject find(Transform root, string at)
+	{
+		foreach (string part in at.Split('/'))
+		{
+			int i = part.EndsWith("]") ? part.LastIndexOf('[') : -1;
+			string name = i > 0 ? part.Substring(0, i) : part;
+			int n = i > 0 ? int.Parse(part.Substring(i + 1, part.Length - i - 2)) : 0;
+			Transform next = null;
+			foreach (Transform c in root)
+				if (c.name == name && c.gameObject.activeSelf && n-- == 0) { next = c; break; }
+			if (next == null) return null;
+			root = next;
+		}
+		return root.gameObject;
+	}
+
+	// dotnet run --project host [port] [resDir]: port default env GAME_SERVER_PORT, else 7001; resDir default res.
+	public static void Main(string[] args)
+	{
+		string port = args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("GAME_SERVER_PORT");
+		start(args.Length > 1 ? args[1] : "res", string.IsNullOrEmpty(port) ? 7001 : int.Parse(port));
+		ConcurrentQueue<string> commands = new ConcurrentQueue<string>();
+		new Thread(() =>
+		{
+			string line;
+			while ((line = Console.ReadLine()) != null) commands.Enqueue(line);
+			commands.Enqueue("quit");
+		}) { IsBackground = true }.Start();
+		while (!Engine.quit)
+		{
+			if (commands.TryDequeue(out string cmd))
+			{
+				Console.WriteLine("> " + cmd);
+				Console.Write(runCommand(cmd));
+			}
+			else frame();
+		}
+	}
+}

@@ -1,0 +1,331 @@
+// Stand-in for the game's servers: store and billing, mail, missions, sign-in, lottery and devils
+using System;
+using System.Collections.Generic;
+using GameNet.Protocol;
+
+namespace SOLVATOR.Server
+{
+	public partial class GameServer
+	{
+		static Random s_random = new Random();
+		Dictionary<string, StoreChargeInfo> m_orders = new Dictionary<string, StoreChargeInfo>();
+
+		// StoreTable: id, itemID, storeType, buyCount (0 = no limit), price "id:count"
+		Dictionary<int, string[]> getStoreRows()
+		{
+			Dictionary<int, string[]> rows = new Dictionary<int, string[]>();
+			foreach (string[] row in readTable("StoreTable"))
+			{
+				rows[int.Parse(row[0].Trim())] = row;
+			}
+			return rows;
+		}
+
+		StoreItem getStoreItem(Player p, int baseID)
+		{
+			uint count;
+			p.m_storeBuys.TryGetValue(baseID, out count);
+			return new StoreItem { baseID = baseID, hadBuyCount = count, rebate = 100 };
+		}
+
+		void onGetStoreItemList(Conn c, Player p, CMessage msg)
+		{
+			StoreItemList list = new StoreItemList { storeItems = new List<StoreItem>() };
+			foreach (int baseID in getStoreRows().Keys)
+			{
+				list.storeItems.Add(getStoreItem(p, baseID));
+			}
+			c.send(CmdEnum.GetStoreItemList, list);
+		}
+
+		// StoreItem{baseID, buyCount}: pays the price times the count, within the store's limit; a charge item goes to billing
+		void onStoreBuy(Conn c, Player p, CMessage msg)
+		{
+			StoreItem req = (StoreItem)msg.GetProtoObj(typeof(StoreItem));
+			string[] row;
+			if (!getStoreRows().TryGetValue(req.baseID, out row))
+			{
+				c.tip(0, "商品不存在");
+				return;
+			}
+			int count = (int)Math.Max(1u, req.buyCount ?? 1);
+			int limit = int.Parse(row[3].Trim());
+			StoreItem store = getStoreItem(p, req.baseID);
+			if (limit > 0 && store.hadBuyCount + count > limit)
+			{
+				c.tip(0, "购买次数不足");
+				return;
+			}
+			CommonFlagData price = CommonFlagData.parseItem(row[4].Trim());
+			List<Item> changed = new List<Item>();
+			if (!pay(c, p, new CommonFlagData[] { new CommonFlagData(price.ID, price.Count * count) }, changed))
+			{
+				return;
+			}
+			gain(p, new CommonFlagData(int.Parse(row[1].Trim()), count), changed);
+			p.m_storeBuys[req.baseID] = store.hadBuyCount + (uint)count;
+			store.hadBuyCount += (uint)count;
+			pushChanges(c, p, changed);
+			c.notice(NoticeEnum.StoreUpdate, new StoreItemList { storeItems = new List<StoreItem> { store } });
+			c.send(CmdEnum.StoreBuy, store);
+		}
+
+		// ProtoInt: param 1 by item, 0 by 20 diamonds; param2 the store type: its goods again, buy counts reset
+		void onStoreRandomRefresh(Conn c, Player p, CMessage msg)
+		{
+			ProtoInt req = (ProtoInt)msg.GetProtoObj(typeof(ProtoInt));
+			List<Item> changed = new List<Item>();
+			if (req.param == 0 && !pay(c, p, new CommonFlagData[] { new CommonFlagData(CommonFlag.eIngot, 20) }, changed))
+			{
+				return;
+			}
+			StoreItemList list = new StoreItemList { storeItems = new List<StoreItem>() };
+			foreach (KeyValuePair<int, string[]> row in getStoreRows())
+			{
+				if (int.Parse(row.Value[2].Trim()) == req.param2)
+				{
+					p.m_storeBuys.Remove(row.Key);
+					list.storeItems.Add(getStoreItem(p, row.Key));
+				}
+			}
+			pushChanges(c, p, changed);
+			c.send(CmdEnum.StoreRandomRefresh, list);
+		}
+
+		// a charge gets an order and stays unpaid: only a test's markPaid pays it
+		void onStoreCharge(Conn c, Player p, CMessage msg)
+		{
+			StoreChargeInfo req = (StoreChargeInfo)msg.GetProtoObj(typeof(StoreChargeInfo));
+			StoreChargeInfo order = new StoreChargeInfo { storeID = req.storeID, cpOrderID = p.m_role.dbid + "-" + (m_orders.Count + 1) };
+			m_orders[order.cpOrderID] = order;
+			c.send(CmdEnum.StoreCharge, order);
+		}
+
+		// the client asks after its order: a paid one (once) brings its goods and the charged RMB; else "unpaid"
+		void onStoreChargeOK(Conn c, Player p, CMessage msg)
+		{
+			StoreChargeInfo req = (StoreChargeInfo)msg.GetProtoObj(typeof(StoreChargeInfo));
+			StoreChargeInfo order;
+			bool paid;
+			lock (s_paidOrders)
+			{
+				paid = req.cpOrderID != null && s_paidOrders.Contains(req.cpOrderID);
+			}
+			string[] row;
+			if (!m_orders.TryGetValue(req.cpOrderID ?? string.Empty, out order) || !paid || order.payResult == "paid" || !getStoreRows().TryGetValue(order.storeID, out row))
+			{
+				c.send(CmdEnum.StoreChargeOK, new StoreChargeInfo { storeID = req.storeID, cpOrderID = req.cpOrderID, payResult = order != null && order.payResult == "paid" ? "paid" : "unpaid" });
+				return;
+			}
+			order.payResult = "paid";
+			p.m_role.totalChargeRmb += (uint)CommonFlagData.parseItem(row[4].Trim()).Count;
+			p.m_storeBuys[order.storeID] = getStoreItem(p, order.storeID).hadBuyCount + 1;
+			reward(c, p, new CommonFlagData[] { new CommonFlagData(int.Parse(row[1].Trim()), 1) });
+			c.send(CmdEnum.StoreChargeOK, order);
+		}
+
+		void onGetMailList(Conn c, Player p, CMessage msg)
+		{
+			c.send(CmdEnum.GetMailList, new MailList { mails = p.m_mails });
+		}
+
+		// MissionTable: id, name, icon, type, needLevel, rewards, needComplete: progress is the battles won
+		void onGetMissionList(Conn c, Player p, CMessage msg)
+		{
+			c.send(CmdEnum.GetMissionList, getMissions(p, 0));
+		}
+
+		MissionList getMissions(Player p, int baseID)
+		{
+			MissionList list = new MissionList { missions = new List<Mission>() };
+			foreach (string[] row in readTable("MissionTable"))
+			{
+				int id = int.Parse(row[0].Trim());
+				if (baseID == 0 || id == baseID)
+				{
+					int need = row.Length > 6 ? int.Parse(row[6].Trim()) : 0;
+					list.missions.Add(new Mission { baseID = id, serverComplete = Math.Min(p.m_battleWins, need), isFinish = p.m_missionsDone.Contains(id), startTime = p.m_role.createTime, endTime = p.m_role.createTime + 30 * 24 * 3600 });
+				}
+			}
+			return list;
+		}
+
+		void onGetMissionReward(Conn c, Player p, CMessage msg)
+		{
+			Mission req = (Mission)msg.GetProtoObj(typeof(Mission));
+			string[] row = readTable("MissionTable").Find(r => int.Parse(r[0].Trim()) == req.baseID);
+			if (row == null || p.m_missionsDone.Contains(req.baseID) || p.m_battleWins < int.Parse(row[6].Trim()))
+			{
+				c.tip(0, "任务未完成");
+				return;
+			}
+			p.m_missionsDone.Add(req.baseID);
+			reward(c, p, CommonFlagData.parseItemArray(row[5].Trim()) ?? new CommonFlagData[0]);
+			c.notice(NoticeEnum.MissionUpdate, getMissions(p, req.baseID));
+			c.send(CmdEnum.GetMissionReward, req);
+		}
+
+		// SignIn: getFlag 0 signs today (once a day, the next day bit of signInFlag); else claims the days of its bits
+		void onSignInInfo(Conn c, Player p, CMessage msg)
+		{
+			SignIn req = (SignIn)msg.GetProtoObj(typeof(SignIn));
+			RoleInfo r = p.m_role;
+			int today = (int)(now() / (24 * 3600));
+			if (req.getFlag == 0 && p.m_lastSignInDay != today)
+			{
+				p.m_lastSignInDay = today;
+				int days = 0;
+				while (days < 31 && ((r.signInFlag ?? 0) & (1u << (days + 1))) != 0)
+				{
+					days++;
+				}
+				r.signInFlag = (r.signInFlag ?? 0) | (days < 31 ? 1u << (days + 1) : 0);
+			}
+			uint claim = req.getFlag & (r.signInFlag ?? 0) & ~(r.signInGetFlag ?? 0);
+			r.signInGetFlag = (r.signInGetFlag ?? 0) | claim;
+			List<CommonFlagData> gains = new List<CommonFlagData>();
+			for (int day = 1; day <= 31; day++)
+			{
+				if ((claim & (1u << day)) != 0)
+				{
+					gains.Add(new CommonFlagData(CommonFlag.eCoin, 1000 * day));
+				}
+			}
+			reward(c, p, gains);
+			c.send(CmdEnum.SignInInfo, req);
+		}
+
+		// ProtoInt kind (none: the flip card after a battle): 1 coin (free every 10 min, else 1000 gold), 2 ingot (free daily,
+		// else 100 diamonds), 3 devil (100 diamonds): one item of the battle's view or of the item table
+		void onMapLottery(Conn c, Player p, CMessage msg)
+		{
+			ProtoInt req = (ProtoInt)msg.GetProtoObj(typeof(ProtoInt));
+			RoleInfo r = p.m_role;
+			uint time = now();
+			List<Item> changed = new List<Item>();
+			Item item;
+			if (req.param == 0)
+			{
+				List<Item> view = p.m_lastReward == null ? null : p.m_lastReward.lotteryViewItems;
+				if (view == null || view.Count == 0)
+				{
+					return;
+				}
+				item = view[s_random.Next(view.Count)];
+				p.m_lastReward = null;
+			}
+			else
+			{
+				bool free = req.param == 1 ? r.lotteryNextTime <= time : (req.param == 2 ? r.vipLotteryNextTime <= time : false);
+				CommonFlagData cost = req.param == 1 ? new CommonFlagData(CommonFlag.eCoin, 1000) : new CommonFlagData(CommonFlag.eIngot, 100);
+				if (!free && !pay(c, p, new CommonFlagData[] { cost }, changed))
+				{
+					return;
+				}
+				if (free && req.param == 1)
+				{
+					r.lotteryNextTime = time + 600;
+				}
+				else if (free)
+				{
+					r.vipLotteryNextTime = time + 24 * 3600;
+				}
+				List<int> ids = readIds("ItemTable").FindAll(id => id / 100000 == (req.param == 3 ? (int)ItemType.Devil : (int)ItemType.Stuff));
+				item = new Item { baseID = ids.Count > 0 ? ids[s_random.Next(ids.Count)] : (int)CommonFlag.eCoin, curCount = ids.Count > 0 ? 1u : 1000u };
+			}
+			gain(p, new CommonFlagData(item.baseID, (int)(item.curCount ?? 1)), changed);
+			pushChanges(c, p, changed);
+			c.send(CmdEnum.MapLottery, item);
+		}
+
+		void onGetDevilInfoList(Conn c, Player p, CMessage msg)
+		{
+			c.send(CmdEnum.GetDevilInfoList, new DevilInfoList { devils = p.m_devils });
+		}
+
+		// a devil of the role by base id; the first stage-up summons it (DevilTable col 0 its id)
+		DevilInfo getDevil(Player p, int baseID, bool create)
+		{
+			DevilInfo devil = p.m_devils.Find(dv => dv.baseID == baseID);
+			if (devil == null && create && readIds("DevilTable").Contains(baseID))
+			{
+				devil = new DevilInfo { baseID = baseID, level = 1, fightOrder = 0 };
+				p.m_devils.Add(devil);
+			}
+			return devil;
+		}
+
+		void onDevilLevelUp(Conn c, Player p, CMessage msg)
+		{
+			DevilInfo devil = getDevil(p, ((DevilInfo)msg.GetProtoObj(typeof(DevilInfo))).baseID, false);
+			if (devil != null)
+			{
+				devil.level++;
+				c.send(CmdEnum.DevilLevelUp, devil);
+			}
+		}
+
+		void onDevilStageUp(Conn c, Player p, CMessage msg)
+		{
+			DevilInfo devil = getDevil(p, ((DevilInfo)msg.GetProtoObj(typeof(DevilInfo))).baseID, true);
+			if (devil != null)
+			{
+				devil.stage++;
+				c.send(CmdEnum.DevilStageUp, devil);
+			}
+		}
+
+		void onDevilStarUp(Conn c, Player p, CMessage msg)
+		{
+			DevilInfo devil = getDevil(p, ((DevilInfo)msg.GetProtoObj(typeof(DevilInfo))).baseID, true);
+			if (devil != null)
+			{
+				devil.star++;
+				c.send(CmdEnum.DevilStarUp, devil);
+			}
+		}
+
+		// DevilInfo{baseID, skillIDs [the skill]}: that skill to its next level
+		void onDevilSkillUp(Conn c, Player p, CMessage msg)
+		{
+			DevilInfo req = (DevilInfo)msg.GetProtoObj(typeof(DevilInfo));
+			DevilInfo devil = getDevil(p, req.baseID, false);
+			if (devil == null || req.skillIDs == null || req.skillIDs.Count == 0)
+			{
+				return;
+			}
+			devil.skillIDs = devil.skillIDs ?? new List<int>();
+			int index = devil.skillIDs.IndexOf(req.skillIDs[0]);
+			if (index >= 0)
+			{
+				devil.skillIDs[index]++;
+			}
+			else if (devil.superSkillID == req.skillIDs[0])
+			{
+				devil.superSkillID++;
+			}
+			else
+			{
+				devil.skillIDs.Add(req.skillIDs[0] + 1);
+			}
+			c.send(CmdEnum.DevilSkillUp, devil);
+		}
+
+		void onDevilChangeFightOrder(Conn c, Player p, CMessage msg)
+		{
+			DevilInfoList req = (DevilInfoList)msg.GetProtoObj(typeof(DevilInfoList));
+			DevilInfoList reply = new DevilInfoList { devils = new List<DevilInfo>() };
+			foreach (DevilInfo order in req.devils ?? new List<DevilInfo>())
+			{
+				DevilInfo devil = getDevil(p, order.baseID, false);
+				if (devil != null)
+				{
+					devil.fightOrder = order.fightOrder;
+					reply.devils.Add(devil);
+				}
+			}
+			p.m_role.serverFightDevils = p.m_devils.FindAll(dv => dv.fightOrder > 0);
+			c.send(CmdEnum.DevilChangeFightOrder, reply);
+		}
+	}
+}
