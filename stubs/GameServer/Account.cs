@@ -20,6 +20,10 @@ namespace SOLVATOR.Server
 		void onKeepLive(Conn c, CMessage msg)
 		{
 			c.send(CmdEnum.KeepLive, new HeartMsg { serverTime = now() });
+			if (c.m_account != null && c.m_account.m_player != null)
+			{
+				deliverPaid(c, c.m_account.m_player);
+			}
 		}
 
 		void onRegister(Conn c, CMessage msg)

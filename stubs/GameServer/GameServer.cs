@@ -98,13 +98,20 @@ namespace SOLVATOR.Server
 			}
 			lock (m_lock)
 			{
-				if (method.GetParameters().Length == 2)
+				try
 				{
-					method.Invoke(this, new object[] { conn, msg });
+					if (method.GetParameters().Length == 2)
+					{
+						method.Invoke(this, new object[] { conn, msg });
+					}
+					else if (conn.m_account != null && conn.m_account.m_player != null)
+					{
+						method.Invoke(this, new object[] { conn, conn.m_account.m_player, msg });
+					}
 				}
-				else if (conn.m_account != null && conn.m_account.m_player != null)
+				catch (TargetInvocationException e)
 				{
-					method.Invoke(this, new object[] { conn, conn.m_account.m_player, msg });
+					Console.WriteLine("GameServer: " + msg.m_protoBody.cmd + " failed: " + e.InnerException);
 				}
 			}
 		}
@@ -117,7 +124,7 @@ namespace SOLVATOR.Server
 			}
 		}
 
-		// rows of a CSV table of the game's data (col 0 the id), none when the table is not there
+		// rows of a CSV table of the game's data (col 0 a number), none when the table is not there
 		List<string[]> readTable(string name)
 		{
 			List<string[]> rows = new List<string[]>();
@@ -134,7 +141,7 @@ namespace SOLVATOR.Server
 			{
 				string[] split = line.Split(',');
 				int id;
-				if (line.Length > 0 && line[0] != '#' && int.TryParse(split[0].Trim(), out id) && id != 0)
+				if (line.Length > 0 && line[0] != '#' && int.TryParse(split[0].Trim(), out id))
 				{
 					rows.Add(split);
 				}

@@ -20,6 +20,10 @@ namespace SOLVATOR.Server
 		public int m_lastSignInDay;
 		public int m_battleWins;
 		public MapDoneReward m_lastReward;
+		public RoleInfo m_pvpTarget;
+		public List<Land> m_lands = new List<Land>();
+		public List<LandWarRecord> m_landRecords = new List<LandWarRecord>();
+		public List<StoreChargeInfo> m_orders = new List<StoreChargeInfo>();
 	}
 
 	public partial class GameServer
@@ -79,7 +83,7 @@ namespace SOLVATOR.Server
 			return player;
 		}
 
-		// a hero: the lowest equipment of each part of its vocation, its skills (the first two learnt), 24 locked gems
+		// a hero: the lowest equipment of each part of its vocation, its skills (ids v*1000+i*100+level, the first two learnt), 24 locked gems
 		VocationData createHero(uint vocation)
 		{
 			VocationData voc = new VocationData { vocation = vocation, equips = new List<Item>(), skillIDs = new List<int>(), gems = new List<Gem>() };
@@ -103,6 +107,10 @@ namespace SOLVATOR.Server
 				{
 					skills[id / 100] = id;
 				}
+			}
+			for (int i = 0; skills.Count == 0 && i < 5; i++)
+			{
+				skills[(int)vocation * 10 + i] = ((int)vocation * 10 + i) * 100;
 			}
 			foreach (int id in skills.Values)
 			{

@@ -1,6 +1,7 @@
 // Stand-in for the game's servers: store and billing, mail, missions, sign-in, lottery and devils
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using GameNet.Protocol;
 
 namespace SOLVATOR.Server
@@ -25,7 +26,7 @@ namespace SOLVATOR.Server
 		{
 			uint count;
 			p.m_storeBuys.TryGetValue(baseID, out count);
-			return new StoreItem { baseID = baseID, hadBuyCount = count, rebate = 100 };
+			return new StoreItem { baseID = baseID, hadBuyCount = count };
 		}
 
 		void onGetStoreItemList(Conn c, Player p, CMessage msg)
@@ -56,18 +57,34 @@ namespace SOLVATOR.Server
 				c.tip(0, "购买次数不足");
 				return;
 			}
+			if (int.Parse(row[2].Trim()) == (int)StoreType.eCharge)
+			{
+				c.tip(0, "请通过充值购买");
+				return;
+			}
 			CommonFlagData price = CommonFlagData.parseItem(row[4].Trim());
 			List<Item> changed = new List<Item>();
 			if (!pay(c, p, new CommonFlagData[] { new CommonFlagData(price.ID, price.Count * count) }, changed))
 			{
 				return;
 			}
-			gain(p, new CommonFlagData(int.Parse(row[1].Trim()), count), changed);
+			int itemID = int.Parse(row[1].Trim());
+			gain(p, new CommonFlagData(itemID, count), changed);
+			// bought gold comes double one time in five
+			bool crit = itemID == (int)CommonFlag.eCoin && s_random.Next(5) == 0;
+			if (crit)
+			{
+				gain(p, new CommonFlagData(itemID, count), changed);
+			}
 			p.m_storeBuys[req.baseID] = store.hadBuyCount + (uint)count;
 			store.hadBuyCount += (uint)count;
 			pushChanges(c, p, changed);
 			c.notice(NoticeEnum.StoreUpdate, new StoreItemList { storeItems = new List<StoreItem> { store } });
 			c.send(CmdEnum.StoreBuy, store);
+			if (crit)
+			{
+				c.send(CmdEnum.BuyCoinCrit);
+			}
 		}
 
 		// ProtoInt: param 1 by item, 0 by 20 diamonds; param2 the store type: its goods again, buy counts reset
@@ -96,32 +113,63 @@ namespace SOLVATOR.Server
 		void onStoreCharge(Conn c, Player p, CMessage msg)
 		{
 			StoreChargeInfo req = (StoreChargeInfo)msg.GetProtoObj(typeof(StoreChargeInfo));
-			StoreChargeInfo order = new StoreChargeInfo { storeID = req.storeID, cpOrderID = p.m_role.dbid + "-" + (m_orders.Count + 1) };
+			if (!getStoreRows().ContainsKey(req.storeID))
+			{
+				c.tip(0, "商品不存在");
+				return;
+			}
+			StoreChargeInfo order = new StoreChargeInfo { storeID = req.storeID, cpOrderID = p.m_role.dbid + "-" + (m_orders.Count + 1), payResult = "unpaid" };
 			m_orders[order.cpOrderID] = order;
+			p.m_orders.Add(order);
 			c.send(CmdEnum.StoreCharge, order);
 		}
 
-		// the client asks after its order: a paid one (once) brings its goods and the charged RMB; else "unpaid"
+		// the client asks after its order: "unpaid" until it is paid
 		void onStoreChargeOK(Conn c, Player p, CMessage msg)
 		{
 			StoreChargeInfo req = (StoreChargeInfo)msg.GetProtoObj(typeof(StoreChargeInfo));
+			deliverPaid(c, p);
 			StoreChargeInfo order;
-			bool paid;
-			lock (s_paidOrders)
+			if (!m_orders.TryGetValue(req.cpOrderID ?? string.Empty, out order) || order.payResult != "paid")
 			{
-				paid = req.cpOrderID != null && s_paidOrders.Contains(req.cpOrderID);
+				c.send(CmdEnum.StoreChargeOK, new StoreChargeInfo { storeID = req.storeID, cpOrderID = req.cpOrderID, payResult = "unpaid" });
 			}
-			string[] row;
-			if (!m_orders.TryGetValue(req.cpOrderID ?? string.Empty, out order) || !paid || order.payResult == "paid" || !getStoreRows().TryGetValue(order.storeID, out row))
+		}
+
+		// the role's orders paid since: the goods (a currency: 10 a yuan, doubled on the first charge of stores 3-8), the RMB, the VIP level
+		void deliverPaid(Conn c, Player p)
+		{
+			foreach (StoreChargeInfo order in p.m_orders)
 			{
-				c.send(CmdEnum.StoreChargeOK, new StoreChargeInfo { storeID = req.storeID, cpOrderID = req.cpOrderID, payResult = order != null && order.payResult == "paid" ? "paid" : "unpaid" });
-				return;
+				string[] row;
+				lock (s_paidOrders)
+				{
+					if (order.payResult == "paid" || !s_paidOrders.Contains(order.cpOrderID) || !getStoreRows().TryGetValue(order.storeID, out row))
+					{
+						continue;
+					}
+				}
+				order.payResult = "paid";
+				RoleInfo r = p.m_role;
+				int rmb = CommonFlagData.parseItem(row[4].Trim()).Count;
+				int itemID = int.Parse(row[1].Trim());
+				PropertyInfo first = typeof(RoleInfo).GetProperty("charge" + (order.storeID - 2));
+				int count = itemID < CommonFlagData.MinItemID ? rmb * 10 : 1;
+				if (first != null && order.storeID >= 3 && !(bool)first.GetValue(r))
+				{
+					first.SetValue(r, true);
+					count *= 2;
+				}
+				r.totalChargeRmb += (uint)rmb;
+				List<string[]> vips = readTable("VipTable");
+				for (int i = 0; i < vips.Count; i++)
+				{
+					r.vip = int.Parse(vips[i][1].Trim()) <= r.totalChargeRmb ? (uint)i : r.vip;
+				}
+				p.m_storeBuys[order.storeID] = getStoreItem(p, order.storeID).hadBuyCount + 1;
+				reward(c, p, new CommonFlagData[] { new CommonFlagData(itemID, count) });
+				c.send(CmdEnum.StoreChargeOK, order);
 			}
-			order.payResult = "paid";
-			p.m_role.totalChargeRmb += (uint)CommonFlagData.parseItem(row[4].Trim()).Count;
-			p.m_storeBuys[order.storeID] = getStoreItem(p, order.storeID).hadBuyCount + 1;
-			reward(c, p, new CommonFlagData[] { new CommonFlagData(int.Parse(row[1].Trim()), 1) });
-			c.send(CmdEnum.StoreChargeOK, order);
 		}
 
 		void onGetMailList(Conn c, Player p, CMessage msg)

@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.Component, Behaviour and MonoBehaviour: life cycle, coroutines, Invoke, messages.
 using System;
 using System.Collections;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -64,14 +63,14 @@ namespace UnityEngine
 			object r = value == null ? Engine.Call(this, methodName) : Engine.Call(this, methodName, value);
 			return r is IEnumerator e ? Engine.Start(this, e, methodName) : null;
 		}
-		public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in Engine.s_coroutines) if (c.m_owner == this && c.m_root == routine) c.m_done = true; }
+		public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in Engine.s_coroutines) if (ReferenceEquals(c.m_owner, this) && c.m_root == routine) c.m_done = true; }
 		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.m_done = true; }
-		public void StopCoroutine(string methodName) { foreach (Coroutine c in Engine.s_coroutines) if (c.m_owner == this && c.m_name == methodName) c.m_done = true; }
-		public void StopAllCoroutines() { foreach (Coroutine c in Engine.s_coroutines) if (c.m_owner == this) c.m_done = true; }
+		public void StopCoroutine(string methodName) { foreach (Coroutine c in Engine.s_coroutines) if (ReferenceEquals(c.m_owner, this) && c.m_name == methodName) c.m_done = true; }
+		public void StopAllCoroutines() { foreach (Coroutine c in Engine.s_coroutines) if (ReferenceEquals(c.m_owner, this)) c.m_done = true; }
 
 		public void Invoke(string methodName, float time) => Engine.s_invokes.Add(new Engine.Invocation { owner = this, method = methodName, at = Time.time + time, rate = -1f });
 		public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.s_invokes.Add(new Engine.Invocation { owner = this, method = methodName, at = Time.time + time, rate = repeatRate });
-		public void CancelInvoke() => Engine.s_invokes.RemoveAll(i => i.owner == this);
-		public void CancelInvoke(string methodName) => Engine.s_invokes.RemoveAll(i => i.owner == this && i.method == methodName);
+		public void CancelInvoke() => Engine.s_invokes.RemoveAll(i => ReferenceEquals(i.owner, this));
+		public void CancelInvoke(string methodName) => Engine.s_invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.method == methodName);
 	}
 }

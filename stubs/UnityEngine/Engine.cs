@@ -111,7 +111,7 @@ namespace UnityEngine
 			MethodInfo m = FindMethod(target.GetType(), name, args.Length);
 			if (m == null) return null;
 			try { return m.Invoke(target, m.GetParameters().Length == 0 ? null : args); }
-			catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return null; }
+			catch (Exception e) { Debug.LogException(e is TargetInvocationException t ? t.InnerException : e); return null; }
 		}
 
 		static readonly Dictionary<(Type, string, int), MethodInfo> s_methods = new Dictionary<(Type, string, int), MethodInfo>();

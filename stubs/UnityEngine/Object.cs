@@ -114,7 +114,7 @@ namespace UnityEngine
 				}
 		}
 
-		static bool Serializable(Type t)
+		internal static bool Serializable(Type t)
 		{
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
 			if (t.IsArray) return Serializable(t.GetElementType());
@@ -143,11 +143,13 @@ namespace UnityEngine
 			}
 			Type t = v.GetType();
 			if (t.IsValueType || !Marked(t) || t.Namespace?.StartsWith("System") == true) return v;
-			object n = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
-				? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+			object n = New(t);
 			CopyFields(v, n, map);
 			return n;
 		}
+
+		internal static object New(Type t) => t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+			? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]

@@ -76,6 +76,7 @@ namespace UnityEngine
 	}
 	public struct AnimatorTransitionInfo { public float normalizedTime { get; set; } }
 
+	[System.Serializable]
 	public class AnimationCurve
 	{
 		readonly SortedList<float, float> m_keys = new SortedList<float, float>();

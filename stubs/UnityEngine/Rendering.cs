@@ -1,5 +1,4 @@
 // Stand-in for Unity's rendering types (Camera, Renderer, Material, Texture, Shader, Mesh...): they hold their values.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine

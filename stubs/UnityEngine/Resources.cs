@@ -160,6 +160,7 @@ namespace UnityEngine
 				}
 				foreach ((string field, string value) in binds) Bind(go, field, value);
 				foreach (Component c in go.GetComponents<MonoBehaviour>()) FillBlanks(c, 0);
+				foreach (MonoBehaviour mb in go.GetComponentsInChildren<MonoBehaviour>(true)) Defaults(mb, 0);
 				return go;
 			}
 			finally { Engine.s_assetMode = was; }
@@ -216,6 +217,20 @@ namespace UnityEngine
 			IList l = (IList)Activator.CreateInstance(ft);
 			foreach (object v in a) l.Add(v);
 			return l;
+		}
+
+		// As Unity deserializes an asset: serializable public fields are not null ("", empty arrays and lists, new objects).
+		static void Defaults(object o, int depth)
+		{
+			for (Type t = o.GetType(); t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+				{
+					Type ft = f.FieldType;
+					if (f.IsInitOnly || ft.IsValueType || typeof(Object).IsAssignableFrom(ft) || f.GetValue(o) != null || !Object.Serializable(ft)) continue;
+					object v = ft == typeof(string) ? "" : ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Object.New(ft);
+					f.SetValue(o, v);
+					if (depth < 3 && !(v is string) && !(v is IList)) Defaults(v, depth + 1);
+				}
 		}
 
 		static void FillBlanks(Component c, int depth)

@@ -97,7 +97,7 @@ namespace SOLVATOR
 
 		void Update()
 		{
-			if (IsBornOut.IsCoinChange && this.mapBase != null)
+			if (ConfigUtility.flag010 && this.mapBase != null)
 			{
 				resetMoney();
 			}

@@ -21,7 +21,7 @@ namespace SOLVATOR
 		// baseID is the slot, 1..24: equipPart + index * 8; a gem has MaxLevel levels a stage and MaxStage stages
 		public const int MaxLevel = 10;
 
-		public const int MaxStage = 5;
+		public const int MaxStage = 3;
 
 		public EquipPart equipPart
 		{
@@ -52,7 +52,7 @@ namespace SOLVATOR
 				{
 					return null;
 				}
-				return new int[] { 0, 400000 + (int)this.stage, this.level >= MaxLevel ? 3 : 1 };
+				return new int[] { 0, 401000 + (int)this.stage, this.level >= MaxLevel ? 3 : 1 };
 			}
 		}
 

@@ -2,8 +2,7 @@ namespace SOLVATOR
 {
 	public enum MissionType
 	{
-		None = 0,
-		eEveryDay,
+		eEveryDay = 1,
 		eStartDayGift,
 		eLevelGift,
 		eOnlineGift,

@@ -3,7 +3,6 @@ namespace SOLVATOR
 	// store of a StoreInfoTab; the value is sent as ProtoInt.param2 of StoreRandomRefresh (guild 5, random shop 6)
 	public enum StoreType
 	{
-		None = 0,
 		eNormal = 1,
 		Normal = eNormal,
 		eVipItem = 2,

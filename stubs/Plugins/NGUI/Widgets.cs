@@ -37,7 +37,7 @@ public class UIWidget : UIRect
     }
 
     // Snaps the widget to whole pixels.
-    public virtual void MakePixelPerfect()
+    public void MakePixelPerfect()
     {
         Vector3 pos = cachedTransform.localPosition;
         cachedTransform.localPosition = new Vector3(Mathf.Round(pos.x), Mathf.Round(pos.y), Mathf.Round(pos.z));

@@ -2,7 +2,7 @@ namespace SOLVATOR
 {
 	public enum PlatformFlag
 	{
-		EditorTest = 0,
-		Android_sdk185 = 185
+		EditorTest,
+		Android_sdk185
 	}
 }

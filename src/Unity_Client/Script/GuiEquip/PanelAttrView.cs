@@ -51,7 +51,7 @@ namespace SOLVATOR
 
 			m_labelAttrDescRight.text = sb2.ToString();
 
-			UINGUI.Instance.cacheGameObjectWidthList(m_labelAttrDescLeft.gameObject);
+			UIHelper.hideCalNotification(m_labelAttrDescLeft.gameObject);
 
 			m_scrollViewAttr.InvalidateBounds();
 			m_scrollViewAttr.SetDragAmount(0.0f, 0.0f, false);

@@ -82,7 +82,7 @@ namespace SOLVATOR
 				m_groupEquipStrCost.SetActive(false);
 			}
 
-			UINGUI.Instance.cacheGameObjectWidthList(m_labelViewItemDesc.gameObject);
+			UIHelper.hideCalNotification(m_labelViewItemDesc.gameObject);
 
 			m_scrollViewItemAttr.InvalidateBounds();
 			m_scrollViewItemAttr.SetDragAmount(0.0f, 0.0f, false);

@@ -310,7 +310,7 @@ namespace SOLVATOR
 
                 int nHasStar = LocalMng.Instance.getBagItemCountByID(devilInfoTab.starStuffID);
                 int nNeedStar = LocalMng.Instance.getDevilStarCost(devilInfoTab.startStar);
-                m_devilInfoExpBar.value = Bases.NormalizeValue(nHasStar, nNeedStar);
+                m_devilInfoExpBar.value = ConfigUtility.safeDivide(nHasStar, nNeedStar);
                 m_devilInfoExpLabel.text = string.Format("{0}/{1}", nHasStar, nNeedStar);
                 m_devilInfoOKBtn.isEnabled = nHasStar >= nNeedStar;
             }
@@ -337,7 +337,7 @@ namespace SOLVATOR
                     int stuffID = LocalMng.Instance.getDevilStageStuffID(devilInfo.stage + 1);
                     int nHasStuffNum = LocalMng.Instance.getBagItemCountByID(stuffID);
                     int nNeedStuffNum = LocalMng.Instance.getDevilStageCost(devilInfo.stage + 1);
-                    m_devilInfoExpBar.value = Bases.NormalizeValue(nHasStuffNum, nNeedStuffNum);
+                    m_devilInfoExpBar.value = ConfigUtility.safeDivide(nHasStuffNum, nNeedStuffNum);
                     m_devilInfoExpLabel.text = string.Format("{0}/{1}", nHasStuffNum, nNeedStuffNum);
                     m_devilInfoOKBtn.isEnabled = nHasStuffNum >= nNeedStuffNum;
                 }
@@ -420,7 +420,7 @@ namespace SOLVATOR
             sb2.AppendFormat("[ffff00]{0}\n", devilInfo.power);
             m_groupAttrViewDesc2.text = sb2.ToString();
 
-            Bases.instance.toListLabelToLeft(m_groupAttrViewDesc1.gameObject);
+            UIHelper.hideCalNotification(m_groupAttrViewDesc1.gameObject);
             m_groupAttrViewScrollView.InvalidateBounds();
             m_groupAttrViewScrollView.SetDragAmount(0, 0, false);
         }

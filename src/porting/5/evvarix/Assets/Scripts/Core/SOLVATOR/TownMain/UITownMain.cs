@@ -189,7 +189,7 @@ namespace SOLVATOR
                 m_labelPower.cachedTransform.localScale = new Vector3(1.5f, 1.5f, 1f);
                 iTween.ScaleTo(m_labelPower.gameObject, iTween.Hash("islocal", true, "scale", new Vector3(1f, 1f, 1f), "time", 0.3f, "easetype", iTween.EaseType.easeInBounce));
 
-                Vector2 topPos = m_labelPower.cachedTransform.position.To2DUI(UICamera.currentCamera, true);
+                Vector2 topPos = ConfigUtility.GetScreenPosition(m_labelPower.cachedTransform.position, UICamera.currentCamera, true);
                 topPos.x -= ConfigUtility.uiWidth * 0.5f;
                 topPos.y -= ConfigUtility.uiHeight * 0.5f;
                 int diffPower = curPower - prePower;

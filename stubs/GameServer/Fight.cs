@@ -1,0 +1,492 @@
+// Stand-in for the game's servers: campaign maps and battles, arena, territories, guild boss, World Cup and comrades
+using System;
+using System.Collections.Generic;
+using GameNet.Protocol;
+
+namespace SOLVATOR.Server
+{
+	public partial class GameServer
+	{
+		Dictionary<uint, GuildBossDamage> m_bossDamages = new Dictionary<uint, GuildBossDamage>();
+		HashSet<uint> m_cupJoined = new HashSet<uint>();
+		uint m_cupWorshipCount;
+
+		// map id = difficulty * 10000 + section * 100 + index
+		int getLastFinish(Player p, int difficulty)
+		{
+			int last = 0;
+			foreach (int id in p.m_maps.Keys)
+			{
+				last = id / 10000 == difficulty ? Math.Max(last, id) : last;
+			}
+			return last;
+		}
+
+		// MapList{difficulty, section}: the maps passed in it
+		void onGetMaps(Conn c, Player p, CMessage msg)
+		{
+			MapList req = (MapList)msg.GetProtoObj(typeof(MapList));
+			MapList list = new MapList { difficulty = req.difficulty, section = req.section, maps = new List<Map>() };
+			foreach (Map map in p.m_maps.Values)
+			{
+				if (map.baseID / 100 == req.difficulty * 100 + req.section)
+				{
+					list.maps.Add(map);
+				}
+			}
+			list.maps.Sort((x, y) => x.baseID - y.baseID);
+			list.lastFinishMapBaseID = list.lastHistoryFinishMapBaseID = getLastFinish(p, req.difficulty);
+			c.send(CmdEnum.GetMaps, list);
+		}
+
+		// Map{baseID} (also Dcmb, Emzc, Flzd, Lhmy and guild mission maps): 6 fatigue, then the client loads the map
+		void onBattleStart(Conn c, Player p, CMessage msg)
+		{
+			Map req = (Map)msg.GetProtoObj(typeof(Map));
+			List<Item> changed = new List<Item>();
+			if (!pay(c, p, new CommonFlagData[] { new CommonFlagData(CommonFlag.eFatigue, 6) }, changed))
+			{
+				return;
+			}
+			pushChanges(c, p, changed);
+			c.send(CmdEnum.BattleStart, new Map { baseID = req.baseID, armsDbids = req.armsDbids });
+		}
+
+		// Map{baseID, starCount, allowDropItems}: the map recorded, 50 exp, 500 gold and the drops; three stars add a flip card
+		void onBattleFinish(Conn c, Player p, CMessage msg)
+		{
+			Map req = (Map)msg.GetProtoObj(typeof(Map));
+			Map map;
+			if (!p.m_maps.TryGetValue(req.baseID, out map))
+			{
+				map = new Map { baseID = req.baseID, hadPassCount = 0 };
+				p.m_maps[req.baseID] = map;
+			}
+			map.starCount = Math.Max(map.starCount, req.starCount);
+			map.hadPassCount++;
+			p.m_battleWins++;
+			MapDoneReward done = new MapDoneReward { exp = 50, money = 500, rewardItems = req.allowDropItems };
+			if (req.starCount >= 3 && req.allowDropItems != null && req.allowDropItems.Count > 0)
+			{
+				done.lotteryViewItems = req.allowDropItems;
+			}
+			p.m_lastReward = done;
+			List<CommonFlagData> gains = new List<CommonFlagData> { new CommonFlagData(CommonFlag.eExp, 50), new CommonFlagData(CommonFlag.eCoin, 500) };
+			foreach (Item item in req.allowDropItems ?? new List<Item>())
+			{
+				gains.Add(new CommonFlagData(item.baseID, (int)(item.curCount ?? 1)));
+			}
+			reward(c, p, gains);
+			c.notice(NoticeEnum.MapUpdate, map);
+			c.send(CmdEnum.BattleFinish, done);
+		}
+
+		void onMapChestList(Conn c, Player p, CMessage msg)
+		{
+			c.send(CmdEnum.MapChestList, new MapChestList { chests = p.m_chests });
+		}
+
+		// MapChest{baseID}: opened once, 1000 gold
+		void onMapChest(Conn c, Player p, CMessage msg)
+		{
+			MapChest req = (MapChest)msg.GetProtoObj(typeof(MapChest));
+			if (p.m_chests.Exists(ch => ch.baseID == req.baseID))
+			{
+				c.tip(0, "宝箱已领取");
+				return;
+			}
+			MapChest chest = new MapChest { baseID = req.baseID, isOpen = true };
+			p.m_chests.Add(chest);
+			reward(c, p, new CommonFlagData[] { new CommonFlagData(CommonFlag.eCoin, 1000) });
+			c.send(CmdEnum.MapChest, chest);
+		}
+
+		// a passed map swept: its reward without the fight, 6 fatigue
+		MapDoneReward sweep(Conn c, Player p, int baseID)
+		{
+			Map map;
+			List<Item> changed = new List<Item>();
+			if (!p.m_maps.TryGetValue(baseID, out map))
+			{
+				c.tip(0, "关卡未通关");
+				return null;
+			}
+			if (!pay(c, p, new CommonFlagData[] { new CommonFlagData(CommonFlag.eFatigue, 6) }, changed))
+			{
+				return null;
+			}
+			map.hadPassCount++;
+			gain(p, new CommonFlagData(CommonFlag.eExp, 50), changed);
+			gain(p, new CommonFlagData(CommonFlag.eCoin, 500), changed);
+			pushChanges(c, p, changed);
+			c.notice(NoticeEnum.MapUpdate, map);
+			return new MapDoneReward { exp = 50, money = 500 };
+		}
+
+		void onSweepMap(Conn c, Player p, CMessage msg)
+		{
+			MapDoneReward done = sweep(c, p, ((Map)msg.GetProtoObj(typeof(Map))).baseID);
+			if (done != null)
+			{
+				c.send(CmdEnum.SweepMap, new SweepMapRewardList { rewards = new List<MapDoneReward> { done } });
+			}
+		}
+
+		// Lhmy: every passed floor swept
+		void onLhmySweep(Conn c, Player p, CMessage msg)
+		{
+			Map req = (Map)msg.GetProtoObj(typeof(Map));
+			SweepMapRewardList list = new SweepMapRewardList { rewards = new List<MapDoneReward>() };
+			foreach (int id in new List<int>(p.m_maps.Keys))
+			{
+				MapDoneReward done = id / 100 == req.baseID / 100 && id <= req.baseID ? sweep(c, p, id) : null;
+				if (done != null)
+				{
+					list.rewards.Add(done);
+				}
+			}
+			c.send(CmdEnum.LhmySweep, list);
+		}
+
+		// Lhmy reset: once a day the floors of the tower start again
+		void onLhmyReset(Conn c, Player p, CMessage msg)
+		{
+			if ((p.m_role.lhmyTodayRemainResetCount ?? 0) <= 0)
+			{
+				c.tip(0, "今日重置次数已用完");
+				return;
+			}
+			p.m_role.lhmyTodayRemainResetCount--;
+			pushRole(c, p);
+			c.send(CmdEnum.LhmyReset);
+		}
+
+		// Map{buffSet}: the buff chosen after a battle goes with the next one
+		void onChooseBuff(Conn c, Player p, CMessage msg)
+		{
+			Map req = (Map)msg.GetProtoObj(typeof(Map));
+			c.send(CmdEnum.ChooseBuff, new Map { baseID = req.baseID, buffSet = req.buffSet });
+		}
+
+		// ProtoInt{param the n-th revive}: 10 diamonds each
+		void onMapReborn(Conn c, Player p, CMessage msg)
+		{
+			ProtoInt req = (ProtoInt)msg.GetProtoObj(typeof(ProtoInt));
+			List<Item> changed = new List<Item>();
+			if (pay(c, p, new CommonFlagData[] { new CommonFlagData(CommonFlag.eIngot, 10 * Math.Max(1, req.param)) }, changed))
+			{
+				pushChanges(c, p, changed);
+				c.send(CmdEnum.MapReborn, req);
+			}
+		}
+
+		// comrades for a Flzd battle: the other roles
+		void onFlzdArmsListGet(Conn c, Player p, CMessage msg)
+		{
+			RoleInfoList list = new RoleInfoList { roleInfos = new List<RoleInfo>() };
+			foreach (Player other in getPlayers())
+			{
+				if (other != p)
+				{
+					list.roleInfos.Add(other.m_role);
+				}
+			}
+			c.send(CmdEnum.FlzdArmsListGet, list);
+		}
+
+		// the arena: the other roles and, while they are fewer than three, copies of the role itself as opponents
+		List<RoleInfo> getPVPTargets(Player p)
+		{
+			List<RoleInfo> targets = new List<RoleInfo>();
+			foreach (Player other in getPlayers())
+			{
+				if (other != p)
+				{
+					targets.Add(other.m_role);
+				}
+			}
+			for (int i = 1; targets.Count < 3; i++)
+			{
+				RoleInfo robot = ProtoBuf.Serializer.DeepClone(p.m_role);
+				robot.dbid = 0xff00u + (uint)i;
+				robot.name = "挑战者" + i;
+				targets.Add(robot);
+			}
+			return targets;
+		}
+
+		void refreshTargets(Conn c, Player p, CmdEnum cmd, TopType type)
+		{
+			TopPage page = new TopPage { topType = type, topInfos = new List<TopInfo>() };
+			foreach (RoleInfo target in getPVPTargets(p))
+			{
+				page.topInfos.Add(getTopInfo(target, type));
+			}
+			c.send(cmd, page);
+		}
+
+		void onPVPRefreshTargets(Conn c, Player p, CMessage msg)
+		{
+			refreshTargets(c, p, CmdEnum.PVPRefreshTargets, TopType.ePVP);
+		}
+
+		void onPVPRefreshTargets2(Conn c, Player p, CMessage msg)
+		{
+			refreshTargets(c, p, CmdEnum.PVPRefreshTargets2, TopType.ePVP2);
+		}
+
+		// TopInfo{dbid}: the opponent's role, one of the day's fights
+		void startPVP(Conn c, Player p, CMessage msg, CmdEnum cmd)
+		{
+			TopInfo req = (TopInfo)msg.GetProtoObj(typeof(TopInfo));
+			RoleInfo target = getPVPTargets(p).Find(t => t.dbid == req.dbid);
+			RoleInfo r = p.m_role;
+			uint? remain = cmd == CmdEnum.PVPStart ? r.pvpRemainCount : r.pvpRemainCount2;
+			if (target == null || (remain ?? 0) == 0)
+			{
+				c.tip(0, target == null ? "对手不存在" : "今日挑战次数已用完");
+				return;
+			}
+			if (cmd == CmdEnum.PVPStart)
+			{
+				r.pvpRemainCount--;
+			}
+			else
+			{
+				r.pvpRemainCount2--;
+			}
+			p.m_pvpTarget = target;
+			pushRole(c, p);
+			c.send(cmd, target);
+		}
+
+		void onPVPStart(Conn c, Player p, CMessage msg)
+		{
+			startPVP(c, p, msg, CmdEnum.PVPStart);
+		}
+
+		void onPVPStart2(Conn c, Player p, CMessage msg)
+		{
+			startPVP(c, p, msg, CmdEnum.PVPStart2);
+		}
+
+		// PVPRecord{isWin}: recorded, a win 10 arena points, a loss 2
+		void finishPVP(Conn c, Player p, CMessage msg, int ladder, CmdEnum cmd)
+		{
+			PVPRecord req = (PVPRecord)msg.GetProtoObj(typeof(PVPRecord));
+			TopType type = ladder == 0 ? TopType.ePVP : TopType.ePVP2;
+			RoleInfo target = p.m_pvpTarget ?? p.m_role;
+			p.m_pvpRecords[ladder].Insert(0, new PVPRecord { topInfo1 = getTopInfo(p.m_role, type), topInfo2 = getTopInfo(target, type), isWin = req.isWin, time = now() });
+			MapDoneReward done = new MapDoneReward { pvpScore = req.isWin ? 10u : 2u };
+			reward(c, p, new CommonFlagData[] { new CommonFlagData(CommonFlag.ePVPScore, (int)done.pvpScore) });
+			c.send(cmd, done);
+		}
+
+		void onPVPFinish(Conn c, Player p, CMessage msg)
+		{
+			finishPVP(c, p, msg, 0, CmdEnum.PVPFinish);
+		}
+
+		void onPVPFinish2(Conn c, Player p, CMessage msg)
+		{
+			finishPVP(c, p, msg, 1, CmdEnum.PVPFinish2);
+		}
+
+		void onPVPGetRecords(Conn c, Player p, CMessage msg)
+		{
+			c.send(CmdEnum.PVPGetRecords, new PVPRecordList { pvpRecords = p.m_pvpRecords[0] });
+		}
+
+		void onPVPGetRecords2(Conn c, Player p, CMessage msg)
+		{
+			c.send(CmdEnum.PVPGetRecords2, new PVPRecordList { pvpRecords = p.m_pvpRecords[1] });
+		}
+
+		// territories: the role holds three (base ids 1-3); the others' are theirs, or unheld ones while there are none
+		List<Land> getLands(Player p)
+		{
+			if (p.m_lands.Count == 0)
+			{
+				for (int i = 1; i <= 3; i++)
+				{
+					p.m_lands.Add(new Land { baseID = i, dbid = newDbid(DbidType.Land), ownerInfo = p.m_role, baseMoney = 100 * i, vipMoney = 0, lastMoneyTakeTime = now(), nextBoxOpenTime = now() + 3600 });
+				}
+			}
+			return p.m_lands;
+		}
+
+		void onLandsSelf(Conn c, Player p, CMessage msg)
+		{
+			c.send(CmdEnum.LandsSelf, new LandList { lands = getLands(p) });
+		}
+
+		void onLandsOther(Conn c, Player p, CMessage msg)
+		{
+			List<Land> lands = new List<Land>();
+			foreach (Player other in getPlayers())
+			{
+				if (other != p)
+				{
+					lands.AddRange(getLands(other));
+				}
+			}
+			for (int i = 1; lands.Count < 3; i++)
+			{
+				lands.Add(new Land { baseID = i, dbid = 0xff00u + (uint)i, ownerInfo = new RoleInfo { name = "守卫者" + i, level = p.m_role.level }, baseMoney = 100 * i });
+			}
+			c.send(CmdEnum.LandsOther, new LandList { lands = lands });
+		}
+
+		void onLandRefreshOther(Conn c, Player p, CMessage msg)
+		{
+			if ((p.m_role.landHasRefreshCount ?? 0) > 0)
+			{
+				List<Item> changed = new List<Item>();
+				if (!pay(c, p, new CommonFlagData[] { new CommonFlagData(CommonFlag.eIngot, 10) }, changed))
+				{
+					return;
+				}
+			}
+			p.m_role.landHasRefreshCount++;
+			pushRole(c, p);
+			onLandsOther(c, p, msg);
+		}
+
+		// Land{baseID, dbid}: a blessing (buff set 1-3) for the attack
+		void onLandRefreshBuff(Conn c, Player p, CMessage msg)
+		{
+			Land req = (Land)msg.GetProtoObj(typeof(Land));
+			c.send(CmdEnum.LandRefreshBuff, new Land { baseID = req.baseID, dbid = req.dbid, buffSet = s_random.Next(1, 4) });
+		}
+
+		void onLandStart(Conn c, Player p, CMessage msg)
+		{
+			Land req = (Land)msg.GetProtoObj(typeof(Land));
+			if ((p.m_role.landRemainAttackCount ?? 0) == 0)
+			{
+				c.tip(0, "今日攻打次数已用完");
+				return;
+			}
+			p.m_role.landRemainAttackCount--;
+			pushRole(c, p);
+			c.send(CmdEnum.LandStart, req);
+		}
+
+		// Land{isWin}: a won attack brings 50 diamonds; both are recorded for the territory's owner
+		void onLandFinish(Conn c, Player p, CMessage msg)
+		{
+			Land req = (Land)msg.GetProtoObj(typeof(Land));
+			foreach (Player other in getPlayers())
+			{
+				if (other != p && other.m_lands.Exists(l => l.dbid == req.dbid))
+				{
+					other.m_landRecords.Insert(0, new LandWarRecord { ownerInfo = p.m_role, time = now(), isWin = !req.isWin, vipMoney = req.isWin ? 50 : 0 });
+				}
+			}
+			if (req.isWin)
+			{
+				reward(c, p, new CommonFlagData[] { new CommonFlagData(CommonFlag.eIngot, 50) });
+			}
+			c.send(CmdEnum.LandFinish, req);
+		}
+
+		// the box of an own territory: its gold once its time has come
+		void onLandBox(Conn c, Player p, CMessage msg)
+		{
+			Land req = (Land)msg.GetProtoObj(typeof(Land));
+			Land land = getLands(p).Find(l => l.dbid == req.dbid);
+			if (land == null || land.nextBoxOpenTime > now())
+			{
+				c.tip(0, "宝箱未开启");
+				return;
+			}
+			land.nextBoxOpenTime = now() + 3600;
+			land.lastMoneyTakeTime = now();
+			reward(c, p, new CommonFlagData[] { new CommonFlagData(CommonFlag.eCoin, land.baseMoney) });
+			c.send(CmdEnum.LandsSelf, new LandList { lands = p.m_lands });
+		}
+
+		void onLandRecord(Conn c, Player p, CMessage msg)
+		{
+			c.send(CmdEnum.LandRecord, new LandWarRecordList { landWarRecords = p.m_landRecords });
+		}
+
+		void onGuildBossStart(Conn c, Player p, CMessage msg)
+		{
+			if (p.m_role.guildMemberInfo == null || p.m_role.guildMemberInfo.guildID == 0)
+			{
+				c.tip(0, "请先加入公会");
+				return;
+			}
+			c.send(CmdEnum.GuildBossStart);
+		}
+
+		// GuildBossDamage (none: only asks): the role's damage so far; the answer is every damage of its guild
+		void onGuildBossDamageRequest(Conn c, Player p, CMessage msg)
+		{
+			GuildBossDamage req = (GuildBossDamage)msg.GetProtoObj(typeof(GuildBossDamage));
+			if (req.aoiData != null)
+			{
+				req.lastSyncTime = now();
+				m_bossDamages[p.m_role.dbid] = req;
+			}
+			c.send(CmdEnum.GuildBossDamageRequest, getBossDamages(p));
+		}
+
+		void onGuildBossDamageTop(Conn c, Player p, CMessage msg)
+		{
+			c.send(CmdEnum.GuildBossDamageTop, getBossDamages(p));
+		}
+
+		GuildBossDamageList getBossDamages(Player p)
+		{
+			GuildBossDamageList list = new GuildBossDamageList { damages = new List<GuildBossDamage>() };
+			uint guildID = p.m_role.guildMemberInfo == null ? 0 : p.m_role.guildMemberInfo.guildID;
+			foreach (KeyValuePair<uint, GuildBossDamage> damage in m_bossDamages)
+			{
+				Player other = findPlayer(damage.Key);
+				if (other != null && other.m_role.guildMemberInfo != null && other.m_role.guildMemberInfo.guildID == guildID)
+				{
+					list.damages.Add(damage.Value);
+				}
+			}
+			return list;
+		}
+
+		// World Cup: the registered roles by power, the last champion the first of them
+		void onGetCupInfo(Conn c, Player p, CMessage msg)
+		{
+			WCInfo info = new WCInfo { status = 1, worshipCount = m_cupWorshipCount, vsInfos = new List<TopInfo>() };
+			foreach (uint dbid in m_cupJoined)
+			{
+				Player other = findPlayer(dbid);
+				if (other != null)
+				{
+					info.vsInfos.Add(getTopInfo(other.m_role, TopType.ePower));
+				}
+			}
+			info.vsInfos.Sort((x, y) => (int)y.score - (int)x.score);
+			info.lastChampion = info.vsInfos.Count > 0 ? findPlayer(info.vsInfos[0].dbid).m_role : null;
+			c.send(CmdEnum.GetCupInfo, info);
+		}
+
+		void onJoinCup(Conn c, Player p, CMessage msg)
+		{
+			m_cupJoined.Add(p.m_role.dbid);
+			c.send(CmdEnum.JoinCup);
+		}
+
+		void onWorship(Conn c, Player p, CMessage msg)
+		{
+			m_cupWorshipCount++;
+			reward(c, p, new CommonFlagData[] { new CommonFlagData(CommonFlag.eCoin, 1000) });
+			c.send(CmdEnum.Worship);
+		}
+
+		// ProtoInt{param a dbid} (none: the role's own): its matches, none played yet
+		void onGetCupRecord(Conn c, Player p, CMessage msg)
+		{
+			c.send(CmdEnum.GetCupRecord, new WCRecordList { records = new List<WCRecord>() });
+		}
+	}
+}
