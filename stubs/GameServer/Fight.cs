@@ -309,7 +309,7 @@ namespace SOLVATOR.Server
 			{
 				for (int i = 1; i <= 3; i++)
 				{
-					p.m_lands.Add(new Land { baseID = i, dbid = newDbid(DbidType.Land), ownerInfo = p.m_role, baseMoney = 100 * i, vipMoney = 0, lastMoneyTakeTime = now(), nextBoxOpenTime = now() + 3600 });
+					p.m_lands.Add(new Land { baseID = i, dbid = newDbid(DbidType.Land), ownerInfo = new RoleInfo { dbid = p.m_role.dbid, name = p.m_role.name, level = p.m_role.level, photoID = p.m_role.photoID }, baseMoney = 100 * i, vipMoney = 0, lastMoneyTakeTime = now(), nextBoxOpenTime = now() + 3600 });
 				}
 			}
 			return p.m_lands;

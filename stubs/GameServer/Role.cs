@@ -108,7 +108,7 @@ namespace SOLVATOR.Server
 					skills[id / 100] = id;
 				}
 			}
-			for (int i = 0; skills.Count == 0 && i < 5; i++)
+			for (int i = skills.Count == 0 ? 0 : 5; i < 5; i++)
 			{
 				skills[(int)vocation * 10 + i] = ((int)vocation * 10 + i) * 100;
 			}
