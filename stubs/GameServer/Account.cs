@@ -1,5 +1,12 @@
 // Stand-in for the game's servers: accounts, the server list, logins, heartbeat and the role list
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Threading;
+using System.Collections.Specialized;
+using System.Web;
 using GameNet.Protocol;
 
 namespace SOLVATOR.Server
@@ -11,11 +18,81 @@ namespace SOLVATOR.Server
 		public string m_email;
 		public Player m_player;
 		public Conn m_gameConn;
+		public string m_activeCode;
+		public bool m_active;
 	}
 
 	public partial class GameServer
 	{
+		// the account server's web side answers on the port the client names for it
+		public const int HttpPort = 8102;
+
 		Dictionary<string, Account> m_accounts = new Dictionary<string, Account>();
+		HttpListener m_http;
+
+		void startHttp()
+		{
+			m_http = new HttpListener();
+			m_http.Prefixes.Add("http://127.0.0.1:" + HttpPort + "/");
+			try
+			{
+				m_http.Start();
+			}
+			catch (HttpListenerException e)
+			{
+				Console.WriteLine("GameServer: no activation codes, port " + HttpPort + ": " + e.Message);
+				m_http = null;
+				return;
+			}
+			new Thread(httpLoop) { IsBackground = true }.Start();
+		}
+
+		// POST /getcode {account}: "code:message"; POST /code {account, code}: "success:message" or "fail:message"
+		void httpLoop()
+		{
+			try
+			{
+				while (true)
+				{
+					HttpListenerContext context = m_http.GetContext();
+					NameValueCollection form = HttpUtility.ParseQueryString(new StreamReader(context.Request.InputStream).ReadToEnd());
+					string reply;
+					lock (m_lock)
+					{
+						reply = onActiveCode(context.Request.Url.AbsolutePath, form["account"] ?? string.Empty, form["code"]);
+					}
+					byte[] bytes = Encoding.UTF8.GetBytes(reply);
+					context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+					context.Response.Close();
+				}
+			}
+			catch (HttpListenerException)
+			{
+			}
+			catch (ObjectDisposedException)
+			{
+			}
+		}
+
+		string onActiveCode(string path, string name, string code)
+		{
+			Account account;
+			if (!m_accounts.TryGetValue(name, out account))
+			{
+				return path == "/getcode" ? ":账号不存在" : "fail:账号不存在";
+			}
+			if (path == "/getcode")
+			{
+				account.m_activeCode = account.m_activeCode ?? Guid.NewGuid().ToString("N").Substring(0, 8);
+				return account.m_activeCode + ":激活码已领取: " + account.m_activeCode;
+			}
+			if (account.m_active || code == null || code != account.m_activeCode)
+			{
+				return account.m_active ? "fail:账号已激活" : "fail:激活码错误";
+			}
+			account.m_active = true;
+			return "success:账号激活成功";
+		}
 
 		void onKeepLive(Conn c, CMessage msg)
 		{
@@ -38,7 +115,7 @@ namespace SOLVATOR.Server
 			c.send(CmdEnum.Register, new NoticeRet { ret = 0, str = "注册成功" });
 		}
 
-		// the account's password, or null with the reason sent back under cmd
+		// the account whose password matches, or null with the reason sent back under cmd
 		Account checkAccount(Conn c, CmdEnum cmd, LoginInfo info)
 		{
 			Account account;
@@ -91,14 +168,18 @@ namespace SOLVATOR.Server
 			c.send(CmdEnum.ModifyPwd, new NoticeRet { ret = 0, str = "密码修改成功" });
 		}
 
-		// account server (no server id): the password opens the server list; game server: the session (the password) opens the role
+		// account server (no server id): the password opens the server list; game and chat server: the session (the password)
 		void onLogin(Conn c, CMessage msg)
 		{
 			LoginInfo info = (LoginInfo)msg.GetProtoObj(typeof(LoginInfo));
+			Account account = null;
+			if (info.account != null)
+			{
+				m_accounts.TryGetValue(info.account, out account);
+			}
 			if (info.serverID == 0)
 			{
-				Account account;
-				if (info.account == null || !m_accounts.TryGetValue(info.account, out account) || account.m_pwd != info.pwd)
+				if (account == null || account.m_pwd != info.pwd)
 				{
 					c.tip(1, "账号或密码错误");
 					return;
@@ -106,19 +187,17 @@ namespace SOLVATOR.Server
 				c.send(CmdEnum.Login, getServerList());
 				return;
 			}
-			Account player;
-			if (info.account == null || !m_accounts.TryGetValue(info.account, out player) || player.m_pwd != info.sid)
+			if (account == null || account.m_pwd != info.sid)
 			{
 				c.send(CmdEnum.Login, new NoticeRet { ret = 1, str = "登录验证失败，请重新登录" });
 				return;
 			}
-			if (player.m_gameConn != null && player.m_gameConn != c)
+			// the client's chat session logs in too: the first open connection gets the pushes
+			if (account.m_gameConn == null)
 			{
-				player.m_gameConn.send(CmdEnum.Notice, new NoticeRet { type = NoticeEnum.Kick, ret = 0, str = "账号在别处登录" });
-				player.m_gameConn.m_account = null;
+				account.m_gameConn = c;
 			}
-			player.m_gameConn = c;
-			c.m_account = player;
+			c.m_account = account;
 			c.send(CmdEnum.Login, new NoticeRet { ret = 0 });
 		}
 
@@ -152,6 +231,12 @@ namespace SOLVATOR.Server
 				}
 				account.m_player = createPlayer(account.m_name, req.name, req.vocations[0].vocation);
 			}
+			// the role taken from another connection: that one is kicked
+			if (account.m_gameConn != null && account.m_gameConn != c)
+			{
+				account.m_gameConn.send(CmdEnum.Notice, new NoticeRet { type = NoticeEnum.Kick, ret = 0, str = "账号在别处登录" });
+			}
+			account.m_gameConn = c;
 			c.send(CmdEnum.RoleList, account.m_player != null ? account.m_player.m_role : new RoleInfo { account = account.m_name });
 		}
 	}

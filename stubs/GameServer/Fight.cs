@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using GameNet.Protocol;
+using SOLVATOR.Scripts;
 
 namespace SOLVATOR.Server
 {
@@ -39,12 +40,19 @@ namespace SOLVATOR.Server
 			c.send(CmdEnum.GetMaps, list);
 		}
 
-		// Map{baseID} (also Dcmb, Emzc, Flzd, Lhmy and guild mission maps): 6 fatigue, then the client loads the map
+		// SceneTable col 14: the fatigue a map costs
+		CommonFlagData[] getMapCost(int baseID)
+		{
+			string[] row = findRow("SceneTable", baseID);
+			return new CommonFlagData[] { new CommonFlagData(CommonFlag.eFatigue, row != null && row.Length > 14 ? int.Parse("0" + row[14].Trim()) : 0) };
+		}
+
+		// Map{baseID} (also Dcmb, Emzc, Flzd, Lhmy and guild mission maps): its fatigue, then the client loads the map
 		void onBattleStart(Conn c, Player p, CMessage msg)
 		{
 			Map req = (Map)msg.GetProtoObj(typeof(Map));
 			List<Item> changed = new List<Item>();
-			if (!pay(c, p, new CommonFlagData[] { new CommonFlagData(CommonFlag.eFatigue, 6) }, changed))
+			if (!pay(c, p, getMapCost(req.baseID), changed))
 			{
 				return;
 			}
@@ -52,7 +60,8 @@ namespace SOLVATOR.Server
 			c.send(CmdEnum.BattleStart, new Map { baseID = req.baseID, armsDbids = req.armsDbids });
 		}
 
-		// Map{baseID, starCount, allowDropItems}: the map recorded, 50 exp, 500 gold and the drops; three stars add a flip card
+		// Map{baseID, starCount, allowDropItems}: a campaign map (id >= 10000) recorded, 50 exp, 500 gold and the drops;
+		// three stars add a flip card
 		void onBattleFinish(Conn c, Player p, CMessage msg)
 		{
 			Map req = (Map)msg.GetProtoObj(typeof(Map));
@@ -60,7 +69,10 @@ namespace SOLVATOR.Server
 			if (!p.m_maps.TryGetValue(req.baseID, out map))
 			{
 				map = new Map { baseID = req.baseID, hadPassCount = 0 };
-				p.m_maps[req.baseID] = map;
+				if (req.baseID >= 10000)
+				{
+					p.m_maps[req.baseID] = map;
+				}
 			}
 			map.starCount = Math.Max(map.starCount, req.starCount);
 			map.hadPassCount++;
@@ -71,13 +83,18 @@ namespace SOLVATOR.Server
 				done.lotteryViewItems = req.allowDropItems;
 			}
 			p.m_lastReward = done;
-			List<CommonFlagData> gains = new List<CommonFlagData> { new CommonFlagData(CommonFlag.eExp, 50), new CommonFlagData(CommonFlag.eCoin, 500) };
+			List<Item> changed = new List<Item>();
+			gain(p, new CommonFlagData(CommonFlag.eExp, 50), changed);
+			gain(p, new CommonFlagData(CommonFlag.eCoin, 500), changed);
 			foreach (Item item in req.allowDropItems ?? new List<Item>())
 			{
-				gains.Add(new CommonFlagData(item.baseID, (int)(item.curCount ?? 1)));
+				gain(p, new CommonFlagData(item.baseID, (int)(item.curCount ?? 1)), changed);
 			}
-			reward(c, p, gains);
-			c.notice(NoticeEnum.MapUpdate, map);
+			pushChanges(c, p, changed);
+			if (req.baseID >= 10000)
+			{
+				c.notice(NoticeEnum.MapUpdate, map);
+			}
 			c.send(CmdEnum.BattleFinish, done);
 		}
 
@@ -86,22 +103,24 @@ namespace SOLVATOR.Server
 			c.send(CmdEnum.MapChestList, new MapChestList { chests = p.m_chests });
 		}
 
-		// MapChest{baseID}: opened once, 1000 gold
+		// MapChest{baseID}: opened once, the items of its group (MapChestTable col 3, ItemGroupTable col 1)
 		void onMapChest(Conn c, Player p, CMessage msg)
 		{
 			MapChest req = (MapChest)msg.GetProtoObj(typeof(MapChest));
-			if (p.m_chests.Exists(ch => ch.baseID == req.baseID))
+			string[] row = findRow("MapChestTable", req.baseID);
+			string[] group = row == null ? null : findRow("ItemGroupTable", int.Parse(row[3].Trim()));
+			if (group == null || p.m_chests.Exists(ch => ch.baseID == req.baseID))
 			{
-				c.tip(0, "宝箱已领取");
+				c.tip(0, group == null ? "宝箱不存在" : "宝箱已领取");
 				return;
 			}
 			MapChest chest = new MapChest { baseID = req.baseID, isOpen = true };
 			p.m_chests.Add(chest);
-			reward(c, p, new CommonFlagData[] { new CommonFlagData(CommonFlag.eCoin, 1000) });
+			reward(c, p, CommonFlagData.parseItemArray(group[1].Trim()) ?? new CommonFlagData[0]);
 			c.send(CmdEnum.MapChest, chest);
 		}
 
-		// a passed map swept: its reward without the fight, 6 fatigue
+		// a passed map swept: its reward without the fight, for its fatigue
 		MapDoneReward sweep(Conn c, Player p, int baseID)
 		{
 			Map map;
@@ -111,7 +130,7 @@ namespace SOLVATOR.Server
 				c.tip(0, "关卡未通关");
 				return null;
 			}
-			if (!pay(c, p, new CommonFlagData[] { new CommonFlagData(CommonFlag.eFatigue, 6) }, changed))
+			if (!pay(c, p, getMapCost(baseID), changed))
 			{
 				return null;
 			}
@@ -302,25 +321,21 @@ namespace SOLVATOR.Server
 			c.send(CmdEnum.PVPGetRecords2, new PVPRecordList { pvpRecords = p.m_pvpRecords[1] });
 		}
 
-		// territories: the role holds three (base ids 1-3); the others' are theirs, or unheld ones while there are none
+		// territories: the scene table's land maps (ids 5xxxx); each role holds one of each from its start
 		List<Land> getLands(Player p)
 		{
 			if (p.m_lands.Count == 0)
 			{
-				for (int i = 1; i <= 3; i++)
+				foreach (int id in readIds("SceneTable").FindAll(id => id / 10000 == 5))
 				{
-					p.m_lands.Add(new Land { baseID = i, dbid = newDbid(DbidType.Land), ownerInfo = new RoleInfo { dbid = p.m_role.dbid, name = p.m_role.name, level = p.m_role.level, photoID = p.m_role.photoID }, baseMoney = 100 * i, vipMoney = 0, lastMoneyTakeTime = now(), nextBoxOpenTime = now() + 3600 });
+					p.m_lands.Add(new Land { baseID = id, dbid = newDbid(DbidType.Land), ownerInfo = p.m_role, baseMoney = 100, lastMoneyTakeTime = now(), nextBoxOpenTime = now() + 3600 });
 				}
 			}
 			return p.m_lands;
 		}
 
-		void onLandsSelf(Conn c, Player p, CMessage msg)
-		{
-			c.send(CmdEnum.LandsSelf, new LandList { lands = getLands(p) });
-		}
-
-		void onLandsOther(Conn c, Player p, CMessage msg)
+		// the others' lands, or while there are none, lands of guards (copies of the role itself)
+		List<Land> getOtherLands(Player p)
 		{
 			List<Land> lands = new List<Land>();
 			foreach (Player other in getPlayers())
@@ -330,25 +345,36 @@ namespace SOLVATOR.Server
 					lands.AddRange(getLands(other));
 				}
 			}
-			for (int i = 1; lands.Count < 3; i++)
+			foreach (Land land in lands.Count > 0 ? new List<Land>() : getLands(p))
 			{
-				lands.Add(new Land { baseID = i, dbid = 0xff00u + (uint)i, ownerInfo = new RoleInfo { name = "守卫者" + i, level = p.m_role.level }, baseMoney = 100 * i });
+				RoleInfo guard = ProtoBuf.Serializer.DeepClone(p.m_role);
+				guard.dbid = 0xff00u + (uint)lands.Count;
+				guard.name = "守卫者" + (lands.Count + 1);
+				lands.Add(new Land { baseID = land.baseID, dbid = guard.dbid, ownerInfo = guard, baseMoney = land.baseMoney });
 			}
-			c.send(CmdEnum.LandsOther, new LandList { lands = lands });
+			return lands;
 		}
 
+		void onLandsSelf(Conn c, Player p, CMessage msg)
+		{
+			c.send(CmdEnum.LandsSelf, new LandList { lands = getLands(p) });
+		}
+
+		void onLandsOther(Conn c, Player p, CMessage msg)
+		{
+			c.send(CmdEnum.LandsOther, new LandList { lands = getOtherLands(p) });
+		}
+
+		// the script's price for the n-th refresh
 		void onLandRefreshOther(Conn c, Player p, CMessage msg)
 		{
-			if ((p.m_role.landHasRefreshCount ?? 0) > 0)
+			List<Item> changed = new List<Item>();
+			if (!pay(c, p, new CommonFlagData[] { CSVipCfg.getLandRefreshCost((int)(p.m_role.landHasRefreshCount ?? 0) + 1) }, changed))
 			{
-				List<Item> changed = new List<Item>();
-				if (!pay(c, p, new CommonFlagData[] { new CommonFlagData(CommonFlag.eIngot, 10) }, changed))
-				{
-					return;
-				}
+				return;
 			}
 			p.m_role.landHasRefreshCount++;
-			pushRole(c, p);
+			pushChanges(c, p, changed);
 			onLandsOther(c, p, msg);
 		}
 
@@ -359,17 +385,20 @@ namespace SOLVATOR.Server
 			c.send(CmdEnum.LandRefreshBuff, new Land { baseID = req.baseID, dbid = req.dbid, buffSet = s_random.Next(1, 4) });
 		}
 
+		// Land{baseID, dbid}: the land with its owner's heroes to fight
 		void onLandStart(Conn c, Player p, CMessage msg)
 		{
 			Land req = (Land)msg.GetProtoObj(typeof(Land));
-			if ((p.m_role.landRemainAttackCount ?? 0) == 0)
+			Land land = getOtherLands(p).Find(l => l.dbid == req.dbid);
+			if (land == null || (p.m_role.landRemainAttackCount ?? 0) == 0)
 			{
-				c.tip(0, "今日攻打次数已用完");
+				c.tip(0, land == null ? "领地不存在" : "今日攻打次数已用完");
 				return;
 			}
 			p.m_role.landRemainAttackCount--;
 			pushRole(c, p);
-			c.send(CmdEnum.LandStart, req);
+			land.buffSet = req.buffSet;
+			c.send(CmdEnum.LandStart, land);
 		}
 
 		// Land{isWin}: a won attack brings 50 diamonds; both are recorded for the territory's owner

@@ -44,12 +44,17 @@ namespace SOLVATOR.Server
 			m_listener.Start();
 			Port = ((IPEndPoint)m_listener.LocalEndpoint).Port;
 			new Thread(acceptLoop) { IsBackground = true }.Start();
+			startHttp();
 			return Port;
 		}
 
 		public void Stop()
 		{
 			m_listener.Stop();
+			if (m_http != null)
+			{
+				m_http.Close();
+			}
 			lock (m_lock)
 			{
 				foreach (Conn conn in m_conns.ToArray())
@@ -121,6 +126,10 @@ namespace SOLVATOR.Server
 			lock (m_lock)
 			{
 				m_conns.Remove(conn);
+				if (conn.m_account != null && conn.m_account.m_gameConn == conn)
+				{
+					conn.m_account.m_gameConn = null;
+				}
 			}
 		}
 
@@ -147,6 +156,11 @@ namespace SOLVATOR.Server
 				}
 			}
 			return rows;
+		}
+
+		string[] findRow(string name, int id)
+		{
+			return readTable(name).Find(row => int.Parse(row[0].Trim()) == id);
 		}
 
 		List<int> readIds(string name)
@@ -255,8 +269,20 @@ namespace SOLVATOR.Server
 			send(CmdEnum.Notice, new NoticeRet { type = NoticeEnum.Msg, ret = ret, str = str });
 		}
 
+		// a reset, as a dropped server gives (the client's socket reads a graceful close as endless empty reads)
 		public void close()
 		{
+			Socket socket = m_client.Client;
+			try
+			{
+				if (socket != null)
+				{
+					socket.LingerState = new LingerOption(true, 0);
+				}
+			}
+			catch (ObjectDisposedException)
+			{
+			}
 			m_client.Close();
 		}
 	}

@@ -2,10 +2,12 @@
 // Start: dotnet run --project stubs/GameServer [port] [tableDir]   (port default 7001, env GAME_SERVER_PORT; 0 = a free
 // port, printed as "GameServer listening on 127.0.0.1:<port>"). One listener serves the account, game and chat roles:
 // point the client's account host and the server list's game host at 127.0.0.1:<port>.
-// tableDir (env GAME_SERVER_TABLES; default the first res/**/TABLE folder) holds the game's CSV tables; the server
-// reads from them the ids it hands out: StoreTable (goods and prices), ItemTable (a new hero's equipment: the lowest
-// id of each part of its vocation), SkillTable (a hero's skills: ids v*1000+i*100+level), MissionTable, EggTable,
-// DevilTable and SceneTable (the map ids of the campaign).
+// tableDir (env GAME_SERVER_TABLES; default the first res/**/TABLE folder) holds the game's CSV tables (the TABLE bundle); the
+// server takes from them what it hands out: StoreTable (goods, prices; storeType 3 = charges), ItemTable (a new hero's
+// equipment: the lowest id of each part, ids 1 v p iii), SkillTable (skills by SkillIndex 0-4: ids v*1000+slot*100+level),
+// MissionTable, EggTable, DevilTable, SceneTable (land maps: ids 5xxxx) and VipTable (needRMB).
+// The account server's activation codes answer over HTTP on 127.0.0.1:8102 (/getcode, /code), the port the client names.
+// Tests: new GameServer().Start(0) in-process, Stop(); GameServer.markPaid(orderId) pays a charge (nothing else does).
 using System;
 using System.Threading;
 

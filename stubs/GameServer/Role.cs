@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using GameNet.Protocol;
+using SOLVATOR.Scripts;
 
 namespace SOLVATOR.Server
 {
@@ -66,7 +67,7 @@ namespace SOLVATOR.Server
 			RoleInfo role = new RoleInfo
 			{
 				account = account, dbid = newDbid(DbidType.Role), name = name, photoID = (int)vocation, vip = 0, level = 1, exp = 0,
-				money = 10000, vipMoney = 100, createTime = time, fatigue = 100, lastUpdateFatigueTime = time, bagCapacity = 100,
+				money = 10000, vipMoney = 100, createTime = time, fatigue = (uint)CSVipCfg.BaseFullFatigue + 1, lastUpdateFatigueTime = time, bagCapacity = 100,
 				pvpScore = 0, pvpRemainCount = 5, pvpRemainCount2 = 5, signInFlag = 0, signInGetFlag = 0, lotteryRemainCount = 1,
 				landHasRefreshCount = 0, landRemainAttackCount = 3, presentFatigueCount = 5, guildMoney = 0, cupRaceMoney = 0,
 				lhmyMoney = 0, lhmyTodayRemainResetCount = 1, devilLotteryTotalCount = 0, mapWholeScores = new int[4],
@@ -83,7 +84,8 @@ namespace SOLVATOR.Server
 			return player;
 		}
 
-		// a hero: the lowest equipment of each part of its vocation, its skills (ids v*1000+i*100+level, the first two learnt), 24 locked gems
+		// a hero: the lowest equipment of each part of its vocation, its skills by SkillIndex 0-4 (the lowest level of ids
+		// v*1000+slot*100+level; the normal attack and the first skill learnt), 24 locked gems
 		VocationData createHero(uint vocation)
 		{
 			VocationData voc = new VocationData { vocation = vocation, equips = new List<Item>(), skillIDs = new List<int>(), gems = new List<Gem>() };
@@ -100,21 +102,17 @@ namespace SOLVATOR.Server
 				}
 				voc.equips.Add(new Item { dbid = baseID == 0 ? 0 : newDbid(DbidType.Item), baseID = baseID, curCount = 1 });
 			}
-			SortedDictionary<int, int> skills = new SortedDictionary<int, int>();
-			foreach (int id in readIds("SkillTable"))
+			List<int> skillIds = readIds("SkillTable");
+			for (int slot = 0; slot <= 4; slot++)
 			{
-				if (id / 1000 == vocation && (!skills.ContainsKey(id / 100) || id < skills[id / 100]))
+				int group = (int)vocation * 10 + slot;
+				int id = 0;
+				foreach (int skillID in skillIds)
 				{
-					skills[id / 100] = id;
+					id = skillID / 100 == group && (id == 0 || skillID < id) ? skillID : id;
 				}
-			}
-			for (int i = skills.Count == 0 ? 0 : 5; i < 5; i++)
-			{
-				skills[(int)vocation * 10 + i] = ((int)vocation * 10 + i) * 100;
-			}
-			foreach (int id in skills.Values)
-			{
-				voc.skillIDs.Add(voc.skillIDs.Count < 2 && id % 100 == 0 ? id + 1 : id);
+				id = id == 0 ? group * 100 : id;
+				voc.skillIDs.Add(slot < 2 && id % 100 == 0 ? id + 1 : id);
 			}
 			for (int i = 1; i <= 24; i++)
 			{
@@ -198,14 +196,16 @@ namespace SOLVATOR.Server
 				{
 					return false;
 				}
-				// a level each 100 * level exp
-				while (r.exp >= (uint)(100 * r.level))
+				// LevelTable: level, exp to the next level
+				List<string[]> levels = readTable("LevelTable");
+				while (r.level < levels.Count && r.exp >= uint.Parse(levels[r.level - 1][1].Trim()))
 				{
-					r.exp -= (uint)(100 * r.level);
+					r.exp -= uint.Parse(levels[r.level - 1][1].Trim());
 					r.level++;
 				}
 				return true;
 			case CommonFlag.eFatigue:
+				updateFatigue(r);
 				return add(ref n, r.fatigue, v => r.fatigue = v);
 			case CommonFlag.eGuildMoney:
 				return add(ref n, r.guildMoney, v => r.guildMoney = v);
@@ -215,6 +215,15 @@ namespace SOLVATOR.Server
 				return add(ref n, r.lhmyMoney, v => r.lhmyMoney = v);
 			}
 			return true;
+		}
+
+		// fatigue grows by one each update time of the script up to full (as the client counts it from lastUpdateFatigueTime)
+		static void updateFatigue(RoleInfo r)
+		{
+			uint full = (uint)(CSVipCfg.BaseFullFatigue + r.level);
+			uint steps = (now() - r.lastUpdateFatigueTime) / CSVipCfg.FatigueUpdateSecs;
+			r.fatigue = (r.fatigue ?? 0) >= full ? r.fatigue : Math.Min(full, (r.fatigue ?? 0) + steps);
+			r.lastUpdateFatigueTime = (r.fatigue ?? 0) >= full ? now() : r.lastUpdateFatigueTime + steps * CSVipCfg.FatigueUpdateSecs;
 		}
 
 		static bool add(ref int n, uint? value, Action<uint> set)
@@ -236,7 +245,7 @@ namespace SOLVATOR.Server
 				bool enough = cost.Flag == CommonFlag.eItem ? getItemCount(p, cost.ID) >= cost.Count : have(p, cost);
 				if (!enough)
 				{
-					c.tip(0, cost.Flag == CommonFlag.eCoin ? "金币不足" : cost.Flag == CommonFlag.eIngot ? "钻石不足" : cost.Flag == CommonFlag.eFatigue ? "体力不足" : "物品不足");
+					c.tip(0, cost.Flag == CommonFlag.eCoin ? "金币不足" : cost.Flag == CommonFlag.eIngot ? "钻石不足" : cost.Flag == CommonFlag.eFatigue ? "体力不足" : "物品不足" + cost.ID);
 					return false;
 				}
 			}
@@ -255,7 +264,7 @@ namespace SOLVATOR.Server
 			case CommonFlag.eCoin: return (r.money ?? 0) >= cost.Count;
 			case CommonFlag.eIngot: return (r.vipMoney ?? 0) >= cost.Count;
 			case CommonFlag.ePVPScore: return (r.pvpScore ?? 0) >= cost.Count;
-			case CommonFlag.eFatigue: return (r.fatigue ?? 0) >= cost.Count;
+			case CommonFlag.eFatigue: updateFatigue(r); return (r.fatigue ?? 0) >= cost.Count;
 			case CommonFlag.eGuildMoney: return (r.guildMoney ?? 0) >= cost.Count;
 			case CommonFlag.eCupRaceMoney: return (r.cupRaceMoney ?? 0) >= cost.Count;
 			case CommonFlag.eLhmyMoney: return (r.lhmyMoney ?? 0) >= cost.Count;
@@ -263,7 +272,7 @@ namespace SOLVATOR.Server
 			return true;
 		}
 
-		// gives everything and pushes the role and the bag
+		// gives everything, pushes the role and the bag and shows the items got
 		void reward(Conn c, Player p, IEnumerable<CommonFlagData> gains)
 		{
 			List<Item> changed = new List<Item>();
@@ -272,6 +281,10 @@ namespace SOLVATOR.Server
 				gain(p, data, changed);
 			}
 			pushChanges(c, p, changed);
+			if (changed.Count > 0)
+			{
+				c.send(CmdEnum.Notice, new NoticeRet { type = NoticeEnum.Msg, ret = 6, body = ProtoBody.toBytes(new ItemList { items = changed }) });
+			}
 		}
 
 		void pushChanges(Conn c, Player p, List<Item> changed)

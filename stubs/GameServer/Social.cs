@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using GameNet.Protocol;
+using SOLVATOR.Scripts;
 
 namespace SOLVATOR.Server
 {
@@ -34,6 +35,18 @@ namespace SOLVATOR.Server
 				}
 			}
 			return null;
+		}
+
+		// a message for every role in the game
+		void broadcast(int ret, string str)
+		{
+			foreach (Account account in m_accounts.Values)
+			{
+				if (account.m_gameConn != null)
+				{
+					account.m_gameConn.tip(ret, str);
+				}
+			}
 		}
 
 		// power: 100 a level and 10 an equipment level; pvp: the arena points; map: the stars of the maps passed
@@ -167,6 +180,7 @@ namespace SOLVATOR.Server
 			if (otherConn != null)
 			{
 				otherConn.send(CmdEnum.FriendAgree, getSocialInfo(p.m_role));
+				otherConn.tip(2, p.m_role.name + " 与你成为了好友");
 			}
 		}
 
@@ -255,7 +269,7 @@ namespace SOLVATOR.Server
 			c.send(CmdEnum.GuildInfoGet, getGuildView(guild));
 		}
 
-		// GuildInfo{guildName}: a new guild of 200 diamonds led by the role
+		// GuildInfo{guildName}: a new guild, for the script's diamonds, led by the role
 		void onGuildCreate(Conn c, Player p, CMessage msg)
 		{
 			GuildInfo req = (GuildInfo)msg.GetProtoObj(typeof(GuildInfo));
@@ -265,7 +279,7 @@ namespace SOLVATOR.Server
 				return;
 			}
 			List<Item> changed = new List<Item>();
-			if (!pay(c, p, new CommonFlagData[] { new CommonFlagData(CommonFlag.eIngot, 200) }, changed))
+			if (!pay(c, p, new CommonFlagData[] { new CommonFlagData(CommonFlag.eIngot, CSVipCfg.GuildCreateIngot) }, changed))
 			{
 				return;
 			}
@@ -275,6 +289,7 @@ namespace SOLVATOR.Server
 			guild.guildMembers.Add(new RoleInfo { dbid = p.m_role.dbid });
 			pushChanges(c, p, changed);
 			c.send(CmdEnum.GuildCreate, getGuildView(guild));
+			broadcast(4, p.m_role.name + " 创建了公会【" + guild.guildName + "】");
 		}
 
 		// GuildInfo{guildID}: joins at once when the level is enough

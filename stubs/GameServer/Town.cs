@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using GameNet.Protocol;
+using SOLVATOR.Scripts;
 
 namespace SOLVATOR.Server
 {
@@ -11,7 +12,7 @@ namespace SOLVATOR.Server
 		static Random s_random = new Random();
 		Dictionary<string, StoreChargeInfo> m_orders = new Dictionary<string, StoreChargeInfo>();
 
-		// StoreTable: id, itemID, storeType, buyCount (0 = no limit), price "id:count"
+		// StoreTable: id, itemID, storeType, buyCount (0 = no limit), price "id:count", -, needVip
 		Dictionary<int, string[]> getStoreRows()
 		{
 			Dictionary<int, string[]> rows = new Dictionary<int, string[]>();
@@ -57,9 +58,9 @@ namespace SOLVATOR.Server
 				c.tip(0, "购买次数不足");
 				return;
 			}
-			if (int.Parse(row[2].Trim()) == (int)StoreType.eCharge)
+			if (int.Parse(row[2].Trim()) == (int)StoreType.eCharge || (p.m_role.vip ?? 0) < int.Parse(row[6].Trim()))
 			{
-				c.tip(0, "请通过充值购买");
+				c.tip(0, int.Parse(row[2].Trim()) == (int)StoreType.eCharge ? "请通过充值购买" : "VIP等级不足");
 				return;
 			}
 			CommonFlagData price = CommonFlagData.parseItem(row[4].Trim());
@@ -87,12 +88,14 @@ namespace SOLVATOR.Server
 			}
 		}
 
-		// ProtoInt: param 1 by item, 0 by 20 diamonds; param2 the store type: its goods again, buy counts reset
+		// ProtoInt: param 1 by a refresh token (item 205001, as the client asks), 0 by the script's diamonds; param2 the store
+		// type: its goods again, buy counts reset
 		void onStoreRandomRefresh(Conn c, Player p, CMessage msg)
 		{
 			ProtoInt req = (ProtoInt)msg.GetProtoObj(typeof(ProtoInt));
 			List<Item> changed = new List<Item>();
-			if (req.param == 0 && !pay(c, p, new CommonFlagData[] { new CommonFlagData(CommonFlag.eIngot, 20) }, changed))
+			CommonFlagData cost = req.param == 1 ? new CommonFlagData(205001, 1) : new CommonFlagData(CommonFlag.eIngot, CSVipCfg.getRandomShopRefreshCost((StoreType)req.param2));
+			if (!pay(c, p, new CommonFlagData[] { cost }, changed))
 			{
 				return;
 			}
@@ -113,7 +116,8 @@ namespace SOLVATOR.Server
 		void onStoreCharge(Conn c, Player p, CMessage msg)
 		{
 			StoreChargeInfo req = (StoreChargeInfo)msg.GetProtoObj(typeof(StoreChargeInfo));
-			if (!getStoreRows().ContainsKey(req.storeID))
+			string[] row;
+			if (!getStoreRows().TryGetValue(req.storeID, out row) || int.Parse(row[2].Trim()) != (int)StoreType.eCharge)
 			{
 				c.tip(0, "商品不存在");
 				return;
@@ -136,7 +140,7 @@ namespace SOLVATOR.Server
 			}
 		}
 
-		// the role's orders paid since: the goods (a currency: 10 a yuan, doubled on the first charge of stores 3-8), the RMB, the VIP level
+		// the role's orders paid since: 10 diamonds a yuan (double on the first charge of stores 3-8, flags charge1-6), the VIP level
 		void deliverPaid(Conn c, Player p)
 		{
 			foreach (StoreChargeInfo order in p.m_orders)
@@ -152,13 +156,11 @@ namespace SOLVATOR.Server
 				order.payResult = "paid";
 				RoleInfo r = p.m_role;
 				int rmb = CommonFlagData.parseItem(row[4].Trim()).Count;
-				int itemID = int.Parse(row[1].Trim());
-				PropertyInfo first = typeof(RoleInfo).GetProperty("charge" + (order.storeID - 2));
-				int count = itemID < CommonFlagData.MinItemID ? rmb * 10 : 1;
-				if (first != null && order.storeID >= 3 && !(bool)first.GetValue(r))
+				PropertyInfo first = order.storeID >= 3 ? typeof(RoleInfo).GetProperty("charge" + (order.storeID - 2)) : null;
+				bool twice = first != null && !(bool)first.GetValue(r);
+				if (twice)
 				{
 					first.SetValue(r, true);
-					count *= 2;
 				}
 				r.totalChargeRmb += (uint)rmb;
 				List<string[]> vips = readTable("VipTable");
@@ -167,7 +169,7 @@ namespace SOLVATOR.Server
 					r.vip = int.Parse(vips[i][1].Trim()) <= r.totalChargeRmb ? (uint)i : r.vip;
 				}
 				p.m_storeBuys[order.storeID] = getStoreItem(p, order.storeID).hadBuyCount + 1;
-				reward(c, p, new CommonFlagData[] { new CommonFlagData(itemID, count) });
+				reward(c, p, new CommonFlagData[] { new CommonFlagData(CommonFlag.eIngot, rmb * (twice ? 20 : 10)) });
 				c.send(CmdEnum.StoreChargeOK, order);
 			}
 		}
@@ -201,7 +203,7 @@ namespace SOLVATOR.Server
 		void onGetMissionReward(Conn c, Player p, CMessage msg)
 		{
 			Mission req = (Mission)msg.GetProtoObj(typeof(Mission));
-			string[] row = readTable("MissionTable").Find(r => int.Parse(r[0].Trim()) == req.baseID);
+			string[] row = findRow("MissionTable", req.baseID);
 			if (row == null || p.m_missionsDone.Contains(req.baseID) || p.m_battleWins < int.Parse(row[6].Trim()))
 			{
 				c.tip(0, "任务未完成");
@@ -228,6 +230,7 @@ namespace SOLVATOR.Server
 					days++;
 				}
 				r.signInFlag = (r.signInFlag ?? 0) | (days < 31 ? 1u << (days + 1) : 0);
+				c.tip(3, "签到成功");
 			}
 			uint claim = req.getFlag & (r.signInFlag ?? 0) & ~(r.signInGetFlag ?? 0);
 			r.signInGetFlag = (r.signInGetFlag ?? 0) | claim;
@@ -284,6 +287,8 @@ namespace SOLVATOR.Server
 			gain(p, new CommonFlagData(item.baseID, (int)(item.curCount ?? 1)), changed);
 			pushChanges(c, p, changed);
 			c.send(CmdEnum.MapLottery, item);
+			string[] row = findRow("ItemTable", item.baseID);
+			broadcast(5, p.m_role.name + " 抽到了 " + (row != null && row.Length > 1 ? row[1] : item.baseID.ToString()));
 		}
 
 		void onGetDevilInfoList(Conn c, Player p, CMessage msg)
