@@ -64,7 +64,6 @@ public static class Boot
 	{
 		string[] p = line.Trim().Split(new[] { ' ' }, 3);
 		UIRoot root = MonoSingleton<Main>.Instance.m_uiRoot;
-		GameObject go = p.Length > 1 ? find(root.transform, p[1]) : null;
 		try
 		{
 			switch (p[0])
@@ -75,26 +74,26 @@ public static class Boot
 					for (float end = Time.time + float.Parse(p[1], CultureInfo.InvariantCulture); Time.time < end - 0.001f;) frame();
 					return "";
 				case "quit": MonoSingleton<Main>.Instance.quit(); return "";
+				case "click": case "toggle": case "type": break;
+				default: return "unknown command: " + p[0] + "\n";
 			}
-			if (go == null) return "not shown: " + (p.Length > 1 ? p[1] : "(no path)") + "\n";
-			switch (p[0])
+			GameObject go = p.Length > 1 ? find(root.transform, p[1]) : null;
+			if (go == null) return "not shown: " + (p.Length > 1 ? p[1] : "") + "\n";
+			if (p[0] == "type")
 			{
-				case "click":
-				case "toggle":
-					UICamera.currentTouch = new UICamera.MouseOrTouch();
-					UICamera.Notify(go, "OnPress", true);
-					UICamera.Notify(go, "OnPress", false);
-					UICamera.Notify(go, "OnClick", null);
-					UICamera.currentTouch = null;
-					return "";
-				case "type":
-					UIInput input = go.GetComponent<UIInput>();
-					if (input == null) return "no input: " + p[1] + "\n";
-					input.value = "";
-					input.Insert(p.Length > 2 ? p[2] : "");
-					return "";
+				UIInput input = go.GetComponent<UIInput>();
+				if (input == null) return "no input: " + p[1] + "\n";
+				input.value = "";
+				input.Insert(p.Length > 2 ? p[2] : "");
+				return "";
 			}
-			return "unknown command: " + p[0] + "\n";
+			// a click as NGUI delivers it: press, release, click (UIToggle flips on click)
+			UICamera.currentTouch = new UICamera.MouseOrTouch();
+			UICamera.Notify(go, "OnPress", true);
+			UICamera.Notify(go, "OnPress", false);
+			UICamera.Notify(go, "OnClick", null);
+			UICamera.currentTouch = null;
+			return "";
 		}
 		catch (Exception e)
 		{

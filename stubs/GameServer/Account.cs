@@ -1,11 +1,11 @@
-// Stand-in for the game's servers: accounts, the server list, logins, heartbeat and the role list
+// Stand-in for the game's servers: accounts (and their activation codes), the server list, logins, heartbeat, the role list
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.IO;
 using System.Net;
 using System.Text;
 using System.Threading;
-using System.Collections.Specialized;
 using System.Web;
 using GameNet.Protocol;
 
@@ -25,7 +25,7 @@ namespace SOLVATOR.Server
 	public partial class GameServer
 	{
 		// the account server's web side answers on the port the client names for it
-		public const int HttpPort = 8102;
+		const int HttpPort = 8102;
 
 		Dictionary<string, Account> m_accounts = new Dictionary<string, Account>();
 		HttpListener m_http;
@@ -229,7 +229,7 @@ namespace SOLVATOR.Server
 					c.tip(1, string.IsNullOrEmpty(req.name) ? "请输入角色名字" : "角色名已存在");
 					return;
 				}
-				account.m_player = createPlayer(account.m_name, req.name, req.vocations[0].vocation);
+				account.m_player = createPlayer(account, req.name, req.vocations[0].vocation);
 			}
 			// the role taken from another connection: that one is kicked
 			if (account.m_gameConn != null && account.m_gameConn != c)

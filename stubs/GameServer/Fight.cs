@@ -12,8 +12,8 @@ namespace SOLVATOR.Server
 		HashSet<uint> m_cupJoined = new HashSet<uint>();
 		uint m_cupWorshipCount;
 
-		// map id = difficulty * 10000 + section * 100 + index
-		int getLastFinish(Player p, int difficulty)
+		// map id = difficulty * 10000 + section * 100 + index: the last map ever passed of a difficulty
+		int getLastHistoryFinish(Player p, int difficulty)
 		{
 			int last = 0;
 			foreach (int id in p.m_maps.Keys)
@@ -36,15 +36,25 @@ namespace SOLVATOR.Server
 				}
 			}
 			list.maps.Sort((x, y) => x.baseID - y.baseID);
-			list.lastFinishMapBaseID = list.lastHistoryFinishMapBaseID = getLastFinish(p, req.difficulty);
+			int last;
+			p.m_lastFinish.TryGetValue(req.difficulty, out last);
+			list.lastFinishMapBaseID = last;
+			list.lastHistoryFinishMapBaseID = getLastHistoryFinish(p, req.difficulty);
 			c.send(CmdEnum.GetMaps, list);
 		}
 
+		void sendMaps(Conn c, Player p, int difficulty, int section)
+		{
+			CMessage msg = new CMessage();
+			msg.SetProtoObj(CmdEnum.GetMaps, new MapList { difficulty = difficulty, section = section });
+			onGetMaps(c, p, msg);
+		}
+
 		// SceneTable col 14: the fatigue a map costs
-		CommonFlagData[] getMapCost(int baseID)
+		CommonFlagData getMapCost(int baseID)
 		{
 			string[] row = findRow("SceneTable", baseID);
-			return new CommonFlagData[] { new CommonFlagData(CommonFlag.eFatigue, row != null && row.Length > 14 ? int.Parse("0" + row[14].Trim()) : 0) };
+			return new CommonFlagData(CommonFlag.eFatigue, row != null && row.Length > 14 ? int.Parse("0" + row[14].Trim()) : 0);
 		}
 
 		// Map{baseID} (also Dcmb, Emzc, Flzd, Lhmy and guild mission maps): its fatigue, then the client loads the map
@@ -73,6 +83,10 @@ namespace SOLVATOR.Server
 				{
 					p.m_maps[req.baseID] = map;
 				}
+			}
+			if (req.baseID >= 10000)
+			{
+				p.m_lastFinish[req.baseID / 10000] = Math.Max(req.baseID, getLastFinish(p, req.baseID / 10000));
 			}
 			map.starCount = Math.Max(map.starCount, req.starCount);
 			map.hadPassCount++;
@@ -120,8 +134,8 @@ namespace SOLVATOR.Server
 			c.send(CmdEnum.MapChest, chest);
 		}
 
-		// a passed map swept: its reward without the fight, for its fatigue
-		MapDoneReward sweep(Conn c, Player p, int baseID)
+		// a passed map swept for its cost: its reward without the fight
+		MapDoneReward sweep(Conn c, Player p, int baseID, CommonFlagData cost)
 		{
 			Map map;
 			List<Item> changed = new List<Item>();
@@ -130,7 +144,7 @@ namespace SOLVATOR.Server
 				c.tip(0, "关卡未通关");
 				return null;
 			}
-			if (!pay(c, p, getMapCost(baseID), changed))
+			if (!pay(c, p, cost, changed))
 			{
 				return null;
 			}
@@ -142,32 +156,45 @@ namespace SOLVATOR.Server
 			return new MapDoneReward { exp = 50, money = 500 };
 		}
 
+		// Map{baseID}: for the map's fatigue
 		void onSweepMap(Conn c, Player p, CMessage msg)
 		{
-			MapDoneReward done = sweep(c, p, ((Map)msg.GetProtoObj(typeof(Map))).baseID);
+			int baseID = ((Map)msg.GetProtoObj(typeof(Map))).baseID;
+			MapDoneReward done = sweep(c, p, baseID, getMapCost(baseID));
 			if (done != null)
 			{
 				c.send(CmdEnum.SweepMap, new SweepMapRewardList { rewards = new List<MapDoneReward> { done } });
 			}
 		}
 
-		// Lhmy: every passed floor swept
+		int getLastFinish(Player p, int difficulty)
+		{
+			int last;
+			p.m_lastFinish.TryGetValue(difficulty, out last);
+			return last;
+		}
+
+		// Lhmy, Map{baseID the section's first floor}: the floors from the current one to the best ever, the script's diamonds each
 		void onLhmySweep(Conn c, Player p, CMessage msg)
 		{
-			Map req = (Map)msg.GetProtoObj(typeof(Map));
+			int first = ((Map)msg.GetProtoObj(typeof(Map))).baseID;
+			int difficulty = first / 10000;
 			SweepMapRewardList list = new SweepMapRewardList { rewards = new List<MapDoneReward>() };
-			foreach (int id in new List<int>(p.m_maps.Keys))
+			for (int id = Math.Max(first, getLastFinish(p, difficulty) + 1); id <= getLastHistoryFinish(p, difficulty) && id / 100 == first / 100; id++)
 			{
-				MapDoneReward done = id / 100 == req.baseID / 100 && id <= req.baseID ? sweep(c, p, id) : null;
-				if (done != null)
+				MapDoneReward done = sweep(c, p, id, new CommonFlagData(CommonFlag.eIngot, CSVipCfg.SweepLhmyIngot));
+				if (done == null)
 				{
-					list.rewards.Add(done);
+					break;
 				}
+				p.m_lastFinish[difficulty] = id;
+				list.rewards.Add(done);
 			}
+			sendMaps(c, p, difficulty, first / 100 % 100);
 			c.send(CmdEnum.LhmySweep, list);
 		}
 
-		// Lhmy reset: once a day the floors of the tower start again
+		// Lhmy reset: the day's resets start the floors again (the best ever stays)
 		void onLhmyReset(Conn c, Player p, CMessage msg)
 		{
 			if ((p.m_role.lhmyTodayRemainResetCount ?? 0) <= 0)
@@ -176,7 +203,9 @@ namespace SOLVATOR.Server
 				return;
 			}
 			p.m_role.lhmyTodayRemainResetCount--;
+			p.m_lastFinish[(int)MapType.eMapNightmare] = 0;
 			pushRole(c, p);
+			sendMaps(c, p, (int)MapType.eMapNightmare, 1);
 			c.send(CmdEnum.LhmyReset);
 		}
 
@@ -192,7 +221,7 @@ namespace SOLVATOR.Server
 		{
 			ProtoInt req = (ProtoInt)msg.GetProtoObj(typeof(ProtoInt));
 			List<Item> changed = new List<Item>();
-			if (pay(c, p, new CommonFlagData[] { new CommonFlagData(CommonFlag.eIngot, 10 * Math.Max(1, req.param)) }, changed))
+			if (pay(c, p, new CommonFlagData(CommonFlag.eIngot, 10 * Math.Max(1, req.param)), changed))
 			{
 				pushChanges(c, p, changed);
 				c.send(CmdEnum.MapReborn, req);
@@ -226,12 +255,18 @@ namespace SOLVATOR.Server
 			}
 			for (int i = 1; targets.Count < 3; i++)
 			{
-				RoleInfo robot = ProtoBuf.Serializer.DeepClone(p.m_role);
-				robot.dbid = 0xff00u + (uint)i;
-				robot.name = "挑战者" + i;
-				targets.Add(robot);
+				targets.Add(copyRole(p, i, "挑战者"));
 			}
 			return targets;
+		}
+
+		// a stand-in opponent: the role's own heroes under another name and dbid
+		RoleInfo copyRole(Player p, int i, string name)
+		{
+			RoleInfo copy = ProtoBuf.Serializer.DeepClone(p.m_role);
+			copy.dbid = 0xff00u + (uint)i;
+			copy.name = name + i;
+			return copy;
 		}
 
 		void refreshTargets(Conn c, Player p, CmdEnum cmd, TopType type)
@@ -347,9 +382,7 @@ namespace SOLVATOR.Server
 			}
 			foreach (Land land in lands.Count > 0 ? new List<Land>() : getLands(p))
 			{
-				RoleInfo guard = ProtoBuf.Serializer.DeepClone(p.m_role);
-				guard.dbid = 0xff00u + (uint)lands.Count;
-				guard.name = "守卫者" + (lands.Count + 1);
+				RoleInfo guard = copyRole(p, lands.Count + 1, "守卫者");
 				lands.Add(new Land { baseID = land.baseID, dbid = guard.dbid, ownerInfo = guard, baseMoney = land.baseMoney });
 			}
 			return lands;
@@ -369,7 +402,7 @@ namespace SOLVATOR.Server
 		void onLandRefreshOther(Conn c, Player p, CMessage msg)
 		{
 			List<Item> changed = new List<Item>();
-			if (!pay(c, p, new CommonFlagData[] { CSVipCfg.getLandRefreshCost((int)(p.m_role.landHasRefreshCount ?? 0) + 1) }, changed))
+			if (!pay(c, p, CSVipCfg.getLandRefreshCost((int)(p.m_role.landHasRefreshCount ?? 0) + 1), changed))
 			{
 				return;
 			}
@@ -382,10 +415,11 @@ namespace SOLVATOR.Server
 		void onLandRefreshBuff(Conn c, Player p, CMessage msg)
 		{
 			Land req = (Land)msg.GetProtoObj(typeof(Land));
-			c.send(CmdEnum.LandRefreshBuff, new Land { baseID = req.baseID, dbid = req.dbid, buffSet = s_random.Next(1, 4) });
+			p.m_landBuffs[req.dbid] = s_random.Next(1, 4);
+			c.send(CmdEnum.LandRefreshBuff, new Land { baseID = req.baseID, dbid = req.dbid, buffSet = p.m_landBuffs[req.dbid] });
 		}
 
-		// Land{baseID, dbid}: the land with its owner's heroes to fight
+		// Land{baseID, dbid}: the land with its owner's heroes to fight and the blessing got for it
 		void onLandStart(Conn c, Player p, CMessage msg)
 		{
 			Land req = (Land)msg.GetProtoObj(typeof(Land));
@@ -397,7 +431,9 @@ namespace SOLVATOR.Server
 			}
 			p.m_role.landRemainAttackCount--;
 			pushRole(c, p);
-			land.buffSet = req.buffSet;
+			int buffSet;
+			p.m_landBuffs.TryGetValue(land.dbid, out buffSet);
+			land.buffSet = buffSet;
 			c.send(CmdEnum.LandStart, land);
 		}
 
@@ -410,6 +446,7 @@ namespace SOLVATOR.Server
 				if (other != p && other.m_lands.Exists(l => l.dbid == req.dbid))
 				{
 					other.m_landRecords.Insert(0, new LandWarRecord { ownerInfo = p.m_role, time = now(), isWin = !req.isWin, vipMoney = req.isWin ? 50 : 0 });
+					sendMail(other, p.m_role.name + (req.isWin ? " 攻下了你的领地" : " 攻打你的领地失败"));
 				}
 			}
 			if (req.isWin)

@@ -111,6 +111,7 @@ namespace SOLVATOR.Server
 					}
 					else if (conn.m_account != null && conn.m_account.m_player != null)
 					{
+						newDay(conn.m_account.m_player);
 						method.Invoke(this, new object[] { conn, conn.m_account.m_player, msg });
 					}
 				}
@@ -133,20 +134,12 @@ namespace SOLVATOR.Server
 			}
 		}
 
-		// rows of a CSV table of the game's data (col 0 a number), none when the table is not there
+		// rows of a CSV table of the game's data (a file of the table folder by its name, col 0 a number), none when missing
 		List<string[]> readTable(string name)
 		{
 			List<string[]> rows = new List<string[]>();
-			string path = m_tableDir == null ? null : Path.Combine(m_tableDir, name + ".csv");
-			if (path == null || !File.Exists(path))
-			{
-				path = m_tableDir == null ? null : Path.Combine(m_tableDir, name + ".txt");
-			}
-			if (path == null || !File.Exists(path))
-			{
-				return rows;
-			}
-			foreach (string line in File.ReadAllLines(path))
+			string[] files = m_tableDir == null ? new string[0] : Directory.GetFiles(m_tableDir, name + ".*");
+			foreach (string line in files.Length == 0 ? new string[0] : File.ReadAllLines(files[0]))
 			{
 				string[] split = line.Split(',');
 				int id;
@@ -272,18 +265,7 @@ namespace SOLVATOR.Server
 		// a reset, as a dropped server gives (the client's socket reads a graceful close as endless empty reads)
 		public void close()
 		{
-			Socket socket = m_client.Client;
-			try
-			{
-				if (socket != null)
-				{
-					socket.LingerState = new LingerOption(true, 0);
-				}
-			}
-			catch (ObjectDisposedException)
-			{
-			}
-			m_client.Close();
+			m_client.Client.Close(0);
 		}
 	}
 }

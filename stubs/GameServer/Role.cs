@@ -8,21 +8,25 @@ namespace SOLVATOR.Server
 {
 	public class Player
 	{
+		public Account m_account;
 		public RoleInfo m_role;
 		public List<Item> m_bag = new List<Item>();
 		public Dictionary<int, uint> m_storeBuys = new Dictionary<int, uint>();
 		public List<Mail> m_mails = new List<Mail>();
 		public Dictionary<int, Map> m_maps = new Dictionary<int, Map>();
+		public Dictionary<int, int> m_lastFinish = new Dictionary<int, int>();
 		public List<MapChest> m_chests = new List<MapChest>();
 		public HashSet<int> m_missionsDone = new HashSet<int>();
 		public List<uint> m_friends = new List<uint>();
 		public List<DevilInfo> m_devils = new List<DevilInfo>();
 		public List<PVPRecord>[] m_pvpRecords = { new List<PVPRecord>(), new List<PVPRecord>() };
+		public int m_day;
 		public int m_lastSignInDay;
 		public int m_battleWins;
 		public MapDoneReward m_lastReward;
 		public RoleInfo m_pvpTarget;
 		public List<Land> m_lands = new List<Land>();
+		public Dictionary<uint, int> m_landBuffs = new Dictionary<uint, int>();
 		public List<LandWarRecord> m_landRecords = new List<LandWarRecord>();
 		public List<StoreChargeInfo> m_orders = new List<StoreChargeInfo>();
 	}
@@ -61,27 +65,55 @@ namespace SOLVATOR.Server
 			return null;
 		}
 
-		Player createPlayer(string account, string name, uint vocation)
+		Player createPlayer(Account account, string name, uint vocation)
 		{
 			uint time = now();
 			RoleInfo role = new RoleInfo
 			{
-				account = account, dbid = newDbid(DbidType.Role), name = name, photoID = (int)vocation, vip = 0, level = 1, exp = 0,
+				account = account.m_name, dbid = newDbid(DbidType.Role), name = name, photoID = (int)vocation, vip = 0, level = 1, exp = 0,
 				money = 10000, vipMoney = 100, createTime = time, fatigue = (uint)CSVipCfg.BaseFullFatigue + 1, lastUpdateFatigueTime = time, bagCapacity = 100,
-				pvpScore = 0, pvpRemainCount = 5, pvpRemainCount2 = 5, signInFlag = 0, signInGetFlag = 0, lotteryRemainCount = 1,
-				landHasRefreshCount = 0, landRemainAttackCount = 3, presentFatigueCount = 5, guildMoney = 0, cupRaceMoney = 0,
-				lhmyMoney = 0, lhmyTodayRemainResetCount = 1, devilLotteryTotalCount = 0, mapWholeScores = new int[4],
-				guildMemberInfo = new GuildMemberInfo(), vocations = new List<VocationData> { createHero(vocation) },
+				pvpScore = 0, signInFlag = 0, signInGetFlag = 0, guildMoney = 0, cupRaceMoney = 0, lhmyMoney = 0, devilLotteryTotalCount = 0, mapWholeScores = new int[4],
+				vocations = new List<VocationData> { createHero(vocation) },
 				eggs = new List<Egg>(), titles = new List<Title>(), spriteInfos = new List<SpriteInfo>()
 			};
-			List<int> eggIds = readIds("EggTable");
-			for (int i = 1; i <= Math.Max(eggIds.Count, 6); i++)
+			foreach (int id in readIds("EggTable"))
 			{
-				role.eggs.Add(new Egg { baseID = i });
+				role.eggs.Add(new Egg { baseID = id });
 			}
-			Player player = new Player { m_role = role };
-			player.m_mails.Add(new Mail { dbid = newDbid(DbidType.Mail), title = "欢迎来到游戏", time = time, attachments = new List<Item> { new Item { baseID = (int)CommonFlag.eIngot, curCount = 50 } } });
+			Player player = new Player { m_account = account, m_role = role };
+			newDay(player);
+			player.m_mails.Add(new Mail { dbid = newDbid(DbidType.Mail), title = "欢迎来到游戏", time = time });
 			return player;
+		}
+
+		// a mail to a role, pushed when it plays
+		void sendMail(Player p, string title)
+		{
+			Mail mail = new Mail { dbid = newDbid(DbidType.Mail), title = title, time = now() };
+			p.m_mails.Add(mail);
+			if (p.m_account.m_gameConn != null)
+			{
+				p.m_account.m_gameConn.notice(NoticeEnum.MailUpdate, mail);
+			}
+		}
+
+		// a new day (UTC) gives the day's counts again
+		void newDay(Player p)
+		{
+			int today = (int)(now() / (24 * 3600));
+			if (p.m_day == today)
+			{
+				return;
+			}
+			RoleInfo r = p.m_role;
+			p.m_day = today;
+			p.m_storeBuys.Clear();
+			r.pvpRemainCount = r.pvpRemainCount2 = 5;
+			r.presentFatigueCount = 5;
+			r.landRemainAttackCount = 3;
+			r.landHasRefreshCount = 0;
+			r.lhmyTodayRemainResetCount = 1;
+			r.lotteryRemainCount = 5;
 		}
 
 		// a hero: the lowest equipment of each part of its vocation, its skills by SkillIndex 0-4 (the lowest level of ids
@@ -149,7 +181,8 @@ namespace SOLVATOR.Server
 			return count;
 		}
 
-		// what a CommonFlagData names: money of a kind, or count of an item; count < 0 pays. Changed bag items are collected.
+		// what a CommonFlagData names: money of a kind, or count of an item; count < 0 pays, false (and nothing paid) when short.
+		// Changed bag items are collected.
 		bool gain(Player p, CommonFlagData data, List<Item> changed)
 		{
 			RoleInfo r = p.m_role;
@@ -237,39 +270,15 @@ namespace SOLVATOR.Server
 			return true;
 		}
 
-		// pays every cost, or none and tells the player what is short (the client routes "X不足" to where to get it)
-		bool pay(Conn c, Player p, CommonFlagData[] costs, List<Item> changed)
+		// pays the cost, or tells the player what is short (the client routes "X不足" to where to get it)
+		bool pay(Conn c, Player p, CommonFlagData cost, List<Item> changed)
 		{
-			foreach (CommonFlagData cost in costs)
+			if (gain(p, new CommonFlagData(cost.ID, -cost.Count), changed))
 			{
-				bool enough = cost.Flag == CommonFlag.eItem ? getItemCount(p, cost.ID) >= cost.Count : have(p, cost);
-				if (!enough)
-				{
-					c.tip(0, cost.Flag == CommonFlag.eCoin ? "金币不足" : cost.Flag == CommonFlag.eIngot ? "钻石不足" : cost.Flag == CommonFlag.eFatigue ? "体力不足" : "物品不足" + cost.ID);
-					return false;
-				}
+				return true;
 			}
-			foreach (CommonFlagData cost in costs)
-			{
-				gain(p, new CommonFlagData(cost.ID, -cost.Count), changed);
-			}
-			return true;
-		}
-
-		bool have(Player p, CommonFlagData cost)
-		{
-			RoleInfo r = p.m_role;
-			switch (cost.Flag)
-			{
-			case CommonFlag.eCoin: return (r.money ?? 0) >= cost.Count;
-			case CommonFlag.eIngot: return (r.vipMoney ?? 0) >= cost.Count;
-			case CommonFlag.ePVPScore: return (r.pvpScore ?? 0) >= cost.Count;
-			case CommonFlag.eFatigue: updateFatigue(r); return (r.fatigue ?? 0) >= cost.Count;
-			case CommonFlag.eGuildMoney: return (r.guildMoney ?? 0) >= cost.Count;
-			case CommonFlag.eCupRaceMoney: return (r.cupRaceMoney ?? 0) >= cost.Count;
-			case CommonFlag.eLhmyMoney: return (r.lhmyMoney ?? 0) >= cost.Count;
-			}
-			return true;
+			c.tip(0, cost.Flag == CommonFlag.eCoin ? "金币不足" : cost.Flag == CommonFlag.eIngot ? "钻石不足" : cost.Flag == CommonFlag.eFatigue ? "体力不足" : "物品不足" + cost.ID);
+			return false;
 		}
 
 		// gives everything, pushes the role and the bag and shows the items got

@@ -25,18 +25,6 @@ namespace SOLVATOR.Server
 			return players;
 		}
 
-		Conn getGameConn(Player p)
-		{
-			foreach (Account account in m_accounts.Values)
-			{
-				if (account.m_player == p)
-				{
-					return account.m_gameConn;
-				}
-			}
-			return null;
-		}
-
 		// a message for every role in the game
 		void broadcast(int ret, string str)
 		{
@@ -59,9 +47,8 @@ namespace SOLVATOR.Server
 				return r.pvpScore ?? 0;
 			case TopType.eMap:
 			case TopType.eLhmy:
-				Player p = findPlayer(r.dbid);
 				int stars = 0;
-				foreach (Map map in p == null ? new List<Map>() : new List<Map>(p.m_maps.Values))
+				foreach (Map map in findPlayer(r.dbid).m_maps.Values)
 				{
 					stars += map.starCount;
 				}
@@ -131,7 +118,7 @@ namespace SOLVATOR.Server
 
 		SocialInfo getSocialInfo(RoleInfo r)
 		{
-			return new SocialInfo { dbid = r.dbid, name = r.name, photoID = (uint)r.photoID, vip = r.vip ?? 0, level = (uint)r.level, power = getScore(r, TopType.ePower), status = getGameConn(findPlayer(r.dbid)) != null ? 1u : 0u };
+			return new SocialInfo { dbid = r.dbid, name = r.name, photoID = (uint)r.photoID, vip = r.vip ?? 0, level = (uint)r.level, power = getScore(r, TopType.ePower), status = findPlayer(r.dbid).m_account.m_gameConn != null ? 1u : 0u };
 		}
 
 		void onFriendList(Conn c, Player p, CMessage msg)
@@ -176,7 +163,7 @@ namespace SOLVATOR.Server
 			p.m_friends.Add(other.m_role.dbid);
 			other.m_friends.Add(p.m_role.dbid);
 			c.send(CmdEnum.FriendAgree, getSocialInfo(other.m_role));
-			Conn otherConn = getGameConn(other);
+			Conn otherConn = other.m_account.m_gameConn;
 			if (otherConn != null)
 			{
 				otherConn.send(CmdEnum.FriendAgree, getSocialInfo(p.m_role));
@@ -193,7 +180,7 @@ namespace SOLVATOR.Server
 			if (other != null)
 			{
 				other.m_friends.Remove(p.m_role.dbid);
-				Conn otherConn = getGameConn(other);
+				Conn otherConn = other.m_account.m_gameConn;
 				if (otherConn != null)
 				{
 					otherConn.send(CmdEnum.FriendDel, new SocialInfo { dbid = p.m_role.dbid });
@@ -214,7 +201,7 @@ namespace SOLVATOR.Server
 			p.m_role.presentFatigueCount--;
 			other.m_role.fatigue += 2;
 			pushRole(c, p);
-			Conn otherConn = getGameConn(other);
+			Conn otherConn = other.m_account.m_gameConn;
 			if (otherConn != null)
 			{
 				pushRole(otherConn, other);
@@ -279,7 +266,7 @@ namespace SOLVATOR.Server
 				return;
 			}
 			List<Item> changed = new List<Item>();
-			if (!pay(c, p, new CommonFlagData[] { new CommonFlagData(CommonFlag.eIngot, CSVipCfg.GuildCreateIngot) }, changed))
+			if (!pay(c, p, new CommonFlagData(CommonFlag.eIngot, CSVipCfg.GuildCreateIngot), changed))
 			{
 				return;
 			}
@@ -352,6 +339,10 @@ namespace SOLVATOR.Server
 			guild.guildMembers.RemoveAll(m => m.dbid == req.dbid);
 			member.m_role.guildMemberInfo = null;
 			c.send(CmdEnum.GuildMemberKick, new RoleInfo { dbid = req.dbid });
+			if (member != p)
+			{
+				sendMail(member, "你被移出了公会【" + guild.guildName + "】");
+			}
 		}
 
 		// the leader disbands the guild; another member leaves it
@@ -368,7 +359,7 @@ namespace SOLVATOR.Server
 				Player member = findPlayer(m.dbid);
 				member.m_role.guildMemberInfo = null;
 				guild.guildMembers.RemoveAll(x => x.dbid == m.dbid);
-				Conn memberConn = getGameConn(member);
+				Conn memberConn = member.m_account.m_gameConn;
 				if (memberConn != null)
 				{
 					memberConn.send(CmdEnum.GuildDelete);
@@ -393,9 +384,8 @@ namespace SOLVATOR.Server
 			foreach (Conn conn in m_conns.ToArray())
 			{
 				Player to = conn.m_chatDbid == 0 ? null : findPlayer(conn.m_chatDbid);
-				bool send = chat.channel == 4 ? conn == c || chat.receivers != null && chat.receivers.Exists(r => r.dbid == conn.m_chatDbid || r.name != null && to != null && r.name == to.m_role.name)
-					: chat.channel == 2 ? to != null && sender != null && getGuild(sender) != null && getGuild(to) == getGuild(sender)
-					: conn.m_chatDbid != 0;
+				bool send = to != null && (chat.channel == 4 ? conn == c || chat.receivers != null && chat.receivers.Exists(r => r.dbid == to.m_role.dbid || r.name == to.m_role.name)
+					: chat.channel != 2 || sender != null && getGuild(sender) != null && getGuild(to) == getGuild(sender));
 				if (send)
 				{
 					conn.send(CmdEnum.Chat, chat);

@@ -40,43 +40,47 @@ namespace SOLVATOR.Server
 			c.send(CmdEnum.GetStoreItemList, list);
 		}
 
-		// StoreItem{baseID, buyCount}: pays the price times the count, within the store's limit; a charge item goes to billing
+		// StoreItem{baseID, buyCount}: pays the price times the count, within the store's limit and VIP level. Gold and fatigue
+		// (items 1 and 6) go by the day's n-th buy: BuyCountCostTable (n, fatigueCost, fatigueGain, coinCost, coinGain,
+		// coinCritRate %) within VipTable's buyCoinCount / buyFatigueCount (cols 3, 4); a crit doubles the gold.
 		void onStoreBuy(Conn c, Player p, CMessage msg)
 		{
 			StoreItem req = (StoreItem)msg.GetProtoObj(typeof(StoreItem));
 			string[] row;
-			if (!getStoreRows().TryGetValue(req.baseID, out row))
+			if (!getStoreRows().TryGetValue(req.baseID, out row) || int.Parse(row[2].Trim()) == (int)StoreType.eCharge)
 			{
-				c.tip(0, "商品不存在");
+				c.tip(0, row == null ? "商品不存在" : "请通过充值购买");
 				return;
 			}
+			StoreItem store = getStoreItem(p, req.baseID);
+			int itemID = int.Parse(row[1].Trim());
 			int count = (int)Math.Max(1u, req.buyCount ?? 1);
 			int limit = int.Parse(row[3].Trim());
-			StoreItem store = getStoreItem(p, req.baseID);
-			if (limit > 0 && store.hadBuyCount + count > limit)
-			{
-				c.tip(0, "购买次数不足");
-				return;
-			}
-			if (int.Parse(row[2].Trim()) == (int)StoreType.eCharge || (p.m_role.vip ?? 0) < int.Parse(row[6].Trim()))
-			{
-				c.tip(0, int.Parse(row[2].Trim()) == (int)StoreType.eCharge ? "请通过充值购买" : "VIP等级不足");
-				return;
-			}
 			CommonFlagData price = CommonFlagData.parseItem(row[4].Trim());
+			CommonFlagData cost = new CommonFlagData(price.ID, price.Count * count);
+			CommonFlagData got = new CommonFlagData(itemID, count);
+			string[] buyCost = itemID == (int)CommonFlag.eCoin || itemID == (int)CommonFlag.eFatigue ? findRow("BuyCountCostTable", (int)store.hadBuyCount + 1) : null;
+			string[] vip = findRow("VipTable", (int)(p.m_role.vip ?? 0));
+			bool coin = itemID == (int)CommonFlag.eCoin;
+			if (buyCost != null)
+			{
+				cost = CommonFlagData.parseItem(buyCost[coin ? 3 : 1].Trim());
+				got = new CommonFlagData(itemID, int.Parse(buyCost[coin ? 4 : 2].Trim()));
+				limit = vip == null ? 0 : int.Parse(vip[coin ? 3 : 4].Trim());
+				count = 1;
+			}
+			if ((limit > 0 || buyCost != null) && store.hadBuyCount + count > limit || (p.m_role.vip ?? 0) < int.Parse(row[6].Trim()))
+			{
+				c.tip(0, (p.m_role.vip ?? 0) < int.Parse(row[6].Trim()) ? "VIP等级不足" : "今日购买次数已用完");
+				return;
+			}
 			List<Item> changed = new List<Item>();
-			if (!pay(c, p, new CommonFlagData[] { new CommonFlagData(price.ID, price.Count * count) }, changed))
+			if (!pay(c, p, cost, changed))
 			{
 				return;
 			}
-			int itemID = int.Parse(row[1].Trim());
-			gain(p, new CommonFlagData(itemID, count), changed);
-			// bought gold comes double one time in five
-			bool crit = itemID == (int)CommonFlag.eCoin && s_random.Next(5) == 0;
-			if (crit)
-			{
-				gain(p, new CommonFlagData(itemID, count), changed);
-			}
+			bool crit = buyCost != null && coin && s_random.Next(100) < int.Parse(buyCost[5].Trim());
+			gain(p, new CommonFlagData(itemID, crit ? 2 * got.Count : got.Count), changed);
 			p.m_storeBuys[req.baseID] = store.hadBuyCount + (uint)count;
 			store.hadBuyCount += (uint)count;
 			pushChanges(c, p, changed);
@@ -95,7 +99,7 @@ namespace SOLVATOR.Server
 			ProtoInt req = (ProtoInt)msg.GetProtoObj(typeof(ProtoInt));
 			List<Item> changed = new List<Item>();
 			CommonFlagData cost = req.param == 1 ? new CommonFlagData(205001, 1) : new CommonFlagData(CommonFlag.eIngot, CSVipCfg.getRandomShopRefreshCost((StoreType)req.param2));
-			if (!pay(c, p, new CommonFlagData[] { cost }, changed))
+			if (!pay(c, p, cost, changed))
 			{
 				return;
 			}
@@ -215,7 +219,8 @@ namespace SOLVATOR.Server
 			c.send(CmdEnum.GetMissionReward, req);
 		}
 
-		// SignIn: getFlag 0 signs today (once a day, the next day bit of signInFlag); else claims the days of its bits
+		// SignIn: getFlag 0 signs today (once a day, the next day bit of signInFlag); else claims the days of its bits:
+		// SignInTable (day, reward, VIP level that doubles it)
 		void onSignInInfo(Conn c, Player p, CMessage msg)
 		{
 			SignIn req = (SignIn)msg.GetProtoObj(typeof(SignIn));
@@ -235,19 +240,22 @@ namespace SOLVATOR.Server
 			uint claim = req.getFlag & (r.signInFlag ?? 0) & ~(r.signInGetFlag ?? 0);
 			r.signInGetFlag = (r.signInGetFlag ?? 0) | claim;
 			List<CommonFlagData> gains = new List<CommonFlagData>();
-			for (int day = 1; day <= 31; day++)
+			foreach (string[] row in readTable("SignInTable"))
 			{
-				if ((claim & (1u << day)) != 0)
+				int day = int.Parse(row[0].Trim());
+				CommonFlagData got = CommonFlagData.parseItem(row[1].Trim());
+				int vip = int.Parse(row[2].Trim());
+				if (day >= 1 && day <= 31 && (claim & (1u << day)) != 0)
 				{
-					gains.Add(new CommonFlagData(CommonFlag.eCoin, 1000 * day));
+					gains.Add(new CommonFlagData(got.ID, vip > 0 && (r.vip ?? 0) >= vip ? 2 * got.Count : got.Count));
 				}
 			}
 			reward(c, p, gains);
 			c.send(CmdEnum.SignInInfo, req);
 		}
 
-		// ProtoInt kind (none: the flip card after a battle): 1 coin (free every 10 min, else 1000 gold), 2 ingot (free daily,
-		// else 100 diamonds), 3 devil (100 diamonds): one item of the battle's view or of the item table
+		// ProtoInt kind (none: the flip card after a battle): 1 coin (the day's free draws 10 min apart, else 1000 gold), 2 ingot
+		// and 3 devil (free daily, else 100 diamonds): one item of the battle's view or of the item table
 		void onMapLottery(Conn c, Player p, CMessage msg)
 		{
 			ProtoInt req = (ProtoInt)msg.GetProtoObj(typeof(ProtoInt));
@@ -267,20 +275,23 @@ namespace SOLVATOR.Server
 			}
 			else
 			{
-				bool free = req.param == 1 ? r.lotteryNextTime <= time : (req.param == 2 ? r.vipLotteryNextTime <= time : false);
+				bool free = req.param == 1 ? (r.lotteryRemainCount ?? 0) > 0 && r.lotteryNextTime <= time : (req.param == 2 ? r.vipLotteryNextTime : r.devilLotteryNextTime) <= time;
 				CommonFlagData cost = req.param == 1 ? new CommonFlagData(CommonFlag.eCoin, 1000) : new CommonFlagData(CommonFlag.eIngot, 100);
-				if (!free && !pay(c, p, new CommonFlagData[] { cost }, changed))
+				if (!free && !pay(c, p, cost, changed))
 				{
 					return;
 				}
 				if (free && req.param == 1)
 				{
+					r.lotteryRemainCount--;
 					r.lotteryNextTime = time + 600;
 				}
 				else if (free)
 				{
-					r.vipLotteryNextTime = time + 24 * 3600;
+					r.vipLotteryNextTime = req.param == 2 ? time + 24 * 3600 : r.vipLotteryNextTime;
+					r.devilLotteryNextTime = req.param == 3 ? time + 24 * 3600 : r.devilLotteryNextTime;
 				}
+				r.devilLotteryTotalCount += req.param == 3 ? 1 : 0;
 				List<int> ids = readIds("ItemTable").FindAll(id => id / 100000 == (req.param == 3 ? (int)ItemType.Devil : (int)ItemType.Stuff));
 				item = new Item { baseID = ids.Count > 0 ? ids[s_random.Next(ids.Count)] : (int)CommonFlag.eCoin, curCount = ids.Count > 0 ? 1u : 1000u };
 			}
@@ -296,53 +307,81 @@ namespace SOLVATOR.Server
 			c.send(CmdEnum.GetDevilInfoList, new DevilInfoList { devils = p.m_devils });
 		}
 
-		// a devil of the role by base id; the first stage-up summons it (DevilTable col 0 its id)
-		DevilInfo getDevil(Player p, int baseID, bool create)
+		// DevilTable: id, name, image, modelID, startStar, endStar, skillIDs ("a;b"); as the client counts: star stuff item
+		// 800000 + id, super skill 1400 + id
+		DevilInfo getDevil(Player p, int baseID)
 		{
-			DevilInfo devil = p.m_devils.Find(dv => dv.baseID == baseID);
-			if (devil == null && create && readIds("DevilTable").Contains(baseID))
+			return p.m_devils.Find(dv => dv.baseID == baseID);
+		}
+
+		// pays the script's cost for the devil's next step, then sends it
+		void devilUp(Conn c, Player p, DevilInfo devil, CmdEnum cmd, CommonFlagData cost)
+		{
+			List<Item> changed = new List<Item>();
+			if (pay(c, p, cost, changed))
 			{
-				devil = new DevilInfo { baseID = baseID, level = 1, fightOrder = 0 };
-				p.m_devils.Add(devil);
+				switch (cmd)
+				{
+				case CmdEnum.DevilLevelUp: devil.level++; break;
+				case CmdEnum.DevilStageUp: devil.stage++; break;
+				case CmdEnum.DevilStarUp: devil.star++; break;
+				}
+				if (!p.m_devils.Contains(devil))
+				{
+					p.m_devils.Add(devil);
+				}
+				pushChanges(c, p, changed);
+				c.send(cmd, devil);
 			}
-			return devil;
 		}
 
 		void onDevilLevelUp(Conn c, Player p, CMessage msg)
 		{
-			DevilInfo devil = getDevil(p, ((DevilInfo)msg.GetProtoObj(typeof(DevilInfo))).baseID, false);
+			DevilInfo devil = getDevil(p, ((DevilInfo)msg.GetProtoObj(typeof(DevilInfo))).baseID);
 			if (devil != null)
 			{
-				devil.level++;
-				c.send(CmdEnum.DevilLevelUp, devil);
+				devilUp(c, p, devil, CmdEnum.DevilLevelUp, new CommonFlagData(CommonFlag.eCoin, CSVipCfg.getDevilLevelUpCostCount(devil.level + 1)));
 			}
 		}
 
+		// the stuff of the next stage: the item table's stuff (type 2) of that level (col 7)
 		void onDevilStageUp(Conn c, Player p, CMessage msg)
 		{
-			DevilInfo devil = getDevil(p, ((DevilInfo)msg.GetProtoObj(typeof(DevilInfo))).baseID, true);
+			DevilInfo devil = getDevil(p, ((DevilInfo)msg.GetProtoObj(typeof(DevilInfo))).baseID);
+			string[] stuff = devil == null ? null : readTable("ItemTable").Find(row => int.Parse(row[0].Trim()) / 100000 == (int)ItemType.Stuff && int.Parse(row[7].Trim()) == devil.stage + 1);
 			if (devil != null)
 			{
-				devil.stage++;
-				c.send(CmdEnum.DevilStageUp, devil);
+				devilUp(c, p, devil, CmdEnum.DevilStageUp, new CommonFlagData(stuff == null ? 0 : int.Parse(stuff[0].Trim()), CSVipCfg.getDevilStageUpCostCount(devil.stage + 1)));
 			}
 		}
 
+		// up to the table's end star; the first one summons the devil at its start star and stage 1
 		void onDevilStarUp(Conn c, Player p, CMessage msg)
 		{
-			DevilInfo devil = getDevil(p, ((DevilInfo)msg.GetProtoObj(typeof(DevilInfo))).baseID, true);
-			if (devil != null)
+			int baseID = ((DevilInfo)msg.GetProtoObj(typeof(DevilInfo))).baseID;
+			string[] row = findRow("DevilTable", baseID);
+			DevilInfo devil = getDevil(p, baseID);
+			if (row == null || devil != null && devil.star >= int.Parse(row[5].Trim()))
 			{
-				devil.star++;
-				c.send(CmdEnum.DevilStarUp, devil);
+				c.tip(0, row == null ? "魔灵不存在" : "已达最高星级");
+				return;
 			}
+			if (devil == null)
+			{
+				devil = new DevilInfo { baseID = baseID, star = int.Parse(row[4].Trim()) - 1, stage = 1, level = 1, superSkillID = 1400 + baseID, skillIDs = new List<int>() };
+				foreach (string id in row[6].Trim().Split(';'))
+				{
+					devil.skillIDs.Add(int.Parse(id));
+				}
+			}
+			devilUp(c, p, devil, CmdEnum.DevilStarUp, new CommonFlagData(800000 + baseID, CSVipCfg.getDevilStarUpCostCount(devil.star + 1)));
 		}
 
 		// DevilInfo{baseID, skillIDs [the skill]}: that skill to its next level
 		void onDevilSkillUp(Conn c, Player p, CMessage msg)
 		{
 			DevilInfo req = (DevilInfo)msg.GetProtoObj(typeof(DevilInfo));
-			DevilInfo devil = getDevil(p, req.baseID, false);
+			DevilInfo devil = getDevil(p, req.baseID);
 			if (devil == null || req.skillIDs == null || req.skillIDs.Count == 0)
 			{
 				return;
@@ -370,7 +409,7 @@ namespace SOLVATOR.Server
 			DevilInfoList reply = new DevilInfoList { devils = new List<DevilInfo>() };
 			foreach (DevilInfo order in req.devils ?? new List<DevilInfo>())
 			{
-				DevilInfo devil = getDevil(p, order.baseID, false);
+				DevilInfo devil = getDevil(p, order.baseID);
 				if (devil != null)
 				{
 					devil.fightOrder = order.fightOrder;
