@@ -2,7 +2,6 @@
 // runs frames at 30 per second and carries out terminal commands through NGUI's own events.
 using System;
 using System.Collections.Concurrent;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
@@ -17,7 +16,7 @@ public static class Boot
 	static readonly Stopwatch s_clock = Stopwatch.StartNew();
 	static double s_nextFrame;
 
-	// Paths point at res/ and a per-user folder, the update host at res/ through file://, the servers at 127.0.0.1:port.
+	// Paths point at res/ and a temp folder, the update host at res/ through file://, the servers at 127.0.0.1:port.
 	public static void start(string resPath, int port)
 	{
 		string res = Path.GetFullPath(resPath);

@@ -35,10 +35,10 @@ namespace SOLVATOR.Server
 	{
 		uint m_nextDbid = 1;
 
-		// dbid: server id (12 bits), type (4 bits), serial (16 bits)
+		// dbid as the client's Dbid reads it: serial (high 16 bits), type (4 bits), server id 1 (low 12 bits)
 		uint newDbid(DbidType type)
 		{
-			return (1u << 20) | ((uint)type << 16) | (m_nextDbid++ & 0xffff);
+			return ((m_nextDbid++ & 0xffff) << 16) | ((uint)type << 12) | 1u;
 		}
 
 		Player findPlayer(string name)
