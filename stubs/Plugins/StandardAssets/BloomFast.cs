@@ -1,8 +1,8 @@
+// Stand-in for Standard Assets' BloomFast image effect: holds its intensity (no rendering here).
 using UnityEngine;
 
 namespace SOLVATOR
 {
-	// the bloom image effect on a camera: holds its intensity (no rendering here)
 	public class BloomFast : MonoBehaviour
 	{
 		public float intensity;

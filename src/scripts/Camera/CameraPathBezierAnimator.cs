@@ -1,4 +1,0 @@
-// moves a camera along a CameraPathBezier (registered for scripts only)
-public class CameraPathBezierAnimator
-{
-}

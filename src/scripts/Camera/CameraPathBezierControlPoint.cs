@@ -1,4 +1,0 @@
-// a control point of a CameraPathBezier (registered for scripts only)
-public class CameraPathBezierControlPoint
-{
-}
