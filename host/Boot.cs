@@ -5,6 +5,7 @@ using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
+using System.IO.Compression;
 using System.Reflection;
 using System.Text;
 using System.Threading;
@@ -16,15 +17,20 @@ public static class Boot
 	static readonly Stopwatch s_clock = Stopwatch.StartNew();
 	static double s_nextFrame;
 
-	// Paths point at res/ and a temp folder, the update host at res/ through file://, the servers at 127.0.0.1:port.
-	public static void start(string resPath, int port)
+	// Frames run without the sleep that keeps 30 a second (tests).
+	public static bool fast;
+
+	// Paths point at res/ and a settings folder (default a temp folder), the update host at res/ packed there as it serves
+	// bundles (read through file://), the servers at 127.0.0.1:port.
+	public static void start(string resPath, int port, string persistentPath = null)
 	{
 		string res = Path.GetFullPath(resPath);
-		Engine.dataPath = res;
-		Engine.streamingAssetsPath = Path.Combine(res, "StreamingAssets");
+		Engine.persistentDataPath = persistentPath ?? Path.Combine(Path.GetTempPath(), "solvator");
+		string served = Path.Combine(Engine.persistentDataPath, "served");
+		pack(res, served, "Data_editor");
+		Engine.dataPath = served;
+		Engine.streamingAssetsPath = Path.Combine(served, "StreamingAssets");
 		Engine.resourcesPath = Path.Combine(res, "Resources");
-		Engine.persistentDataPath = Path.Combine(Path.GetTempPath(), "solvator");
-		Directory.CreateDirectory(Engine.persistentDataPath);
 		// as in the editor: no SDK platform, the update host is the one set here
 		Application.isEditor = true;
 		Application.platform = RuntimePlatform.LinuxEditor;
@@ -40,7 +46,7 @@ public static class Boot
 		WWWResourceMng resMng = go.AddComponent<WWWResourceMng>();
 		resMng.m_webUpdateHostLocal = "127.0.0.1";
 		resMng.m_webUpdateHostRemotes = new string[] { "127.0.0.1" };
-		resMng.m_webUpdateHostUrl = new Uri(Path.Combine(res, "update")).AbsoluteUri + "/";
+		resMng.m_webUpdateHostUrl = new Uri(Path.Combine(served, "update")).AbsoluteUri + "/";
 		// the remote config may name another account server: each scene starts with this machine's
 		Engine.levelLoaded += name =>
 		{
@@ -49,10 +55,28 @@ public static class Boot
 		};
 	}
 
-	// One frame, then a sleep to keep 30 frames a second.
+	// A bundle as the update host serves it: a folder of one file, the bundle folder's files zipped and scrambled the way
+	// ConfigUtility.CloneBundle unscrambles them. Folders of folders and the data folder are copied with their files as they are.
+	static void pack(string from, string to, string dataFolder)
+	{
+		Directory.CreateDirectory(to);
+		foreach (string file in Directory.GetFiles(from)) File.Copy(file, Path.Combine(to, Path.GetFileName(file)), true);
+		foreach (string dir in Directory.GetDirectories(from))
+		{
+			string name = Path.GetFileName(dir), into = Path.Combine(to, name);
+			if (Directory.GetDirectories(dir).Length > 0 || name == dataFolder) { pack(dir, into, dataFolder); continue; }
+			MemoryStream zip = new MemoryStream();
+			ZipFile.CreateFromDirectory(dir, zip);
+			Directory.CreateDirectory(into);
+			File.WriteAllBytes(Path.Combine(into, "bundle.bytes"), ConfigUtility.A(zip.ToArray(), ConfigUtility.bpq));
+		}
+	}
+
+	// One frame, then a sleep to keep 30 frames a second (unless fast).
 	public static void frame()
 	{
 		Engine.RunFrame();
+		if (fast) return;
 		s_nextFrame = Math.Max(s_nextFrame + Engine.frameStep, s_clock.Elapsed.TotalSeconds - 0.1);
 		double wait = s_nextFrame - s_clock.Elapsed.TotalSeconds;
 		if (wait > 0) Thread.Sleep(TimeSpan.FromSeconds(wait));

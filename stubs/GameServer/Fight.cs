@@ -70,7 +70,14 @@ namespace SOLVATOR.Server
 			c.send(CmdEnum.BattleStart, new Map { baseID = req.baseID, armsDbids = req.armsDbids });
 		}
 
-		// Map{baseID, starCount, allowDropItems}: a campaign map (id >= 10000) recorded, 50 exp, 500 gold and the drops;
+		// a won battle's exp: half of what the role's level needs (LevelTable col 1), two wins a level
+		uint getBattleExp(Player p)
+		{
+			string[] row = findRow("LevelTable", p.m_role.level);
+			return row == null ? 50u : Math.Max(50u, uint.Parse(row[1].Trim()) / 2);
+		}
+
+		// Map{baseID, starCount, allowDropItems}: a campaign map (id >= 10000) recorded, its exp, 500 gold and the drops;
 		// three stars add a flip card
 		void onBattleFinish(Conn c, Player p, CMessage msg)
 		{
@@ -91,14 +98,14 @@ namespace SOLVATOR.Server
 			map.starCount = Math.Max(map.starCount, req.starCount);
 			map.hadPassCount++;
 			p.m_battleWins++;
-			MapDoneReward done = new MapDoneReward { exp = 50, money = 500, rewardItems = req.allowDropItems };
+			MapDoneReward done = new MapDoneReward { exp = getBattleExp(p), money = 500, rewardItems = req.allowDropItems };
 			if (req.starCount >= 3 && req.allowDropItems != null && req.allowDropItems.Count > 0)
 			{
 				done.lotteryViewItems = req.allowDropItems;
 			}
 			p.m_lastReward = done;
 			List<Item> changed = new List<Item>();
-			gain(p, new CommonFlagData(CommonFlag.eExp, 50), changed);
+			gain(p, new CommonFlagData(CommonFlag.eExp, (int)done.exp), changed);
 			gain(p, new CommonFlagData(CommonFlag.eCoin, 500), changed);
 			foreach (Item item in req.allowDropItems ?? new List<Item>())
 			{
@@ -149,11 +156,12 @@ namespace SOLVATOR.Server
 				return null;
 			}
 			map.hadPassCount++;
-			gain(p, new CommonFlagData(CommonFlag.eExp, 50), changed);
+			MapDoneReward done = new MapDoneReward { exp = getBattleExp(p), money = 500 };
+			gain(p, new CommonFlagData(CommonFlag.eExp, (int)done.exp), changed);
 			gain(p, new CommonFlagData(CommonFlag.eCoin, 500), changed);
 			pushChanges(c, p, changed);
 			c.notice(NoticeEnum.MapUpdate, map);
-			return new MapDoneReward { exp = 50, money = 500 };
+			return done;
 		}
 
 		// Map{baseID}: for the map's fatigue

@@ -65,9 +65,17 @@ namespace UnityEngine
 				if (mb.m_started && mb.m_onEnabled && !mb.m_destroyed) Call(mb, method);
 		}
 
+		// The scene's objects go (except those kept); the level's objects come from its scene bundle.
 		internal static void LoadLevel(string name)
 		{
 			foreach (GameObject go in roots) if (!go.m_keep) DestroyNow(go);
+			GameObject level = AssetBundle.Level(name);
+			if (level != null)
+			{
+				Transform copy = ((GameObject)Object.Instantiate(level)).transform;
+				foreach (Transform t in copy.m_children.ToArray()) t.SetParent(null, true);
+				DestroyNow(copy.gameObject);
+			}
 			levelLoaded?.Invoke(name);
 		}
 

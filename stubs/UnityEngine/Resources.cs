@@ -48,6 +48,16 @@ namespace UnityEngine
 	{
 		readonly SortedDictionary<string, byte[]> m_files = new SortedDictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase);
 		readonly Dictionary<string, Object> m_loaded = new Dictionary<string, Object>();
+		static readonly List<AssetBundle> s_open = new List<AssetBundle>();
+		AssetBundle() { s_open.Add(this); }
+
+		// A level is a text prefab of its name in an open (scene) bundle.
+		internal static GameObject Level(string name)
+		{
+			foreach (AssetBundle b in s_open)
+				if (b.Find(name)?.EndsWith(".prefab.txt", StringComparison.OrdinalIgnoreCase) == true) return (GameObject)b.Load(name, typeof(GameObject));
+			return null;
+		}
 
 		internal static AssetBundle FromFolder(string dir)
 		{
@@ -97,6 +107,7 @@ namespace UnityEngine
 		{
 			if (unloadAllLoadedObjects) foreach (Object o in m_loaded.Values) Engine.DestroyNow(o);
 			m_destroyed = true;
+			s_open.Remove(this);
 		}
 		// A name matches a file by its path or its file name, without extension.
 		string Find(string name)
@@ -132,7 +143,8 @@ namespace UnityEngine
 		}
 
 		// Text prefab: "path/to/child: Type[,Type]" makes a child with components ("." is the root);
-		// "field = path[, path]" sets a root component's field to the object(s) there, or to a plain value.
+		// "field = path[, path]" sets a root component's field to the object(s) there, or to a plain value; "child.member = value"
+		// sets a member of a child's component (after the blanks are filled).
 		// Then every public Component or GameObject field (or array/List of them) still empty gets a blank child named after it.
 		internal static GameObject BuildPrefab(string name, Type root, string text)
 		{
@@ -158,9 +170,10 @@ namespace UnityEngine
 						else if (ct == null && t.Trim().Length > 0) Debug.LogWarning("prefab " + name + ": no component type " + t.Trim());
 					}
 				}
-				foreach ((string field, string value) in binds) Bind(go, field, value);
+				foreach ((string field, string value) in binds) if (!field.Contains('.')) Bind(go, field, value);
 				foreach (Component c in go.GetComponents<MonoBehaviour>()) FillBlanks(c, 0);
 				foreach (MonoBehaviour mb in go.GetComponentsInChildren<MonoBehaviour>(true)) Defaults(mb, 0);
+				foreach ((string field, string value) in binds) if (field.Contains('.')) BindMember(go, field, value);
 				return go;
 			}
 			finally { Engine.s_assetMode = was; }
@@ -201,6 +214,29 @@ namespace UnityEngine
 				return;
 			}
 			Debug.LogWarning("prefab " + go.name + ": no field " + field);
+		}
+
+		// "child.member = value": a List<EventDelegate> member gets the root component's method so named; another member the value.
+		static void BindMember(GameObject go, string field, string value)
+		{
+			int dot = field.LastIndexOf('.');
+			GameObject node = Child(go, field.Substring(0, dot));
+			string member = field.Substring(dot + 1);
+			foreach (Component c in node.GetComponents<MonoBehaviour>())
+			{
+				FieldInfo f = c.GetType().GetField(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+				if (f == null) continue;
+				Type ft = f.FieldType;
+				if (f.GetValue(c) is IList list && ft.IsGenericType && ft.GetGenericArguments()[0].Name == "EventDelegate")
+				{
+					Component target = Array.Find(go.GetComponents<MonoBehaviour>(), r => r.GetType().GetMethod(value, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null);
+					if (target == null) Debug.LogWarning("prefab " + go.name + ": no method " + value);
+					else list.Add(Activator.CreateInstance(ft.GetGenericArguments()[0], target, value));
+				}
+				else f.SetValue(c, ft.IsEnum ? Enum.Parse(ft, value) : Convert.ChangeType(value, ft, System.Globalization.CultureInfo.InvariantCulture));
+				return;
+			}
+			Debug.LogWarning("prefab " + go.name + ": no field " + node.name + "." + member);
 		}
 
 		// The Component or GameObject type a field holds (itself, or the element of an array or List), else null.

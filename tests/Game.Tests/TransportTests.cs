@@ -25,6 +25,7 @@ namespace Game.Tests
 			receiver.Connect("127.0.0.1", port, false, false);
 			Socket toReceiver = listener.AcceptSocket();
 			Task relay = new NetworkStream(fromSender).CopyToAsync(new NetworkStream(toReceiver));
+			Assert.True(System.Threading.SpinWait.SpinUntil(() => sender.IsConnected && receiver.IsConnected, 5000));
 			string text = new string('x', 3000);
 			sender.Send(CmdEnum.Chat, new ChatMsg { channel = 4, content = text });
 

@@ -42,7 +42,8 @@ namespace SOLVATOR.Scripts
 			IBaseUI<UISkill>.simpleShow(4, 0, 0);
 			IBaseUI<UIRightTop>.simpleShow(0, 0, 0);
 			IBaseUI<UITime>.simpleShow(false, 0, 0);
-			IBaseUI<UIMapTarget>.simpleShow(MonoSingleton<LocalMng>.Instance.getMapScoreDesc(SceneBase.id, 1), 0, 0);
+			LocalMng local = MonoSingleton<LocalMng>.Instance;
+			IBaseUI<UIMapTarget>.simpleShow(local.getMapScoreDesc(SceneBase.id, 1), new string[] { local.getMapScoreDesc(SceneBase.id, 2), local.getMapScoreDesc(SceneBase.id, 3) }, 0);
 		}
 
 		public void clear()

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
+[System.Serializable]
 public class EventDelegate
 {
     public delegate void Callback();
@@ -15,8 +16,8 @@ public class EventDelegate
     }
 
     Callback mCallback;
-    MonoBehaviour mTarget;
-    string mMethodName;
+    public MonoBehaviour mTarget; // serialized: a copy by Instantiate calls the copy's method
+    public string mMethodName;
     Parameter[] mParameters;
 
     public EventDelegate(Callback call) { mCallback = call; }

@@ -70,7 +70,7 @@ namespace SOLVATOR {
 				}
 
 				if (resultSet.finish)
-					m_listDamage.RemoveAt(m_lastFrameUpdateIndex);
+					m_listDamage.Remove(damage);
 				else
 					++m_lastFrameUpdateIndex;
 			}

@@ -1,0 +1,79 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Runtime.CompilerServices;
+using SOLVATOR.Server;
+using Xunit;
+
+// the engine stand-in is global: one game a test process, tests one at a time
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+	// The game as the host runs it: the server stand-in in-process on a free port with res/'s tables, the game booted by
+	// Boot.start on a fresh persistent folder, frames run as fast as they go, input through the host's commands.
+	public class GameFixture : IDisposable
+	{
+		public readonly GameServer m_server = new GameServer();
+		readonly string m_persistent = Path.Combine(Path.GetTempPath(), "solvator-test-" + Guid.NewGuid().ToString("N"));
+
+		public GameFixture()
+		{
+			string res = Path.GetFullPath(Path.Combine(sourceDir(), "..", "..", "res"));
+			int port = m_server.Start(0, Path.Combine(res, "update", "TABLE"));
+			Boot.fast = true;
+			Boot.start(res, port, m_persistent);
+		}
+
+		static string sourceDir([CallerFilePath] string file = "") => Path.GetDirectoryName(file);
+
+		// A host command (show, click, type, toggle, wait); one the host refuses fails the test.
+		public string run(string command)
+		{
+			string said = Boot.runCommand(command);
+			Assert.False(said.StartsWith("not shown") || said.StartsWith("no input") || said.StartsWith("error") || said.StartsWith("unknown"), command + ": " + said + show());
+			return said;
+		}
+
+		// What `show` lists: the screens shown with their labels, inputs, toggles and buttons by path.
+		public string show() => "\n" + Boot.runCommand("show");
+
+		// A screen, or an object on one, by path (as `show` lists it).
+		public bool shown(string path)
+		{
+			string all = show();
+			return all.Contains(" " + path + "\n") || all.Contains(" " + path + " = ") || all.Contains(" " + path + ": ");
+		}
+
+		// The text of the label at the path, as `show` lists it ("" if none).
+		public string label(string path)
+		{
+			string key = "\n  label  " + path + ": ", all = show();
+			int at = all.IndexOf(key);
+			return at < 0 ? "" : all.Substring(at + key.Length, all.IndexOf('\n', at + key.Length) - at - key.Length);
+		}
+
+		// Runs frames until the screen (or the object on it) is shown; fails after timeout seconds.
+		public void waitShown(string path, float timeout = 20f) => waitUntil(() => shown(path), timeout, path + " not shown");
+
+		// Runs frames until the condition holds (checked every few frames); fails after timeout seconds.
+		public void waitUntil(Func<bool> done, float timeout, string failure)
+		{
+			Stopwatch wall = Stopwatch.StartNew();
+			while (!done())
+			{
+				Assert.True(wall.Elapsed.TotalSeconds < timeout, failure + "\n" + show());
+				for (int i = 0; i < 5; i++) Boot.frame();
+			}
+		}
+
+		public void Dispose()
+		{
+			m_server.Stop();
+			try { Directory.Delete(m_persistent, true); } catch (IOException) { }
+		}
+	}
+
+	[CollectionDefinition("game")]
+	public class GameCollection : ICollectionFixture<GameFixture> { }
+}
