@@ -67,6 +67,49 @@ namespace Game.Tests
 			}
 		}
 
+		// Back to the login screen as a logout does (SceneMng.returnLoginScene), unless it is shown already.
+		public void toLogin()
+		{
+			if (!shown("UILogin")) SOLVATOR.MonoSingleton<SOLVATOR.SceneMng>.Instance.returnLoginScene();
+			waitShown("UILogin");
+		}
+
+		// The town, as a returning player reaches it: the account logs in (registered, with its role, the first time).
+		public void enterTown(string account = "tester1")
+		{
+			if (shown("UITownMain")) return;
+			toLogin();
+			run("type UILogin/m_inputAccount " + account);
+			run("type UILogin/m_inputPassword secret1");
+			run("click UILogin/Btn_login");
+			waitUntil(() => shown("UISelectServer") || shown("UIFloatMng"), 20f, "login: no answer");
+			if (!shown("UISelectServer"))
+			{
+				run("click UILogin/Btn_register");
+				run("type UIAccountMng/m_accountMngInput1 " + account);
+				run("type UIAccountMng/m_accountMngInput2 secret1");
+				run("click UIAccountMng/Btn_ok");
+				waitShown("UIMsgbox/m_btnOK");
+				run("click UIMsgbox/m_btnOK");
+				waitShown("UISelectServer");
+			}
+			run("click UISelectServer/Server1");
+			run("click UISelectServer/Btn_ok");
+			waitUntil(() =>
+			{
+				if (shown("UITownMain")) return true;
+				if (shown("UISelectRole"))
+				{
+					run("toggle UISelectRole/Voc_warrior");
+					run("type UISelectRole/m_inputName " + account);
+					run("click UISelectRole/Btn_ok");
+				}
+				foreach (string button in new[] { "UIMsgbox/m_btnOK", "UIStorySimple/Btn_next", "UIStory/m_nextBtn", "UIRightTop/Btn_home" })
+					if (shown(button)) { run("click " + button); break; }
+				return false;
+			}, 120f, "town not reached");
+		}
+
 		public void Dispose()
 		{
 			m_server.Stop();

@@ -14,7 +14,7 @@ namespace Game.Tests
 		public void newPlayerRegistersPicksServerCreatesRoleAndEntersTown()
 		{
 			GameFixture g = m_game;
-			g.waitShown("UILogin");
+			g.toLogin();
 			g.run("click UILogin/Btn_login");
 			Assert.Contains("账号或密码长度不能小于6位", g.show());
 
