@@ -82,9 +82,10 @@ namespace Game.Tests
 			run("type UILogin/m_inputAccount " + account);
 			run("type UILogin/m_inputPassword secret1");
 			run("click UILogin/Btn_login");
-			waitUntil(() => shown("UISelectServer") || shown("UIFloatMng"), 20f, "login: no answer");
+			waitUntil(() => shown("UISelectServer") || shown("UIFloatMng") || shown("UIMsgbox/m_btnOK"), 20f, "login: no answer");
 			if (!shown("UISelectServer"))
 			{
+				if (shown("UIMsgbox/m_btnOK")) run("click UIMsgbox/m_btnOK");
 				run("click UILogin/Btn_register");
 				run("type UIAccountMng/m_accountMngInput1 " + account);
 				run("type UIAccountMng/m_accountMngInput2 secret1");

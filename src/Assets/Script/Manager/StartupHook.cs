@@ -12,6 +12,7 @@ namespace SOLVATOR
 			if (s_inited)
 				return;
 			s_inited = true;
+			d.DebugLog.Initialize();
 			Application.RegisterLogCallback(onLog);
 		}
 

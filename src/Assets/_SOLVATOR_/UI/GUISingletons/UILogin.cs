@@ -43,6 +43,10 @@ namespace SOLVATOR
 				// the account server answers with the game servers; the password is the session for the game server
 				MonoSingleton<LocalMng>.Instance.m_serverInfoList = (ServerList)msg.GetProtoObj(typeof(ServerList));
 				MonoSingleton<NetMng>.Instance.m_curLoginInfo.sid = MonoSingleton<NetMng>.Instance.m_curLoginInfo.pwd;
+				// the account heads the login history (its servers and roles are added on entering the world)
+				HistoryAccountCfg historyAccount = MonoSingleton<Config>.Instance.getHistoryAccountCfg(MonoSingleton<NetMng>.Instance.m_curLoginInfo.account, true);
+				historyAccount.loginInfo.pwd = MonoSingleton<NetMng>.Instance.m_curLoginInfo.pwd;
+				MonoSingleton<Config>.Instance.addHistoryAccountCfg(historyAccount, true);
 				MonoSingleton<NetMng>.Instance.m_mainTcpSession.Close();
 				hide();
 				IBaseUI<UISelectServer>.simpleShow(0, -1, 0);

@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using SOLVATOR;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	// issue 9: boot, frame clock, settings and login history, resources, scenes, platform prompts, file logging
+	[Collection("game")]
+	public class BootTests
+	{
+		readonly GameFixture m_game;
+		public BootTests(GameFixture game) { m_game = game; }
+
+		// J1: Main.Update hands the frame's clock, sizes and tick flags to the code that reads them
+		[Fact]
+		public void frameClockAndFlagsFollowTheFrames()
+		{
+			GameFixture g = m_game;
+			g.enterTown();
+			float start = ConfigUtility.realTime;
+			int ticks = 0;
+			for (int i = 0; i < 1000 && ConfigUtility.realTime - start < 2.5f; i++)
+			{
+				Boot.frame();
+				if (ConfigUtility.flag010) ticks++;
+			}
+			Assert.InRange(ticks, 1, 3);
+			Assert.Equal(Time.time, ConfigUtility.time);
+			Assert.Equal(Screen.width * ConfigUtility.pixelSizeAdjustment, ConfigUtility.uiWidth);
+			Assert.Equal(ConfigUtility.activitySwitch, (int)Time.time % 2 == 0);
+		}
+
+		// J2, J5: entering the world saves the account and server; back at login (a scene switch) and on the next start they are preselected
+		[Fact]
+		public void loginHistorySavedAndPreselected()
+		{
+			GameFixture g = m_game;
+			g.enterTown();
+			Assert.True(MonoSingleton<SceneMng>.Instance.isTownScene);
+			string account = MonoSingleton<NetMng>.Instance.m_curLoginInfo.account;
+			string server = MonoSingleton<NetMng>.Instance.m_curGameServerInfo.serverName;
+			Assert.Contains("\"account\":\"" + account + "\"", File.ReadAllText(Application.persistentDataPath + "/config.jsoncfg"));
+
+			Config config = MonoSingleton<Config>.Instance;
+			config.m_listHistoryAccount.Clear();
+			config.readConfig();
+			Assert.Equal(account, config.m_listHistoryAccount[0].loginInfo.account);
+			Assert.Equal(server, config.m_listHistoryAccount[0].listServerCfg[0].serverInfo.serverName);
+
+			g.toLogin();
+			Assert.Equal(SceneMng.LoginSceneID, MonoSingleton<SceneMng>.Instance.m_curSceneID);
+			Assert.Contains("UILogin/m_inputAccount = " + account + "\n", g.show());
+			g.run("click UILogin/Btn_login");
+			g.waitShown("UISelectServer");
+			Assert.Equal(server, g.label("UISelectServer/m_serverNearBtn/Txt_name"));
+			g.enterTown();
+		}
+
+		// J3: the base bundles named by the update host's config are loaded, and the tables read from them
+		[Fact]
+		public void baseResourcesLoadedFromTheUpdateHost()
+		{
+			GameFixture g = m_game;
+			g.enterTown();
+			WWWResourceMng res = MonoSingleton<WWWResourceMng>.Instance;
+			foreach (string key in new[] { "ROLE1", "EFFECT", "AUDIO", "GUI_PREFAB" })
+				Assert.True(res.hasResByKey(key), key);
+			Assert.NotEmpty(MonoSingleton<ResTableMng>.Instance.getTable<SceneInfoTab>());
+		}
+
+		// J6: Escape asks before quitting; a newer version offers the update
+		[Fact]
+		public void escapeAsksAndNewVersionIsOffered()
+		{
+			GameFixture g = m_game;
+			g.enterTown();
+			Input.Press(KeyCode.Escape);
+			g.waitShown("UIMsgbox/m_btnCancel");
+			Assert.Contains("是否退出游戏？", g.show());
+			g.run("click UIMsgbox/m_btnCancel");
+			g.waitUntil(() => !g.shown("UIMsgbox"), 5f, "exit box stays");
+			Assert.False(Engine.quit);
+
+			MonoSingleton<Config>.Instance.loadRemoteConfig(new Dictionary<string, object> { { "versionLatest", (long)(AppGlobal.versionNumber + 1) } });
+			g.waitShown("UIMsgbox/m_btnCancel");
+			Assert.Contains("发现新版本，是否更新？", g.show());
+			g.run("click UIMsgbox/m_btnCancel");
+			g.waitUntil(() => !g.shown("UIMsgbox"), 5f, "update box stays");
+		}
+
+		// J7: the game's log goes to a file of the day under the settings folder
+		[Fact]
+		public void logWrittenToTheDaysFile()
+		{
+			GameFixture g = m_game;
+			g.enterTown();
+			Assert.Null(MonoSingleton<WWWResourceMng>.Instance.getRes("NO_SUCH_BUNDLE"));
+			string file = d.DebugLog.filePath();
+			Assert.StartsWith(Application.persistentDataPath, file);
+			using (StreamReader reader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+				Assert.Contains("getRes() not has key: NO_SUCH_BUNDLE", reader.ReadToEnd());
+		}
+	}
+}
