@@ -943,7 +943,7 @@ namespace SOLVATOR
 		{
 			SceneInfoTab info = MonoSingleton<ResTableMng>.Instance.getInfo<SceneInfoTab>(mapID);
 			getMapList(info.difficulty, info.section);
-			return m_lastFinishMapBaseIDs[info.difficulty] + 1 >= mapID;
+			return mapID <= getLastUnLockMap(info.difficulty).id;
 		}
 
 		public bool isFinishSection(int difficulty, int section)

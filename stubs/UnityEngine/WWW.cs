@@ -37,7 +37,7 @@ namespace UnityEngine
 			this.url = url;
 			if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
 			{
-				string path = Uri.UnescapeDataString(url.Substring(7));
+				string path = Uri.UnescapeDataString(url.Substring(7).Split('?')[0]);
 				if (Directory.Exists(path)) m_dir = path;
 				else if (File.Exists(path)) m_bytes = File.ReadAllBytes(path);
 				else m_error = "Couldn't open file " + path;

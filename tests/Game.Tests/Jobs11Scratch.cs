@@ -1,4 +1,5 @@
 using System.IO;
+using GameNet.Protocol;
 using SOLVATOR;
 using Xunit;
 namespace Game.Tests

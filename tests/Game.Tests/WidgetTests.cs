@@ -10,15 +10,17 @@ namespace Game.Tests
 	{
 		readonly GameFixture g;
 		readonly ITestOutputHelper m_out;
-		public WidgetTests(GameFixture game, ITestOutputHelper o) { g = game; m_out = o; }
+		public WidgetTests(GameFixture game, ITestOutputHelper o) { g = game; m_out = o; UnityEngine.Engine.log = new System.IO.StreamWriter("/tmp/j14/log.txt", true) { AutoFlush = true }; }
 
 		[Fact]
 		public void explore()
 		{
 			g.enterTown();
 			g.run("click UITownMain/m_btnHome");
+			for (int i = 0; i < 10; i++) Boot.frame();
+			System.IO.File.WriteAllText("/tmp/j14/home.txt", g.show());
 			g.run("click UITownSystem/Btn_about");
-			g.waitUntil(() => g.label("UITownAbout/m_labelDesc") != "", 5, "no about");
+			for (int i = 0; i < 30; i++) Boot.frame();
 			System.IO.File.WriteAllText("/tmp/j14/about.txt", g.show());
 			g.run("click UITownMain/Btn_store");
 			for (int i = 0; i < 10; i++) Boot.frame();

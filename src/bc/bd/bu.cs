@@ -254,7 +254,7 @@ namespace d
                                     }
                                     else
                                     {
-                                        if (bytesTransferred < count)
+                                        if (bytesTransferred > 0 && bytesTransferred < count)
                                         {
                                             e.SetBuffer(num, count - bytesTransferred);
                                             if (!this.m_socket.ReceiveAsync(e))
@@ -342,7 +342,7 @@ namespace d
                                     }
                                     else
                                     {
-                                        if (bytesTransferred < count)
+                                        if (bytesTransferred > 0 && bytesTransferred < count)
                                         {
                                             e.SetBuffer(num, count - bytesTransferred);
                                             if (!this.m_socket.SendAsync(e))
