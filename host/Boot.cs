@@ -47,11 +47,12 @@ public static class Boot
 		resMng.m_webUpdateHostLocal = "127.0.0.1";
 		resMng.m_webUpdateHostRemotes = new string[] { "127.0.0.1" };
 		resMng.m_webUpdateHostUrl = new Uri(Path.Combine(served, "update")).AbsoluteUri + "/";
-		// the remote config may name another account server: each scene starts with this machine's
+		// the remote config may name another account server: each scene starts with this machine's (its web side on the same port)
 		Engine.levelLoaded += name =>
 		{
 			MonoSingleton<NetMng>.Instance.m_strAccountServerHost = "127.0.0.1";
 			MonoSingleton<NetMng>.Instance.m_nAccountServerPort = port;
+			MonoSingleton<NetMng>.Instance.m_nAccountCodePort = port;
 		};
 	}
 

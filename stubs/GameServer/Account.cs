@@ -2,10 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
-using System.IO;
-using System.Net;
-using System.Text;
-using System.Threading;
 using System.Web;
 using GameNet.Protocol;
 
@@ -24,53 +20,16 @@ namespace SOLVATOR.Server
 
 	public partial class GameServer
 	{
-		// the account server's web side answers on the port the client names for it
-		const int HttpPort = 8102;
-
 		Dictionary<string, Account> m_accounts = new Dictionary<string, Account>();
-		HttpListener m_http;
 
-		void startHttp()
+		// the account server's web side (an HTTP request on the game port): POST /getcode {account}: "code:message";
+		// POST /code {account, code}: "success:message" or "fail:message"
+		public string onHttp(string path, string body)
 		{
-			m_http = new HttpListener();
-			m_http.Prefixes.Add("http://127.0.0.1:" + HttpPort + "/");
-			try
+			NameValueCollection form = HttpUtility.ParseQueryString(body);
+			lock (m_lock)
 			{
-				m_http.Start();
-			}
-			catch (HttpListenerException e)
-			{
-				Console.WriteLine("GameServer: no activation codes, port " + HttpPort + ": " + e.Message);
-				m_http = null;
-				return;
-			}
-			new Thread(httpLoop) { IsBackground = true }.Start();
-		}
-
-		// POST /getcode {account}: "code:message"; POST /code {account, code}: "success:message" or "fail:message"
-		void httpLoop()
-		{
-			try
-			{
-				while (true)
-				{
-					HttpListenerContext context = m_http.GetContext();
-					NameValueCollection form = HttpUtility.ParseQueryString(new StreamReader(context.Request.InputStream).ReadToEnd());
-					string reply;
-					lock (m_lock)
-					{
-						reply = onActiveCode(context.Request.Url.AbsolutePath, form["account"] ?? string.Empty, form["code"]);
-					}
-					byte[] bytes = Encoding.UTF8.GetBytes(reply);
-					context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-					context.Response.Close();
-				}
-			}
-			catch (HttpListenerException)
-			{
-			}
-			catch (ObjectDisposedException)
-			{
+				return onActiveCode(path, form["account"] ?? string.Empty, form["code"]);
 			}
 		}
 

@@ -5,6 +5,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Text;
 using System.Threading;
 using GameNet.Protocol;
 
@@ -44,17 +45,18 @@ namespace SOLVATOR.Server
 			m_listener.Start();
 			Port = ((IPEndPoint)m_listener.LocalEndpoint).Port;
 			new Thread(acceptLoop) { IsBackground = true }.Start();
-			startHttp();
 			return Port;
 		}
 
 		public void Stop()
 		{
 			m_listener.Stop();
-			if (m_http != null)
-			{
-				m_http.Close();
-			}
+			dropConnections();
+		}
+
+		// every open connection is reset, as a restarting server drops them (the clients reconnect); also a test's own call
+		public void dropConnections()
+		{
 			lock (m_lock)
 			{
 				foreach (Conn conn in m_conns.ToArray())
@@ -190,6 +192,12 @@ namespace SOLVATOR.Server
 				byte[] head = new byte[d.TcpSocket.HeadSize];
 				while (readFull(head, 0, head.Length))
 				{
+					// "PO"/"GE" is no frame (a length over 8192 either way): an HTTP request for the account server's web side
+					if (head[0] == 'P' && head[1] == 'O' || head[0] == 'G' && head[1] == 'E')
+					{
+						http(head);
+						break;
+					}
 					int len = new PacketParser(head).getShort();
 					byte[] data = new byte[d.TcpSocket.HeadSize + len];
 					Array.Copy(head, data, head.Length);
@@ -209,6 +217,26 @@ namespace SOLVATOR.Server
 			}
 			close();
 			m_server.onClose(this);
+		}
+
+		// the request line and headers up to the blank line, the body by Content-Length; the reply closes the connection
+		void http(byte[] head)
+		{
+			List<byte> text = new List<byte>(head);
+			byte[] one = new byte[1];
+			while (!(text.Count > 4 && text[text.Count - 1] == '\n' && text[text.Count - 3] == '\n') && readFull(one, 0, 1))
+			{
+				text.Add(one[0]);
+			}
+			string[] lines = Encoding.ASCII.GetString(text.ToArray()).Split("\r\n");
+			string length = Array.Find(lines, line => line.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase));
+			byte[] body = new byte[length == null ? 0 : int.Parse(length.Substring(15).Trim())];
+			readFull(body, 0, body.Length);
+			string path = lines[0].Split(' ')[1];
+			byte[] reply = Encoding.UTF8.GetBytes(m_server.onHttp(path, Encoding.UTF8.GetString(body)));
+			byte[] header = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: text/plain; charset=utf-8\r\nContent-Length: " + reply.Length + "\r\nConnection: close\r\n\r\n");
+			m_stream.Write(header, 0, header.Length);
+			m_stream.Write(reply, 0, reply.Length);
 		}
 
 		bool readFull(byte[] buffer, int offset, int count)

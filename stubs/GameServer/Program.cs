@@ -6,7 +6,7 @@
 // server takes from them what it hands out: StoreTable (goods, prices; storeType 3 = charges), ItemTable (a new hero's
 // equipment: the lowest id of each part, ids 1 v p iii), SkillTable (skills by SkillIndex 0-4: ids v*1000+slot*100+level),
 // MissionTable, EggTable, DevilTable, SceneTable (land maps: ids 5xxxx) and VipTable (needRMB).
-// The account server's activation codes answer over HTTP on 127.0.0.1:8102 (/getcode, /code), the port the client names.
+// The account server's activation codes answer over HTTP on the same port (POST /getcode, /code).
 // Tests: new GameServer().Start(0) in-process, Stop(); GameServer.markPaid(orderId) pays a charge (nothing else does).
 using System;
 using System.Threading;

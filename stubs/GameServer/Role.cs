@@ -455,11 +455,20 @@ namespace SOLVATOR.Server
 			c.send(CmdEnum.SpriteLevelUp, sprite);
 		}
 
-		// a wing bought for the hero of its vocation for 7 days (wings of a hero: base id / 100 % 10 = vocation)
+		// a wing bought for the hero of its vocation (base id % 10000 / 1000) for timeout days at WingTable's price for them
 		void onWingBuy(Conn c, Player p, CMessage msg)
 		{
 			Wing req = (Wing)msg.GetProtoObj(typeof(Wing));
-			VocationData voc = getHero(p, (uint)(req.baseID / 100 % 10)) ?? p.m_role.vocations[0];
+			VocationData voc = getHero(p, (uint)(req.baseID % 10000 / 1000)) ?? p.m_role.vocations[0];
+			string[] row = findRow("WingTable", req.baseID);
+			string cost = row == null ? null : Array.Find(row[5].Split(';'), t => t.Split(':')[0] == req.timeout + "");
+			List<Item> changed = new List<Item>();
+			if (cost == null || !gain(p, new CommonFlagData(int.Parse(cost.Split(':')[1]), -int.Parse(cost.Split(':')[2])), changed))
+			{
+				c.tip(0, "购买失败");
+				return;
+			}
+			pushChanges(c, p, changed);
 			Wing wing = voc.wings == null ? null : voc.wings.Find(w => w.baseID == req.baseID);
 			if (wing == null)
 			{
@@ -467,7 +476,7 @@ namespace SOLVATOR.Server
 				voc.wings = voc.wings ?? new List<Wing>();
 				voc.wings.Add(wing);
 			}
-			wing.timeout = Math.Max(wing.timeout, now()) + 7 * 24 * 3600;
+			wing.timeout = Math.Max(wing.timeout, now()) + req.timeout * 24 * 3600;
 			c.notice(NoticeEnum.VocationDataUpdate, voc);
 			c.send(CmdEnum.WingBuy, wing);
 		}

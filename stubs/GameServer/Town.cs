@@ -194,8 +194,10 @@ namespace SOLVATOR.Server
 			MissionList list = new MissionList { missions = new List<Mission>() };
 			foreach (string[] row in readTable("MissionTable"))
 			{
-				int id = int.Parse(row[0].Trim());
-				if (baseID == 0 || id == baseID)
+				int id = int.Parse(row[0].Trim()), type = int.Parse(row[3].Trim());
+				// the month and lifelong card missions (types 12, 13) run once their charge (store 1, 2) is bought
+				bool card = type == (int)MissionType.eMonthVIP || type == (int)MissionType.eAllLifeVIP;
+				if ((baseID == 0 || id == baseID) && (!card || p.m_storeBuys.ContainsKey(type - 11)))
 				{
 					int need = row.Length > 6 ? int.Parse(row[6].Trim()) : 0;
 					list.missions.Add(new Mission { baseID = id, serverComplete = Math.Min(p.m_battleWins, need), isFinish = p.m_missionsDone.Contains(id), startTime = p.m_role.createTime, endTime = p.m_role.createTime + 30 * 24 * 3600 });

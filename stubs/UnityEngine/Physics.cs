@@ -64,7 +64,8 @@ namespace UnityEngine
 		public AnimatorTransitionInfo GetAnimatorTransitionInfo(int layerIndex) => new AnimatorTransitionInfo();
 		public bool IsInTransition(int layerIndex) => false;
 		public void SetInteger(string name, int value) => m_ints[StringToHash(name)] = value;
-		public void SetInteger(int id, int value) => m_ints[id] = value;
+		// The controller goes to the state whose hash an int parameter names (the game's "index").
+		public void SetInteger(int id, int value) { m_ints[id] = value; if (value != 0 && value != m_state) Play(value); }
 	}
 	public enum AnimatorCullingMode { AlwaysAnimate, BasedOnRenderers }
 	public struct AnimatorStateInfo

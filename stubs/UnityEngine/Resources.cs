@@ -6,6 +6,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace UnityEngine
 {
@@ -143,9 +144,9 @@ namespace UnityEngine
 		}
 
 		// Text prefab: "path/to/child: Type[,Type]" makes a child with components ("." is the root);
-		// "field = path[, path]" sets a root component's field to the object(s) there, or to a plain value; "child.member = value"
-		// sets a member of a child's component (after the blanks are filled).
-		// Then every public Component or GameObject field (or array/List of them) still empty gets a blank child named after it.
+		// "[path.]field = ..." sets a field of the root's (or the child's) component, "field[i].member = ..." a member of the i-th
+		// plain object of a List field: to the object(s) at the path(s) or, after the blanks are filled, to a value.
+		// Every public Component or GameObject field (or array/List of them) still empty gets a blank child named after it.
 		internal static GameObject BuildPrefab(string name, Type root, string text)
 		{
 			bool was = Engine.s_assetMode;
@@ -170,10 +171,10 @@ namespace UnityEngine
 						else if (ct == null && t.Trim().Length > 0) Debug.LogWarning("prefab " + name + ": no component type " + t.Trim());
 					}
 				}
-				foreach ((string field, string value) in binds) if (!field.Contains('.')) Bind(go, field, value);
-				foreach (Component c in go.GetComponents<MonoBehaviour>()) FillBlanks(c, 0);
+				foreach ((string field, string value) in binds) Bind(go, field, value, true);
+				foreach (Component c in go.GetComponentsInChildren<MonoBehaviour>(true)) FillBlanks(c, 0);
 				foreach (MonoBehaviour mb in go.GetComponentsInChildren<MonoBehaviour>(true)) Defaults(mb, 0);
-				foreach ((string field, string value) in binds) if (field.Contains('.')) BindMember(go, field, value);
+				foreach ((string field, string value) in binds) Bind(go, field, value, false);
 				return go;
 			}
 			finally { Engine.s_assetMode = was; }
@@ -192,51 +193,49 @@ namespace UnityEngine
 			return t.gameObject;
 		}
 
-		static void Bind(GameObject go, string field, string value)
+		// Objects pass: a Component/GameObject field (or array/List of them) gets the one(s) at the paths. Values pass: a
+		// List<EventDelegate> gets the root component's method so named, another field the value.
+		static void Bind(GameObject go, string field, string value, bool objects)
 		{
-			foreach (Component c in go.GetComponents<MonoBehaviour>())
+			Match m = Regex.Match(field, @"^(?:([^\[]*)\.)?(\w+)(?:\[(\d+)\]\.(\w+))?$");
+			GameObject node = m.Groups[1].Success ? Child(go, m.Groups[1].Value) : go;
+			foreach (Component c in node.GetComponents<MonoBehaviour>())
 			{
-				FieldInfo f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+				object target = c;
+				FieldInfo f = c.GetType().GetField(m.Groups[2].Value, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 				if (f == null) continue;
+				if (m.Groups[3].Success)
+				{
+					IList items = (IList)(f.GetValue(c) ?? Object.New(f.FieldType));
+					f.SetValue(c, items);
+					Type it = f.FieldType.GetGenericArguments()[0];
+					while (items.Count <= int.Parse(m.Groups[3].Value)) items.Add(Object.New(it));
+					target = items[int.Parse(m.Groups[3].Value)];
+					f = it.GetField(m.Groups[4].Value);
+				}
 				Type ft = f.FieldType, et = ElementType(ft);
-				if (et == null) f.SetValue(c, ft.IsEnum ? Enum.Parse(ft, value) : Convert.ChangeType(value, ft, System.Globalization.CultureInfo.InvariantCulture));
-				else
+				if ((et != null) != objects) return;
+				if (et != null)
 				{
 					string[] paths = value.Split(',');
 					Array a = Array.CreateInstance(et, paths.Length);
 					for (int i = 0; i < paths.Length; i++)
 					{
-						GameObject node = Child(go, paths[i].Trim());
-						a.SetValue(et == typeof(GameObject) ? node : node.GetComponent(et) ?? node.AddComponent(et), i);
+						GameObject at = Child(go, paths[i].Trim());
+						a.SetValue(et == typeof(GameObject) ? at : at.GetComponent(et) ?? at.AddComponent(et), i);
 					}
-					f.SetValue(c, Wrap(a, ft, et));
+					f.SetValue(target, Wrap(a, ft, et));
 				}
-				return;
-			}
-			Debug.LogWarning("prefab " + go.name + ": no field " + field);
-		}
-
-		// "child.member = value": a List<EventDelegate> member gets the root component's method so named; another member the value.
-		static void BindMember(GameObject go, string field, string value)
-		{
-			int dot = field.LastIndexOf('.');
-			GameObject node = Child(go, field.Substring(0, dot));
-			string member = field.Substring(dot + 1);
-			foreach (Component c in node.GetComponents<MonoBehaviour>())
-			{
-				FieldInfo f = c.GetType().GetField(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-				if (f == null) continue;
-				Type ft = f.FieldType;
-				if (f.GetValue(c) is IList list && ft.IsGenericType && ft.GetGenericArguments()[0].Name == "EventDelegate")
+				else if (f.GetValue(target) is IList list && ft.IsGenericType && ft.GetGenericArguments()[0].Name == "EventDelegate")
 				{
-					Component target = Array.Find(go.GetComponents<MonoBehaviour>(), r => r.GetType().GetMethod(value, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null);
-					if (target == null) Debug.LogWarning("prefab " + go.name + ": no method " + value);
-					else list.Add(Activator.CreateInstance(ft.GetGenericArguments()[0], target, value));
+					Component method = Array.Find(go.GetComponents<MonoBehaviour>(), r => r.GetType().GetMethod(value, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null);
+					if (method == null) Debug.LogWarning("prefab " + go.name + ": no method " + value);
+					else list.Add(Activator.CreateInstance(ft.GetGenericArguments()[0], method, value));
 				}
-				else f.SetValue(c, ft.IsEnum ? Enum.Parse(ft, value) : Convert.ChangeType(value, ft, System.Globalization.CultureInfo.InvariantCulture));
+				else f.SetValue(target, ft.IsEnum ? Enum.Parse(ft, value) : Convert.ChangeType(value, ft, System.Globalization.CultureInfo.InvariantCulture));
 				return;
 			}
-			Debug.LogWarning("prefab " + go.name + ": no field " + node.name + "." + member);
+			if (!objects) Debug.LogWarning("prefab " + go.name + ": no field " + field);
 		}
 
 		// The Component or GameObject type a field holds (itself, or the element of an array or List), else null.

@@ -22,7 +22,7 @@ namespace Game.Tests
 			g.enterTown();
 			float start = ConfigUtility.realTime;
 			int ticks = 0;
-			for (int i = 0; i < 1000 && ConfigUtility.realTime - start < 2.5f; i++)
+			while (ConfigUtility.realTime - start < 2.5f)
 			{
 				Boot.frame();
 				if (ConfigUtility.flag010) ticks++;
@@ -56,7 +56,9 @@ namespace Game.Tests
 			g.run("click UILogin/Btn_login");
 			g.waitShown("UISelectServer");
 			Assert.Equal(server, g.label("UISelectServer/m_serverNearBtn/Txt_name"));
-			g.enterTown();
+			g.run("click UISelectServer/m_serverNearBtn");
+			g.run("click UISelectServer/Btn_ok");
+			g.waitShown("UITownMain");
 		}
 
 		// J3: the base bundles named by the update host's config are loaded, and the tables read from them

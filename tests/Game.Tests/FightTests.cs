@@ -1,24 +1,123 @@
-using System;
+using System.Collections.Generic;
 using SOLVATOR;
+using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Game.Tests
 {
-	// issue 13: battles and their results, from the town's campaign map
+	// issue 13 (and issue 7's fight): campaign maps from the town map screen, the fight itself and its results
 	[Collection("game")]
 	public class FightTests
 	{
 		readonly GameFixture m_game;
-		readonly ITestOutputHelper m_out;
-		public FightTests(GameFixture game, ITestOutputHelper output) { m_game = game; m_out = output; }
+		public FightTests(GameFixture game) { m_game = game; }
 
-		[Fact]
-		public void explore()
+		// the town's campaign screen: the first map of the current section started
+		void startFirstMap()
 		{
 			GameFixture g = m_game;
 			g.enterTown();
-			System.IO.File.WriteAllText("/tmp/j13/town.txt", g.show());
+			g.run("click UITownMain/m_imgMap");
+			g.waitShown("UITownMap/m_imgSectionBg1/ItemMap(Clone)");
+			g.run("click UITownMap/m_imgSectionBg1/ItemMap(Clone)");
+			g.run("click UITownMap/m_mapInfoPanel/Btn_start");
+			g.waitUntil(() => MonoSingleton<SceneCamera>.Instance.CtrlUnit != null && g.shown("UISkill"), 20f, "fight not started");
+		}
+
+		static string dump(Unit hero)
+		{
+			string s = "\nhero " + hero.m_cachedTransform.localPosition + " motion " + hero.getCurMotionHash() + " skill " + hero.getLaseUseSkill() + " ai " + hero.AIEnable + " sp1 " + hero.isValidSkill(SkillIndex.SP1) + " cd " + hero.getSkillCD(SkillIndex.SP1) + " nav " + hero.IsNavMoving + " camp " + hero.m_canAttackCampTypeSet + " can " + hero.IsCanAttack;
+			foreach (Unit u in MonoSingleton<UnitMng>.Instance.getUnitsByCamp(CampType.Monster)) s += "\nmonster " + u.name + " " + u.m_cachedTransform.localPosition + " hp " + u.FinalAttrSet.curHP + " camp " + u.m_campType + " active " + u.gameObject.activeInHierarchy;
+			Unit t = MonoSingleton<UnitMng>.Instance.findNearAttackedUnit(hero);
+			return s + "\ntarget " + (t == null ? "none" : t.name);
+		}
+
+		// issue 7: a unit made by UnitGenerator moves, uses its skill, the damage reaches the monsters through DamageMng
+		// and UnitMng, shows its number, and the monster dies at 0 HP
+		[Fact]
+		public void heroMovesUsesSkillAndKillsMonsters()
+		{
+			GameFixture g = m_game;
+			startFirstMap();
+			Unit hero = MonoSingleton<SceneCamera>.Instance.CtrlUnit;
+			List<DamageResult> results = new List<DamageResult>();
+			List<SkillIndex> used = new List<SkillIndex>();
+			DamageMng.OnUnitDamageResultFun seen = (d, r) => { if (d.m_srcUnit == hero) results.Add(r); };
+			MonoSingleton<DamageMng>.Instance.regeditDamageResultFun(seen);
+			try
+			{
+				Vector3 start = hero.m_cachedTransform.localPosition + new Vector3(8f, 0f, 0f);
+				hero.setPosition(start);
+				hero.AIEnable = true;
+				g.waitUntil(() =>
+				{
+					if (hero.getLaseUseSkill() != SkillIndex.None && !used.Contains(hero.getLaseUseSkill())) used.Add(hero.getLaseUseSkill());
+					return results.Exists(r => r.resultType == DamageResultType.Kill || r.resultType == DamageResultType.CritKill);
+				}, 20f, "no monster killed" + dump(hero));
+				Assert.True(Vector3.Distance(start, hero.m_cachedTransform.localPosition) > 1f, "the hero did not move");
+				Assert.Contains(SkillIndex.SP1, used);
+				DamageResult kill = results.Find(r => r.resultType == DamageResultType.Kill || r.resultType == DamageResultType.CritKill);
+				Assert.True(kill.damageUnit.IsDie);
+				Assert.Equal(0, kill.damageUnit.FinalAttrSet.curHP);
+				Assert.Contains("\n  label  UIFloatMng/", g.show());
+			}
+			finally { MonoSingleton<DamageMng>.Instance.removeDamageResultFun(seen); }
+			g.waitShown("UIWin/m_btnOK");
+			g.run("click UIWin/m_btnOK");
+			g.waitShown("UITownMain");
+		}
+
+		// J20, F13: the first map won in time (2 stars of 3: one hero alive, not two), its time limit on UIWin; back in
+		// town the map keeps its stars and the next map is open; the next section's map stays locked
+		[Fact]
+		public void campaignMapWonKeepsStarsAndOpensTheNext()
+		{
+			GameFixture g = m_game;
+			LocalMng lm = MonoSingleton<LocalMng>.Instance;
+			startFirstMap();
+			MonoSingleton<SceneCamera>.Instance.CtrlUnit.AIEnable = true;
+			g.waitShown("UIWin/m_btnOK", 30f);
+			Assert.Equal(2, lm.m_lastWinStarCount);
+			Assert.Equal("3:00", g.label("UIWin/m_star2Need"));
+			g.waitUntil(() => g.label("UIWin/m_money") == "500", 10f, "the gold does not roll to 500");
+			g.run("click UIWin/m_btnOK");
+			g.waitShown("UITownMain");
+
+			Map won = lm.getMapList(1, 1).maps.Find(m => m.baseID == 10101);
+			Assert.Equal(2, won.starCount);
+			Assert.True(lm.isMapUnlock(10102));
+			g.run("click UITownMain/m_imgMap");
+			g.waitShown("UITownMap/m_imgSectionBg1/ItemMap(Clone)");
+			Assert.NotEqual("0", g.label("UITownMap/m_labelStar"));
+			g.run("click UITownMap/m_btnPageDown");
+			g.run("wait 0.1");
+			g.run("click UITownMap/m_imgSectionBg1/ItemMap(Clone)");
+			Assert.True(g.show().Contains("关卡未解锁"), g.show());
+			g.run("click UITownMap/Panel_base/Btn_close");
+		}
+
+		// F1, F5, F4: auto off, the skill bar's first table skill hits (its cooldown seconds shown, the combo counted);
+		// clicked again while cooling down it gives the normal attack; home asks first, then leaves to the town
+		[Fact]
+		public void skillBarHitsCoolsDownAndHomeLeaves()
+		{
+			GameFixture g = m_game;
+			startFirstMap();
+			Unit hero = MonoSingleton<SceneCamera>.Instance.CtrlUnit;
+			g.run("toggle UISkill/m_autoAttack");
+			Assert.False(hero.AIEnable);
+			g.run("click UISkill/m_btnSkill2");
+			Assert.Equal(SkillIndex.SP1, hero.getLaseUseSkill());
+			g.waitUntil(() => g.label("UICombo/m_labelCount") != "", 5f, "no combo counted");
+			Assert.Equal("4", g.label("UISkill/m_labelSkill2"));
+			g.waitUntil(() => hero.getLaseUseSkill() != SkillIndex.SP1 || !hero.isSkillCombo() && hero.getSkillCD(SkillIndex.SP1) < 1f, 5f, "skill not over");
+			g.run("click UISkill/m_btnSkill2");
+			Assert.Equal(SkillIndex.NormalAttack, hero.getLaseUseSkill());
+
+			g.run("click UIRightTop/Btn_home");
+			g.waitShown("UIMsgbox/m_btnOK");
+			g.run("click UIMsgbox/m_btnOK");
+			g.waitShown("UITownMain");
 		}
 	}
 }

@@ -77,7 +77,7 @@ namespace Game.Tests
 		// The town, as a returning player reaches it: the account logs in (registered, with its role, the first time).
 		public void enterTown(string account = "tester1")
 		{
-			if (shown("UITownMain")) return;
+			if (shown("UITownMain") && SOLVATOR.MonoSingleton<SOLVATOR.LocalMng>.Instance.m_roleInfo?.account == account) return;
 			toLogin();
 			run("type UILogin/m_inputAccount " + account);
 			run("type UILogin/m_inputPassword secret1");

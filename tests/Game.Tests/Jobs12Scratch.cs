@@ -27,7 +27,7 @@ namespace Game.Tests
 						{
 							RoleInfo ri = MonoSingleton<LocalMng>.Instance.m_roleInfo;
 							ri.guideStep = 312; ri.level = int.Parse(line.Substring(7));
-							MonoSingleton<LocalMng>.Instance.sendMsg(new CMessage(CmdEnum.lRoleInfoUpdate));
+							MonoSingleton<LocalMng>.Instance.sendMsg(new GameNet.Protocol.CMessage(CmdEnum.lRoleInfoUpdate));
 						}
 						else if (line.StartsWith("frames")) { for (int i = int.Parse(line.Substring(7)); i > 0; i--) Boot.frame(); }
 						else o += Boot.runCommand(line);

@@ -2,10 +2,10 @@ namespace SOLVATOR.Scripts
 {
 	public class CSDefine
 	{
-		// skill ids are group * 100 + level; a vocation's skill groups are vocation * 100 + index + 1
+		// skill ids (SkillTable) are vocation * 1000 + slot * 100 + level; a vocation's slots are index + 1; level 1
 		public static int getVocSkillID(Vocation voc, int index)
 		{
-			return ((int)voc * 100 + index + 1) * 100 + 1;
+			return (int)voc * 1000 + (index + 1) * 100 + 1;
 		}
 	}
 }

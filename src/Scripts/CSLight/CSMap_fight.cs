@@ -41,6 +41,8 @@ namespace SOLVATOR.Scripts
 			IBaseUI<UIJoystick>.simpleShow(0, 0, 0);
 			IBaseUI<UISkill>.simpleShow(4, 0, 0);
 			IBaseUI<UIRightTop>.simpleShow(0, 0, 0);
+			IBaseUI<UICombo>.simpleShow(0, 0, 0);
+			IBaseUI<UIAttackTarget>.simpleShow(0, 0, 0);
 			IBaseUI<UITime>.simpleShow(false, 0, 0);
 			LocalMng local = MonoSingleton<LocalMng>.Instance;
 			IBaseUI<UIMapTarget>.simpleShow(local.getMapScoreDesc(SceneBase.id, 1), new string[] { local.getMapScoreDesc(SceneBase.id, 2), local.getMapScoreDesc(SceneBase.id, 3) }, 0);
@@ -173,7 +175,7 @@ namespace SOLVATOR.Scripts
 			}
 		}
 
-		// score 1ab: a and b tell whether the map's 2nd and 3rd conditions are met
+		// whether a star condition of the map (its 2nd or 3rd) is met
 		protected bool scoreMet(CommonFlagData cond, int costSecs)
 		{
 			if (cond == null)
@@ -190,13 +192,19 @@ namespace SOLVATOR.Scripts
 		{
 			int cost = Mathf.CeilToInt(Time.time - m_startTime);
 			CommonFlagData[] conds = SceneBase.sceneScore ?? new CommonFlagData[0];
-			int score = 100 + (scoreMet(conds.Length > 0 ? conds[0] : null, cost) ? 10 : 0) + (scoreMet(conds.Length > 1 ? conds[1] : null, cost) ? 1 : 0);
+			CommonFlagData cond2 = conds.Length > 0 ? conds[0] : null, cond3 = conds.Length > 1 ? conds[1] : null;
 			List<Item> drops = new List<Item>();
 			foreach (Unit unit in m_killed)
 				foreach (UnitDrop drop in unit.randomDrops())
 					drops.Add(drop.item);
 			Map map = MonoSingleton<LocalMng>.Instance.m_lastFightMap;
-			MonoSingleton<LocalMng>.Instance.winSFightMap(cost, score, drops, map == null ? new List<uint>() : map.armsDbids);
+			MonoSingleton<LocalMng>.Instance.winMap(cost, 1 + (scoreMet(cond2, cost) ? 1 : 0) + (scoreMet(cond3, cost) ? 1 : 0), timeLimit(cond3), timeLimit(cond2), drops, map == null ? new List<uint>() : map.armsDbids);
+		}
+
+		// the seconds a star's condition allows (0: not a time limit)
+		protected static int timeLimit(CommonFlagData cond)
+		{
+			return cond != null && cond.Flag == CommonFlag.eTime ? cond.Count : 0;
 		}
 
 		protected virtual void lose()

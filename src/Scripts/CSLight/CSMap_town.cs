@@ -13,6 +13,9 @@ namespace SOLVATOR.Scripts
 		{
 			MonoSingleton<AudioMng>.Instance.playBG("town");
 			IBaseUI<UITownMain>.simpleShow(0, 0, 0);
+			// the announcement, once a day unless the player chose not to see it again today
+			if (!MonoSingleton<Config>.Instance.TodayDontShowAnnouncement && !UIAnnouncement.TodayAlreadyShow)
+				IBaseUI<UIAnnouncement>.simpleShow(null, 0, 0);
 		}
 
 		// the controlled unit shows the main vocation as dressed now (made again when it changed)

@@ -9,6 +9,7 @@ namespace SOLVATOR.Scripts
 		public const int DevilBase = 1400;
 		public const float MonsterGenGap = 0.1f;
 		public const float AttackGap = 1f;
+		public const float SkillCDBase = 4f;
 
 		private static T tab<T>(int id) where T : class
 		{
@@ -65,6 +66,7 @@ namespace SOLVATOR.Scripts
 		// data: players the done callback, sprites their SpriteInfo, devils their DevilInfo, monsters their level
 		public static void init(object key, Unit unit, object data)
 		{
+			giveSkills(unit, unit.m_playerData);
 			if (key is string)
 			{
 				unit.changeCamp(CampType.People);
@@ -100,35 +102,44 @@ namespace SOLVATOR.Scripts
 			unit.AIEnable = true;
 		}
 
-		// goes for the nearest enemy and hits it when in reach
+		// every unit has the normal attack and its combos; a vocation its 4 table skills (SP1-SP4) at the levels the role
+		// has learnt (VocationData.skillIDs: slot 0 the normal attack, then SP1-SP4; else level 1); level 0 is locked
+		public static void giveSkills(Unit unit, VocationData voc)
+		{
+			int[] combos = { MotionHash.NormalAttack, MotionHash.Combo1, MotionHash.Combo2, MotionHash.Combo3 };
+			SkillIndex[] comboIndexes = { SkillIndex.NormalAttack, SkillIndex.Combo1, SkillIndex.Combo2, SkillIndex.Combo3 };
+			for (int i = 0; i < combos.Length; i++)
+				CSSkill.give(unit, comboIndexes[i], combos[i], 0, 2f, 0f);
+			if (voc == null)
+				return;
+			int[] motions = { MotionHash.SP1, MotionHash.SP2, MotionHash.SP3, MotionHash.SP4 };
+			for (int i = 0; i < motions.Length; i++)
+			{
+				int id = voc.skillIDs != null && i + 1 < voc.skillIDs.Count ? voc.skillIDs[i + 1] : CSDefine.getVocSkillID((Vocation)voc.vocation, i);
+				CSSkill.give(unit, SkillIndex.SP1 + i, motions[i], id, 3f, SkillCDBase * (i + 1));
+			}
+		}
+
+		// goes for the nearest enemy: the first ready table skill, else the normal attack (its combos follow on)
 		public static Unit.AI_Update fightAI(Unit unit)
 		{
 			float lastAttackTime = -999f;
+			unit.m_aiIsAttacker = () => true;
 			return delegate()
 			{
 				Unit target = MonoSingleton<UnitMng>.Instance.findNearAttackedUnit(unit);
 				if (target == null)
 					return;
-				Vector3 pos = target.m_cachedTransform.localPosition;
-				if (Vector3.Distance(unit.m_cachedTransform.localPosition, pos) > unit.Radius + target.Radius + 0.5f)
-				{
-					unit.moveTo(pos);
+				for (SkillIndex i = SkillIndex.SP1; i <= SkillIndex.SP4; i++)
+					if (unit.isValidSkill(i) && unit.getSkillCD(i) >= 1f)
+					{
+						unit.useComboSkill(i, target);
+						return;
+					}
+				if (Time.time - lastAttackTime < AttackGap && !unit.isSkillCombo())
 					return;
-				}
-				if (Time.time - lastAttackTime < AttackGap)
-					return;
-				lastAttackTime = Time.time;
-				unit.stopMove();
-				unit.faceTo(pos);
-				unit.changeMotion(MotionHash.NormalAttack);
-				DamageSingle damage = new DamageSingle();
-				damage.m_srcUnit = unit;
-				damage.m_srcUnitAttrSet = unit.FinalAttrSet;
-				damage.m_campTypeSet = unit.m_canAttackCampTypeSet;
-				damage.m_startPos = unit.m_cachedTransform.localPosition;
-				damage.m_startDir = (pos - damage.m_startPos).normalized;
-				damage.m_targetUnit = target;
-				damage.m_calculateDamageFun = (d, src, dst) => Mathf.Max(1, src.phyDam - dst.phyDef / 2);
+				if (unit.useComboSkill(SkillIndex.NormalAttack, target))
+					lastAttackTime = Time.time;
 			};
 		}
 	}

@@ -162,6 +162,7 @@ public class UISlider : MonoBehaviour
     }
 }
 
+[RequireComponent(typeof(UIPanel))]
 public class UIScrollView : MonoBehaviour
 {
     bool mCalculatedBounds;

@@ -345,6 +345,7 @@ namespace SOLVATOR
                 yield return Resources.UnloadUnusedAssets();
 
                 MonoSingleton<CSLightMng>.Instance.runScriptEntry(sceneBase.scriptName);
+                IBaseUI<UILoading>.simpleHide();
             }
 
             yield break;

@@ -91,13 +91,13 @@ namespace SOLVATOR {
 			MonoSingleton<LocalMng>.Instance.sendMsg(new CMessage(CmdEnum.lChatUpdate));
 		}
 
-		// "[channel]sender: content", private ones name the receiver
+		// "[channel]sender: content" (the sender a link to its player menu), private ones name the receiver
 		public string parseChatRecord(ChatMsg msg)
 		{
 			string text = ChatDefine.ChatPrefix((ChatDefine.ChatEnum)msg.channel);
 			if (msg.sender != null)
 			{
-				text += "[00ff00]" + msg.sender.name + "[-]";
+				text += "[00ff00]" + MonoSingleton<HypertextMng>.Instance.genHypertext(HT.CHAT_LINK_USER_INFO_FULL, msg.sender.dbid + "@" + msg.sender.name, msg.sender.name) + "[-]";
 				if (msg.receivers != null && msg.receivers.Count > 0)
 					text += "@" + msg.receivers[0].name;
 				text += ": ";

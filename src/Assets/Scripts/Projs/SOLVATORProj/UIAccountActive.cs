@@ -44,7 +44,7 @@ namespace SOLVATOR
 				UIFloatMng.Instance.genTopTip("[ff0000]激活码不能为空", 28);
 				return;
 			}
-			StartCoroutine(accountActiveCoroutine(MonoSingleton<NetMng>.Instance.m_strAccountServerHost, 8102));
+			StartCoroutine(accountActiveCoroutine(MonoSingleton<NetMng>.Instance.m_strAccountServerHost, MonoSingleton<NetMng>.Instance.m_nAccountCodePort));
 		}
 
 		IEnumerator accountActiveCoroutine(string host, int port)
@@ -108,7 +108,7 @@ namespace SOLVATOR
 				return;
 			}
 
-			StartCoroutine(getAccountActiveCodeCoroutine(MonoSingleton<NetMng>.Instance.m_strAccountServerHost, 8102));
+			StartCoroutine(getAccountActiveCodeCoroutine(MonoSingleton<NetMng>.Instance.m_strAccountServerHost, MonoSingleton<NetMng>.Instance.m_nAccountCodePort));
 		}
 
 		IEnumerator getAccountActiveCodeCoroutine(string host, int port)

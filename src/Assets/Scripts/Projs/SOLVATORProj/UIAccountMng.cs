@@ -218,7 +218,7 @@ namespace SOLVATOR
 					
 					IBaseUI<UILogin>.simpleShow(false, false);
 					IBaseUI<UILogin>.Instance.m_inputAccount.value = m_accountMngInput1.value;
-					IBaseUI<UILogin>.Instance.m_inputPassword.value = (m_curType == AccountMngHandle.FindPassword ? m_accountMngInput3.value : m_accountMngInput2.value);
+					IBaseUI<UILogin>.Instance.m_inputPassword.value = (m_curType == AccountMngHandle.FindPassword || m_curType == AccountMngHandle.ModifyPassword ? m_accountMngInput3.value : m_accountMngInput2.value);
 					IBaseUI<UILogin>.Instance.onLoginEnter();
 
 				}

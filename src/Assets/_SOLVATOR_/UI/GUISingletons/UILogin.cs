@@ -77,6 +77,14 @@ namespace SOLVATOR
 			MonoSingleton<NetMng>.Instance.showWaitServerMsgbox("连接服务器...", false, this);
 		}
 
+		// the typed account is activated with a code (UIAccountActive asks the account server's web side)
+		public void onOpenAccountActive()
+		{
+			MonoSingleton<NetMng>.Instance.m_curLoginInfo = new LoginInfo();
+			MonoSingleton<NetMng>.Instance.m_curLoginInfo.account = m_inputAccount.value;
+			IBaseUI<UIAccountActive>.simpleShow();
+		}
+
 		public void onOpenAccountMng()
 		{
 			hide();

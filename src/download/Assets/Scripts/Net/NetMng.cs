@@ -23,6 +23,7 @@ namespace SOLVATOR
         public Queue<CMessage> m_queueNetMsg;
         public string m_strAccountServerHost;
         public int m_nAccountServerPort;
+        public int m_nAccountCodePort = 8102;   // the account server's web side (activation codes)
         public LoginInfo m_curLoginInfo;   //由Sid创建的LoginInfo
         public ServerInfo m_curGameServerInfo;  //客户端处理的游戏服务器列表,需要做筛选以及校正
         private float MsgProcessGap = 0.02f;

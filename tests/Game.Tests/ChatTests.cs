@@ -1,0 +1,125 @@
+using System.Collections.Generic;
+using GameNet.Protocol;
+using SOLVATOR;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	// issue 10: chat over the chat session, its overlay line, its player links and the other players in town
+	[Collection("game")]
+	public class ChatTests
+	{
+		readonly GameFixture g;
+		public ChatTests(GameFixture game) { g = game; }
+
+		static RoleInfo s_friend;
+
+		// another player: a role of its own account (made once), then back in town as tester1; its client is a plain session
+		RoleInfo friend()
+		{
+			if (s_friend == null)
+			{
+				g.toLogin();
+				g.enterTown("friend10");
+				RoleInfo role = MonoSingleton<LocalMng>.Instance.m_roleInfo;
+				s_friend = new RoleInfo { dbid = role.dbid, name = role.name, level = role.level };
+				g.toLogin();
+			}
+			TownTests.enterUnlocked(g);
+			return s_friend;
+		}
+
+		TCPSession connect()
+		{
+			TCPSession other = new TCPSession(msg => { });
+			other.Connect("127.0.0.1", g.m_server.Port, false, false);
+			g.waitUntil(() => other.IsConnected, 5f, "other player not connected");
+			return other;
+		}
+
+		[Fact]
+		public void worldMessageShowsInTheChatAndTheOverlayLine()
+		{
+			TownTests.enterUnlocked(g);
+			g.run("click UIGlobal/Btn_chat");
+			g.waitShown("UIChat");
+			g.waitUntil(() => MonoSingleton<NetMng>.Instance.m_chatTcpSession.IsConnected, 5f, "chat not connected");
+			g.run("toggle UIChat/Tab_world");
+			g.run("type UIChat/m_inputMsg hello town");
+			g.run("click UIChat/Btn_send");
+			g.waitUntil(() => g.label("UIChat/m_labelMsg").Contains("hello town"), 5f, "message not back");
+			Assert.Contains("[世界]", g.label("UIChat/m_labelMsg"));
+			Assert.Contains("hello town", g.label("UIGlobal/m_labelSimpleChat"));
+
+			// the guild channel needs a guild, the private one "@name text"
+			g.run("toggle UIChat/Tab_guild");
+			g.run("type UIChat/m_inputMsg hi guild");
+			g.run("click UIChat/Btn_send");
+			Assert.Contains("你还没有加入公会", g.label("UIChat/m_labelMsg"));
+			g.run("toggle UIChat/Tab_private");
+			g.run("type UIChat/m_inputMsg no receiver");
+			g.run("click UIChat/Btn_send");
+			Assert.Contains("私聊格式为: @xxx 内容", g.label("UIChat/m_labelMsg"));
+			TownTests.close(g, "UIChat");
+		}
+
+		[Fact]
+		public void privateMessageLinksToTheSendersMenuAndProfile()
+		{
+			RoleInfo other = friend();
+			RoleInfo self = MonoSingleton<LocalMng>.Instance.m_roleInfo;
+			g.run("click UIGlobal/Btn_chat");
+			g.waitShown("UIChat");
+			g.waitUntil(() => MonoSingleton<NetMng>.Instance.m_chatTcpSession.IsConnected, 5f, "chat not connected");
+			// our own private line tells the server which session is ours
+			g.run("type UIChat/m_inputMsg @" + other.name + " hi");
+			g.run("click UIChat/Btn_send");
+			g.waitUntil(() => g.label("UIChat/m_labelMsg").Contains("@" + other.name), 5f, "own private line not back");
+
+			TCPSession session = connect();
+			session.Send(CmdEnum.Chat, new ChatMsg { channel = (byte)ChatMng.FProto.ePrivate, content = "hi back",
+				sender = new SocialInfo { dbid = other.dbid, name = other.name }, receivers = new List<SocialInfo> { new SocialInfo { name = self.name } } });
+			g.waitUntil(() => g.label("UIChat/m_labelMsg").Contains("hi back"), 5f, "private message not received");
+			session.Close();
+
+			// the sender's name is a link: tapped, it opens the player's menu, and its info the player's profile
+			UILabel text = IBaseUI<UIChat>.Instance.m_labelMsg;
+			string line = text.text.Substring(text.text.LastIndexOf('\n') + 1);
+			text.text = line;
+			UICamera.lastWorldPosition = text.cachedTransform.position + new Vector3((0.5f * (text.fontSize + text.spacingX)) - text.printedSize.x * text.pivotOffset.x, 0f, 0f);
+			g.run("click UIChat/m_labelMsg");
+			g.waitShown("UIPlayerMenu");
+			Assert.Equal(other.name, IBaseUI<UIPlayerMenu>.Instance.m_labelTitle.text);
+			Assert.Equal("查看信息", g.label("UIPlayerMenu/Menu1/Label"));
+			g.run("click UIPlayerMenu/Menu1");
+			g.waitUntil(() => MonoSingleton<LocalMng>.Instance.getOtherRoleInfo(other.dbid, other.name, false).isComplete, 5f, "profile not received");
+			Assert.Equal(other.level, MonoSingleton<LocalMng>.Instance.getOtherRoleInfo(other.dbid, null, false).level);
+			g.waitShown("UITownPlayer");
+			TownTests.close(g, "UITownPlayer");
+			TownTests.close(g, "UIChat");
+		}
+
+		[Fact]
+		public void anotherPlayerInTownAppearsNearby()
+		{
+			RoleInfo other = friend();
+			Unit self = MonoSingleton<SceneCamera>.Instance.CtrlUnit;
+			// it looks like us (its looks are not what is tested), under its own id and name
+			TownAoiData aoi = TownAoiData.fromRoleInfo(MonoSingleton<LocalMng>.Instance.m_roleInfo);
+			aoi.dbid = other.dbid;
+			aoi.name = other.name;
+			aoi.sceneID = MonoSingleton<SceneMng>.Instance.m_curSceneID;
+			aoi.pos = self.m_cachedTransform.localPosition + new Vector3(1f, 0f, 1f);
+			TCPSession session = connect();
+			// the other client sends its place every few seconds, as ours does
+			g.waitUntil(() =>
+			{
+				session.Send(CmdEnum.TownAoi, aoi);
+				List<Unit> people = MonoSingleton<UnitMng>.Instance.getUnitsByCamp(CampType.People);
+				return people != null && people.Exists(u => u != null && u.m_customData is TownAoiData d && d.dbid == other.dbid);
+			}, 20f, "other player not shown");
+			session.Close();
+		}
+	}
+}

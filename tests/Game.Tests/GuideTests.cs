@@ -1,0 +1,34 @@
+using SOLVATOR;
+using Xunit;
+
+namespace Game.Tests
+{
+	// issue 14 J39: the town guide leads a new role step by step: story, pointer on the town button, the screen opened
+	[Collection("game")]
+	public class GuideTests
+	{
+		readonly GameFixture g;
+		public GuideTests(GameFixture game) { g = game; }
+
+		[Fact]
+		public void newRoleIsLedFromTheStoryToTheEquipScreen()
+		{
+			g.enterTown("guide1");
+			RoleInfo role = MonoSingleton<LocalMng>.Instance.m_roleInfo;
+			g.waitShown("UIAnnouncement/Panel_base/Btn_close", 5);
+			g.run("click UIAnnouncement/Panel_base/Btn_close");
+			g.waitShown("UIStory/m_nextBtn", 5);
+			g.waitUntil(() =>
+			{
+				if (g.shown("UIStory/m_nextBtn")) g.run("click UIStory/m_nextBtn");
+				return role.guideStep == (int)GuideStep.eEquipStory;
+			}, 15, "story step not done");
+			g.waitUntil(() => g.label("UIGuideTip/m_content") == "点击装备", 5, "no pointer");
+			g.run("click UITownMain/m_imgEquip");
+			g.waitShown("UITownPlayer", 5);
+			g.waitUntil(() => role.guideStep == (int)GuideStep.eEquip, 5, "equip step not done");
+			Assert.False(g.shown("UIGuideTip/m_content"));
+			IBaseUI<UITownPlayer>.simpleHide();
+		}
+	}
+}
