@@ -1,6 +1,7 @@
 // Stand-in for the game's servers: campaign maps and battles, arena, territories, guild boss, World Cup and comrades
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using GameNet.Protocol;
 using SOLVATOR.Scripts;
 
@@ -364,15 +365,15 @@ namespace SOLVATOR.Server
 			c.send(CmdEnum.PVPGetRecords2, new PVPRecordList { pvpRecords = p.m_pvpRecords[1] });
 		}
 
-		// territories: the scene table's land maps (ids 5xxxx); each role holds one of each from its start
+		// territories: the scene table's land maps (ids 5xxxx) in turn: the first from the start, the second at the script's
+		// level, the third at its VIP level; a new one's box is ready at once
 		List<Land> getLands(Player p)
 		{
-			if (p.m_lands.Count == 0)
+			List<int> ids = readIds("SceneTable").FindAll(id => id / 10000 == 5);
+			bool[] open = { true, p.m_role.level >= CSVipCfg.Land2NeedLevel, (p.m_role.vip ?? 0) >= CSVipCfg.Land3NeedVip };
+			for (int i = p.m_lands.Count; i < ids.Count && i < open.Length && open[i]; i++)
 			{
-				foreach (int id in readIds("SceneTable").FindAll(id => id / 10000 == 5))
-				{
-					p.m_lands.Add(new Land { baseID = id, dbid = newDbid(DbidType.Land), ownerInfo = p.m_role, baseMoney = 100, lastMoneyTakeTime = now(), nextBoxOpenTime = now() + 3600 });
-				}
+				p.m_lands.Add(new Land { baseID = ids[i], dbid = newDbid(DbidType.Land), ownerInfo = p.m_role, baseMoney = 100, lastMoneyTakeTime = now(), nextBoxOpenTime = now() });
 			}
 			return p.m_lands;
 		}
@@ -393,7 +394,8 @@ namespace SOLVATOR.Server
 				RoleInfo guard = copyRole(p, lands.Count + 1, "守卫者");
 				lands.Add(new Land { baseID = land.baseID, dbid = guard.dbid, ownerInfo = guard, baseMoney = land.baseMoney });
 			}
-			return lands;
+			// the owners nearest the role's level first
+			return lands.OrderBy(l => Math.Abs(l.ownerInfo.level - p.m_role.level)).ToList();
 		}
 
 		void onLandsSelf(Conn c, Player p, CMessage msg)
@@ -419,11 +421,11 @@ namespace SOLVATOR.Server
 			onLandsOther(c, p, msg);
 		}
 
-		// Land{baseID, dbid}: a blessing (buff set 1-3) for the attack
+		// Land{baseID, dbid}: a blessing for the attack, one of BuffTable's helpful states (invincible, strong, rage, recover)
 		void onLandRefreshBuff(Conn c, Player p, CMessage msg)
 		{
 			Land req = (Land)msg.GetProtoObj(typeof(Land));
-			p.m_landBuffs[req.dbid] = s_random.Next(1, 4);
+			p.m_landBuffs[req.dbid] = new int[] { 2, 4, 6, 7 }[s_random.Next(4)];
 			c.send(CmdEnum.LandRefreshBuff, new Land { baseID = req.baseID, dbid = req.dbid, buffSet = p.m_landBuffs[req.dbid] });
 		}
 
@@ -445,7 +447,7 @@ namespace SOLVATOR.Server
 			c.send(CmdEnum.LandStart, land);
 		}
 
-		// Land{isWin}: a won attack brings 50 diamonds; both are recorded for the territory's owner
+		// Land{isWin}: a won attack takes 50 gold of the territory; both are recorded for its owner (isWin: the attacker's)
 		void onLandFinish(Conn c, Player p, CMessage msg)
 		{
 			Land req = (Land)msg.GetProtoObj(typeof(Land));
@@ -453,13 +455,13 @@ namespace SOLVATOR.Server
 			{
 				if (other != p && other.m_lands.Exists(l => l.dbid == req.dbid))
 				{
-					other.m_landRecords.Insert(0, new LandWarRecord { ownerInfo = p.m_role, time = now(), isWin = !req.isWin, vipMoney = req.isWin ? 50 : 0 });
+					other.m_landRecords.Insert(0, new LandWarRecord { ownerInfo = p.m_role, time = now(), isWin = req.isWin, vipMoney = req.isWin ? 50 : 0 });
 					sendMail(other, p.m_role.name + (req.isWin ? " 攻下了你的领地" : " 攻打你的领地失败"));
 				}
 			}
 			if (req.isWin)
 			{
-				reward(c, p, new CommonFlagData[] { new CommonFlagData(CommonFlag.eIngot, 50) });
+				reward(c, p, new CommonFlagData[] { new CommonFlagData(CommonFlag.eCoin, 50) });
 			}
 			c.send(CmdEnum.LandFinish, req);
 		}
@@ -474,9 +476,13 @@ namespace SOLVATOR.Server
 				c.tip(0, "宝箱未开启");
 				return;
 			}
+			// the gold made since the last take at the script's rate (SceneTable needLevel col 15, quality col 8)
+			string[] map = findRow("SceneTable", land.baseID);
+			int speed = CSVipCfg.getLandProductCoinOneHour(int.Parse(map[15]), (ItemQuality)int.Parse(map[8]));
+			int gold = (int)(land.baseMoney + speed * (long)(now() - land.lastMoneyTakeTime) / 3600);
 			land.nextBoxOpenTime = now() + 3600;
 			land.lastMoneyTakeTime = now();
-			reward(c, p, new CommonFlagData[] { new CommonFlagData(CommonFlag.eCoin, land.baseMoney) });
+			reward(c, p, new CommonFlagData[] { new CommonFlagData(CommonFlag.eCoin, gold) });
 			c.send(CmdEnum.LandsSelf, new LandList { lands = p.m_lands });
 		}
 

@@ -360,23 +360,34 @@ namespace SOLVATOR.Server
 			c.send(CmdEnum.ItemSell, req);
 		}
 
-		// each listed equipment (by base id) goes up one level
+		// each listed equipment (by base id; all listed come back) goes up one level for ItemUpTable's costs of that level, if the hero's level
+		// allows it (needVocLv) and the costs can be paid
 		void onStrengthenEquip(Conn c, Player p, CMessage msg)
 		{
 			ItemList req = (ItemList)msg.GetProtoObj(typeof(ItemList));
 			VocationData reply = new VocationData { equips = new List<Item>() };
+			List<Item> changed = new List<Item>();
 			foreach (VocationData voc in p.m_role.vocations)
 			{
 				foreach (Item equip in voc.equips)
 				{
-					if (equip.baseID != 0 && req.items != null && req.items.Exists(it => it.baseID == equip.baseID))
+					string[] row = findRow("ItemUpTable", (int)equip.level + 1);
+					CommonFlagData[] costs = row == null ? null : CommonFlagData.parseItemArray(row[1].Trim());
+					if (equip.baseID == 0 || req.items == null || !req.items.Exists(it => it.baseID == equip.baseID))
 					{
+						continue;
+					}
+					reply.vocation = voc.vocation;
+					reply.equips.Add(equip);
+					if (costs != null && int.Parse(row[2].Trim()) <= p.m_role.level && Array.TrueForAll(costs, cost => cost.Flag == CommonFlag.eItem
+						? getItemCount(p, cost.ID) >= cost.Count : cost.Flag == CommonFlag.eCoin ? p.m_role.money >= cost.Count : p.m_role.vipMoney >= cost.Count))
+					{
+						Array.ForEach(costs, cost => gain(p, new CommonFlagData(cost.ID, -cost.Count), changed));
 						equip.level++;
-						reply.vocation = voc.vocation;
-						reply.equips.Add(equip);
 					}
 				}
 			}
+			pushChanges(c, p, changed);
 			c.send(CmdEnum.StrengthenEquip, reply);
 		}
 
@@ -463,9 +474,8 @@ namespace SOLVATOR.Server
 			string[] row = findRow("WingTable", req.baseID);
 			string cost = row == null ? null : Array.Find(row[5].Split(';'), t => t.Split(':')[0] == req.timeout + "");
 			List<Item> changed = new List<Item>();
-			if (cost == null || !gain(p, new CommonFlagData(int.Parse(cost.Split(':')[1]), -int.Parse(cost.Split(':')[2])), changed))
+			if (cost == null || !pay(c, p, new CommonFlagData(int.Parse(cost.Split(':')[1]), int.Parse(cost.Split(':')[2])), changed))
 			{
-				c.tip(0, "购买失败");
 				return;
 			}
 			pushChanges(c, p, changed);

@@ -189,6 +189,12 @@ namespace SOLVATOR.Server
 			c.send(CmdEnum.GetMissionList, getMissions(p, 0));
 		}
 
+		// a level gift counts the role's level, the others the battles won
+		int progress(Player p, string[] row)
+		{
+			return int.Parse(row[3].Trim()) == (int)MissionType.eLevelGift ? p.m_role.level : p.m_battleWins;
+		}
+
 		MissionList getMissions(Player p, int baseID)
 		{
 			MissionList list = new MissionList { missions = new List<Mission>() };
@@ -200,7 +206,7 @@ namespace SOLVATOR.Server
 				if ((baseID == 0 || id == baseID) && (!card || p.m_storeBuys.ContainsKey(type - 11)))
 				{
 					int need = row.Length > 6 ? int.Parse(row[6].Trim()) : 0;
-					list.missions.Add(new Mission { baseID = id, serverComplete = Math.Min(p.m_battleWins, need), isFinish = p.m_missionsDone.Contains(id), startTime = p.m_role.createTime, endTime = p.m_role.createTime + 30 * 24 * 3600 });
+					list.missions.Add(new Mission { baseID = id, serverComplete = Math.Min(progress(p, row), need), isFinish = p.m_missionsDone.Contains(id), startTime = p.m_role.createTime, endTime = p.m_role.createTime + 30 * 24 * 3600 });
 				}
 			}
 			return list;
@@ -210,7 +216,7 @@ namespace SOLVATOR.Server
 		{
 			Mission req = (Mission)msg.GetProtoObj(typeof(Mission));
 			string[] row = findRow("MissionTable", req.baseID);
-			if (row == null || p.m_missionsDone.Contains(req.baseID) || p.m_battleWins < int.Parse(row[6].Trim()))
+			if (row == null || p.m_missionsDone.Contains(req.baseID) || progress(p, row) < int.Parse(row[6].Trim()))
 			{
 				c.tip(0, "任务未完成");
 				return;

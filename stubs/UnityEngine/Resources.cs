@@ -275,7 +275,8 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
 				{
 					Type et = ElementType(f.FieldType);
-					if (et == null || et.IsAbstract) continue;
+					// a callback receiver is set by code, not a part of the prefab
+					if (et == null || et.IsAbstract || et == typeof(GameObject) && f.Name.IndexOf("callback", StringComparison.OrdinalIgnoreCase) >= 0) continue;
 					object cur = f.GetValue(c);
 					if (cur is Object u && u != null || cur is ICollection col && col.Count > 0) continue;
 					GameObject node = Child(c.gameObject, f.Name);

@@ -67,7 +67,7 @@ namespace Game.Tests
 			g.waitShown("UITownMain");
 		}
 
-		// J20, F13: the first map won in time (2 stars of 3: one hero alive, not two), its time limit on UIWin; back in
+		// J20, F7, F8, F13: the map's objective and clock shown, the first map won in time (2 stars of 3: one hero alive, not two), its time limit on UIWin; back in
 		// town the map keeps its stars and the next map is open; the next section's map stays locked
 		[Fact]
 		public void campaignMapWonKeepsStarsAndOpensTheNext()
@@ -75,6 +75,8 @@ namespace Game.Tests
 			GameFixture g = m_game;
 			LocalMng lm = MonoSingleton<LocalMng>.Instance;
 			startFirstMap();
+			Assert.Equal("击败所有怪物", g.label("UIMapTarget/m_txtTarget"));
+			Assert.StartsWith("[eeff00]挑战时间", g.label("UITime/m_normalTime"));
 			MonoSingleton<SceneCamera>.Instance.CtrlUnit.AIEnable = true;
 			g.waitShown("UIWin/m_btnOK", 30f);
 			Assert.Equal(2, lm.m_lastWinStarCount);
@@ -110,13 +112,55 @@ namespace Game.Tests
 			Assert.Equal(SkillIndex.SP1, hero.getLaseUseSkill());
 			g.waitUntil(() => g.label("UICombo/m_labelCount") != "", 5f, "no combo counted");
 			Assert.Equal("4", g.label("UISkill/m_labelSkill2"));
-			g.waitUntil(() => hero.getLaseUseSkill() != SkillIndex.SP1 || !hero.isSkillCombo() && hero.getSkillCD(SkillIndex.SP1) < 1f, 5f, "skill not over");
+			g.waitUntil(() => hero.getCurMotionHash() != MotionHash.SP1, 5f, "skill not over");
 			g.run("click UISkill/m_btnSkill2");
 			Assert.Equal(SkillIndex.NormalAttack, hero.getLaseUseSkill());
 
 			g.run("click UIRightTop/Btn_home");
 			g.waitShown("UIMsgbox/m_btnOK");
 			g.run("click UIMsgbox/m_btnOK");
+			g.waitShown("UITownMain");
+		}
+
+		// F18, F19: every hero down at 1 HP (auto off) loses the map; UILose's skill button leads back to the town to
+		// open the skill screen
+		[Fact]
+		public void allHeroesDownLosesAndLeadsToSkills()
+		{
+			GameFixture g = m_game;
+			startFirstMap();
+			g.run("toggle UISkill/m_autoAttack");
+			foreach (Vocation voc in new[] { Vocation.warrior, Vocation.assassin, Vocation.magician })
+			{
+				Unit unit = SOLVATOR.Scripts.CSMap_fight.s_me.getVocUnit(voc);
+				if (unit != null) unit.FinalAttrSet.curHP = 1;
+			}
+			g.waitShown("UILose/Btn_skill", 30f);
+			g.run("click UILose/Btn_skill");
+			g.waitShown("UITownMain");
+			// a level-1 role: the skill screen's own lock tells when it opens
+			g.waitUntil(() => g.show().Contains("4级并完成前置引导后开放"), 10f, "no skill screen lock shown");
+		}
+
+		// J22, F6, F15: the arena's first opponent fought after the count down (the opponent's heroes led by AI) and beaten: UIWinPVP's arena points,
+		// one of the day's fights spent, OK back to the town
+		[Fact]
+		public void arenaFightWonShowsPointsAndReturns()
+		{
+			GameFixture g = m_game;
+			g.enterTownGrown("arena13", 20);
+			uint remain = MonoSingleton<LocalMng>.Instance.m_roleInfo.pvpRemainCount ?? 0;
+			g.run("click UITownMain/m_imgPVP");
+			g.waitShown("UITownPVP/m_groupModePanel/m_btnMode1");
+			g.run("click UITownPVP/m_groupModePanel/m_btnMode1");
+			g.waitShown("UITownPVP/m_groupFightPanel/PvpTargets1/labelName");
+			g.run("click UITownPVP/m_groupFightPanel/PvpTargets1");
+			g.waitShown("UICountDown");
+			Assert.True(Unit.s_aiPauseAllUnits);
+			g.waitShown("UIWinPVP/m_btnOK", 30f);
+			Assert.Equal("10", g.label("UIWinPVP/m_pvpScore"));
+			Assert.Equal(remain - 1, MonoSingleton<LocalMng>.Instance.m_roleInfo.pvpRemainCount);
+			g.run("click UIWinPVP/m_btnOK");
 			g.waitShown("UITownMain");
 		}
 	}

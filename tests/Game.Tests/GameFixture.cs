@@ -1,7 +1,11 @@
 using System;
 using System.Diagnostics;
+using System.Collections.Generic;
 using System.IO;
+using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.CompilerServices;
+using SOLVATOR;
 using SOLVATOR.Server;
 using Xunit;
 
@@ -16,13 +20,20 @@ namespace Game.Tests
 	{
 		public readonly GameServer m_server = new GameServer();
 		readonly string m_persistent = Path.Combine(Path.GetTempPath(), "solvator-test-" + Guid.NewGuid().ToString("N"));
+		readonly string m_tables;
+		// the screens that stay up under the login screen and the town (HUD, floating texts): any other one is left open
+		static readonly string[] s_base = { "UILogin", "UITownMain", "UIGlobal", "UIJoystick", "UIFloatMng" };
+		static readonly FieldInfo s_loading = typeof(SceneMng).GetField("m_curLoadingSceneID", BindingFlags.Instance | BindingFlags.NonPublic);
+		static readonly FieldInfo s_exceptions = typeof(d.SGTDebug).GetField("m_listExceptionMsg", BindingFlags.Instance | BindingFlags.NonPublic);
 
 		public GameFixture()
 		{
 			string res = Path.GetFullPath(Path.Combine(sourceDir(), "..", "..", "res"));
-			int port = m_server.Start(0, Path.Combine(res, "update", "TABLE"));
+			m_tables = Path.Combine(res, "update", "TABLE");
+			int port = m_server.Start(0, m_tables);
 			Boot.fast = true;
 			Boot.start(res, port, m_persistent);
+			waitShown("UILogin", 60f);
 		}
 
 		static string sourceDir([CallerFilePath] string file = "") => Path.GetDirectoryName(file);
@@ -56,33 +67,72 @@ namespace Game.Tests
 		// Runs frames until the screen (or the object on it) is shown; fails after timeout seconds.
 		public void waitShown(string path, float timeout = 20f) => waitUntil(() => shown(path), timeout, path + " not shown");
 
-		// Runs frames until the condition holds (checked every few frames); fails after timeout seconds.
+		// Runs frames until the condition holds (checked every few frames); fails after timeout seconds, or once the game
+		// logged an exception (its own record, SGTDebug) and the screens stayed as they were for 3 seconds after it.
 		public void waitUntil(Func<bool> done, float timeout, string failure)
 		{
-			Stopwatch wall = Stopwatch.StartNew();
+			Stopwatch wall = Stopwatch.StartNew(), still = Stopwatch.StartNew();
+			List<string> logged = (List<string>)s_exceptions.GetValue(d.SGTDebug.Instance);
+			string last = logged.Count > 0 ? logged[logged.Count - 1] : null, screens = show(), thrown = null;
 			while (!done())
 			{
-				Assert.True(wall.Elapsed.TotalSeconds < timeout, failure + "\n" + show());
-				for (int i = 0; i < 5; i++) Boot.frame();
+				if (logged.Count > 0 && logged[logged.Count - 1] != last) { last = thrown = logged[logged.Count - 1]; still.Restart(); }
+				string now = show();
+				if (now != screens) { screens = now; still.Restart(); }
+				bool stuck = thrown != null && still.Elapsed.TotalSeconds > 3;
+				Assert.False(stuck || wall.Elapsed.TotalSeconds > timeout, failure + (thrown == null ? "" : "\nafter the exception " + thrown) + "\n" + screens);
+				frames(5);
 			}
 		}
 
-		// Back to the login screen as a logout does (SceneMng.returnLoginScene), unless it is shown already.
+		static void frames(int n) { for (int i = 0; i < n; i++) Boot.frame(); }
+
+		bool loading => (int)s_loading.GetValue(MonoSingleton<SceneMng>.Instance) != 0;
+
+		// Closes the screens left open over the base ones as their close buttons do (hide); true if there was one.
+		bool closeOthers()
+		{
+			bool any = false;
+			foreach (IBaseUIAction ui in MonoSingleton<Main>.Instance.m_uiRoot.GetComponentsInChildren<IBaseUIAction>())
+				if (ui.transform.parent == MonoSingleton<Main>.Instance.m_uiRoot.transform && ui.isShow() && Array.IndexOf(s_base, ui.name) < 0) { ui.hide(); any = true; }
+			return any;
+		}
+
+		// A test that stopped the server leaves it stopped: started again on its port.
+		void serverUp()
+		{
+			try { new TcpClient("127.0.0.1", m_server.Port).Dispose(); }
+			catch (SocketException) { m_server.Start(m_server.Port, m_tables); }
+		}
+
+		// Back to the login screen as a logout does (SceneMng.returnLoginScene) from whatever a test left (a fight, screens
+		// or a box open, a session dropped, a scene loading: its load finished first), unless only the login screen is up.
 		public void toLogin()
 		{
-			if (!shown("UILogin")) SOLVATOR.MonoSingleton<SOLVATOR.SceneMng>.Instance.returnLoginScene();
-			waitShown("UILogin");
+			serverUp();
+			waitUntil(() => !loading, 30f, "scene load not finished");
+			if (!MonoSingleton<SceneMng>.Instance.isLoginScene || !shown("UILogin") || closeOthers()) MonoSingleton<SceneMng>.Instance.returnLoginScene();
+			waitUntil(() => !loading && shown("UILogin"), 20f, "UILogin not shown");
+			frames(6);
+			closeOthers();
 		}
 
 		// The town, as a returning player reaches it: the account logs in (registered, with its role, the first time).
+		// Already there: the screens left open are closed, unless the session is gone.
 		public void enterTown(string account = "tester1")
 		{
-			if (shown("UITownMain") && SOLVATOR.MonoSingleton<SOLVATOR.LocalMng>.Instance.m_roleInfo?.account == account) return;
+			serverUp();
+			if (!loading && shown("UITownMain") && MonoSingleton<LocalMng>.Instance.m_roleInfo?.account == account && MonoSingleton<NetMng>.Instance.m_mainTcpSession.IsConnected && UnityEngine.Time.timeScale == 1f)
+			{
+				closeOthers();
+				frames(6);
+				if (!closeOthers() && shown("UITownMain")) return;
+			}
 			toLogin();
 			run("type UILogin/m_inputAccount " + account);
 			run("type UILogin/m_inputPassword secret1");
 			run("click UILogin/Btn_login");
-			waitUntil(() => shown("UISelectServer") || shown("UIFloatMng") || shown("UIMsgbox/m_btnOK"), 20f, "login: no answer");
+			waitUntil(() => shown("UISelectServer") || shown("UIMsgbox/m_btnOK"), 20f, "login: no answer");
 			if (!shown("UISelectServer"))
 			{
 				if (shown("UIMsgbox/m_btnOK")) run("click UIMsgbox/m_btnOK");
@@ -109,6 +159,24 @@ namespace Game.Tests
 					if (shown(button)) { run("click " + button); break; }
 				return false;
 			}, 120f, "town not reached");
+		}
+
+		// The town as the account's role grown to the level with every town feature open (the server's grow).
+		public void enterTownGrown(string account, int level)
+		{
+			enterTown(account);
+			m_server.grow(account, level);
+			waitUntil(() => SOLVATOR.MonoSingleton<SOLVATOR.LocalMng>.Instance.m_roleInfo.level == level, 5f, "not grown");
+		}
+
+		// From a fight back to the town as a player leaves it (home, then OK: counted as lost).
+		public void leaveFight()
+		{
+			waitShown("UIRightTop/Btn_home");
+			run("click UIRightTop/Btn_home");
+			waitShown("UIMsgbox/m_btnOK");
+			run("click UIMsgbox/m_btnOK");
+			waitShown("UITownMain");
 		}
 
 		public void Dispose()

@@ -15,9 +15,12 @@ namespace Game.Tests
 		{
 			g.enterTown("guide1");
 			RoleInfo role = MonoSingleton<LocalMng>.Instance.m_roleInfo;
-			g.waitShown("UIAnnouncement/Panel_base/Btn_close", 5);
-			g.run("click UIAnnouncement/Panel_base/Btn_close");
-			g.waitShown("UIStory/m_nextBtn", 5);
+			// the day's announcement comes first the first time
+			g.waitUntil(() =>
+			{
+				if (g.shown("UIAnnouncement/Panel_base/Btn_close")) g.run("click UIAnnouncement/Panel_base/Btn_close");
+				return g.shown("UIStory/m_nextBtn");
+			}, 5, "no guide story");
 			g.waitUntil(() =>
 			{
 				if (g.shown("UIStory/m_nextBtn")) g.run("click UIStory/m_nextBtn");

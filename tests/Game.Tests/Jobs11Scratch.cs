@@ -46,6 +46,16 @@ namespace Game.Tests
 								o += "\n";
 							}
 						}
+						else if (line.StartsWith("buy "))
+						{
+							string[] a = line.Split(' ');
+							NetMng.Instance.SendProto(CmdEnum.StoreBuy, new StoreItem { baseID = int.Parse(a[1]), buyCount = uint.Parse(a[2]) });
+						}
+						else if (line == "bag")
+						{
+							ItemList bl = MonoSingleton<LocalMng>.Instance.getBagItemList(); if (bl != null) foreach (Item it in bl.items) o += " " + it.baseID + "x" + it.curCount;
+							o += "\n";
+						}
 						else if (line.StartsWith("frames")) { for (int i = int.Parse(line.Substring(7)); i > 0; i--) Boot.frame(); }
 						else o += Boot.runCommand(line);
 					}

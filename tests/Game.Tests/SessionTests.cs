@@ -1,3 +1,5 @@
+using System.Net;
+using System.Net.Sockets;
 using GameNet.Protocol;
 using SOLVATOR;
 using Xunit;
@@ -11,25 +13,43 @@ namespace Game.Tests
 		readonly GameFixture m_game;
 		public SessionTests(GameFixture game) { m_game = game; }
 
-		// J11, J12: the heartbeat keeps the connection; dropped by the server, the session reconnects and logs in again by itself
+		// J11, J12: dropped by the server, the session reconnects and logs in again by itself; a request made meanwhile
+		// waits for the connection and is answered
 		[Fact]
-		public void droppedSessionReconnectsAndLogsInAgain()
+		public void droppedSessionReconnectsAndSendsTheWaitingRequest()
 		{
 			GameFixture g = m_game;
 			g.enterTown();
 			TCPSession session = MonoSingleton<NetMng>.Instance.m_mainTcpSession;
 			int before = session.SocketHashCode;
 			g.m_server.dropConnections();
-			g.waitUntil(() => session.SocketHashCode != before && session.IsConnected, 20f, "no reconnect");
-			g.run("wait 1");
-			// the server knows the role on the new connection: a request is answered
+			g.waitUntil(() => !session.IsConnectedWithMsg, 10f, "drop not seen");
 			bool answered = false;
 			TcpDelegate listener = msg => answered |= msg.m_protoBody.cmd == CmdEnum.GetMailList;
 			MonoSingleton<NetMng>.Instance.regeditListener(listener);
-			MonoSingleton<NetMng>.Instance.SendProto(CmdEnum.GetMailList);
-			g.waitUntil(() => answered, 10f, "no answer after reconnect");
+			Assert.False(MonoSingleton<NetMng>.Instance.waitSendProto(CmdEnum.GetMailList, null));
+			g.waitUntil(() => answered, 20f, "no answer after reconnect");
 			MonoSingleton<NetMng>.Instance.releaseListener(listener);
+			Assert.NotEqual(before, session.SocketHashCode);
 			Assert.True(g.shown("UITownMain"));
+		}
+
+		// J11: a server that cannot be reached after the retries: the disconnect box leads back to login
+		[Fact]
+		public void unreachableServerShowsTheBoxBackToLogin()
+		{
+			GameFixture g = m_game;
+			g.enterTown();
+			LoginInfo login = MonoSingleton<NetMng>.Instance.m_curLoginInfo;
+			TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
+			closed.Start();
+			int port = ((IPEndPoint)closed.LocalEndpoint).Port;
+			closed.Stop();
+			MonoSingleton<NetMng>.Instance.m_mainTcpSession.Connect("127.0.0.1", port, true, true);
+			g.waitUntil(() => g.show().Contains("连接失败"), 30f, "no disconnect box");
+			g.run("click UIMsgbox/m_btnOK");
+			g.waitShown("UILogin");
+			loginToTown(login);
 		}
 
 		// J14: each notice kind shown its way; a kick (the role taken from elsewhere) closes the session with a box back to login
@@ -42,6 +62,10 @@ namespace Game.Tests
 			Assert.Contains("toast9", g.show());
 			notice(3, "bottom9");
 			Assert.Contains("bottom9", g.show());
+			notice(2, "chat9");
+			Assert.Equal("chat9", MonoSingleton<ChatMng>.Instance.m_listChatRecord[MonoSingleton<ChatMng>.Instance.m_listChatRecord.Count - 1].content);
+			notice(5, "tip9");
+			Assert.Contains("tip9", UIGlobal.s_listItemTip);
 			notice(1, "box9");
 			g.waitShown("UIMsgbox/m_btnOK");
 			Assert.Contains("box9", g.show());
@@ -58,7 +82,18 @@ namespace Game.Tests
 			g.run("click UIMsgbox/m_btnOK");
 			g.waitShown("UILogin");
 			other.Close();
-			g.enterTown();
+			loginToTown(login);
+		}
+
+		void loginToTown(LoginInfo login)
+		{
+			GameFixture g = m_game;
+			g.run("type UILogin/m_inputAccount " + login.account);
+			g.run("type UILogin/m_inputPassword " + login.pwd);
+			g.run("click UILogin/Btn_login");
+			g.waitShown("UISelectServer");
+			g.run("click UISelectServer/Btn_ok");
+			g.waitShown("UITownMain");
 		}
 
 		void notice(int ret, string text)

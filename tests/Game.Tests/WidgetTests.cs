@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using SOLVATOR;
 using UnityEngine;
 using Xunit;
@@ -127,6 +128,104 @@ namespace Game.Tests
 			Assert.Equal(5, receiver.m_got[1]);
 			Assert.Equal(111001, ((Item)receiver.m_got[0]).baseID);
 			UnityEngine.Object.Destroy(receiver.gameObject);
+		}
+	
+		// S16, S8, S7: the loot list names each item; equipment gets its equip button, which takes the row away; a slot opens the item popup
+		[Fact]
+		public void lootListEquipsAndShowsItems()
+		{
+			g.enterTown();
+			List<Item> got = new List<Item> { new Item { baseID = 111001, curCount = 1 }, new Item { baseID = 300001, curCount = 3 } };
+			IBaseUI<UIGotItemTip>.simpleShow(got);
+			string row = "UIGotItemTip/m_itemScrollView/ItemGotTip(Clone)";
+			Assert.Equal("铁剑", g.label(row + "/labelName"));
+			Assert.Equal("x3", g.label(row + "[1]/labelNum"));
+			Assert.False(g.shown(row + "[1]/btnEquip"));
+			g.run("click " + row + "[1]/slotView");
+			Assert.Equal("生命药水", g.label("UIShow/m_itemShowPanel1/m_labelName"));
+			IBaseUI<UIShow>.simpleHide();
+			g.run("click " + row + "/btnEquip");
+			Assert.Equal("生命药水", g.label(row + "/labelName"));
+			Assert.False(g.shown(row + "[1]/labelName"));
+			IBaseUI<UIGotItemTip>.simpleHide();
+		}
+	
+		// S5: a scene change shows the loading screen with a tip of the table; the new scene's entry takes it away
+		[Fact]
+		public void loadingScreenShowsATipUntilTheSceneRuns()
+		{
+			g.enterTown();
+			MonoSingleton<SceneMng>.Instance.returnLoginScene();
+			g.waitShown("UILoading", 5);
+			Assert.Contains(g.label("UILoading/m_tipText"), UILoading.s_listTip);
+			g.waitShown("UILogin", 10);
+			Assert.False(g.shown("UILoading"));
+			g.enterTown();
+		}
+
+		// S19, S21: the unlocked function flies to its town button, then calls back; the new hero waits for its close, then the next one shows
+		[Fact]
+		public void unlockShowcasesCallBackInTurn()
+		{
+			g.enterTown();
+			bool flown = false;
+			IBaseUI<UIUnlockFunction>.simpleShow(IBaseUI<UITownMain>.Instance.m_imgSkill, (Action)(() => flown = true));
+			g.waitUntil(() => flown, 6, "function not unlocked");
+			Assert.False(g.shown("UIUnlockFunction"));
+
+			int closed = 0;
+			UIUnlockVoc.option.reset();
+			UIUnlockVoc.option.vocation = Vocation.assassin;
+			UIUnlockVoc.option.callbackFun = () => closed++;
+			IBaseUI<UIUnlockVoc>.simpleShow();
+			UIUnlockVoc.option = new UIUnlockVoc.Option { spriteID = 1, callbackFun = () => closed++ };
+			IBaseUI<UIUnlockVoc>.simpleShow();
+			g.waitShown("UIUnlockVoc/m_btnClose", 6);
+			Assert.Equal("你解救了伙伴[ffff00]" + VocationData.staticName(Vocation.assassin), g.label("UIUnlockVoc/m_title"));
+			g.run("click UIUnlockVoc/m_btnClose");
+			Assert.Equal(1, closed);
+			g.waitShown("UIUnlockVoc/m_btnClose", 6);
+			Assert.Equal("你召唤了精灵" + MonoSingleton<ResTableMng>.Instance.getInfo<SpriteStageInfoTab>(1).name, g.label("UIUnlockVoc/m_title"));
+			g.run("click UIUnlockVoc/m_btnClose");
+			Assert.Equal(2, closed);
+			Assert.False(g.shown("UIUnlockVoc"));
+		}
+	
+		class DropReceiver : MonoBehaviour
+		{
+			public ItemDragDrop[] m_got;
+			public void onDropped(ItemDragDrop[] got) { m_got = got; }
+		}
+
+		// S24: a dragged icon follows the finger; dropped on a slot that accepts its group, the dragged one's receiver gets both
+		[Fact]
+		public void draggedIconDropsOnAnAcceptingSlot()
+		{
+			g.enterTown();
+			DropReceiver receiver = new GameObject("receiver").AddComponent<DropReceiver>();
+			GameObject from = new GameObject("from", typeof(UISprite));
+			from.GetComponent<UISprite>().spriteName = "devil1";
+			ItemDragDrop source = from.AddComponent<ItemDragDrop>();
+			source.group = 1;
+			source.acceptGroups = new int[0];
+			source.callbackObj = receiver.gameObject;
+			source.callbackFun = "onDropped";
+			ItemDragDrop target = new GameObject("to", typeof(UISprite)).AddComponent<ItemDragDrop>();
+			target.group = 2;
+			target.acceptGroups = new[] { 1 };
+
+			UICamera.currentTouch = new UICamera.MouseOrTouch { pos = new Vector2(100f, 100f) };
+			UICamera.Notify(from, "OnDrag", new Vector2(5f, 5f));
+			UICamera.currentTouch = null;
+			Assert.True(g.shown("UIDragDropMng"));
+			Assert.Equal("devil1", IBaseUI<UIDragDropMng>.Instance.m_dragIcon.spriteName);
+			UICamera.Notify(from, "OnDrop", target.gameObject);
+			Assert.Null(receiver.m_got);
+			UICamera.Notify(target.gameObject, "OnDrop", from);
+			Assert.Same(source, receiver.m_got[0]);
+			Assert.Same(target, receiver.m_got[1]);
+			IBaseUI<UIDragDropMng>.simpleHide();
+			foreach (Component c in new Component[] { receiver, source, target }) UnityEngine.Object.Destroy(c.gameObject);
 		}
 	}
 }

@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 namespace SOLVATOR.Scripts
@@ -5,7 +6,24 @@ namespace SOLVATOR.Scripts
 	// arena (201, 202) and friend solo (211): the other role's vocations, led by AI, are the enemies
 	public class CSMap_pvp : CSMap_fight
 	{
+		public const int CountDownSecs = 3;
+
 		private int SceneID { get { return MonoSingleton<SceneMng>.Instance.m_curSceneID; } }
+
+		// both sides wait for the count down (3, 2, 1, start)
+		public override void start()
+		{
+			base.start();
+			Unit.s_aiPauseAllUnits = true;
+			IBaseUI<UICountDown>.simpleShow(CountDownSecs, 0, 0);
+			MonoSingleton<CSLightMng>.Instance.StartCoroutine(resumeAfterCountDown());
+		}
+
+		private IEnumerator resumeAfterCountDown()
+		{
+			yield return new WaitForSeconds(CountDownSecs + 1);
+			Unit.s_aiPauseAllUnits = false;
+		}
 
 		protected override void spawnEnemies()
 		{

@@ -24,6 +24,8 @@ namespace SOLVATOR.Scripts
 			bool first = m_player == null;
 			UnitGenerator.genScriptPlayer(m_player, role.getVocData(role.mainVocation), delegate(Unit unit) {
 				unit.tag = "Player";
+				// as the other players in town carry theirs (LocalMng.recvTownAoi tells them from it)
+				unit.m_customData = TownAoiData.fromRoleInfo(role);
 				if (first)
 					unit.setPosition(SceneMng.safeGetPos("__born__"));
 				m_player = unit;

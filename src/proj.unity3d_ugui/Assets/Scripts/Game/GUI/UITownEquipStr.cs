@@ -455,6 +455,19 @@ namespace SOLVATOR
 			{
 				return;
 			}
+			if (this.m_stuffItemLack != null)
+			{
+				UIMsgbox.option.reset();
+				UIMsgbox.option.style = UIMsgbox.Style.OK_CANCEL_BTN;
+				UIMsgbox.option.strContent = string.Format("{0}不足，是否前往购买？", this.m_stuffItemLack.name);
+				UIMsgbox.option.strBtnOK = "购买";
+				UIMsgbox.option.strBtnCancel = "去获取";
+				UIMsgbox.option.contentLineWidth = 600;
+				UIMsgbox.option.callbackObj = base.gameObject;
+				UIMsgbox.option.callbackFun = "callbackBuyStuff";
+				IBaseUI<UIMsgbox>.simpleShow(0, 0, 0);
+				return;
+			}
 			if (!LocalMng.Instance.isEquipCanUpgrade(item, true, true))
 			{
 				return;

@@ -1,0 +1,81 @@
+using SOLVATOR;
+using Xunit;
+
+namespace Game.Tests
+{
+	// issue 12 T33-T36: the town's dungeons (Emzc waves, Dcmb boss, Flzd co-op with comrades) from their NPC to the fight
+	[Collection("game")]
+	public class DungeonTests
+	{
+		readonly GameFixture g;
+		public DungeonTests(GameFixture game) { g = game; }
+
+		void waitScene(int sceneID) => g.waitUntil(() => MonoSingleton<SceneMng>.Instance.m_curSceneID == sceneID && g.shown("UISkill"), 20f, "scene " + sceneID + " not entered");
+
+		// T33: today's gate (by weekday), its stage with waves, tries and rewards, then the wave fight
+		[Fact]
+		public void emzcGateStageStartsTheWaveFight()
+		{
+			g.enterTownGrown("dungeon1", 40);
+			g.run("click UITownMain/m_imgEmzc");
+			g.waitShown("UITownEmzc/m_groupLogoPanel/m_logoLeftBtn");
+			bool left = IBaseUI<UITownEmzc>.Instance.m_logoLeftBtn.isEnabled;
+			g.run("click UITownEmzc/m_groupLogoPanel/" + (left ? "m_logoLeftBtn" : "m_logoRightBtn"));
+			int mapID = left ? 40401 : 40301;
+			Assert.Equal("关卡波数: [00ff00]" + (left ? 5 : 3) + "波", g.label("UITownEmzc/m_groupEmzcInfoList/m_labelWaves"));
+			Assert.Equal("[00ff00]1/1", g.label("UITownEmzc/m_groupEmzcInfoList/m_remainCount"));
+			g.run("click UITownEmzc/m_groupEmzcInfoList/m_btnStart");
+			waitScene(mapID);
+			g.leaveFight();
+		}
+
+		// T34: the dungeons swipe (the highest open first), the chosen one starts
+		[Fact]
+		public void dcmbSwipedDungeonStarts()
+		{
+			g.enterTownGrown("dungeon1", 40);
+			g.run("click UITownMain/m_imgDcmb");
+			g.waitShown("UITownDcmb");
+			g.run("wait 1");
+			Assert.Contains("地城冒险(精英)", g.label("UITownDcmb/m_labelTitle"));
+			g.run("click UITownDcmb/m_btnPageUp");
+			g.waitUntil(() => !g.shown("UITownDcmb/m_btnPageUp"), 5f, "no swipe");
+			Assert.Equal("挑战等级: [00ff00]10级[-]\\n时间限制: [ffff00]3分钟", g.label("UITownDcmb/m_labelLimit"));
+			g.run("click UITownDcmb/m_btnStart");
+			waitScene(40201);
+			g.leaveFight();
+		}
+
+		// T35, T36: a locked difficulty says so; a comrade invited (the button turns to cancel), too few asked to confirm,
+		// the fight starts with the comrade's role fetched
+		[Fact]
+		public void flzdStartsWithAnInvitedComrade()
+		{
+			g.enterTown("dungeon2");
+			uint comrade = MonoSingleton<LocalMng>.Instance.m_roleInfo.dbid;
+			g.enterTownGrown("dungeon1", 40);
+			g.run("click UITownMain/m_imgFlzd");
+			g.waitShown("UITownFlzd/m_toggleStar1");
+			g.run("toggle UITownFlzd/m_toggleStar2");
+			Assert.Contains("[ff0000]请先通关1星难度", g.show());
+			string row = "";
+			g.waitUntil(() =>
+			{
+				for (int i = 0; i < 20 && row == ""; i++)
+				{
+					string at = "UITownFlzd/m_flzdListScrollView/ItemFlzd(Clone)" + (i > 0 ? "[" + i + "]" : "");
+					if (g.label(at + "/labelName").Contains("dungeon2")) row = at;
+				}
+				return row != "";
+			}, 5f, "no comrade row");
+			g.run("click " + row + "/btnInvite");
+			Assert.Equal("[ffaa00]取 消", g.label(row + "/labelInvite"));
+			g.run("click UITownFlzd/Btn_start");
+			Assert.Contains("战友不足", g.label("UIMsgbox/m_labelContent"));
+			g.run("click UIMsgbox/m_btnOK");
+			waitScene(40501);
+			Assert.Equal(comrade, MonoSingleton<LocalMng>.Instance.m_lastFlzdInviteArms1.dbid);
+			g.leaveFight();
+		}
+	}
+}

@@ -1,0 +1,151 @@
+using System.Linq;
+using GameNet.Protocol;
+using SOLVATOR;
+using Xunit;
+
+namespace Game.Tests
+{
+	// issue 11: hero growth (wings, equipment, gems, eggs, bag, skills, sprites, titles, sign-in, mail, friends)
+	[Collection("game")]
+	public class GrowthTests
+	{
+		readonly GameFixture g;
+		public GrowthTests(GameFixture game) { g = game; }
+
+		static LocalMng local => MonoSingleton<LocalMng>.Instance;
+		static VocationData hero() => local.m_roleInfo.vocations[0];
+
+		// the town on this class's own account (its gold and items are its own), every feature unlocked
+		void enter()
+		{
+			if (!g.shown("UITownMain") || local.m_roleInfo.name != "grower1")
+			{
+				g.toLogin();
+				g.enterTown("grower1");
+			}
+			TownTests.enterUnlocked(g);
+		}
+
+		// T18-T20: the hero's wings with power, the VIP gate, a wing bought for 7 days (worn at once), then hidden
+		[Fact]
+		public void wingsListBuyWearAndHide()
+		{
+			enter();
+			uint money = local.m_roleInfo.money.Value;
+			g.run("click UITownMain/m_imgWing");
+			g.waitShown("UITownWing/m_wingListScoreView/ItemWing(Clone)/title");
+			Assert.Contains("天使之翼", g.label("UITownWing/m_wingListScoreView/ItemWing(Clone)/title"));
+			Assert.Equal("VIP3", g.label("UITownWing/m_wingListScoreView/ItemWing(Clone)[1]/labelFlag"));
+			Assert.Equal("翅膀战力90", g.label("UITownWing/m_txtPower"));
+
+			g.run("click UITownWing/m_wingListScoreView/ItemWing(Clone)[1]");
+			g.run("click UITownWing/m_btnGet");
+			Assert.Equal("购买需要VIP3,是否前往提升", g.label("UIMsgbox/m_labelContent"));
+			g.run("click UIMsgbox/m_btnCancel");
+
+			g.run("click UITownWing/m_wingListScoreView/ItemWing(Clone)");
+			g.run("click UITownWing/m_btnGet");
+			Assert.Equal("7天", g.label("UITownWing/buyPanel/m_wingBuyScoreView/ItemWingBuy(Clone)/txtDay"));
+			g.run("click UITownWing/Btn_onClickBuyBtn");
+			Wing wing = null;
+			g.waitUntil(() => (wing = local.m_roleInfo.vocations[0].curWing) != null, 10f, "wing not worn");
+			Assert.Equal(1001, wing.baseID);
+			Assert.Equal(money - 5000, local.m_roleInfo.money.Value);
+			g.waitUntil(() => g.label("UITownWing/m_wingListScoreView/ItemWing(Clone)/txtState").StartsWith("剩余:"), 10f, "time left not shown");
+
+			g.run("toggle UITownWing/m_togHideWing");
+			g.waitUntil(() => local.m_roleInfo.vocations[0].curWing.isHided, 10f, "wing not hidden");
+			TownTests.close(g, "UITownWing");
+		}
+	
+		// T21-T23: one piece strengthened (a missing stone bought first from the "not enough" box), then all at once with
+		// the summary; the next level waits for the hero's level
+		[Fact]
+		public void equipmentStrengthenBuyStoneAndAll()
+		{
+			enter();
+			g.run("click UITownMain/m_imgEquipStr");
+			g.waitShown("UITownEquipStr/m_txtCostMoney");
+			int part = hero().equips.FindIndex(e => e.level == 0);
+			if (part < 0) { TownTests.close(g, "UITownEquipStr"); return; }
+			g.run("click UITownEquipStr/m_equipSlots/EquipSlots" + (part + 1));
+			int stones = local.getBagItemCountByID(201001);
+			if (stones == 0)
+			{
+				g.run("click UITownEquipStr/m_btnStrOK");
+				Assert.Equal("强化石不足，是否前往购买？", g.label("UIMsgbox/m_labelContent"));
+				g.run("click UIMsgbox/m_btnOK");
+				g.waitShown("UIInputNum/Btn_add");
+				for (int i = 1; i < 8; i++) g.run("click UIInputNum/Btn_add");
+				g.run("click UIInputNum/Btn_ok");
+				g.waitUntil(() => local.getBagItemCountByID(201001) == 8, 10f, "stones not bought");
+				stones = 8;
+			}
+			uint money = local.m_roleInfo.money.Value;
+			g.run("click UITownEquipStr/m_btnStrOK");
+			g.waitUntil(() => hero().equips[part].level == 1 && local.getBagItemCountByID(201001) == stones - 1, 10f, "not strengthened");
+			Assert.Equal(money - 100, local.m_roleInfo.money.Value);
+			g.waitUntil(() => g.label("UITownEquipStr/m_txtWarning") == "需要人物等级达到[ff0000]2级后可强化!", 10f, "no level warning");
+
+			int left = hero().equips.Count(e => e.baseID != 0 && e.level == 0);
+			g.run("click UITownEquipStr/m_btnStrAllOK");
+			g.waitUntil(() => g.label("UITownEquipStr/m_psf_strNum") != "", 10f, "no summary");
+			int done = System.Math.Min(left, stones - 1);
+			Assert.Equal("共强化[00ff00]" + done + "[-]次", g.label("UITownEquipStr/m_psf_strNum"));
+			Assert.Equal((100 * done).ToString(), g.label("UITownEquipStr/m_psf_txtMoney"));
+			TownTests.close(g, "UITownEquipStr");
+		}
+	
+		// J19: the first skill's next level waits for the hero's level (its button off), then goes up a level for its gold
+		[Fact]
+		public void skillUpgradeWaitsForLevel()
+		{
+			enter();
+			g.run("click UITownMain/m_imgSkill");
+			g.waitShown("UITownSkill/m_labelName");
+			SkillInfoTab next = MonoSingleton<ResTableMng>.Instance.getInfo<SkillInfoTab>(hero().skillIDs[1] + 1);
+			Assert.Equal(string.Format("需要等级 {0}  消耗 金币{1}", next.learnLevel, next.learnCost.Count), g.label("UITownSkill/m_labelCost"));
+			int before = hero().skillIDs[1];
+			if (local.m_roleInfo.level < next.learnLevel)
+			{
+				g.run("click UITownSkill/m_btnUpgrade");
+				for (int i = 0; i < 30; i++) Boot.frame();
+				Assert.Equal(before, hero().skillIDs[1]);
+				// the level a won fight would bring
+				local.m_roleInfo.level = next.learnLevel;
+				local.sendMsg(new CMessage(CmdEnum.lRoleInfoUpdate));
+			}
+			g.run("click UITownSkill/m_btnUpgrade");
+			g.waitUntil(() => hero().skillIDs[1] == before + 1, 10f, "skill not upgraded");
+			g.waitUntil(() => g.label("UITownSkill/m_labelName") == next.name + " Lv." + next.level, 10f, "new level not shown");
+			TownTests.close(g, "UITownSkill");
+		}
+
+		// J26, J36, J28, J24: sign-in days, the mail list, the titles and the friends count as the game holds them
+		[Fact]
+		public void signInMailTitlesAndFriendsShowTheirData()
+		{
+			enter();
+			g.run("click UITownMain/m_imgSignIn");
+			g.waitShown("UITownSignIn/m_labelDays");
+			Assert.Equal("本月已签到 " + local.getSignInDays() + " 天", g.label("UITownSignIn/m_labelDays"));
+			Assert.Equal("第 1 天", g.label("UITownSignIn/m_gridRewards/ItemSignIn(Clone)/day"));
+			TownTests.close(g, "UITownSignIn");
+
+			g.run("click UITownMain/Btn_mail");
+			g.waitShown("UITownMail/m_mailScrollView/ItemMail(Clone)/title");
+			Assert.Contains(local.getMailList().mails, m => m.title == g.label("UITownMail/m_mailScrollView/ItemMail(Clone)/title"));
+			TownTests.close(g, "UITownMail");
+
+			g.run("click UITownMain/m_imgTitle");
+			g.waitShown("UITownTitle/m_labelName");
+			Assert.Equal("初出茅庐", g.label("UITownTitle/m_labelName"));
+			TownTests.close(g, "UITownTitle");
+
+			g.run("click UITownMain/m_imgSocial");
+			g.waitShown("UITownSocial/m_labelFriendCount");
+			Assert.Equal("好友 " + local.getSocialInfoCount(), g.label("UITownSocial/m_labelFriendCount"));
+			TownTests.close(g, "UITownSocial");
+		}
+	}
+}

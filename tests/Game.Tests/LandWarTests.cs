@@ -1,0 +1,80 @@
+using SOLVATOR;
+using Xunit;
+
+namespace Game.Tests
+{
+	// issue 12 T38-T41 (J35): territories: my lands and their chests, an enemy land found, blessed and attacked, the
+	// defence records of its owner
+	[Collection("game")]
+	public class LandWarTests
+	{
+		readonly GameFixture g;
+		public LandWarTests(GameFixture game) { g = game; }
+
+		void openLandWar()
+		{
+			g.run("click UITownMain/m_imgLandWar");
+			g.waitShown("UITownLandWar/m_groupSelfLand/Land1/mapName");
+		}
+
+		// T38: two lands at level 30 (the third waits for VIP3); a new land's chest opens for its gold, then counts down
+		[Fact]
+		public void myTerritoriesAndTheirChest()
+		{
+			g.enterTownGrown("landwar1", 37);
+			openLandWar();
+			g.waitShown("UITownLandWar/m_groupSelfLand/Land2/mapName");
+			Assert.False(g.shown("UITownLandWar/m_groupSelfLand/Land3"));
+			Assert.Equal("VIP3\\n开启", g.label("UITownLandWar/m_groupSelfLand/Lock3"));
+			g.run("click UITownLandWar/m_groupSelfLand/Land1");
+			Assert.Equal("3000/小时", g.label("UITownLandWar/m_landViewPanel/m_landViewProductSpeed"));
+			Assert.Equal("[00ff00]可开启", g.label("UITownLandWar/m_landViewPanel/m_landViewBoxOpenTime"));
+			uint money = MonoSingleton<LocalMng>.Instance.m_roleInfo.money ?? 0;
+			g.run("click UITownLandWar/m_landViewPanel/m_landViewOpenBtn");
+			g.waitUntil(() => MonoSingleton<LocalMng>.Instance.m_roleInfo.money >= money + 100, 5f, "no gold from the chest");
+			g.waitUntil(() => g.label("UITownLandWar/m_landViewPanel/m_landViewBoxOpenTime").EndsWith("后可开启"), 5f, "no countdown");
+			Assert.False(IBaseUI<UITownLandWar>.Instance.m_landViewOpenBtn.isEnabled);
+			g.run("click UITownLandWar/m_landViewPanel/Btn_close");
+			g.run("click UITownLandWar/Panel_base/Btn_close");
+		}
+
+		// T39-T41: the enemy nearest in level is found, a blessing drawn, the attack started and given up; its owner
+		// reads that it held
+		[Fact]
+		public void attackedTerritoryIsInItsOwnersRecords()
+		{
+			g.enterTownGrown("landwar1", 37);
+			g.enterTownGrown("landwar2", 37);
+			openLandWar();
+			g.run("toggle UITownLandWar/m_toggleAttackLand");
+			uint daySeconds = MonoSingleton<NetMng>.Instance.CurServerDaySeconds;
+			if (daySeconds < 8 * 3600 || daySeconds >= 23 * 3600)
+			{
+				// no war from 23:00 to 8:00
+				Assert.True(g.shown("UITownLandWar/m_groupPauseWar/Label"));
+				g.run("click UITownLandWar/Panel_base/Btn_close");
+				return;
+			}
+			g.waitUntil(() => g.label("UITownLandWar/m_groupAttackLand/m_attackLandItem/mapName").Contains("landwar1"), 5f, "no enemy land");
+			Assert.Equal("[00ff00]3/3", g.label("UITownLandWar/m_remainCount"));
+			Assert.Equal("抽取\\n祝福", g.label("UITownLandWar/m_groupAttackLand/m_attackLandStartBtn/Label"));
+			g.run("click UITownLandWar/m_groupAttackLand/m_attackLandStartBtn");
+			g.waitUntil(() => g.label("UITownLandWar/m_groupAttackLand/m_attackLandStartBtn/Label") == "攻打", 5f, "no blessing");
+			Assert.NotEqual("", g.label("UITownLandWar/m_groupAttackLand/m_attackLandBuffName"));
+			g.run("click UITownLandWar/m_groupAttackLand/m_attackLandStartBtn");
+			g.waitUntil(() => MonoSingleton<SceneMng>.Instance.m_curSceneID == 50101 && g.shown("UISkill"), 20f, "land fight not entered");
+			g.leaveFight();
+			Assert.Equal(2, (int)MonoSingleton<LocalMng>.Instance.m_roleInfo.landRemainAttackCount);
+
+			g.enterTown("landwar1");
+			openLandWar();
+			g.run("click UITownLandWar/Btn_record");
+			string row = "UITownLandWar/m_landWarRecordPanel/m_landWarRecordScrollView/ItemLandWarRecord(Clone)";
+			g.waitShown(row + "/labelRecord");
+			Assert.Contains("landwar2[-]挑战了你\\n你防守胜利了", g.label(row + "/labelRecord"));
+			Assert.Equal("[00ff00]胜利", g.label(row + "/title"));
+			g.run("click UITownLandWar/m_landWarRecordPanel/Btn_close");
+			g.run("click UITownLandWar/Panel_base/Btn_close");
+		}
+	}
+}

@@ -1,0 +1,76 @@
+using GameNet.Protocol;
+using SOLVATOR;
+using Xunit;
+
+namespace Game.Tests
+{
+	// issue 10: rankings, daily missions and the activity gifts
+	[Collection("game")]
+	public class TownListsTests
+	{
+		readonly GameFixture g;
+		public TownListsTests(GameFixture game) { g = game; }
+
+		static LocalMng lm => MonoSingleton<LocalMng>.Instance;
+
+		[Fact]
+		public void rankingsListPlayersByTabWithTheOwnRank()
+		{
+			TownTests.enterUnlocked(g);
+			g.run("click UITownMain/m_imgTop");
+			g.waitUntil(() => g.label("UITownTop/m_myRank").StartsWith("当前排名") && g.show().Contains("ItemTop(Clone)/labelName"), 5f, "ranking not listed");
+			TopInfo self = lm.getSelfTopInfo(TopType.ePower);
+			Assert.NotNull(self);
+			Assert.Contains(self.rank.ToString(), g.label("UITownTop/m_myRank"));
+			Assert.Contains("第 1 名", g.label("UITownTop/m_topScrollView/ItemTop(Clone)/rank"));
+			TopPage page = lm.getTopPage(TopType.ePower, 1);
+			Assert.Contains(page.topInfos[0].name, g.label("UITownTop/m_topScrollView/ItemTop(Clone)/labelName"));
+			g.run("toggle UITownTop/m_toggleMap");
+			g.waitUntil(() => lm.getTopPage(TopType.eMap, 1) != null && lm.getTopPage(TopType.eMap, 1).topInfos != null, 5f, "map ranking not received");
+			Assert.Equal("on", g.show().Contains("toggle UITownTop/m_toggleMap = on") ? "on" : "off");
+			TownTests.close(g, "UITownTop");
+		}
+
+		[Fact]
+		public void dailyMissionShowsItsProgressAndItsScriptLeadsToTheTask()
+		{
+			TownTests.enterUnlocked(g);
+			g.run("click UITownMain/m_imgMission");
+			g.waitUntil(() => g.label("UITownMission/m_itemMissions/labelName") == "每日挑战", 5f, "missions not listed");
+			Mission mission = lm.getMission(1);
+			Assert.Contains("每天赢得3场战斗 [cc0000](" + mission.complete + "/3)", g.label("UITownMission/m_itemMissions/labelDesc"));
+			Assert.Equal("前往", g.label("UITownMission/m_itemMissions/btnLabel"));
+			// not done yet: its guide script leads to the task (the map)
+			MonoSingleton<CSLightMng>.Instance.execute(MonoSingleton<ResTableMng>.Instance.getInfo<MissionInfoTab>(1).guideScript);
+			g.waitShown("UITownMap", 10f);
+			TownTests.close(g, "UITownMap");
+			if (g.shown("UITownMission")) TownTests.close(g, "UITownMission");
+		}
+
+		[Fact]
+		public void onlineGiftIsClaimedOnceFromTheActivities()
+		{
+			TownTests.enterUnlocked(g);
+			g.run("click UITownMain/m_imgActivity");
+			g.waitUntil(() => g.show().Contains("labelModel2: 在线奖励"), 5f, "gifts not listed");
+			string row = "UITownActivity/List/ItemActivity(Clone)[2]";
+			Assert.Equal("在线奖励", g.label(row + "/labelModel2"));
+			Mission gift = lm.getMission(4);
+			if (!gift.isFinish)
+			{
+				uint money = lm.m_roleInfo.money ?? 0;
+				g.run("click " + row + "/btnOK");
+				g.waitUntil(() => lm.getMission(4).isFinish, 5f, "gift not claimed");
+				g.waitUntil(() => lm.m_roleInfo.money == money + 500, 5f, "gift gold not got");
+			}
+			g.waitUntil(() => !g.shown(row + "/btnOK"), 5f, "gift not shown claimed");
+			// the level gift is not reached at level 1: its button claims nothing
+			Mission level = lm.getMission(3);
+			g.run("click UITownActivity/List/ItemActivity(Clone)[1]/btnOK");
+			g.run("wait 0.5");
+			Assert.False(lm.getMission(3).isFinish);
+			if (g.shown("UIGotItemTip")) TownTests.close(g, "UIGotItemTip");
+			TownTests.close(g, "UITownActivity");
+		}
+	}
+}
