@@ -391,7 +391,7 @@ namespace SOLVATOR.Server
 			c.send(CmdEnum.StrengthenEquip, reply);
 		}
 
-		// one gem (base id 0: all of the hero's): locked opens, else a level, at the top level the next stage
+		// one gem (base id 0: all of the hero's) for its cost: locked opens, else a level, at the top level the next stage
 		void onStrengthenGem(Conn c, Player p, CMessage msg)
 		{
 			Gem req = (Gem)msg.GetProtoObj(typeof(Gem));
@@ -400,9 +400,13 @@ namespace SOLVATOR.Server
 			{
 				return;
 			}
+			List<Item> changed = new List<Item>();
 			foreach (Gem gem in voc.gems)
 			{
-				if (req.baseID != 0 && gem.baseID != req.baseID || gem.stage >= Gem.MaxStage && gem.level >= Gem.MaxLevel)
+				// the gem's own cost: the role level that unlocks it, else the gems (item, count) a level takes
+				int[] cost = gem.strengthenCost;
+				if (req.baseID != 0 && gem.baseID != req.baseID || cost == null || cost[0] > p.m_role.level
+					|| cost[1] != 0 && !gain(p, new CommonFlagData(cost[1], -cost[2]), changed))
 				{
 					continue;
 				}
@@ -416,6 +420,7 @@ namespace SOLVATOR.Server
 					gem.level++;
 				}
 			}
+			pushChanges(c, p, changed);
 			c.send(CmdEnum.StrengthenGem, new VocationData { vocation = voc.vocation, gems = voc.gems });
 		}
 
@@ -432,15 +437,19 @@ namespace SOLVATOR.Server
 			c.send(CmdEnum.UpgradeSkill, new VocationData { vocation = voc.vocation, skillIDs = voc.skillIDs });
 		}
 
-		// the egg at a position goes a stage up and is embedded
+		// the egg at a position, paid with EggTable's gems of its stage, goes a stage up and is embedded
 		void onEggEmbed(Conn c, Player p, CMessage msg)
 		{
 			ExchangeInfo req = (ExchangeInfo)msg.GetProtoObj(typeof(ExchangeInfo));
 			Egg egg = p.m_role.eggs.Find(e => e.baseID == req.baseID);
-			if (egg == null)
+			string[] row = findRow("EggTable", req.baseID);
+			CommonFlagData[] costs = row == null ? null : CommonFlagData.parseItemArray(row[1].Trim());
+			List<Item> changed = new List<Item>();
+			if (egg == null || egg.isEmbeded || costs == null || !pay(c, p, costs[Math.Min(egg.stage, costs.Length - 1)], changed))
 			{
 				return;
 			}
+			pushChanges(c, p, changed);
 			egg.stage++;
 			egg.isEmbeded = true;
 			c.send(CmdEnum.EggEmbed, egg);
@@ -451,11 +460,17 @@ namespace SOLVATOR.Server
 			c.send(CmdEnum.Exchange, msg.GetProtoObj(typeof(ExchangeInfo)));
 		}
 
-		// a sprite a level up (it joins the role at level 1)
+		// a sprite a level up (it joins the role at level 1, bought for SpriteStageTable's buyCost)
 		void onSpriteLevelUp(Conn c, Player p, CMessage msg)
 		{
 			SpriteInfo req = (SpriteInfo)msg.GetProtoObj(typeof(SpriteInfo));
 			SpriteInfo sprite = p.m_role.spriteInfos.Find(s => s.baseID == req.baseID);
+			string[] row = findRow("SpriteStageTable", req.baseID);
+			List<Item> changed = new List<Item>();
+			if (sprite == null && (row == null || !pay(c, p, CommonFlagData.parseItem(row[4].Trim()), changed)))
+			{
+				return;
+			}
 			if (sprite == null)
 			{
 				sprite = new SpriteInfo { baseID = req.baseID, exp = 0, isFight = p.m_role.spriteInfos.Count == 0 };

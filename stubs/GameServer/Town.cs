@@ -183,7 +183,7 @@ namespace SOLVATOR.Server
 			c.send(CmdEnum.GetMailList, new MailList { mails = p.m_mails });
 		}
 
-		// MissionTable: id, name, icon, type, needLevel, rewards, needComplete: progress is the battles won
+		// MissionTable: id, name, icon, type, needLevel, rewards, needComplete: progress is the level for a level gift, else the battles won
 		void onGetMissionList(Conn c, Player p, CMessage msg)
 		{
 			c.send(CmdEnum.GetMissionList, getMissions(p, 0));

@@ -194,7 +194,7 @@ namespace UnityEngine
 		}
 
 		// Objects pass: a Component/GameObject field (or array/List of them) gets the one(s) at the paths. Values pass: a
-		// List<EventDelegate> gets the root component's method so named, another field the value.
+		// List<EventDelegate> gets the method so named of the nearest component up from the node (the root's at the latest), another field the value.
 		static void Bind(GameObject go, string field, string value, bool objects)
 		{
 			Match m = Regex.Match(field, @"^(?:([^\[]*)\.)?(\w+)(?:\[(\d+)\]\.(\w+))?$");
@@ -228,7 +228,7 @@ namespace UnityEngine
 				}
 				else if (f.GetValue(target) is IList list && ft.IsGenericType && ft.GetGenericArguments()[0].Name == "EventDelegate")
 				{
-					Component method = Array.Find(go.GetComponents<MonoBehaviour>(), r => r.GetType().GetMethod(value, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null);
+					Component method = Array.Find(node.GetComponentsInParent<MonoBehaviour>(true), r => r.GetType().GetMethod(value, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null);
 					if (method == null) Debug.LogWarning("prefab " + go.name + ": no method " + value);
 					else list.Add(Activator.CreateInstance(ft.GetGenericArguments()[0], method, value));
 				}

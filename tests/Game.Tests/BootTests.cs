@@ -61,7 +61,7 @@ namespace Game.Tests
 			g.waitShown("UITownMain");
 		}
 
-		// J3: the base bundles named by the update host's config are loaded, and the tables read from them
+		// J3: the base bundles named by the update host's config are loaded, the tables read from them
 		[Fact]
 		public void baseResourcesLoadedFromTheUpdateHost()
 		{
@@ -71,6 +71,8 @@ namespace Game.Tests
 			foreach (string key in new[] { "ROLE1", "EFFECT", "AUDIO", "GUI_PREFAB" })
 				Assert.True(res.hasResByKey(key), key);
 			Assert.NotEmpty(MonoSingleton<ResTableMng>.Instance.getTable<SceneInfoTab>());
+			// the host's config also carries the remote settings
+			Assert.Equal("欢迎来到本地测试服", MonoSingleton<NetMng>.Instance.m_strServerNotice);
 		}
 
 		// J6: Escape asks before quitting; a newer version offers the update

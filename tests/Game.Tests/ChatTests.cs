@@ -26,7 +26,7 @@ namespace Game.Tests
 				s_friend = new RoleInfo { dbid = role.dbid, name = role.name, level = role.level };
 				g.toLogin();
 			}
-			TownTests.enterUnlocked(g);
+			TownTests.enterOwn(g);
 			return s_friend;
 		}
 
@@ -41,7 +41,7 @@ namespace Game.Tests
 		[Fact]
 		public void worldMessageShowsInTheChatAndTheOverlayLine()
 		{
-			TownTests.enterUnlocked(g);
+			TownTests.enterOwn(g);
 			g.run("click UIGlobal/Btn_chat");
 			g.waitShown("UIChat");
 			g.waitUntil(() => MonoSingleton<NetMng>.Instance.m_chatTcpSession.IsConnected, 5f, "chat not connected");

@@ -13,23 +13,16 @@ namespace Game.Tests
 		public FightTests(GameFixture game) { m_game = game; }
 
 		// the town's campaign screen: the first map of the current section started
-		void startFirstMap()
+		void startFirstMap(string account = "tester1")
 		{
 			GameFixture g = m_game;
-			g.enterTown();
+			g.enterTown(account);
 			g.run("click UITownMain/m_imgMap");
 			g.waitShown("UITownMap/m_imgSectionBg1/ItemMap(Clone)");
 			g.run("click UITownMap/m_imgSectionBg1/ItemMap(Clone)");
+			int map = UITownMap.Instance.m_curViewMap.mapBase.id;
 			g.run("click UITownMap/m_mapInfoPanel/Btn_start");
-			g.waitUntil(() => MonoSingleton<SceneCamera>.Instance.CtrlUnit != null && g.shown("UISkill"), 20f, "fight not started");
-		}
-
-		static string dump(Unit hero)
-		{
-			string s = "\nhero " + hero.m_cachedTransform.localPosition + " motion " + hero.getCurMotionHash() + " skill " + hero.getLaseUseSkill() + " ai " + hero.AIEnable + " sp1 " + hero.isValidSkill(SkillIndex.SP1) + " cd " + hero.getSkillCD(SkillIndex.SP1) + " nav " + hero.IsNavMoving + " camp " + hero.m_canAttackCampTypeSet + " can " + hero.IsCanAttack;
-			foreach (Unit u in MonoSingleton<UnitMng>.Instance.getUnitsByCamp(CampType.Monster)) s += "\nmonster " + u.name + " " + u.m_cachedTransform.localPosition + " hp " + u.FinalAttrSet.curHP + " camp " + u.m_campType + " active " + u.gameObject.activeInHierarchy;
-			Unit t = MonoSingleton<UnitMng>.Instance.findNearAttackedUnit(hero);
-			return s + "\ntarget " + (t == null ? "none" : t.name);
+			g.waitUntil(() => MonoSingleton<SceneMng>.Instance.m_curSceneID == map && MonoSingleton<SceneCamera>.Instance.CtrlUnit != null && g.shown("UISkill"), 20f, "fight not started");
 		}
 
 		// issue 7: a unit made by UnitGenerator moves, uses its skill, the damage reaches the monsters through DamageMng
@@ -53,7 +46,7 @@ namespace Game.Tests
 				{
 					if (hero.getLaseUseSkill() != SkillIndex.None && !used.Contains(hero.getLaseUseSkill())) used.Add(hero.getLaseUseSkill());
 					return results.Exists(r => r.resultType == DamageResultType.Kill || r.resultType == DamageResultType.CritKill);
-				}, 20f, "no monster killed" + dump(hero));
+				}, 20f, "no monster killed");
 				Assert.True(Vector3.Distance(start, hero.m_cachedTransform.localPosition) > 1f, "the hero did not move");
 				Assert.Contains(SkillIndex.SP1, used);
 				DamageResult kill = results.Find(r => r.resultType == DamageResultType.Kill || r.resultType == DamageResultType.CritKill);
@@ -67,7 +60,7 @@ namespace Game.Tests
 			g.waitShown("UITownMain");
 		}
 
-		// J20, F7, F8, F13: the map's objective and clock shown, the first map won in time (2 stars of 3: one hero alive, not two), its time limit on UIWin; back in
+		// J20, F7, F8, F13: the map's objective and clock shown, the first map won in time by auto battle (2 stars of 3: one hero alive, not two), its time limit on UIWin; back in
 		// town the map keeps its stars and the next map is open; the next section's map stays locked
 		[Fact]
 		public void campaignMapWonKeepsStarsAndOpensTheNext()
@@ -77,7 +70,7 @@ namespace Game.Tests
 			startFirstMap();
 			Assert.Equal("击败所有怪物", g.label("UIMapTarget/m_txtTarget"));
 			Assert.StartsWith("[eeff00]挑战时间", g.label("UITime/m_normalTime"));
-			MonoSingleton<SceneCamera>.Instance.CtrlUnit.AIEnable = true;
+			g.run("toggle UISkill/m_autoAttack");
 			g.waitShown("UIWin/m_btnOK", 30f);
 			Assert.Equal(2, lm.m_lastWinStarCount);
 			Assert.Equal("3:00", g.label("UIWin/m_star2Need"));
@@ -98,7 +91,7 @@ namespace Game.Tests
 			g.run("click UITownMap/Panel_base/Btn_close");
 		}
 
-		// F1, F5, F4: auto off, the skill bar's first table skill hits (its cooldown seconds shown, the combo counted);
+		// F1, F5, F4: auto battle off at first, the skill bar's first table skill hits (its cooldown seconds shown, the combo counted);
 		// clicked again while cooling down it gives the normal attack; home asks first, then leaves to the town
 		[Fact]
 		public void skillBarHitsCoolsDownAndHomeLeaves()
@@ -106,7 +99,6 @@ namespace Game.Tests
 			GameFixture g = m_game;
 			startFirstMap();
 			Unit hero = MonoSingleton<SceneCamera>.Instance.CtrlUnit;
-			g.run("toggle UISkill/m_autoAttack");
 			Assert.False(hero.AIEnable);
 			g.run("click UISkill/m_btnSkill2");
 			Assert.Equal(SkillIndex.SP1, hero.getLaseUseSkill());
@@ -122,14 +114,13 @@ namespace Game.Tests
 			g.waitShown("UITownMain");
 		}
 
-		// F18, F19: every hero down at 1 HP (auto off) loses the map; UILose's skill button leads back to the town to
+		// F18, F19: every hero down at 1 HP (auto battle off) loses the map; UILose's skill button leads back to the town to
 		// open the skill screen
 		[Fact]
 		public void allHeroesDownLosesAndLeadsToSkills()
 		{
 			GameFixture g = m_game;
-			startFirstMap();
-			g.run("toggle UISkill/m_autoAttack");
+			startFirstMap("loser13");
 			foreach (Vocation voc in new[] { Vocation.warrior, Vocation.assassin, Vocation.magician })
 			{
 				Unit unit = SOLVATOR.Scripts.CSMap_fight.s_me.getVocUnit(voc);
@@ -142,7 +133,7 @@ namespace Game.Tests
 			g.waitUntil(() => g.show().Contains("4级并完成前置引导后开放"), 10f, "no skill screen lock shown");
 		}
 
-		// J22, F6, F15: the arena's first opponent fought after the count down (the opponent's heroes led by AI) and beaten: UIWinPVP's arena points,
+		// J22, F6, F15: the arena's first opponent fought (auto battle) after the count down (the opponent's heroes led by AI) and beaten: UIWinPVP's arena points,
 		// one of the day's fights spent, OK back to the town
 		[Fact]
 		public void arenaFightWonShowsPointsAndReturns()
@@ -157,6 +148,11 @@ namespace Game.Tests
 			g.run("click UITownPVP/m_groupFightPanel/PvpTargets1");
 			g.waitShown("UICountDown");
 			Assert.True(Unit.s_aiPauseAllUnits);
+			// the opponent is the role's own copy: worn down to 1 HP so that the first hits win
+			List<Unit> enemies = MonoSingleton<UnitMng>.Instance.getUnitsByCamp(CampType.People2);
+			Assert.NotEmpty(enemies);
+			foreach (Unit enemy in enemies) enemy.FinalAttrSet.curHP = 1;
+			g.run("toggle UISkill/m_autoAttack");
 			g.waitShown("UIWinPVP/m_btnOK", 30f);
 			Assert.Equal("10", g.label("UIWinPVP/m_pvpScore"));
 			Assert.Equal(remain - 1, MonoSingleton<LocalMng>.Instance.m_roleInfo.pvpRemainCount);

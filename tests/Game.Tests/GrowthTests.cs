@@ -26,6 +26,13 @@ namespace Game.Tests
 			TownTests.enterUnlocked(g);
 		}
 
+		// the town as a role the server grew to level 10 (its own account)
+		void enterGrown()
+		{
+			if (g.shown("UITownMain") && local.m_roleInfo.name != "grower10") g.toLogin();
+			g.enterTownGrown("grower10", 10);
+		}
+
 		// T18-T20: the hero's wings with power, the VIP gate, a wing bought for 7 days (worn at once), then hidden
 		[Fact]
 		public void wingsListBuyWearAndHide()
@@ -96,28 +103,27 @@ namespace Game.Tests
 			TownTests.close(g, "UITownEquipStr");
 		}
 	
-		// J19: the first skill's next level waits for the hero's level (its button off), then goes up a level for its gold
+		// J19: a skill a level up for its gold at the hero's level; one whose next level needs a higher level has its button off
 		[Fact]
-		public void skillUpgradeWaitsForLevel()
+		public void skillUpgradeAndItsLevelGate()
 		{
-			enter();
+			enterGrown();
 			g.run("click UITownMain/m_imgSkill");
 			g.waitShown("UITownSkill/m_labelName");
-			SkillInfoTab next = MonoSingleton<ResTableMng>.Instance.getInfo<SkillInfoTab>(hero().skillIDs[1] + 1);
-			Assert.Equal(string.Format("需要等级 {0}  消耗 金币{1}", next.learnLevel, next.learnCost.Count), g.label("UITownSkill/m_labelCost"));
 			int before = hero().skillIDs[1];
-			if (local.m_roleInfo.level < next.learnLevel)
-			{
-				g.run("click UITownSkill/m_btnUpgrade");
-				for (int i = 0; i < 30; i++) Boot.frame();
-				Assert.Equal(before, hero().skillIDs[1]);
-				// the level a won fight would bring
-				local.m_roleInfo.level = next.learnLevel;
-				local.sendMsg(new CMessage(CmdEnum.lRoleInfoUpdate));
-			}
+			SkillInfoTab next = MonoSingleton<ResTableMng>.Instance.getInfo<SkillInfoTab>(before + 1);
+			uint money = local.m_roleInfo.money.Value;
 			g.run("click UITownSkill/m_btnUpgrade");
 			g.waitUntil(() => hero().skillIDs[1] == before + 1, 10f, "skill not upgraded");
 			g.waitUntil(() => g.label("UITownSkill/m_labelName") == next.name + " Lv." + next.level, 10f, "new level not shown");
+
+			int last = hero().skillIDs[4];
+			SkillInfoTab locked = MonoSingleton<ResTableMng>.Instance.getInfo<SkillInfoTab>(last + 1);
+			g.run("click UITownSkill/m_skillIcons/SkillIcons4");
+			Assert.Equal(string.Format("需要等级 {0}  消耗 {1}{2}", locked.learnLevel, locked.learnCost.Name, locked.learnCost.Count), g.label("UITownSkill/m_labelCost"));
+			g.run("click UITownSkill/m_btnUpgrade");
+			for (int i = 0; i < 30; i++) Boot.frame();
+			Assert.Equal(last, hero().skillIDs[4]);
 			TownTests.close(g, "UITownSkill");
 		}
 
@@ -146,6 +152,75 @@ namespace Game.Tests
 			g.waitShown("UITownSocial/m_labelFriendCount");
 			Assert.Equal("好友 " + local.getSocialInfoCount(), g.label("UITownSocial/m_labelFriendCount"));
 			TownTests.close(g, "UITownSocial");
+		}
+	
+		// T28, T29: the first gem of a part opens at level 10; the second waits for level 30 (its button off); "upgrade all"
+		// opens the first gem of every part and none of the others
+		[Fact]
+		public void gemUnlockAndItsLevelGate()
+		{
+			enterGrown();
+			g.run("click UITownMain/m_imgGem");
+			g.waitShown("UITownPlayer/m_gemStrPanel/m_gemStrStuff");
+			Gem first = hero().gems.Find(gem => gem.index == 0 && gem.stage == 0);
+			if (first != null)
+			{
+				g.run("click UITownPlayer/m_gemsPanel/Slots/Slot" + (int)first.equipPart);
+				g.run("click UITownPlayer/m_gemStrPanel/Slots/Slot1");
+				Assert.Equal("[00ff00]该宝石可解锁", g.label("UITownPlayer/m_gemStrPanel/m_gemStrStuff"));
+				g.run("click UITownPlayer/m_gemStrPanel/m_gemStrBtnOk");
+				g.waitUntil(() => hero().gems.Find(gem => gem.baseID == first.baseID).stage == 1, 10f, "gem not unlocked");
+			}
+			for (int i = 0; i < 30; i++) Boot.frame();
+			g.run("click UITownPlayer/m_gemStrPanel/Slots/Slot2");
+			g.waitUntil(() => g.label("UITownPlayer/m_gemStrPanel/m_gemStrStuff") == "需要人物等级: [ff0000]30", 5f, "no level gate");
+			g.run("click UITownPlayer/m_btnGemStrAll");
+			g.waitUntil(() => hero().gems.TrueForAll(gem => gem.index != 0 || gem.stage > 0), 10f, "first gems not all opened");
+			Assert.True(hero().gems.TrueForAll(gem => gem.index == 0 || gem.stage == 0));
+			TownTests.close(g, "UITownPlayer");
+		}
+
+		// T30, T32: the egg board's stage and an egg's card; without the egg's gem the card routes to how to get it
+		[Fact]
+		public void eggBoardAndHowToGetAnEgg()
+		{
+			enter();
+			g.run("click UITownMain/m_imgEgg");
+			g.waitShown("UITownEgg/m_txtStageName");
+			Assert.Equal("[FF6600]贝黑莱特" + (local.localCurEggStage + 1) + "阶", g.label("UITownEgg/m_txtStageName"));
+			g.run("click UITownEgg/m_btnEggs/BtnEggs1");
+			g.waitShown("UITownEgg/m_es_txtTitle");
+			Egg egg = local.m_roleInfo.eggs.Find(e => e.pos == 1);
+			Assert.Contains(MonoSingleton<ResTableMng>.Instance.getInfo<ItemInfoTab>(egg.getEggData().ID).name, g.label("UITownEgg/m_es_txtTitle"));
+			if (!egg.isEmbeded && local.getBagItemCountByID(egg.getEggData().ID) < egg.getEggData().Count)
+			{
+				g.run("click UITownEgg/m_es_btnHowToGet");
+				g.waitShown("UIMsgbox/m_labelContent");
+				Assert.EndsWith("不足，是否前往购买？", g.label("UIMsgbox/m_labelContent"));
+				g.run("click UIMsgbox/m_btnCancel");
+			}
+			TownTests.close(g, "UITownEgg");
+		}
+	
+		// J27: a sprite bought from the whole list for its price, then a level up
+		[Fact]
+		public void spriteBuyAndLevelUp()
+		{
+			enter();
+			g.run("click UITownMain/m_imgSprite");
+			g.waitShown("UITownSprite/Btn_onClickTabAll");
+			g.run("click UITownSprite/Btn_onClickTabAll");
+			g.waitShown("UITownSprite/m_spriteScrollView/ItemSprite(Clone)/title");
+			Assert.Equal("火灵", g.label("UITownSprite/m_labelName"));
+			SpriteInfo sprite = local.getSpriteInfo(1);
+			int level = sprite.isBuyed ? sprite.level : 0;
+			uint money = local.m_roleInfo.money.Value;
+			Assert.Equal(level == 0 ? "购  买" : "升  级", g.label("UITownSprite/m_labelOK"));
+			g.run("click UITownSprite/Btn_onClickOK");
+			g.waitUntil(() => g.label("UITownSprite/m_labelLevel") == "Lv." + (level + 1), 10f, "sprite not bought or upgraded");
+			Assert.Equal("升  级", g.label("UITownSprite/m_labelOK"));
+			if (level == 0) Assert.Equal(money - 1000, local.m_roleInfo.money.Value);
+			TownTests.close(g, "UITownSprite");
 		}
 	}
 }

@@ -23,7 +23,7 @@ namespace Game.Tests
 			TCPSession session = MonoSingleton<NetMng>.Instance.m_mainTcpSession;
 			int before = session.SocketHashCode;
 			g.m_server.dropConnections();
-			g.waitUntil(() => !session.IsConnectedWithMsg, 10f, "drop not seen");
+			g.waitUntil(() => !session.IsConnected, 10f, "drop not seen");
 			bool answered = false;
 			TcpDelegate listener = msg => answered |= msg.m_protoBody.cmd == CmdEnum.GetMailList;
 			MonoSingleton<NetMng>.Instance.regeditListener(listener);

@@ -15,6 +15,9 @@ namespace Game.Tests
 		{
 			GameFixture g = m_game;
 			g.toLogin();
+			// the last account is preselected (login history): emptied here
+			g.run("type UILogin/m_inputAccount");
+			g.run("type UILogin/m_inputPassword");
 			g.run("click UILogin/Btn_login");
 			Assert.Contains("账号或密码长度不能小于6位", g.show());
 

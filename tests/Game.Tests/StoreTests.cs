@@ -22,7 +22,7 @@ namespace Game.Tests
 		[Fact]
 		public void goldIsBoughtByTheDaysPriceUntilTheVipCountIsUsed()
 		{
-			TownTests.enterUnlocked(g);
+			TownTests.enterOwn(g);
 			g.run("click UITownMain/Btn_buyCoin");
 			g.waitShown("UIBuyCoin/m_btnOK");
 			int limit = lm.getCurBaseVip().buyCoinCount;
@@ -49,7 +49,7 @@ namespace Game.Tests
 		[Fact]
 		public void fatigueTimersShowAndFatigueIsBoughtAfterConfirming()
 		{
-			TownTests.enterUnlocked(g);
+			TownTests.enterOwn(g);
 			int secs = (int)MonoSingleton<CSLightMng>.Instance.callScriptStaticFun("CSVipCfg", "getFatigueUpdateSecs");
 			g.run("click UITownMain/Btn_fatigueInfo");
 			g.waitShown("UIBuyFatigue");
@@ -78,7 +78,7 @@ namespace Game.Tests
 		[Fact]
 		public void storeTabsListGoodsAndAPurchaseTakesItsCount()
 		{
-			TownTests.enterUnlocked(g);
+			TownTests.enterOwn(g);
 			g.run("click UITownMain/Btn_store");
 			g.waitUntil(() => lm.getStoreItem(12) != null && g.show().Contains("labelName: 强化石"), 5f, "normal goods not listed");
 			g.run("toggle UITownStore/m_toggleVipItem");
@@ -111,7 +111,7 @@ namespace Game.Tests
 		[Fact]
 		public void randomShopRefreshesForDiamondsAfterConfirming()
 		{
-			TownTests.enterUnlocked(g);
+			TownTests.enterOwn(g);
 			g.run("click UITownMain/m_imgRandomShop");
 			g.waitUntil(() => g.show().Contains("labelName: 精良铁剑"), 10f, "random goods not listed");
 			int cost = (int)MonoSingleton<CSLightMng>.Instance.callScriptStaticFun("CSVipCfg", "getRandomShopRefreshCost", StoreType.eRandomShop);
@@ -128,7 +128,7 @@ namespace Game.Tests
 		[Fact]
 		public void vipPagesShowPrivilegesAndFirstChargeLeadsToTheCharges()
 		{
-			TownTests.enterUnlocked(g);
+			TownTests.enterOwn(g);
 			g.run("click UITownMain/Btn_vip");
 			g.waitShown("UITownVIP");
 			uint vip = lm.m_roleInfo.vip ?? 0;

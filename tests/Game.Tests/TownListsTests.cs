@@ -16,7 +16,7 @@ namespace Game.Tests
 		[Fact]
 		public void rankingsListPlayersByTabWithTheOwnRank()
 		{
-			TownTests.enterUnlocked(g);
+			TownTests.enterOwn(g);
 			g.run("click UITownMain/m_imgTop");
 			g.waitUntil(() => g.label("UITownTop/m_myRank").StartsWith("当前排名") && g.show().Contains("ItemTop(Clone)/labelName"), 5f, "ranking not listed");
 			TopInfo self = lm.getSelfTopInfo(TopType.ePower);
@@ -34,9 +34,9 @@ namespace Game.Tests
 		[Fact]
 		public void dailyMissionShowsItsProgressAndItsScriptLeadsToTheTask()
 		{
-			TownTests.enterUnlocked(g);
+			TownTests.enterOwn(g);
 			g.run("click UITownMain/m_imgMission");
-			g.waitUntil(() => g.label("UITownMission/m_itemMissions/labelName") == "每日挑战", 5f, "missions not listed");
+			g.waitUntil(() => lm.getMission(1) != null && g.label("UITownMission/m_itemMissions/labelName") == "每日挑战", 5f, "missions not listed");
 			Mission mission = lm.getMission(1);
 			Assert.Contains("每天赢得3场战斗 [cc0000](" + mission.complete + "/3)", g.label("UITownMission/m_itemMissions/labelDesc"));
 			Assert.Equal("前往", g.label("UITownMission/m_itemMissions/btnLabel"));
@@ -50,7 +50,7 @@ namespace Game.Tests
 		[Fact]
 		public void onlineGiftIsClaimedOnceFromTheActivities()
 		{
-			TownTests.enterUnlocked(g);
+			TownTests.enterOwn(g);
 			g.run("click UITownMain/m_imgActivity");
 			g.waitUntil(() => g.show().Contains("labelModel2: 在线奖励"), 5f, "gifts not listed");
 			string row = "UITownActivity/List/ItemActivity(Clone)[2]";

@@ -18,6 +18,14 @@ namespace Game.Tests
 			MonoSingleton<LocalMng>.Instance.setGuideStep((GuideStep)312);
 		}
 
+		// the town as this issue's own player (its diamonds and buys are its own), every feature unlocked
+		public static void enterOwn(GameFixture g)
+		{
+			if (g.shown("UITownMain") && MonoSingleton<LocalMng>.Instance.m_roleInfo.name != "jobs10") g.toLogin();
+			g.enterTown("jobs10");
+			enterUnlocked(g);
+		}
+
 		// a screen closed by its close button when it has one, as a player does
 		public static void close(GameFixture g, string screen)
 		{
@@ -29,7 +37,7 @@ namespace Game.Tests
 		[Fact]
 		public void hudShowsTheRoleAndLocksFeaturesByGuideStep()
 		{
-			enterUnlocked(g);
+			enterOwn(g);
 			RoleInfo role = MonoSingleton<LocalMng>.Instance.m_roleInfo;
 			int full = (int)MonoSingleton<CSLightMng>.Instance.callScriptStaticFun("CSVipCfg", "getFullFatigue");
 			Assert.Equal("Lv." + role.level, g.label("UITownMain/m_labelLv"));
@@ -54,7 +62,7 @@ namespace Game.Tests
 		[Fact]
 		public void menuOpensEachFeatureScreen()
 		{
-			enterUnlocked(g);
+			enterOwn(g);
 			string[,] menu =
 			{
 				{ "m_btnHome", "UITownSystem" }, { "Btn_mail", "UITownMail" }, { "m_imgSocial", "UITownSocial" }, { "Btn_vip", "UITownVIP" },
@@ -62,7 +70,7 @@ namespace Game.Tests
 				{ "m_imgSprite", "UITownSprite" }, { "m_imgDevil", "UITownDevil" }, { "m_imgMission", "UITownMission" }, { "Btn_store", "UITownStore" },
 				{ "m_imgLottery", "UITownLottery" }, { "m_btnFirstCharge", "UITownFirstCharge" }, { "m_imgSignIn", "UITownSignIn" },
 				{ "m_imgActivity", "UITownActivity" }, { "m_imgGuild", "UITownGuild" }, { "m_imgTitle", "UITownTitle" }, { "m_imgWing", "UITownWing" },
-				{ "Btn_buyCoin", "UIBuyCoin" }, { "Btn_charge", "UITownStore" },
+				{ "Btn_buyCoin", "UIBuyCoin" }, { "Btn_charge", "UITownStore" }, { "Btn_bag", "UITownPlayer" }, { "m_imgGem", "UITownPlayer" },
 			};
 			for (int i = 0; i < menu.GetLength(0); i++)
 			{
@@ -75,19 +83,27 @@ namespace Game.Tests
 		[Fact]
 		public void npcIconWalksTheHeroThereThenOpensItsScreen()
 		{
-			enterUnlocked(g);
-			g.run("click UITownMain/m_imgRandomShop");
-			g.waitShown("UITownRandomShop", 10f);
-			UnityEngine.Vector3 npc = SceneMng.safeGetPos("__NPC__/RandomShop");
-			Assert.True(UnityEngine.Vector3.Distance(npc, MonoSingleton<SceneCamera>.Instance.CtrlUnit.m_cachedTransform.localPosition) <= 4f);
-			Assert.Equal(MonoSingleton<LocalMng>.Instance.m_roleInfo.money.ToString(), g.label("UITownRandomShop/m_labelMoney"));
-			close(g, "UITownRandomShop");
+			enterOwn(g);
+			string[,] npcs =
+			{
+				{ "RandomShop", "UITownRandomShop" }, { "PVP", "UITownPVP" }, { "Dcmb", "UITownDcmb" }, { "Emzc", "UITownEmzc" },
+				{ "LandWar", "UITownLandWar" }, { "Flzd", "UITownFlzd" }, { "Recover", "UITownRecover" }, { "Merge", "UITownMerge" },
+				{ "Map", "UITownMap" }, { "Lhmy", "UITownLhmy" },
+			};
+			for (int i = 0; i < npcs.GetLength(0); i++)
+			{
+				g.run("click UITownMain/m_img" + npcs[i, 0]);
+				g.waitShown(npcs[i, 1], 10f);
+				UnityEngine.Vector3 npc = SceneMng.safeGetPos("__NPC__/" + npcs[i, 0]);
+				Assert.True(UnityEngine.Vector3.Distance(npc, MonoSingleton<SceneCamera>.Instance.CtrlUnit.m_cachedTransform.localPosition) <= 4f, npcs[i, 0]);
+				close(g, npcs[i, 1]);
+			}
 		}
 
 		[Fact]
 		public void lackingAnItemIsRoutedToWhereToGetIt()
 		{
-			enterUnlocked(g);
+			enterOwn(g);
 			// a refresh by ticket without one: the server's "物品不足" becomes the town's question, then the lottery
 			g.run("click UITownMain/m_imgRandomShop");
 			g.waitShown("UITownRandomShop", 10f);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using SOLVATOR;
 using UnityEngine;
 using Xunit;
@@ -11,7 +12,7 @@ namespace Game.Tests
 	public class WidgetTests
 	{
 		readonly GameFixture g;
-		public WidgetTests(GameFixture game) { g = game; UnityEngine.Engine.log = new System.IO.StreamWriter("/tmp/j14/log.txt", true) { AutoFlush = true }; }
+		public WidgetTests(GameFixture game) { g = game; }
 
 		void frames(float seconds) => g.run("wait " + seconds.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
@@ -123,7 +124,7 @@ namespace Game.Tests
 			g.run("click UIInputNum/Btn_add");
 			Assert.Equal("[ff0000]" + (money / 2 + 1) * 2, g.label("UIInputNum/m_labelWholePrice"));
 			g.run("type UIInputNum/m_inputNum 99");
-			Assert.Equal("5", g.show().Contains("UIInputNum/m_inputNum = 5\n") ? "5" : g.show());
+			Assert.Contains("UIInputNum/m_inputNum = 5\n", g.show());
 			g.run("click UIInputNum/Btn_ok");
 			Assert.Equal(5, receiver.m_got[1]);
 			Assert.Equal(111001, ((Item)receiver.m_got[0]).baseID);
@@ -226,6 +227,43 @@ namespace Game.Tests
 			Assert.Same(target, receiver.m_got[1]);
 			IBaseUI<UIDragDropMng>.simpleHide();
 			foreach (Component c in new Component[] { receiver, source, target }) UnityEngine.Object.Destroy(c.gameObject);
+		}
+	
+		// S4: a unit shown with HP and name gets a bar, a name and its title over its head, fight numbers float up; hidden, they go back
+		[Fact]
+		public void unitOverheadBarNameTitleAndNumbers()
+		{
+			g.enterTown();
+			Unit player = MonoSingleton<SceneCamera>.Instance.AttachUnit;
+			player.m_guiShowHP = true;
+			player.m_guiShowName = true;
+			player.m_title = "title1";
+			g.run("wait 0.2");
+			UISlider bar = IBaseUI<UIFloatMng>.Instance.GetComponentsInChildren<UISlider>().Single(s => s.gameObject.activeSelf && s.name != "m_prefabBarHP");
+			Assert.Equal((float)player.FinalAttrSet.curHP / player.FinalAttrSet.maxHP, bar.value);
+			Assert.Contains(": " + player.gameObject.name + "\n", g.show());
+			Assert.Contains(IBaseUI<UIFloatMng>.Instance.GetComponentsInChildren<UISprite>(), s => s.spriteName == "title1");
+			Assert.Equal("50", player.guiRecoverHPFloatText(50).attachLabel.text);
+			player.m_guiShowHP = false;
+			player.m_guiShowName = false;
+			player.m_title = null;
+			g.run("wait 0.2");
+			Assert.Equal(9999f, bar.cachedTransform.localPosition.x);
+		}
+	
+		// S13: a clicked item link in a label opens the item popup of the item it carries
+		[Fact]
+		public void itemLinkInALabelOpensTheItem()
+		{
+			g.enterTown();
+			GameObject go = new GameObject("link", typeof(UILabel));
+			go.GetComponent<UILabel>().text = "[url=" + (int)HT.CHAT_LINK_ITEM_INFO_NO_MAP + "@" + new Item { baseID = 300001, curCount = 1 }.ToString() + "]生命药水[/url]";
+			go.AddComponent<Hypertext>();
+			UICamera.lastWorldPosition = go.transform.position;
+			UICamera.Notify(go, "OnClick", null);
+			Assert.Equal("生命药水", g.label("UIShow/m_itemShowPanel1/m_labelName"));
+			IBaseUI<UIShow>.simpleHide();
+			UnityEngine.Object.Destroy(go);
 		}
 	}
 }

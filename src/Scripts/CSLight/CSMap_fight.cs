@@ -55,7 +55,7 @@ namespace SOLVATOR.Scripts
 				s_me = null;
 		}
 
-		// all vocations are made, the main one controlled, the others wait hidden
+		// all vocations are made, the main one controlled (auto battle off), the others wait hidden
 		protected void spawnPlayers(RoleInfo role)
 		{
 			Vector3 pos = SceneMng.safeGetPos("__born__");
@@ -67,6 +67,7 @@ namespace SOLVATOR.Scripts
 					unit.tag = "Player";
 					m_vocUnits[(Vocation)voc.vocation] = unit;
 					unit.m_aiUpdate = CSUnit.fightAI(unit);
+					unit.AIEnable = false;
 					unit.gameObject.SetActive(main);
 					if (main)
 						control(unit);
