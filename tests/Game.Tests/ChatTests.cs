@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// issue 10: chat over the chat session, its overlay line and its player links
+	// issue 10: chat over the chat session, its overlay line, its player links and the other players in town
 	[Collection("game")]
 	public class ChatTests
 	{
@@ -98,6 +98,28 @@ namespace Game.Tests
 			g.waitShown("UITownPlayer");
 			TownTests.close(g, "UITownPlayer");
 			TownTests.close(g, "UIChat");
+		}
+
+		[Fact]
+		public void anotherPlayerInTownAppearsNearby()
+		{
+			RoleInfo other = friend();
+			Unit self = MonoSingleton<SceneCamera>.Instance.CtrlUnit;
+			// it looks like us (its looks are not what is tested), under its own id and name
+			TownAoiData aoi = TownAoiData.fromRoleInfo(MonoSingleton<LocalMng>.Instance.m_roleInfo);
+			aoi.dbid = other.dbid;
+			aoi.name = other.name;
+			aoi.sceneID = MonoSingleton<SceneMng>.Instance.m_curSceneID;
+			aoi.pos = self.m_cachedTransform.localPosition + new Vector3(1f, 0f, 1f);
+			TCPSession session = connect();
+			// the other client sends its place every few seconds, as ours does; ours gets it back with its own
+			g.waitUntil(() =>
+			{
+				session.Send(CmdEnum.TownAoi, aoi);
+				List<Unit> people = MonoSingleton<UnitMng>.Instance.getUnitsByCamp(CampType.People);
+				return people != null && people.Exists(u => u != null && u.m_customData is TownAoiData d && d.dbid == other.dbid);
+			}, 20f, "other player not shown");
+			session.Close();
 		}
 	}
 }

@@ -60,8 +60,9 @@ namespace Game.Tests
 			g.waitShown("UITownMain");
 		}
 
-		// J20, F7, F8, F13: the map's objective and clock shown, the first map won in time by auto battle (2 stars of 3: one hero alive, not two), its time limit on UIWin; back in
-		// town the map keeps its stars and the next map is open; the next section's map stays locked
+		// J20, F7, F8, F13: the map's objective and clock shown, the first map won in time by auto battle (2 stars of 3:
+		// one hero alive, not two), its time limit on UIWin; back in town the map keeps its stars and the next map is
+		// open; the next section's map stays locked
 		[Fact]
 		public void campaignMapWonKeepsStarsAndOpensTheNext()
 		{

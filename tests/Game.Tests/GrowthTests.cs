@@ -222,5 +222,36 @@ namespace Game.Tests
 			if (level == 0) Assert.Equal(money - 1000, local.m_roleInfo.money.Value);
 			TownTests.close(g, "UITownSprite");
 		}
+	
+		// the first button shown whose path starts and ends so ("" if none)
+		string firstButton(string start, string end)
+		{
+			System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(g.show(), "button (" + System.Text.RegularExpressions.Regex.Escape(start) + "[^\n]*" + System.Text.RegularExpressions.Regex.Escape(end) + ")\n");
+			return m.Success ? m.Groups[1].Value : "";
+		}
+
+		// J24, T70: a recommended player added as a friend (the count goes up), then stamina given to a friend
+		[Fact]
+		public void friendAddAndGiftStamina()
+		{
+			enter();
+			g.run("click UITownMain/m_imgSocial");
+			g.waitShown("UITownSocial/m_labelFriendCount");
+			int friends = local.getSocialInfoCount();
+			g.run("click UITownSocial/Btn_onClickRecommend");
+			string add = "";
+			g.waitUntil(() => (add = firstButton("UITownSocial/m_gridRecommends/", "/btnAddFriend")) != "", 10f, "no recommended player");
+			g.run("click " + add);
+			g.waitUntil(() => local.getSocialInfoCount() == friends + 1, 10f, "friend not added");
+			g.waitUntil(() => g.label("UITownSocial/m_labelFriendCount") == "好友 " + (friends + 1), 10f, "count not shown");
+
+			g.run("click UITownSocial/Btn_onClickFriends");
+			int? gifts = local.m_roleInfo.presentFatigueCount;
+			string present = "";
+			g.waitUntil(() => (present = firstButton("UITownSocial/m_gridFriends/", "/btnPresent")) != "", 10f, "no friend shown");
+			g.run("click " + present);
+			g.waitUntil(() => local.m_roleInfo.presentFatigueCount != gifts, 10f, "stamina not given");
+			TownTests.close(g, "UITownSocial");
+		}
 	}
 }

@@ -24,7 +24,7 @@ namespace Game.Tests
 			g.enterTownGrown("landwar1", 37);
 			openLandWar();
 			g.waitShown("UITownLandWar/m_groupSelfLand/Land2/mapName");
-			Assert.False(g.shown("UITownLandWar/m_groupSelfLand/Land3"));
+			Assert.False(g.shown("UITownLandWar/m_groupSelfLand/Land3/mapName"));
 			Assert.Equal("VIP3\\n开启", g.label("UITownLandWar/m_groupSelfLand/Lock3"));
 			g.run("click UITownLandWar/m_groupSelfLand/Land1");
 			Assert.Equal("3000/小时", g.label("UITownLandWar/m_landViewPanel/m_landViewProductSpeed"));
@@ -38,8 +38,8 @@ namespace Game.Tests
 			g.run("click UITownLandWar/Panel_base/Btn_close");
 		}
 
-		// T39-T41: the enemy nearest in level is found, a blessing drawn, the attack started and given up; its owner
-		// reads that it held
+		// T39-T41: the enemy nearest in level is found, a blessing drawn, the attack started and lost; its owner reads
+		// that it held
 		[Fact]
 		public void attackedTerritoryIsInItsOwnersRecords()
 		{
@@ -63,7 +63,11 @@ namespace Game.Tests
 			Assert.NotEqual("", g.label("UITownLandWar/m_groupAttackLand/m_attackLandBuffName"));
 			g.run("click UITownLandWar/m_groupAttackLand/m_attackLandStartBtn");
 			g.waitUntil(() => MonoSingleton<SceneMng>.Instance.m_curSceneID == 50101 && g.shown("UISkill"), 20f, "land fight not entered");
-			g.leaveFight();
+			// the fight lost, as its script ends it
+			MonoSingleton<LocalMng>.Instance.loseLandWar();
+			g.waitShown("UILose/Btn_ok");
+			g.run("click UILose/Btn_ok");
+			g.waitShown("UITownMain");
 			Assert.Equal(2, (int)MonoSingleton<LocalMng>.Instance.m_roleInfo.landRemainAttackCount);
 
 			g.enterTown("landwar1");

@@ -45,8 +45,17 @@ namespace Game.Tests
 			closed.Start();
 			int port = ((IPEndPoint)closed.LocalEndpoint).Port;
 			closed.Stop();
-			MonoSingleton<NetMng>.Instance.m_mainTcpSession.Connect("127.0.0.1", port, true, true);
-			g.waitUntil(() => g.show().Contains("连接失败"), 30f, "no disconnect box");
+			// frames at their real pace: the retries (3 s apart) outlast each refused connect, as on a device
+			Boot.fast = false;
+			try
+			{
+				MonoSingleton<NetMng>.Instance.m_mainTcpSession.Connect("127.0.0.1", port, true, true);
+				g.waitUntil(() => g.show().Contains("连接失败"), 30f, "no disconnect box");
+			}
+			finally
+			{
+				Boot.fast = true;
+			}
 			g.run("click UIMsgbox/m_btnOK");
 			g.waitShown("UILogin");
 			loginToTown(login);
