@@ -121,7 +121,6 @@ namespace Game.Tests
 		// Already there: the screens left open are closed, unless the session is gone.
 		public void enterTown(string account = "tester1")
 		{
-			{ var sw = Stopwatch.StartNew(); frames(30); int n = 0; foreach (var r in UnityEngine.Engine.roots) n += r.GetComponentsInChildren<UnityEngine.Transform>(true).Length; File.AppendAllText("/tmp/harness_diag.txt", DateTime.UtcNow.ToString("HH:mm:ss") + " " + account + " 30f=" + sw.ElapsedMilliseconds + "ms objs=" + n + " roots=" + UnityEngine.Engine.roots.Length + " ts=" + UnityEngine.Time.timeScale + "\n"); } // DIAG
 			serverUp();
 			if (!loading && shown("UITownMain") && MonoSingleton<LocalMng>.Instance.m_roleInfo?.account == account && MonoSingleton<NetMng>.Instance.m_mainTcpSession.IsConnected && UnityEngine.Time.timeScale == 1f)
 			{

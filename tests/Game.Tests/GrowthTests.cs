@@ -15,13 +15,13 @@ namespace Game.Tests
 		static LocalMng local => MonoSingleton<LocalMng>.Instance;
 		static VocationData hero() => local.m_roleInfo.vocations[0];
 
-		// the town on this class's own account (its gold and items are its own), every feature unlocked
-		void enter()
+		// the town on an account of this class (a test that spends has its own: its gold and items), every feature unlocked
+		void enter(string account = "grower1")
 		{
-			if (!g.shown("UITownMain") || local.m_roleInfo.name != "grower1")
+			if (!g.shown("UITownMain") || local.m_roleInfo.name != account)
 			{
 				g.toLogin();
-				g.enterTown("grower1");
+				g.enterTown(account);
 			}
 			TownTests.enterUnlocked(g);
 		}
@@ -37,7 +37,7 @@ namespace Game.Tests
 		[Fact]
 		public void wingsListBuyWearAndHide()
 		{
-			enter();
+			enter("winger1");
 			uint money = local.m_roleInfo.money.Value;
 			g.run("click UITownMain/m_imgWing");
 			g.waitShown("UITownWing/m_wingListScoreView/ItemWing(Clone)/title");
@@ -70,7 +70,7 @@ namespace Game.Tests
 		[Fact]
 		public void equipmentStrengthenBuyStoneAndAll()
 		{
-			enter();
+			enter("smith1");
 			g.run("click UITownMain/m_imgEquipStr");
 			g.waitShown("UITownEquipStr/m_txtCostMoney");
 			int part = hero().equips.FindIndex(e => e.level == 0);
@@ -206,7 +206,7 @@ namespace Game.Tests
 		[Fact]
 		public void spriteBuyAndLevelUp()
 		{
-			enter();
+			enter("tamer1");
 			g.run("click UITownMain/m_imgSprite");
 			g.waitShown("UITownSprite/Btn_onClickTabAll");
 			g.run("click UITownSprite/Btn_onClickTabAll");
