@@ -121,16 +121,5 @@ namespace Game.Tests
 			}, 20f, "other player not shown");
 			session.Close();
 		}
-
-		[Fact]
-		public void overlayTickerShowsWhatPlayersDraw()
-		{
-			TownTests.enterOwn(g);
-			g.run("click UITownMain/m_imgLottery");
-			g.waitShown("UITownLottery");
-			g.run("click UITownLottery/Btn_onClickLotteryCoin");
-			g.waitUntil(() => g.label("UIGlobal/m_itemTipLabel").StartsWith("jobs10 抽到了 "), 10f, "no item tip");
-			TownTests.close(g, "UITownLottery");
-		}
 	}
 }

@@ -80,7 +80,7 @@ namespace Game.Tests
 				string now = show();
 				if (now != screens) { screens = now; still.Restart(); }
 				bool stuck = thrown != null && still.Elapsed.TotalSeconds > 3;
-				Assert.False(stuck || wall.Elapsed.TotalSeconds > timeout, failure + (thrown == null ? "" : "\nafter the exception " + thrown) + "\n" + screens);
+				Assert.False(stuck || wall.Elapsed.TotalSeconds > (timeout > 30 ? 30 : timeout), failure + (thrown == null ? "" : "\nafter the exception " + thrown) + "\n" + screens);
 				frames(5);
 			}
 		}

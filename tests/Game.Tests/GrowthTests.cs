@@ -127,7 +127,7 @@ namespace Game.Tests
 			TownTests.close(g, "UITownSkill");
 		}
 
-		// J26, J36, J28, J24: sign-in days, the mail list, the titles and the friends count as the game holds them
+		// J26, J36, J28, J24: sign-in days, the mail list (a mail opened), the titles and the friends count as the game holds them
 		[Fact]
 		public void signInMailTitlesAndFriendsShowTheirData()
 		{
@@ -140,7 +140,10 @@ namespace Game.Tests
 
 			g.run("click UITownMain/Btn_mail");
 			g.waitShown("UITownMail/m_mailScrollView/ItemMail(Clone)/title");
-			Assert.Contains(local.getMailList().mails, m => m.title == g.label("UITownMail/m_mailScrollView/ItemMail(Clone)/title"));
+			string title = g.label("UITownMail/m_mailScrollView/ItemMail(Clone)/title");
+			Assert.Contains(local.getMailList().mails, m => m.title == title);
+			g.run("click UITownMail/m_mailScrollView/ItemMail(Clone)");
+			Assert.Equal(title, g.label("UITownMail/m_labelViewTitle"));
 			TownTests.close(g, "UITownMail");
 
 			g.run("click UITownMain/m_imgTitle");

@@ -24,7 +24,7 @@ namespace Game.Tests
 			step("mid-load to login", () => { startMap(); for (int i = 0; i < 3; i++) UnityEngine.Engine.RunFrame(); g.toLogin(); });
 			step("mid-load to town", () => { startMap(); for (int i = 0; i < 3; i++) UnityEngine.Engine.RunFrame(); g.enterTown(); });
 			step("fight to town", () => { startMap(); g.waitShown("UISkill"); g.run("wait 1"); g.enterTown(); });
-			step("fight home box to town", () => { startMap(); g.waitShown("UIRightTop/Btn_home"); g.run("click UIRightTop/Btn_home"); g.waitShown("UIMsgbox/m_btnOK"); g.enterTown(); });
+for (int k = 0; k < 6; k++) { step("fight home box to town", () => { startMap(); g.waitShown("UIRightTop/Btn_home"); g.run("click UIRightTop/Btn_home"); g.waitShown("UIMsgbox/m_btnOK"); g.enterTown(); }); g.run("wait 0.1"); }
 			step("screens open to town", () => { g.enterTown(); g.run("click UITownMain/m_imgMap"); g.run("click UITownMain/Btn_bag"); g.run("wait 0.5"); g.enterTown(); Assert.DoesNotContain("UITownMap", g.show()); });
 			step("paused to town", () => { g.enterTown(); UnityEngine.Time.timeScale = 0f; g.enterTown(); });
 			step("box to login", () => { g.enterTown(); g.toLogin(); UIMsgbox.option.reset(); UIMsgbox.option.strContent = "x"; IBaseUI<UIMsgbox>.simpleShow(); g.toLogin(); Assert.DoesNotContain("UIMsgbox", g.show()); });
