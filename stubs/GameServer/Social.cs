@@ -28,7 +28,6 @@ namespace SOLVATOR.Server
 		// a message for every role in the game
 		void broadcast(int ret, string str)
 		{
-			Console.WriteLine("DBGJ10 broadcast " + ret + " " + str + " " + m_accounts.Count);
 			foreach (Account account in m_accounts.Values)
 			{
 				if (account.m_gameConn != null)

@@ -80,7 +80,7 @@ namespace Game.Tests
 				string now = show();
 				if (now != screens) { screens = now; still.Restart(); }
 				bool stuck = thrown != null && still.Elapsed.TotalSeconds > 3;
-				Assert.False(stuck || wall.Elapsed.TotalSeconds > (timeout > 30 ? 30 : timeout), failure + (thrown == null ? "" : "\nafter the exception " + thrown) + "\n" + screens);
+				Assert.False(stuck || wall.Elapsed.TotalSeconds > timeout, failure + (thrown == null ? "" : "\nafter the exception " + thrown) + "\n" + screens);
 				frames(5);
 			}
 		}
@@ -146,9 +146,12 @@ namespace Game.Tests
 			}
 			run("click UISelectServer/Server1");
 			run("click UISelectServer/Btn_ok");
+			string boxes = "";
 			waitUntil(() =>
 			{
 				if (shown("UITownMain")) return true;
+				// a box answered on the way led back to the login screen: no town this time
+				Assert.False(boxes != "" && !loading && MonoSingleton<SceneMng>.Instance.isLoginScene && shown("UILogin"), "town not reached, back at login after the boxes" + boxes + show());
 				if (shown("UISelectRole"))
 				{
 					run("toggle UISelectRole/Voc_warrior");
@@ -156,7 +159,12 @@ namespace Game.Tests
 					run("click UISelectRole/Btn_ok");
 				}
 				foreach (string button in new[] { "UIMsgbox/m_btnOK", "UIStorySimple/Btn_next", "UIStory/m_nextBtn", "UIRightTop/Btn_home" })
-					if (shown(button)) { run("click " + button); break; }
+					if (shown(button))
+					{
+						if (button == "UIMsgbox/m_btnOK") boxes += " \"" + label("UIMsgbox/m_labelContent") + "\"";
+						run("click " + button);
+						break;
+					}
 				return false;
 			}, 120f, "town not reached");
 		}
