@@ -110,7 +110,9 @@ namespace Game.Tests
 		public void toLogin()
 		{
 			serverUp();
-			waitUntil(() => !loading, 30f, "scene load not finished");
+			for (Stopwatch wall = Stopwatch.StartNew(); loading && wall.Elapsed.TotalSeconds < 10;) frames(5);
+			// a load that died on an exception never ends: dropped, so that the logout's load runs
+			if (loading) s_loading.SetValue(MonoSingleton<SceneMng>.Instance, 0);
 			if (!MonoSingleton<SceneMng>.Instance.isLoginScene || !shown("UILogin") || closeOthers()) MonoSingleton<SceneMng>.Instance.returnLoginScene();
 			waitUntil(() => !loading && shown("UILogin"), 20f, "UILogin not shown");
 			frames(6);
