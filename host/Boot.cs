@@ -1,4 +1,4 @@
-// The start: does Unity's part for the boot scene (paths and hosts of this machine, Main with its UI root and camera),
+// The start: does Unity's part for the boot scene (paths and hosts of this machine, Main with its UI root and camera, the scene camera),
 // runs frames at 30 per second and carries out terminal commands through NGUI's own events.
 using System;
 using System.Collections.Concurrent;
@@ -40,6 +40,8 @@ public static class Boot
 		root.transform.parent = go.transform;
 		GameObject cam = new GameObject("Camera", typeof(Camera), typeof(UICamera));
 		cam.transform.parent = root.transform;
+		// the scene's camera: SceneCamera follows the role with it
+		new GameObject("Main Camera", typeof(Camera), typeof(SceneCamera));
 		Main main = go.AddComponent<Main>();
 		main.m_uiRoot = root.GetComponent<UIRoot>();
 		main.m_uiCamera = cam.GetComponent<UICamera>();
@@ -83,7 +85,7 @@ public static class Boot
 		if (wait > 0) Thread.Sleep(TimeSpan.FromSeconds(wait));
 	}
 
-	// show | click PATH | type PATH TEXT | toggle PATH | wait SECONDS | quit; returns what it prints.
+	// show | click PATH [X Y] | type PATH TEXT | toggle PATH | wait SECONDS | quit; returns what it prints.
 	public static string runCommand(string line)
 	{
 		string[] p = line.Trim().Split(new[] { ' ' }, 3);
@@ -111,8 +113,13 @@ public static class Boot
 				input.Insert(p.Length > 2 ? p[2] : "");
 				return "";
 			}
-			// a click as NGUI delivers it: press, release, click (UIToggle flips on click)
+			// a click as NGUI delivers it: press, release, click (UIToggle flips on click), at the screen point X Y if given
 			UICamera.currentTouch = new UICamera.MouseOrTouch();
+			if (p[0] == "click" && p.Length > 2)
+			{
+				string[] xy = p[2].Split(' ');
+				UICamera.currentTouch.pos = new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
+			}
 			UICamera.Notify(go, "OnPress", true);
 			UICamera.Notify(go, "OnPress", false);
 			UICamera.Notify(go, "OnClick", null);

@@ -248,6 +248,7 @@ public partial class LocalMng : MonoSingleton<LocalMng>
             break;
         case CmdEnum.SweepMap:
         case CmdEnum.MapLottery:
+        case CmdEnum.ChooseBuff:
             //Wait for response.
             sendMsg(proto);
             break;

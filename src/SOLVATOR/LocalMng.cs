@@ -959,6 +959,7 @@ namespace SOLVATOR
 			m_lastWinStarCount = starCount;
 			m_lastScore3Need = score3Need;
 			m_lastScore2Need = score2Need;
+			m_lastSFightScore = 0;
 			Map map = new Map();
 			map.baseID = MonoSingleton<SceneMng>.Instance.m_curSceneID;
 			map.starCount = starCount;

@@ -79,7 +79,7 @@ namespace SOLVATOR.Server
 		}
 
 		// Map{baseID, starCount, allowDropItems}: a campaign map (id >= 10000) recorded, its exp, 500 gold and the drops;
-		// three stars add a flip card
+		// and what it offers (addOffers)
 		void onBattleFinish(Conn c, Player p, CMessage msg)
 		{
 			Map req = (Map)msg.GetProtoObj(typeof(Map));
@@ -100,9 +100,11 @@ namespace SOLVATOR.Server
 			map.hadPassCount++;
 			p.m_battleWins++;
 			MapDoneReward done = new MapDoneReward { exp = getBattleExp(p), money = 500, rewardItems = req.allowDropItems };
-			if (req.starCount >= 3 && req.allowDropItems != null && req.allowDropItems.Count > 0)
+			addOffers(p, req, done);
+			// an elite campaign map won without the flip card offers StoreTable's draws of type 4
+			if (done.lotteryViewItems == null && req.baseID / 10000 == 2)
 			{
-				done.lotteryViewItems = req.allowDropItems;
+				done.buyLotteryItems = getStoreRows().Values.Where(row => row[2].Trim() == "4").Select(row => getStoreItem(p, int.Parse(row[0]))).ToList();
 			}
 			p.m_lastReward = done;
 			List<Item> changed = new List<Item>();

@@ -132,7 +132,7 @@ namespace SOLVATOR.Server
 						baseID = id;
 					}
 				}
-				voc.equips.Add(new Item { dbid = baseID == 0 ? 0 : newDbid(DbidType.Item), baseID = baseID, curCount = 1 });
+				voc.equips.Add(new Item { dbid = baseID == 0 ? 0 : newDbid(DbidType.Item), baseID = baseID, curCount = 1, attrs = attrsOf(baseID) });
 			}
 			List<int> skillIds = readIds("SkillTable");
 			for (int slot = 0; slot <= 4; slot++)
@@ -211,11 +211,17 @@ namespace SOLVATOR.Server
 					Item item = p.m_bag.Find(it => it.baseID == data.ID && data.ID / 100000 != (int)ItemType.Equip);
 					if (item == null)
 					{
-						item = new Item { dbid = newDbid(DbidType.Item), baseID = data.ID, curCount = 0 };
+						item = new Item { dbid = newDbid(DbidType.Item), baseID = data.ID, curCount = 0, resolves = resolvesOf(data.ID), attrs = attrsOf(data.ID) };
 						p.m_bag.Add(item);
 					}
 					item.curCount += (uint)n;
 					changed.Add(item);
+					// a rare one (ItemTable quality, col 3) goes round the world's marquee
+					string[] row = findRow("ItemTable", data.ID);
+					if (row != null && int.Parse(row[3].Trim()) >= (int)ItemQuality.Rare)
+					{
+						broadcast(4, r.name + " 获得了 " + row[1]);
+					}
 				}
 				return true;
 			case CommonFlag.eCoin:
@@ -318,6 +324,7 @@ namespace SOLVATOR.Server
 		void onGuideStep(Conn c, Player p, CMessage msg)
 		{
 			p.m_role.guideStepParam = ((RoleInfo)msg.GetProtoObj(typeof(RoleInfo))).guideStepParam;
+			unlockHeroes(c, p);
 		}
 
 		void onGetBagInfo(Conn c, Player p, CMessage msg)
@@ -339,7 +346,16 @@ namespace SOLVATOR.Server
 			c.send(CmdEnum.ItemUse, req);
 		}
 
-		// sold items go for 100 gold each
+		// what recycling an equipment gives (Item.resolves: gold, then item, count pairs): its sell price, quality + 1 stones and
+		// quality strong stones (ItemTable cols 4, 3)
+		int[] resolvesOf(int baseID)
+		{
+			string[] row = baseID / 100000 == (int)ItemType.Equip ? findRow("ItemTable", baseID) : null;
+			int quality = row == null ? 0 : int.Parse(row[3].Trim());
+			return row == null ? null : new[] { int.Parse(row[4].Trim()), 201001, quality + 1, 201002, quality };
+		}
+
+		// sold (or recycled) items: an equipment gives what it resolves into, anything else its sell price a piece
 		void onItemSell(Conn c, Player p, CMessage msg)
 		{
 			ItemList req = (ItemList)msg.GetProtoObj(typeof(ItemList));
@@ -349,10 +365,15 @@ namespace SOLVATOR.Server
 				Item item = p.m_bag.Find(it => it.dbid == sold.dbid);
 				if (item != null)
 				{
-					uint count = Math.Min(item.curCount ?? 1, sold.curCount ?? item.curCount ?? 1);
-					item.curCount = (item.curCount ?? 1) - count;
-					p.m_role.money += 100 * count;
+					int count = (int)Math.Min(item.curCount ?? 1, sold.curCount ?? item.curCount ?? 1);
+					item.curCount = (item.curCount ?? 1) - (uint)count;
 					changed.Add(item);
+					int[] got = item.resolves ?? new[] { int.Parse(findRow("ItemTable", item.baseID)[4].Trim()) };
+					gain(p, new CommonFlagData(CommonFlag.eCoin, count * got[0]), changed);
+					for (int i = 1; i + 1 < got.Length; i += 2)
+					{
+						gain(p, new CommonFlagData(got[i], count * got[i + 1]), changed);
+					}
 				}
 			}
 			p.m_bag.RemoveAll(it => it.curCount == 0);
@@ -455,9 +476,35 @@ namespace SOLVATOR.Server
 			c.send(CmdEnum.EggEmbed, egg);
 		}
 
+		// ExchangeInfo{baseID}: ExchangeTable's costs (id, name, costs, sucRate %) paid, the item made at its rate; what is short told
 		void onExchange(Conn c, Player p, CMessage msg)
 		{
-			c.send(CmdEnum.Exchange, msg.GetProtoObj(typeof(ExchangeInfo)));
+			ExchangeInfo req = (ExchangeInfo)msg.GetProtoObj(typeof(ExchangeInfo));
+			string[] row = findRow("ExchangeTable", req.baseID);
+			CommonFlagData[] costs = row == null ? null : CommonFlagData.parseItemArray(row[2].Trim());
+			List<Item> changed = new List<Item>();
+			if (costs == null)
+			{
+				c.tip(0, "合成不存在");
+				return;
+			}
+			CommonFlagData lack = Array.Find(costs, cost => cost.Flag == CommonFlag.eItem ? getItemCount(p, cost.ID) < cost.Count : p.m_role.money < cost.Count);
+			if (lack != null)
+			{
+				pay(c, p, lack, changed);
+				return;
+			}
+			Array.ForEach(costs, cost => gain(p, new CommonFlagData(cost.ID, -cost.Count), changed));
+			pushChanges(c, p, changed);
+			if (s_random.Next(100) < int.Parse(row[3].Trim()))
+			{
+				reward(c, p, new[] { new CommonFlagData(req.baseID, 1) });
+			}
+			else
+			{
+				c.tip(0, "合成失败");
+			}
+			c.send(CmdEnum.Exchange, req);
 		}
 
 		// a sprite a level up (it joins the role at level 1, bought for SpriteStageTable's buyCost)

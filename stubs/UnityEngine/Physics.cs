@@ -23,6 +23,7 @@ namespace UnityEngine
 	{
 		public float radius { get; set; } = 0.5f;
 		public float height { get; set; } = 2f;
+		public override Bounds bounds { get { Vector3 s = transform.lossyScale; return new Bounds(transform.position, new Vector3(radius * 2f * s.x, Mathf.Max(height, radius * 2f) * s.y, radius * 2f * s.z)); } }
 	}
 	public class Collider2D : Behaviour { }
 	public class CircleCollider2D : Collider2D { public float radius { get; set; } = 0.5f; }
@@ -39,11 +40,31 @@ namespace UnityEngine
 		public Collider collider { get; set; }
 	}
 
-	// No physics world: rays hit nothing.
+	// Rays hit the bounds of the enabled colliders on the mask's layers (the nearest within the distance: each found one shortens it); RaycastAll hits nothing.
 	public static class Physics
 	{
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask) { hitInfo = new RaycastHit(); return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask) { hitInfo = new RaycastHit(); return false; }
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask) => Raycast(ray.origin, ray.direction, out hitInfo, distance, layerMask);
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
+		{
+			hitInfo = new RaycastHit();
+			Vector3 d = direction.normalized;
+			foreach (Collider c in Object.FindObjectsOfType(typeof(Collider)))
+			{
+				if (!c.enabled || (layerMask & 1 << c.gameObject.layer) == 0) continue;
+				// slabs: the ray's entry into the box along each axis
+				Bounds b = c.bounds;
+				float enter = 0f, exit = distance;
+				for (int i = 0; i < 3 && enter <= exit; i++)
+				{
+					if (Mathf.Abs(d[i]) < 1e-6f) { if (origin[i] < b.min[i] || origin[i] > b.max[i]) exit = -1f; continue; }
+					float t1 = (b.min[i] - origin[i]) / d[i], t2 = (b.max[i] - origin[i]) / d[i];
+					enter = Mathf.Max(enter, Mathf.Min(t1, t2));
+					exit = Mathf.Min(exit, Mathf.Max(t1, t2));
+				}
+				if (enter <= exit) { distance = enter; hitInfo = new RaycastHit { point = origin + d * enter, collider = c }; }
+			}
+			return hitInfo.collider != null;
+		}
 		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance, int layerMask) => new RaycastHit[0];
 	}
 

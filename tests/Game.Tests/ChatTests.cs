@@ -64,6 +64,24 @@ namespace Game.Tests
 			TownTests.close(g, "UIChat");
 		}
 
+		// T6: a devil drawn (a rare item) goes round every player's marquee and the system chat, the draw itself on the item ticker
+		[Fact]
+		public void aRareItemGotGoesRoundTheMarqueeAndTheDrawTheItemTicker()
+		{
+			TownTests.enterOwn(g);
+			RoleInfo role = MonoSingleton<LocalMng>.Instance.m_roleInfo;
+			// the devil draw: free once a day, else 100 diamonds
+			g.m_server.grow(role.account, role.level, 100);
+			g.run("click UITownMain/m_imgLottery");
+			g.waitShown("UITownLottery");
+			g.run("click UITownLottery/Btn_onClickLotteryDevil");
+			g.waitUntil(() => g.label("UIGlobal/m_itemTipLabel") == role.name + " 抽到了 炎魔", 5f, "draw not on the item ticker");
+			string news = ChatDefine.ChatPrefix(ChatDefine.ChatEnum.eSpeaker) + role.name + " 获得了 炎魔";
+			Assert.Contains(MonoSingleton<ChatMng>.Instance.m_listChatRecord, chat => chat.content == news);
+			g.waitUntil(() => g.label("UIGlobal/m_worldMsgLabel") == news, 30f, "not on the marquee");
+			TownTests.close(g, "UITownLottery");
+		}
+
 		[Fact]
 		public void privateMessageLinksToTheSendersMenuAndProfile()
 		{
@@ -101,7 +119,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void anotherPlayerInTownAppearsNearby()
+		public void anotherPlayerInTownAppearsNearbyAndATapOnItOpensItsMenu()
 		{
 			RoleInfo other = friend();
 			Unit self = MonoSingleton<SceneCamera>.Instance.CtrlUnit;
@@ -110,15 +128,24 @@ namespace Game.Tests
 			aoi.dbid = other.dbid;
 			aoi.name = other.name;
 			aoi.sceneID = MonoSingleton<SceneMng>.Instance.m_curSceneID;
-			aoi.pos = self.m_cachedTransform.localPosition + new Vector3(1f, 0f, 1f);
+			// beside us as the camera sees it, so that a tap on it does not land on us
+			aoi.pos = self.m_cachedTransform.localPosition + MonoSingleton<SceneCamera>.Instance.ValidCamera.transform.right * 2f;
 			TCPSession session = connect();
 			// the other client sends its place every few seconds, as ours does; ours gets it back with its own
+			Unit shown = null;
 			g.waitUntil(() =>
 			{
 				session.Send(CmdEnum.TownAoi, aoi);
-				List<Unit> people = MonoSingleton<UnitMng>.Instance.getUnitsByCamp(CampType.People);
-				return people != null && people.Exists(u => u != null && u.m_customData is TownAoiData d && d.dbid == other.dbid);
+				shown = MonoSingleton<UnitMng>.Instance.getUnitsByCamp(CampType.People)?.Find(u => u != null && u.m_customData is TownAoiData d && d.dbid == other.dbid);
+				return shown != null;
 			}, 20f, "other player not shown");
+
+			// tapped where it stands on the screen (the press and release land on the joystick's area): its menu opens
+			Vector3 at = MonoSingleton<SceneCamera>.Instance.ValidCamera.WorldToScreenPoint(shown.m_cachedTransform.position + Vector3.up * 0.5f);
+			g.run("click UIJoystick/m_wholeCollide " + at.x + " " + at.y);
+			g.waitShown("UIPlayerMenu");
+			Assert.Equal(other.name, IBaseUI<UIPlayerMenu>.Instance.m_labelTitle.text);
+			TownTests.close(g, "UIPlayerMenu");
 			session.Close();
 		}
 	}

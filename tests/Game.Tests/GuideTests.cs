@@ -1,4 +1,8 @@
+using System;
+using System.Linq;
+using System.Reflection;
 using SOLVATOR;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -32,6 +36,66 @@ namespace Game.Tests
 			g.waitUntil(() => role.guideStep == (int)GuideStep.eEquip, 5, "equip step not done");
 			Assert.False(g.shown("UIGuideTip/m_content"));
 			IBaseUI<UITownPlayer>.simpleHide();
+		}
+
+		static readonly FieldInfo s_tipTarget = typeof(UIGuideTip).GetField("m_targetWidget", BindingFlags.Instance | BindingFlags.NonPublic);
+
+		// the host's path of an object (as `show` lists it)
+		static string pathOf(Transform t)
+		{
+			Transform root = MonoSingleton<Main>.Instance.m_uiRoot.transform;
+			string s = "";
+			for (; t != root; t = t.parent)
+			{
+				int n = 0;
+				foreach (Transform c in t.parent)
+				{
+					if (c == t) break;
+					if (c.name == t.name && c.gameObject.activeSelf) n++;
+				}
+				s = t.name + (n > 0 ? "[" + n + "]" : "") + (s.Length > 0 ? "/" + s : "");
+			}
+			return s;
+		}
+
+		// a player doing what the guide shows: the stories and showcases closed, the pointed button clicked, a fight it
+		// leads to fought by auto battle; true once the step is reached
+		bool follow(RoleInfo role, int step, System.Collections.Generic.List<string> tips)
+		{
+			if (role.guideStep >= step) return true;
+			foreach (string button in new[] { "UIAnnouncement/Panel_base/Btn_close", "UIStory/m_nextBtn", "UIUnlockVoc/m_btnClose", "UIWin/m_btnOK" })
+				if (g.shown(button)) { g.run("click " + button); return false; }
+			if (g.shown("UISkill/m_autoAttack = off")) { g.run("toggle UISkill/m_autoAttack"); return false; }
+			UIWidget target = UIGuideTip.isSimpleShow() ? (UIWidget)s_tipTarget.GetValue(UIGuideTip.Instance) : null;
+			if (target != null && g.shown(pathOf(target.cachedTransform)))
+			{
+				tips.Add(g.label("UIGuideTip/m_content"));
+				g.run("click " + pathOf(target.cachedTransform));
+			}
+			else System.IO.File.AppendAllText("/tmp/guide_dbg.txt", role.guideStep + " " + role.guideStepFight + " tip=" + UIGuideTip.isSimpleShow() + " " + (target == null ? "null" : pathOf(target.cachedTransform)) + (UITownMap.isSimpleShow() ? " map " + UITownMap.Instance.m_curSection + " " + UITownMap.Instance.m_curDifficulty+ " " + MonoSingleton<LocalMng>.Instance.getLastUnLockMap(1)?.id + " [" + string.Join(",", UITownMap.Instance.m_imgSectionBg1.GetComponentsInChildren<ItemMap>().Select(i => i.mapBase?.id)) + "] info " + UITownMap.Instance.m_mapInfoPanel.gameObject.activeSelf : "") + "\n");
+			return false;
+		}
+
+		// J39: every town guide step of a new role taught in turn as the guide leads: the levels it needs grown (the campaign
+		// maps the guide leads to in between fought), each step's story, unlock showcase and pointers followed to its screen
+		[Fact]
+		public void newRoleIsLedThroughEveryTownGuideStep()
+		{
+			string account = "guide2";
+			g.enterTown(account);
+			RoleInfo role = MonoSingleton<LocalMng>.Instance.m_roleInfo;
+			System.Collections.Generic.List<string> tips = new System.Collections.Generic.List<string>();
+			foreach (int step in Enum.GetValues(typeof(GuideStep)).Cast<int>().Where(v => v > 0 && v != (int)GuideStep.eMapStarRewards).OrderBy(v => v))
+			{
+				if (role.level < step / 10)
+				{
+					g.run("wait 0.2");
+					g.m_server.grow(account, step / 10, 0, false);
+					g.waitUntil(() => role.level == step / 10, 5, "not grown");
+				}
+				g.waitUntil(() => follow(role, step, tips), 30, "guide stops before " + (GuideStep)step + " at " + (GuideStep)role.guideStep + ", level " + role.level + ", tips " + string.Join(",", tips));
+			}
+			g.enterTown(account);
 		}
 	}
 }

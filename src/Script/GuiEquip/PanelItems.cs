@@ -34,13 +34,24 @@ namespace SOLVATOR
 					slot.cacheTrans.localPosition = new Vector3(-150f + i % 4 * 100f, 150f - i / 4 * 100f, 0f);
 					m_slots.Add(slot);
 				}
-				m_slots[i].setData(i < items.Count ? items[i] : null);
+				// flag 1: stronger than what its hero wears there; flag 2: only stronger at the same strengthen level
+				Item item = i < items.Count ? items[i] : null, worn = wornOf(item);
+				bool better = worn != null && item.power > worn.power;
+				m_slots[i].setData(item, null, better ? "up" : null, null, worn != null && !better && item.powerMax > worn.powerMax ? "up2" : null);
 			}
 			if (resetScroll)
 			{
 				m_scrollView.InvalidateBounds();
 				m_scrollView.SetDragAmount(0f, 0f, false);
 			}
+		}
+
+		// the equipment the item's hero wears in the item's part (none for other items)
+		static Item wornOf(Item item)
+		{
+			ItemInfoTab tab = item == null ? null : item.itemBase;
+			VocationData voc = tab == null || tab.type != ItemType.Equip ? null : MonoSingleton<LocalMng>.Instance.m_roleInfo.getVocData(tab.needVocation);
+			return voc == null ? null : voc.equips[(byte)tab.equipPart - 1];
 		}
 
 		// the shown copy of an item (same dbid) after the list was refreshed

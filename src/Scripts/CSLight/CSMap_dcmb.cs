@@ -14,7 +14,7 @@ namespace SOLVATOR.Scripts
 		{
 			m_wholeSmallBox = spawnFrom("__box__", SceneBase.needLevel, m_smallBoxes);
 			m_wholeSmallBoss = spawnFrom("__boss__", SceneBase.needLevel, m_smallBosses);
-			base.spawnEnemies();
+			spawnFrom("__monster__", SceneBase.needLevel, null);
 		}
 
 		protected override void showFightUI()

@@ -4,7 +4,8 @@ using UnityEngine;
 namespace SOLVATOR.Scripts
 {
 	// entry of a fight map: the role's vocations (one controlled, changeable) against the monsters the scene places
-	// under "__monster__" (each child named by its unit key); won when they are all dead, lost when the vocations are
+	// under "__monster__" and the bosses under "__boss__" (each child named by its unit key); won when they are all dead,
+	// lost when the vocations are
 	public class CSMap_fight
 	{
 		public static CSMap_fight s_me;
@@ -45,6 +46,8 @@ namespace SOLVATOR.Scripts
 			IBaseUI<UIAttackTarget>.simpleShow(0, 0, 0);
 			IBaseUI<UITime>.simpleShow(false, 0, 0);
 			LocalMng local = MonoSingleton<LocalMng>.Instance;
+			if (local.m_roleInfo.vocations.Count > 1)
+				IBaseUI<UIChangeVoc>.simpleShow(Vocation.eNone, 0, 0);
 			IBaseUI<UIMapTarget>.simpleShow(local.getMapScoreDesc(SceneBase.id, 1), new string[] { local.getMapScoreDesc(SceneBase.id, 2), local.getMapScoreDesc(SceneBase.id, 3) }, 0);
 		}
 
@@ -84,6 +87,7 @@ namespace SOLVATOR.Scripts
 		protected virtual void spawnEnemies()
 		{
 			spawnFrom("__monster__", SceneBase.needLevel, null);
+			spawnFrom("__boss__", SceneBase.needLevel, null);
 		}
 
 		// returns the number of units placed; they join the enemies (and the group, if any) once made
@@ -95,6 +99,8 @@ namespace SOLVATOR.Scripts
 			foreach (Transform t in root.transform)
 			{
 				UnitGenerator.genScriptUnit(int.Parse(t.name), level, t.position, t.eulerAngles.y, true, m_enemies, delegate(Unit unit) {
+					if (rootPath == "__boss__")
+						unit.m_unitType |= UnitType.Boss;
 					if (group != null)
 						group.Add(unit);
 				});
@@ -185,6 +191,10 @@ namespace SOLVATOR.Scripts
 			{
 				case CommonFlag.eMember: return AliveVocCount >= cond.Count;
 				case CommonFlag.eTime: return costSecs <= cond.Count;
+				case CommonFlag.eBoss: return m_killed.Exists(u => u.IsBoss);
+				case CommonFlag.eTargetHP:
+					Unit unit = MonoSingleton<SceneCamera>.Instance.CtrlUnit;
+					return unit != null && unit.FinalAttrSet.curHP * 100 > cond.Count * unit.FinalAttrSet.maxHP;
 				default: return true;
 			}
 		}
@@ -194,12 +204,24 @@ namespace SOLVATOR.Scripts
 			int cost = Mathf.CeilToInt(Time.time - m_startTime);
 			CommonFlagData[] conds = SceneBase.sceneScore ?? new CommonFlagData[0];
 			CommonFlagData cond2 = conds.Length > 0 ? conds[0] : null, cond3 = conds.Length > 1 ? conds[1] : null;
+			List<Item> drops = killedDrops();
+			Map map = MonoSingleton<LocalMng>.Instance.m_lastFightMap;
+			// conditions other than times and heroes alive: the score's digits are the 3 conditions met
+			if (System.Array.Exists(conds, c => c.Flag != CommonFlag.eTime && c.Flag != CommonFlag.eMember))
+			{
+				MonoSingleton<LocalMng>.Instance.winSFightMap(cost, 100 + (scoreMet(cond2, cost) ? 10 : 0) + (scoreMet(cond3, cost) ? 1 : 0), drops, map == null ? new List<uint>() : map.armsDbids);
+				return;
+			}
+			MonoSingleton<LocalMng>.Instance.winMap(cost, 1 + (scoreMet(cond2, cost) ? 1 : 0) + (scoreMet(cond3, cost) ? 1 : 0), timeLimit(cond3), timeLimit(cond2), drops, map == null ? new List<uint>() : map.armsDbids);
+		}
+
+		protected List<Item> killedDrops()
+		{
 			List<Item> drops = new List<Item>();
 			foreach (Unit unit in m_killed)
 				foreach (UnitDrop drop in unit.randomDrops())
 					drops.Add(drop.item);
-			Map map = MonoSingleton<LocalMng>.Instance.m_lastFightMap;
-			MonoSingleton<LocalMng>.Instance.winMap(cost, 1 + (scoreMet(cond2, cost) ? 1 : 0) + (scoreMet(cond3, cost) ? 1 : 0), timeLimit(cond3), timeLimit(cond2), drops, map == null ? new List<uint>() : map.armsDbids);
+			return drops;
 		}
 
 		// the seconds a star's condition allows (0: not a time limit)

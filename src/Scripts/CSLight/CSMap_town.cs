@@ -24,6 +24,8 @@ namespace SOLVATOR.Scripts
 			bool first = m_player == null;
 			UnitGenerator.genScriptPlayer(m_player, role.getVocData(role.mainVocation), delegate(Unit unit) {
 				unit.tag = "Player";
+				// on the town players' layer (LocalMng.createTownAoiUnit): UITownMain picks a tapped player on the controlled one's
+				unit.gameObject.layer = 1;
 				// as the other players in town carry theirs (LocalMng.recvTownAoi tells them from it)
 				unit.m_customData = TownAoiData.fromRoleInfo(role);
 				if (first)

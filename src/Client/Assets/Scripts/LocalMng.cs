@@ -314,7 +314,19 @@ namespace SOLVATOR
 		private IEnumerator delayUIWin(MapDoneReward pMapDoneReward)
 		{
 			yield return new WaitForSeconds(2f);
-			IBaseUI<UIWin>.simpleShow(pMapDoneReward);
+			// the wave dungeon's result, a map scored by its conditions (winSFightMap), else the stars and times
+			if (getEmzcWavesByMapID(m_lastFightMap.baseID) > 0)
+			{
+				IBaseUI<UIWinEmzc>.simpleShow(pMapDoneReward);
+			}
+			else if (m_lastSFightScore > 0)
+			{
+				IBaseUI<UISFightWin>.simpleShow(pMapDoneReward);
+			}
+			else
+			{
+				IBaseUI<UIWin>.simpleShow(pMapDoneReward);
+			}
 		}
 		/// <summary>
 		/// 处理关卡数据的通知
