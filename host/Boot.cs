@@ -85,7 +85,7 @@ public static class Boot
 		if (wait > 0) Thread.Sleep(TimeSpan.FromSeconds(wait));
 	}
 
-	// show | click PATH [X Y] | type PATH TEXT | toggle PATH | wait SECONDS | quit; returns what it prints.
+	// show | click PATH [X Y] | type PATH TEXT | toggle PATH | drag PATH ONTO | stick PATH X Y SECONDS | wait SECONDS | quit; returns what it prints.
 	public static string runCommand(string line)
 	{
 		string[] p = line.Trim().Split(new[] { ' ' }, 3);
@@ -100,7 +100,7 @@ public static class Boot
 					for (float end = Time.time + float.Parse(p[1], CultureInfo.InvariantCulture); Time.time < end - 0.001f;) frame();
 					return "";
 				case "quit": MonoSingleton<Main>.Instance.quit(); return "";
-				case "click": case "toggle": case "type": break;
+				case "click": case "toggle": case "type": case "drag": case "stick": break;
 				default: return "unknown command: " + p[0] + "\n";
 			}
 			GameObject go = p.Length > 1 ? find(root.transform, p[1]) : null;
@@ -111,6 +111,34 @@ public static class Boot
 				if (input == null) return "no input: " + p[1] + "\n";
 				input.value = "";
 				input.Insert(p.Length > 2 ? p[2] : "");
+				return "";
+			}
+			if (p[0] == "drag")
+			{
+				// as NGUI delivers it: pressed and dragged, released over the other (it gets the drop), the button up
+				GameObject onto = p.Length > 2 ? find(root.transform, p[2]) : null;
+				if (onto == null) return "not shown: " + (p.Length > 2 ? p[2] : "") + "\n";
+				UICamera.currentTouch = new UICamera.MouseOrTouch();
+				UICamera.Notify(go, "OnPress", true);
+				UICamera.Notify(go, "OnDrag", Vector2.zero);
+				UICamera.Notify(onto, "OnDrop", go);
+				UICamera.Notify(go, "OnPress", false);
+				UICamera.currentTouch = null;
+				Input.Release(KeyCode.Mouse0);
+				return "";
+			}
+			if (p[0] == "stick")
+			{
+				// a thumb pressed on it and dragged by X Y screen pixels, held there for the seconds (frames run), then lifted
+				string[] a = p[2].Split(' ');
+				Vector2 at = UICamera.mainCamera.WorldToScreenPoint(go.transform.position);
+				UICamera.currentTouch = new UICamera.MouseOrTouch { pos = at };
+				UICamera.Notify(go, "OnPress", true);
+				UICamera.currentTouch.pos = at + new Vector2(float.Parse(a[0], CultureInfo.InvariantCulture), float.Parse(a[1], CultureInfo.InvariantCulture));
+				for (float end = Time.time + float.Parse(a[2], CultureInfo.InvariantCulture); Time.time < end - 0.001f; frame())
+					UICamera.Notify(go, "OnDrag", Vector2.zero);
+				UICamera.Notify(go, "OnPress", false);
+				UICamera.currentTouch = null;
 				return "";
 			}
 			// a click as NGUI delivers it: press, release, click (UIToggle flips on click), at the screen point X Y if given
@@ -132,7 +160,7 @@ public static class Boot
 		}
 	}
 
-	// The screens shown (active IBaseUI objects) with their labels, inputs, toggles and buttons by path.
+	// The screens shown (active IBaseUI objects) with their labels, inputs, toggles, buttons and drag icons by path.
 	static string show(Transform root)
 	{
 		StringBuilder sb = new StringBuilder();
@@ -148,6 +176,7 @@ public static class Boot
 				if (input != null) sb.Append("  input  ").Append(at).Append(" = ").Append(input.value).Append('\n');
 				else if (toggle != null) sb.Append("  toggle ").Append(at).Append(toggle.value ? " = on\n" : " = off\n");
 				else if (clickable(t.gameObject)) sb.Append("  button ").Append(at).Append('\n');
+				else if (t.GetComponent<ItemDragDrop>() != null) sb.Append("  drag   ").Append(at).Append('\n');
 				if (label != null && !string.IsNullOrEmpty(label.text)) sb.Append("  label  ").Append(at).Append(": ").Append(label.text.Replace("\n", "\\n")).Append('\n');
 			}
 		}

@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: campaign maps and battles, arena, territories, guild boss, World Cup and comrades
+// Stand-in for the game's servers: campaign maps and battles, arena, territories, guild boss and comrades
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,8 +10,6 @@ namespace SOLVATOR.Server
 	public partial class GameServer
 	{
 		Dictionary<uint, GuildBossDamage> m_bossDamages = new Dictionary<uint, GuildBossDamage>();
-		HashSet<uint> m_cupJoined = new HashSet<uint>();
-		uint m_cupWorshipCount;
 
 		// map id = difficulty * 10000 + section * 100 + index: the last map ever passed of a difficulty
 		int getLastHistoryFinish(Player p, int difficulty)
@@ -101,10 +99,10 @@ namespace SOLVATOR.Server
 			p.m_battleWins++;
 			MapDoneReward done = new MapDoneReward { exp = getBattleExp(p), money = 500, rewardItems = req.allowDropItems };
 			addOffers(p, req, done);
-			// an elite campaign map won without the flip card offers StoreTable's draws of type 4
+			// an elite campaign map won without the flip card offers StoreTable's draws of type 8
 			if (done.lotteryViewItems == null && req.baseID / 10000 == 2)
 			{
-				done.buyLotteryItems = getStoreRows().Values.Where(row => row[2].Trim() == "4").Select(row => getStoreItem(p, int.Parse(row[0]))).ToList();
+				done.buyLotteryItems = getStoreRows().Values.Where(row => row[2].Trim() == "8").Select(row => getStoreItem(p, int.Parse(row[0]))).ToList();
 			}
 			p.m_lastReward = done;
 			List<Item> changed = new List<Item>();
@@ -335,13 +333,20 @@ namespace SOLVATOR.Server
 			startPVP(c, p, msg, CmdEnum.PVPStart2);
 		}
 
-		// PVPRecord{isWin}: recorded, a win 10 arena points, a loss 2
+		// PVPRecord{isWin}: recorded (for both sides), a win 10 arena points, a loss 2
 		void finishPVP(Conn c, Player p, CMessage msg, int ladder, CmdEnum cmd)
 		{
 			PVPRecord req = (PVPRecord)msg.GetProtoObj(typeof(PVPRecord));
 			TopType type = ladder == 0 ? TopType.ePVP : TopType.ePVP2;
 			RoleInfo target = p.m_pvpTarget ?? p.m_role;
-			p.m_pvpRecords[ladder].Insert(0, new PVPRecord { topInfo1 = getTopInfo(p.m_role, type), topInfo2 = getTopInfo(target, type), isWin = req.isWin, time = now() });
+			PVPRecord record = new PVPRecord { topInfo1 = getTopInfo(p.m_role, type), topInfo2 = getTopInfo(target, type), isWin = req.isWin, time = now() };
+			p.m_pvpRecords[ladder].Insert(0, record);
+			// a real opponent keeps the record too
+			Player defender = findPlayer(target.dbid);
+			if (defender != null && defender != p)
+			{
+				defender.m_pvpRecords[ladder].Insert(0, record);
+			}
 			MapDoneReward done = new MapDoneReward { pvpScore = req.isWin ? 10u : 2u };
 			reward(c, p, new CommonFlagData[] { new CommonFlagData(CommonFlag.ePVPScore, (int)done.pvpScore) });
 			c.send(cmd, done);
@@ -457,7 +462,7 @@ namespace SOLVATOR.Server
 			{
 				if (other != p && other.m_lands.Exists(l => l.dbid == req.dbid))
 				{
-					other.m_landRecords.Insert(0, new LandWarRecord { ownerInfo = p.m_role, time = now(), isWin = req.isWin, vipMoney = req.isWin ? 50 : 0 });
+					other.m_landRecords.Insert(0, new LandWarRecord { ownerInfo = p.m_role, time = now(), isWin = req.isWin, vipMoney = req.isWin ? 50 : 0, msg = req.msg });
 					sendMail(other, p.m_role.name + (req.isWin ? " 攻下了你的领地" : " 攻打你的领地失败"));
 				}
 			}
@@ -500,6 +505,13 @@ namespace SOLVATOR.Server
 				c.tip(0, "请先加入公会");
 				return;
 			}
+			// each start counts once in the role's attendance (参战人次)
+			GuildBossDamage joined;
+			if (!m_bossDamages.TryGetValue(p.m_role.dbid, out joined))
+			{
+				joined = m_bossDamages[p.m_role.dbid] = new GuildBossDamage { aoiData = new TownAoiData { dbid = p.m_role.dbid, name = p.m_role.name }, lastSyncTime = now() };
+			}
+			joined.joinCount++;
 			c.send(CmdEnum.GuildBossStart);
 		}
 
@@ -510,6 +522,7 @@ namespace SOLVATOR.Server
 			if (req.aoiData != null)
 			{
 				req.lastSyncTime = now();
+				req.joinCount = m_bossDamages.ContainsKey(p.m_role.dbid) ? m_bossDamages[p.m_role.dbid].joinCount : req.joinCount;
 				m_bossDamages[p.m_role.dbid] = req;
 			}
 			c.send(CmdEnum.GuildBossDamageRequest, getBossDamages(p));
@@ -533,42 +546,6 @@ namespace SOLVATOR.Server
 				}
 			}
 			return list;
-		}
-
-		// World Cup: the registered roles by power, the last champion the first of them
-		void onGetCupInfo(Conn c, Player p, CMessage msg)
-		{
-			WCInfo info = new WCInfo { status = 1, worshipCount = m_cupWorshipCount, vsInfos = new List<TopInfo>() };
-			foreach (uint dbid in m_cupJoined)
-			{
-				Player other = findPlayer(dbid);
-				if (other != null)
-				{
-					info.vsInfos.Add(getTopInfo(other.m_role, TopType.ePower));
-				}
-			}
-			info.vsInfos.Sort((x, y) => (int)y.score - (int)x.score);
-			info.lastChampion = info.vsInfos.Count > 0 ? findPlayer(info.vsInfos[0].dbid).m_role : null;
-			c.send(CmdEnum.GetCupInfo, info);
-		}
-
-		void onJoinCup(Conn c, Player p, CMessage msg)
-		{
-			m_cupJoined.Add(p.m_role.dbid);
-			c.send(CmdEnum.JoinCup);
-		}
-
-		void onWorship(Conn c, Player p, CMessage msg)
-		{
-			m_cupWorshipCount++;
-			reward(c, p, new CommonFlagData[] { new CommonFlagData(CommonFlag.eCoin, 1000) });
-			c.send(CmdEnum.Worship);
-		}
-
-		// ProtoInt{param a dbid} (none: the role's own): its matches, none played yet
-		void onGetCupRecord(Conn c, Player p, CMessage msg)
-		{
-			c.send(CmdEnum.GetCupRecord, new WCRecordList { records = new List<WCRecord>() });
 		}
 	}
 }

@@ -112,7 +112,7 @@ namespace SOLVATOR.Server
 			r.presentFatigueCount = 5;
 			r.landRemainAttackCount = 3;
 			r.landHasRefreshCount = 0;
-			r.lhmyTodayRemainResetCount = 1;
+			r.lhmyTodayRemainResetCount = getLhmyResets(r);
 			r.lotteryRemainCount = 5;
 		}
 
@@ -247,6 +247,11 @@ namespace SOLVATOR.Server
 				updateFatigue(r);
 				return add(ref n, r.fatigue, v => r.fatigue = v);
 			case CommonFlag.eGuildMoney:
+				// guild money earned counts as contribution to the guild
+				if (r.guildMemberInfo != null && n > 0)
+				{
+					r.guildMemberInfo.selfWholePresent += n;
+				}
 				return add(ref n, r.guildMoney, v => r.guildMoney = v);
 			case CommonFlag.eCupRaceMoney:
 				return add(ref n, r.cupRaceMoney, v => r.cupRaceMoney = v);
@@ -337,6 +342,11 @@ namespace SOLVATOR.Server
 		{
 			Item req = (Item)msg.GetProtoObj(typeof(Item));
 			List<Item> changed = new List<Item>();
+			if (req.baseID / 100000 == (int)ItemType.Equip)
+			{
+				wear(c, p, req);
+				return;
+			}
 			if (!gain(p, new CommonFlagData(req.baseID, -(int)(req.curCount ?? 1)), changed))
 			{
 				c.tip(0, "物品不足");

@@ -37,7 +37,7 @@ namespace SOLVATOR.Server
 			}
 		}
 
-		// power: 100 a level and 10 an equipment level; pvp: the arena points; map: the stars of the maps passed
+		// power: 100 a level and 10 an equipment level; pvp: the arena points; map (Lhmy): the stars of the maps (floors) passed
 		uint getScore(RoleInfo r, TopType type)
 		{
 			switch (type)
@@ -50,7 +50,7 @@ namespace SOLVATOR.Server
 				int stars = 0;
 				foreach (Map map in findPlayer(r.dbid).m_maps.Values)
 				{
-					stars += map.starCount;
+					stars += type == TopType.eMap || map.baseID / 10000 == (int)MapType.eMapNightmare ? map.starCount : 0;
 				}
 				return (uint)stars;
 			}
@@ -73,8 +73,8 @@ namespace SOLVATOR.Server
 		// every role ranked by the type's score, ranks from 1
 		List<TopInfo> getRanking(TopType type)
 		{
-			List<TopInfo> ranking = new List<TopInfo>();
-			foreach (Player p in getPlayers())
+			List<TopInfo> ranking = type == TopType.eWorldCupGuildReward ? getCupGuildScores() : new List<TopInfo>();
+			foreach (Player p in type == TopType.eWorldCupGuildReward ? new List<Player>() : getPlayers())
 			{
 				ranking.Add(getTopInfo(p.m_role, type));
 			}
@@ -215,15 +215,28 @@ namespace SOLVATOR.Server
 			return m_guilds.Find(g => g.guildID == guildID && guildID != 0);
 		}
 
-		// the guild with its members' current roles (the leader first)
+		// the guild's contribution: its members' own
+		int getGuildPresent(GuildInfo guild)
+		{
+			int present = 0;
+			foreach (RoleInfo m in guild.guildMembers)
+			{
+				present += findPlayer(m.dbid).m_role.guildMemberInfo.selfWholePresent;
+			}
+			return present;
+		}
+
+		// the guild with its members' current roles (the leader first), its contribution and its rank by contribution
 		GuildInfo getGuildView(GuildInfo guild)
 		{
 			guild.memberCount = guild.guildMembers.Count;
+			guild.wholePresent = getGuildPresent(guild);
+			guild.rank = 1 + m_guilds.FindAll(g => getGuildPresent(g) > guild.wholePresent).Count;
 			for (int i = 0; i < guild.guildMembers.Count; i++)
 			{
 				Player member = findPlayer(guild.guildMembers[i].dbid);
 				RoleInfo r = member.m_role;
-				guild.guildMembers[i] = new RoleInfo { dbid = r.dbid, name = r.name, level = r.level, photoID = r.photoID, vip = r.vip, guildMemberInfo = r.guildMemberInfo, serverPower = (int)getScore(r, TopType.ePower) };
+				guild.guildMembers[i] = new RoleInfo { dbid = r.dbid, name = r.name, level = r.level, photoID = r.photoID, vip = r.vip, guildMemberInfo = r.guildMemberInfo, serverPower = (int)getScore(r, TopType.ePower), status = member.m_account.m_gameConn != null ? 1u : 0u };
 			}
 			guild.guildMembers.Sort((x, y) => y.guildMemberInfo.job - x.guildMemberInfo.job);
 			guild.synTime = now();
@@ -236,6 +249,7 @@ namespace SOLVATOR.Server
 			GuildInfoPage req = (GuildInfoPage)msg.GetProtoObj(typeof(GuildInfoPage));
 			string search = req.guildInfos != null && req.guildInfos.Count > 0 ? req.guildInfos[0].guildName : null;
 			List<GuildInfo> found = m_guilds.FindAll(g => string.IsNullOrEmpty(search) || g.guildName.Contains(search));
+			found.Sort((x, y) => getGuildPresent(y) - getGuildPresent(x));
 			GuildInfoPage page = new GuildInfoPage { page = Math.Max(1, req.page), guildInfos = new List<GuildInfo>(), isFull = false };
 			for (int i = (page.page - 1) * 10; i < found.Count && page.guildInfos.Count < 10; i++)
 			{
@@ -270,7 +284,7 @@ namespace SOLVATOR.Server
 			{
 				return;
 			}
-			GuildInfo guild = new GuildInfo { guildID = newDbid(DbidType.Guild), guildName = req.guildName, guildPublic = "欢迎加入", level = 1, rank = m_guilds.Count + 1, needLevel = 1, guildMembers = new List<RoleInfo>(), guildMsgs = new List<string> { p.m_role.name + " 创建了公会" } };
+			GuildInfo guild = new GuildInfo { guildID = newDbid(DbidType.Guild), guildName = req.guildName, guildPublic = "欢迎加入", level = 1, needLevel = 1, guildMembers = new List<RoleInfo>(), guildMsgs = new List<string> { p.m_role.name + " 创建了公会" } };
 			m_guilds.Add(guild);
 			p.m_role.guildMemberInfo = new GuildMemberInfo { guildID = guild.guildID, job = 2 };
 			guild.guildMembers.Add(new RoleInfo { dbid = p.m_role.dbid });
@@ -292,7 +306,15 @@ namespace SOLVATOR.Server
 			p.m_role.guildMemberInfo = new GuildMemberInfo { guildID = guild.guildID, job = 0 };
 			guild.guildMembers.Add(new RoleInfo { dbid = p.m_role.dbid });
 			guild.guildMsgs.Add(p.m_role.name + " 加入了公会");
-			c.send(CmdEnum.GuildJoin, new RoleInfo { dbid = p.m_role.dbid, name = p.m_role.name, level = p.m_role.level, guildMemberInfo = p.m_role.guildMemberInfo });
+			// the new member, to the members playing (the leader sees it in the list)
+			foreach (RoleInfo m in guild.guildMembers)
+			{
+				Conn memberConn = findPlayer(m.dbid).m_account.m_gameConn;
+				if (memberConn != null)
+				{
+					memberConn.send(CmdEnum.GuildJoin, new RoleInfo { dbid = p.m_role.dbid, name = p.m_role.name, level = p.m_role.level, guildMemberInfo = p.m_role.guildMemberInfo });
+				}
+			}
 		}
 
 		// GuildInfo{needLevel or guildPublic}: leaders and vice leaders only
@@ -337,6 +359,7 @@ namespace SOLVATOR.Server
 				return;
 			}
 			guild.guildMembers.RemoveAll(m => m.dbid == req.dbid);
+			guild.guildMsgs.Add(member.m_role.name + (member == p ? " 退出了公会" : " 被移出了公会"));
 			member.m_role.guildMemberInfo = null;
 			c.send(CmdEnum.GuildMemberKick, new RoleInfo { dbid = req.dbid });
 			if (member != p)

@@ -194,7 +194,8 @@ namespace UnityEngine
 		}
 
 		// Objects pass: a Component/GameObject field (or array/List of them) gets the one(s) at the paths. Values pass: a
-		// List<EventDelegate> gets the method so named of the nearest component up from the node (the root's at the latest), another field the value.
+		// List<EventDelegate> gets the method so named of the nearest component up from the node (the root's at the latest), another field the value
+		// (an array the values split at commas).
 		static void Bind(GameObject go, string field, string value, bool objects)
 		{
 			Match m = Regex.Match(field, @"^(?:([^\[]*)\.)?(\w+)(?:\[(\d+)\]\.(\w+))?$");
@@ -231,6 +232,13 @@ namespace UnityEngine
 					Component method = Array.Find(node.GetComponentsInParent<MonoBehaviour>(true), r => r.GetType().GetMethod(value, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null);
 					if (method == null) Debug.LogWarning("prefab " + go.name + ": no method " + value);
 					else list.Add(Activator.CreateInstance(ft.GetGenericArguments()[0], method, value));
+				}
+				else if (ft.IsArray)
+				{
+					string[] vs = value.Split(',');
+					Array a = Array.CreateInstance(ft.GetElementType(), vs.Length);
+					for (int i = 0; i < vs.Length; i++) a.SetValue(Convert.ChangeType(vs[i].Trim(), ft.GetElementType(), System.Globalization.CultureInfo.InvariantCulture), i);
+					f.SetValue(target, a);
 				}
 				else f.SetValue(target, ft.IsEnum ? Enum.Parse(ft, value) : Convert.ChangeType(value, ft, System.Globalization.CultureInfo.InvariantCulture));
 				return;

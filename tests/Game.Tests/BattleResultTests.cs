@@ -1,57 +1,174 @@
 using System.Collections.Generic;
 using GameNet.Protocol;
 using SOLVATOR;
-using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
-	// issue 13: the fight's own screens (boss bar, hero switch, dungeon progress, revive) and the result screens
+	// issue 13: a fight's own screens (boss bar, hero switch, dungeon progress) and what follows a won map (the result
+	// screens, flip cards, buffs, goods)
 	[Collection("game")]
 	public class BattleResultTests
 	{
 		readonly GameFixture g;
 		public BattleResultTests(GameFixture game) { g = game; }
 
-		// a map started as its town screen's start button does, its fight entered
+		LocalMng lm => MonoSingleton<LocalMng>.Instance;
+
+		// a map started as its town screen's start button does (the screens' own paths: DungeonTests, FightTests)
 		void startMap(int mapID)
 		{
 			MonoSingleton<NetMng>.Instance.SendProto(CmdEnum.BattleStart, new Map { baseID = mapID });
 			g.waitUntil(() => MonoSingleton<SceneMng>.Instance.m_curSceneID == mapID && MonoSingleton<SceneCamera>.Instance.CtrlUnit != null && g.shown("UISkill"), 20f, "map " + mapID + " not entered");
 		}
 
+		// auto battle on, every enemy (made within a second) at 1 HP so that the first hits kill
+		void autoAgainstWeakened()
+		{
+			g.run("wait 1");
+			g.run("toggle UISkill/m_autoAttack");
+			foreach (Unit enemy in MonoSingleton<UnitMng>.Instance.getUnitsByCamp(CampType.Monster)) enemy.FinalAttrSet.curHP = 1;
+		}
+
+		// F2, F14: the boss map shows the boss's name and HP bars; a skill picks the nearest target; won, the map's three
+		// conditions (beat the boss, the hero's HP above half, in time) are ticked on UISFightWin; OK back to the town
 		[Fact]
-		public void bossMapShowsBossBarAndWinsByConditions()
+		public void bossBarAndWinByConditions()
 		{
 			g.enterTownGrown("boss13", 5);
 			startMap(10201);
-			g.run("wait 1");
-			System.IO.File.WriteAllText("/tmp/f13/boss1.txt", g.show());
-			g.run("toggle UISkill/m_autoAttack");
-			g.waitUntil(() => g.shown("UISFightWin/m_btnOK") || g.shown("UIWin/m_btnOK") || g.shown("UILose"), 60f, "no end");
-			System.IO.File.WriteAllText("/tmp/f13/boss2.txt", g.show());
+			g.waitUntil(() => g.label("UIAttackTarget/m_targetName") != "", 5f, "no boss bar");
+			Assert.Equal("[FF9900]魔王", g.label("UIAttackTarget/m_targetName"));
+			Assert.Equal("x1", g.label("UIAttackTarget/m_targetBarHPCountLabel"));
+			Assert.Equal(1f, IBaseUI<UIAttackTarget>.Instance.GetComponent<UIWidget>().alpha);
+			Assert.Null(IBaseUI<UIAttackTarget>.Instance.TargetUnit);
+			g.run("click UISkill/m_btnSkill1");
+			Assert.NotNull(IBaseUI<UIAttackTarget>.Instance.TargetUnit);
+
+			autoAgainstWeakened();
+			g.waitUntil(() => g.shown("UISFightWin/m_btnOK") && IBaseUI<UISFightWin>.Instance.m_star3SucFlag.gameObject.activeSelf, 60f, "not won");
+			Unit h = MonoSingleton<SceneCamera>.Instance.CtrlUnit;
+			Assert.True(111 == lm.m_lastSFightScore, h.FinalAttrSet.curHP + "/" + h.FinalAttrSet.maxHP + " t " + lm.m_lastWinCostTime);
+			Assert.Equal("击败魔王", g.label("UISFightWin/m_star1Need"));
+			Assert.Equal("目标血量大于50%", g.label("UISFightWin/m_star2Need"));
+			Assert.Equal("120秒内通关", g.label("UISFightWin/m_star3Need"));
+			g.run("click UISFightWin/m_btnOK");
+			g.waitShown("UITownMain");
 		}
 
-		void dump(string n) { System.IO.File.WriteAllText("/tmp/f13/" + n + ".txt", "exc " + string.Join("\n", (List<string>)typeof(d.SGTDebug).GetField("m_listExceptionMsg", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(d.SGTDebug.Instance)) + g.show()); }
-
+		// F3, F21: the second hero (the fight guide's unlock) switched in, then cooling down 30 s (a click meanwhile does
+		// nothing); both alive win the map's three stars; of the flip cards the picked one is turned (a second pick is not
+		// taken without VIP); OK back to the town
 		[Fact]
-		public void secondHeroSwitchedAndFlipCard()
+		public void heroSwitchedAndThreeStarsFlipACard()
 		{
 			g.enterTownGrown("hero13", 5);
-			LocalMng lm = MonoSingleton<LocalMng>.Instance;
 			lm.setGuideStepFight(GuideStepFight.eVoc2Unlock);
 			g.waitUntil(() => lm.m_roleInfo.vocations.Count == 2, 5f, "no second hero");
 			startMap(10101);
-			dump("voc1");
+			Unit first = MonoSingleton<SceneCamera>.Instance.CtrlUnit;
 			g.run("click UIChangeVoc/m_btn1");
-			g.run("wait 0.2");
-			dump("voc2");
+			Unit second = MonoSingleton<SceneCamera>.Instance.CtrlUnit;
+			Assert.Equal((uint)Vocation.assassin, second.m_playerData.vocation);
+			Assert.False(first.gameObject.activeSelf);
+			g.waitUntil(() => g.label("UIChangeVoc/m_labelCD1") == "30", 2f, "no cooldown");
+			g.run("click UIChangeVoc/m_btn1");
+			Assert.Equal(second, MonoSingleton<SceneCamera>.Instance.CtrlUnit);
+
 			g.run("toggle UISkill/m_autoAttack");
 			g.waitShown("UIWin/m_btnOK", 60f);
-			dump("voc3");
+			Assert.Equal(3, lm.m_lastWinStarCount);
 			g.run("click UIWin/m_btnOK");
-			g.run("wait 5");
-			dump("voc4");
+			g.waitUntil(() => g.label("UILottery/m_txtCountDown") == "00:09", 10f, "cards not dealt");
+			UILottery lottery = IBaseUI<UILottery>.Instance;
+			g.run("click UILottery/Card2");
+			g.waitShown("UILottery/m_btnOK");
+			Assert.False(lottery.m_imgLotteryBGs[1].enabled);
+			g.run("click UILottery/Card3");
+			g.run("wait 0.5");
+			Assert.True(lottery.m_imgLotteryBGs[2].enabled);
+			g.run("click UILottery/m_btnOK");
+			g.waitShown("UITownMain");
+		}
+
+		// F10, F16: the wave dungeon counts its waves; the first cleared, the heroes fall in the second: UIWinEmzc shows
+		// the one wave (no pass); OK back to the town
+		[Fact]
+		public void emzcWavesCountedAndResultShown()
+		{
+			g.enterTownGrown("dung13", 40);
+			startMap(40301);
+			g.waitShown("UIEmzcProcess/m_remainWaves");
+			Assert.Equal("当前波数: 1/3", g.label("UIEmzcProcess/m_remainWaves"));
+			autoAgainstWeakened();
+			g.waitUntil(() => g.label("UIEmzcProcess/m_remainWaves") == "当前波数: 2/3", 30f, "no second wave");
+			MonoSingleton<SceneCamera>.Instance.CtrlUnit.FinalAttrSet.curHP = 1;
+			g.waitShown("UIWinEmzc/m_btnOK", 60f);
+			Assert.Equal("1", g.label("UIWinEmzc/m_wave"));
+			Assert.Equal("no_pass", IBaseUI<UIWinEmzc>.Instance.m_imgFlag.spriteName);
+			g.run("click UIWinEmzc/m_btnOK");
+			g.waitShown("UITownMain");
+		}
+
+		// F9, F22: the dungeon counts its boxes and guards broken; won, two rounds of three goods: a count above the
+		// offer's limit is cut to it, the bought one paid, the second round skipped, OK back to the town
+		[Fact]
+		public void dcmbProgressAndGoodsBought()
+		{
+			g.enterTownGrown("dung13", 40);
+			startMap(40201);
+			g.waitShown("UIDcmbProcess/m_remainSmallBox");
+			Assert.Equal("0/1", g.label("UIDcmbProcess/m_remainSmallBox"));
+			Assert.Equal("暗黑守卫: 0/1", g.label("UIDcmbProcess/m_remainSmallBoss"));
+			autoAgainstWeakened();
+			g.waitShown("UIWin/m_btnOK", 60f);
+			Assert.Equal("1/1", g.label("UIDcmbProcess/m_remainSmallBox"));
+			Assert.Equal("暗黑守卫: 1/1", g.label("UIDcmbProcess/m_remainSmallBoss"));
+			g.run("click UIWin/m_btnOK");
+			g.waitShown("UIMapDoneBuy/m_btnQuit");
+			Assert.Equal("你还有[00ff00]2[-]次购买机会，购买一次自动刷新物品", g.label("UIMapDoneBuy/m_labelTip"));
+			Assert.Equal("[45dd45]强化石[-]", g.label("UIMapDoneBuy/Card2/Txt_name"));
+			uint diamonds = lm.m_roleInfo.vipMoney ?? 0;
+			g.run("click UIMapDoneBuy/Card2");
+			g.run("type UIInputNum/m_inputNum 99");
+			Assert.Equal("10", g.label("UIInputNum/m_inputNum"));
+			g.run("click UIInputNum/Btn_ok");
+			g.waitUntil(() => lm.m_roleInfo.vipMoney == diamonds - 50, 5f, "not paid");
+			Assert.Equal("你还有[00ff00]1[-]次购买机会，购买一次自动刷新物品", g.label("UIMapDoneBuy/m_labelTip"));
+			g.run("click UIMapDoneBuy/m_btnQuit");
+			Assert.Equal("[ff0000]购买次数已经用完", g.label("UIMapDoneBuy/m_labelTip"));
+			g.run("click UIMapDoneBuy/m_btnOK");
+			g.waitShown("UITownMain");
+		}
+
+		// F20: a won Lhmy floor offers three buffs; the chosen one is answered (OK shown), a second choice is not sent
+		[Fact]
+		public void lhmyFloorBuffChosen()
+		{
+			g.enterTownGrown("dung13", 40);
+			startMap(30101);
+			autoAgainstWeakened();
+			g.waitShown("UIWin/m_btnOK", 60f);
+			g.run("click UIWin/m_btnOK");
+			g.waitShown("UIChooseBuff/Card3");
+			Assert.Equal("2星评价获得2级BUFF", g.label("UIChooseBuff/m_labelTip"));
+			string name = g.label("UIChooseBuff/Card2/Txt_name");
+			Assert.Contains(name, new[] { "无敌", "霸体", "狂暴", "回复" });
+			List<int> chosen = new List<int>();
+			LocalMng.OnSendLocalMsg seen = m => { if (m.m_protoBody.cmd == CmdEnum.ChooseBuff) chosen.Add(((Map)m.GetProtoObj(typeof(Map))).buffSet); };
+			lm.regeditListener(seen);
+			try
+			{
+				g.run("click UIChooseBuff/Card2");
+				g.run("click UIChooseBuff/Card3");
+				g.waitShown("UIChooseBuff/m_btnOK");
+				g.run("wait 0.5");
+			}
+			finally { lm.releaseListener(seen); }
+			Assert.Single(chosen);
+			Assert.Equal(name, MonoSingleton<ResTableMng>.Instance.getInfo<BuffInfoTab>(chosen[0]).name);
+			g.run("click UIChooseBuff/m_btnOK");
+			g.waitShown("UITownMain");
 		}
 	}
 }

@@ -72,7 +72,9 @@ namespace Game.Tests
 				tips.Add(g.label("UIGuideTip/m_content"));
 				g.run("click " + pathOf(target.cachedTransform));
 			}
-			else System.IO.File.AppendAllText("/tmp/guide_dbg.txt", role.guideStep + " " + role.guideStepFight + " tip=" + UIGuideTip.isSimpleShow() + " " + (target == null ? "null" : pathOf(target.cachedTransform)) + (UITownMap.isSimpleShow() ? " map " + UITownMap.Instance.m_curSection + " " + UITownMap.Instance.m_curDifficulty+ " " + MonoSingleton<LocalMng>.Instance.getLastUnLockMap(1)?.id + " [" + string.Join(",", UITownMap.Instance.m_imgSectionBg1.GetComponentsInChildren<ItemMap>().Select(i => i.mapBase?.id)) + "] info " + UITownMap.Instance.m_mapInfoPanel.gameObject.activeSelf : "") + "\n");
+			else { try { typeof(LocalMng).GetMethod("updateGuide", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(MonoSingleton<LocalMng>.Instance, null); } catch (Exception e) { System.IO.File.AppendAllText("/tmp/guide_dbg.txt", e.InnerException + "\n"); }
+				System.IO.File.AppendAllText("/tmp/guide_dbg.txt", "after: " + MonoSingleton<LocalMng>.Instance.hasMapChestCanGet(1, 1) + " " + UIGuideTip.isSimpleShow() + " " + (UIGuideTip.HasInstance ? UIGuideTip.Instance.m_content.text + " " + s_tipTarget.GetValue(UIGuideTip.Instance) : "") + "\n"); }
+			System.IO.File.AppendAllText("/tmp/guide_dbg.txt", role.guideStep + " " + role.guideStepFight + " tip=" + UIGuideTip.isSimpleShow() + " " + (target == null ? "null" : pathOf(target.cachedTransform)) + (UITownMap.isSimpleShow() ? " map " + UITownMap.Instance.m_curSection + " " + UITownMap.Instance.m_curDifficulty+ " " + MonoSingleton<LocalMng>.Instance.getLastUnLockMap(1)?.id + " [" + string.Join(",", UITownMap.Instance.m_imgSectionBg1.GetComponentsInChildren<ItemMap>().Select(i => i.mapBase?.id)) + "] info " + UITownMap.Instance.m_mapInfoPanel.gameObject.activeSelf : "") + "\n");
 			return false;
 		}
 

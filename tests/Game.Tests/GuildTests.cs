@@ -3,32 +3,147 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// issue 12 T43-T44 (J34): a guild created for the script's diamonds (too few: the way to buy them), then it is mine
+	// issue 12 T42-T48 (J34): guilds: created for the script's diamonds, found and joined, their members and log, the
+	// leader's settings, missions, shop and boss
 	[Collection("game")]
 	public class GuildTests
 	{
+		const string Guild = "UITownGuild/m_groupGuild/", Info = Guild + "m_groupGuildInfo/", Row = "UITownGuild/m_groupGuildList/m_groupGuildListScrollView/ItemGuild(Clone)/";
 		readonly GameFixture g;
 		public GuildTests(GameFixture game) { g = game; }
 
+		static RoleInfo role => MonoSingleton<LocalMng>.Instance.m_roleInfo;
+		static bool inGuild => role.guildMemberInfo?.guildID > 0;
+
+		void openGuild()
+		{
+			g.run("click UITownMain/m_imgGuild");
+			g.waitUntil(() => g.shown("UITownGuild/m_groupGuildList/m_groupGuildBtnCreate") || g.shown(Info + "m_groupGuildDesc"), 5f, "no guild screen");
+		}
+
+		// the create dialog's OK: a guild of that name, its info shown (a list reply on the way leaves the list up: closed)
+		void create(string name)
+		{
+			g.run("click UITownGuild/m_groupGuildCreate/Btn_ok");
+			g.waitUntil(() => inGuild, 5f, "no guild");
+			if (!g.shown(Info + "m_groupGuildDesc")) g.run("click UITownGuild/Panel_base/Btn_close");
+			g.waitUntil(() => g.label(Info + "m_groupGuildDesc").StartsWith("名称: " + name), 5f, "guild not shown");
+		}
+
+		// the guild list searched for the name: the first row is its guild
+		void search(string name)
+		{
+			g.run("type UITownGuild/m_groupGuildList/m_groupGuildInputSearch " + name);
+			g.run("click UITownGuild/m_groupGuildList/m_groupGuildBtnSearch");
+			g.waitUntil(() => g.label(Row + "labelName").StartsWith(name), 5f, "guild not found");
+		}
+
+		// the account's role at the level leading a guild of that name (created the first time), its info shown
+		void leadGuild(string account, int level, string name)
+		{
+			g.enterTownGrown(account, level);
+			openGuild();
+			if (inGuild) return;
+			g.m_server.grow(account, level, 1000);
+			g.waitUntil(() => role.vipMoney >= 1000, 5f, "no diamonds");
+			g.run("click UITownGuild/m_groupGuildList/m_groupGuildBtnCreate");
+			g.run("type UITownGuild/m_groupGuildCreate/m_groupGuildCreateInput " + name);
+			create(name);
+		}
+
+		// T43: too few diamonds: the way to buy them; with them the guild is made and shown
 		[Fact]
 		public void guildCreatedForDiamonds()
 		{
 			g.enterTownGrown("guildman1", 30);
-			if (MonoSingleton<LocalMng>.Instance.m_roleInfo.guildMemberInfo?.guildID > 0) return;
-			g.run("click UITownMain/m_imgGuild");
-			g.waitShown("UITownGuild/m_groupGuildCreateInput");
-			g.run("click UITownGuild/Btn_onGuildCreate");
-			g.run("type UITownGuild/m_groupGuildCreateInput Alpha12");
-			g.run("click UITownGuild/Btn_onGuildCreateOK");
+			if (inGuild) return;
+			openGuild();
+			g.run("click UITownGuild/m_groupGuildList/m_groupGuildBtnCreate");
+			g.run("type UITownGuild/m_groupGuildCreate/m_groupGuildCreateInput Alpha12");
+			g.run("click UITownGuild/m_groupGuildCreate/Btn_ok");
 			g.waitShown("UIMsgbox/m_btnCancel");
 			Assert.Equal("[00ffff]钻石[-]不足，是否前往购买？", g.label("UIMsgbox/m_labelContent"));
 			g.run("click UIMsgbox/m_btnCancel");
 
 			g.m_server.grow("guildman1", 30, 1000);
-			g.waitUntil(() => MonoSingleton<LocalMng>.Instance.m_roleInfo.vipMoney == 1000, 5f, "no diamonds");
-			g.run("click UITownGuild/Btn_onGuildCreateOK");
-			g.waitUntil(() => MonoSingleton<LocalMng>.Instance.m_roleInfo.guildMemberInfo?.guildID > 0, 5f, "no guild");
-			g.waitUntil(() => g.show().Contains("Alpha12"), 5f, "guild not shown");
+			g.waitUntil(() => role.vipMoney == 1000, 5f, "no diamonds");
+			g.run("click UITownGuild/m_groupGuildList/m_groupGuildBtnCreate");
+			g.run("type UITownGuild/m_groupGuildCreate/m_groupGuildCreateInput Alpha12");
+			create("Alpha12");
+			Assert.StartsWith("名称: Alpha12\\n等级: 1\\n成员: 1/25\\n贡献: 0\\n排名: ", g.label(Info + "m_groupGuildDesc"));
+			g.run("click UITownGuild/Panel_base/Btn_close");
+		}
+
+		// T42, T44, T45 (join level, leave): the leader asks level 40; a level-30 role finds the guild by name and is
+		// refused; at 40 it joins: both members listed, the join in the log; then it leaves
+		[Fact]
+		public void guildFoundJoinedAndLeft()
+		{
+			leadGuild("guildlead2", 30, "Beta12");
+			g.run("click " + Info + "Btn_setting");
+			g.waitShown("UIPlayerMenu/Menu1");
+			Assert.Equal("入会设置", g.label("UIPlayerMenu/Menu1/Label"));
+			Assert.Equal("解散公会", g.label("UIPlayerMenu/Menu2/Label"));
+			g.run("click UIPlayerMenu/Menu1");
+			g.run("type UITownGuild/m_groupGuildJoinSetting/m_groupGuildJoinSettingInput 40");
+			g.run("click UITownGuild/m_groupGuildJoinSetting/Btn_ok");
+			g.waitUntil(() => MonoSingleton<LocalMng>.Instance.m_selfGuildInfo.needLevel == 40, 5f, "join level not set");
+
+			g.enterTownGrown("guildjoin2", 30);
+			openGuild();
+			search("Beta");
+			Assert.Equal("会长: guildlead2", g.label(Row + "labelManager"));
+			Assert.Equal("加入条件: Lv.40", g.label(Row + "labelDesc"));
+			Assert.Equal("人数: 1/25", g.label(Row + "labelCount"));
+			g.run("click " + Row + "btnJoin");
+			g.waitUntil(() => g.show().Contains("等级不足"), 5f, "no refusal");
+			Assert.False(inGuild);
+
+			g.run("click UITownGuild/Panel_base/Btn_close");
+
+			g.enterTownGrown("guildjoin2", 40);
+			openGuild();
+			search("Beta");
+			g.run("click " + Row + "btnJoin");
+			g.waitUntil(() => g.label(Info + "m_groupGuildDesc").StartsWith("名称: Beta12\\n等级: 1\\n成员: 2/25"), 5f, "not joined");
+			string members = Info + "m_groupGuildMemberScrollView/m_groupGuildMemberGrid/ItemGuildMember(Clone)";
+			Assert.Equal("[777777]guildlead2", g.label(members + "/labelName"));
+			Assert.Equal("[00aa00]guildjoin2", g.label(members + "[1]/labelName"));
+			Assert.Equal("退  出", g.label(Info + "Btn_setting/Label"));
+			g.run("click " + Info + "Btn_msg");
+			Assert.Equal("guildlead2 创建了公会\\nguildjoin2 加入了公会\\n", g.label("UITownGuild/m_groupGuildMsg/m_groupGuildMsgScrollView/m_groupGuildMsgLabel"));
+			g.run("click UITownGuild/m_groupGuildMsg/Btn_close");
+
+			g.run("click " + Info + "Btn_setting");
+			g.waitShown("UIMsgbox/m_btnOK");
+			Assert.Equal("确定要退出公会?", g.label("UIMsgbox/m_labelContent"));
+			g.run("click UIMsgbox/m_btnOK");
+			g.waitUntil(() => !inGuild && g.shown("UITownGuild/m_groupGuildList/m_groupGuildBtnCreate"), 5f, "not left");
+			g.run("click UITownGuild/Panel_base/Btn_close");
+		}
+
+		// T45: a notice with a filtered word is refused, another one shown; then the leader disbands the guild
+		[Fact]
+		public void guildNoticeSetThenDisbanded()
+		{
+			leadGuild("guildlead3", 30, "Gamma12");
+			Assert.Equal("欢迎加入", g.label(Info + "m_groupGuildPublic"));
+			g.run("click " + Info + "m_groupGuildPublicModify");
+			g.run("type UITownGuild/m_groupGuildModifyPublic/m_groupGuildModifyPublicInput 傻逼勿进");
+			g.run("click UITownGuild/m_groupGuildModifyPublic/Btn_ok");
+			Assert.Contains("[ff0000]含有非法内容", g.show());
+			g.run("type UITownGuild/m_groupGuildModifyPublic/m_groupGuildModifyPublicInput 每晚八点打首领");
+			g.run("click UITownGuild/m_groupGuildModifyPublic/Btn_ok");
+			g.waitUntil(() => g.label(Info + "m_groupGuildPublic") == "每晚八点打首领", 5f, "notice not shown");
+			Assert.False(g.shown("UITownGuild/m_groupGuildModifyPublic/Btn_ok"));
+
+			g.run("click " + Info + "Btn_setting");
+			g.waitShown("UIPlayerMenu/Menu2");
+			g.run("click UIPlayerMenu/Menu2");
+			g.waitShown("UIMsgbox/m_btnOK");
+			Assert.Equal("确定要解散公会?", g.label("UIMsgbox/m_labelContent"));
+			g.run("click UIMsgbox/m_btnOK");
+			g.waitUntil(() => !inGuild && g.shown("UITownGuild/m_groupGuildList/m_groupGuildBtnCreate"), 5f, "not disbanded");
 			g.run("click UITownGuild/Panel_base/Btn_close");
 		}
 	}

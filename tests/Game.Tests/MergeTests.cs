@@ -45,6 +45,8 @@ namespace Game.Tests
 			Assert.Equal(10101, UITownMap.Instance.m_curViewMap.mapBase.id);
 			TownTests.close(g, "UITownMap");
 
+			g.run("click UITownMain/m_imgEquipStr");
+			g.waitShown("UITownEquipStr/m_btnStrAllOK");
 			g.run("click UITownEquipStr/m_btnStrAllOK");
 			g.waitShown("UIQuickObtain/Btn_buy", 5f);
 			g.run("click UIQuickObtain/Btn_buy");
@@ -94,7 +96,7 @@ namespace Game.Tests
 			Assert.Equal(": x1", g.label("UITownRecover/m_resultNums/ResultNums2"));
 			// 精良铁剑 (200 gold, quality 2), stronger than the worn 铁剑
 			g.run("click UITownRecover/m_bagItemsPanel/m_scrollView/ItemSlot(Clone)");
-			Assert.Equal("确定将[60b0ff]精良铁剑[-]放入回收栏中?\n[ff0000](该装备比穿戴装备战力高)", g.label("UIMsgbox/m_labelContent"));
+			Assert.Equal("确定将[0088ff]精良铁剑[-]放入回收栏中?\\n[ff0000](该装备比穿戴装备战力高)", g.label("UIMsgbox/m_labelContent"));
 			g.run("click UIMsgbox/m_btnOK");
 			Assert.Equal(": x250", g.label("UITownRecover/m_resultNums/ResultNums1"));
 			Assert.Equal(": x4", g.label("UITownRecover/m_resultNums/ResultNums2"));
@@ -117,8 +119,11 @@ namespace Game.Tests
 			g.run("click UITownMain/m_imgMap");
 			g.waitShown("UITownMap/m_toggleDifficulty2");
 			g.run("click UITownMap/m_toggleDifficulty2");
-			g.run("click UITownMap/m_imgSectionBg1/ItemMap(Clone)");
-			Assert.Equal(20101, UITownMap.Instance.m_curViewMap.mapBase.id);
+			g.waitUntil(() =>
+			{
+				g.run("click UITownMap/m_imgSectionBg1/ItemMap(Clone)");
+				return UITownMap.Instance.m_curViewMap.mapBase.id == 20101;
+			}, 5f, "no elite map");
 			g.run("click UITownMap/m_mapInfoPanel/Btn_start");
 			g.waitUntil(() => MonoSingleton<SceneMng>.Instance.m_curSceneID == 20101 && g.shown("UISkill"), 20f, "fight not started");
 			g.run("toggle UISkill/m_autoAttack");

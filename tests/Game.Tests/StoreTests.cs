@@ -1,5 +1,8 @@
+using System.Reflection;
 using GameNet.Protocol;
 using SOLVATOR;
+using SOLVATOR.Server;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -105,6 +108,49 @@ namespace Game.Tests
 			g.run("wait 1");
 			Assert.Equal(diamonds - 10, lm.m_roleInfo.vipMoney);
 			Assert.Equal(0u, lm.m_roleInfo.totalChargeRmb);
+			TownTests.close(g, "UITownStore");
+		}
+
+		// T11 on the device (the Android SDK build: not the editor, the SDK's Java class at hand): a charge good asks the
+		// server for an order and the SDK to pay it; the SDK never reports it paid, the server delivers once the order is paid
+		[Fact]
+		public void aRechargeOnTheDeviceGetsAnOrderThatStaysUnpaidUntilPaid()
+		{
+			// its own role: a paid charge ends the first-charge offer that other tests open
+			g.enterTown("charge10");
+			lm.setGuideStep((GuideStep)312);
+			g.run("click UITownMain/Btn_charge");
+			g.waitUntil(() => g.show().Contains("labelName: 60钻石"), 5f, "charges not listed");
+			string row = "UITownStore/m_storeScrollView/ItemStore(Clone)";
+			for (int i = 1; g.label(row + "/labelName") != "60钻石"; i++) row = "UITownStore/m_storeScrollView/ItemStore(Clone)[" + i + "]";
+			PlatformBase platform = MonoSingleton<PlatformMng>.Instance.m_curPlatform;
+			FieldInfo order = typeof(PlatformBase).GetField("m_curStoreChargeInfo", BindingFlags.Instance | BindingFlags.NonPublic);
+			FieldInfo sdk = typeof(PlatformImpl).GetField("m_javaSDK", BindingFlags.Instance | BindingFlags.NonPublic);
+			object before = order.GetValue(platform);
+			uint diamonds = lm.m_roleInfo.vipMoney ?? 0;
+			Application.isEditor = false;
+			sdk.SetValue(platform, new AndroidJavaClass("com.unity3d.player.UnityPlayer"));
+			try
+			{
+				g.run("click " + row + "/btnOK");
+				g.waitUntil(() => order.GetValue(platform) != before, 5f, "no order");
+			}
+			finally
+			{
+				Application.isEditor = true;
+				sdk.SetValue(platform, null);
+			}
+			StoreChargeInfo got = (StoreChargeInfo)order.GetValue(platform);
+			Assert.Equal(3, got.storeID);
+			// a heartbeat later (the server delivers paid orders then) still unpaid
+			g.run("wait 11");
+			Assert.Equal(diamonds, lm.m_roleInfo.vipMoney);
+			Assert.Equal(0u, lm.m_roleInfo.totalChargeRmb);
+
+			// paid (the test's own call): 6 yuan, 60 diamonds doubled on the first charge
+			GameServer.markPaid(got.cpOrderID);
+			g.waitUntil(() => lm.m_roleInfo.totalChargeRmb == 6, 15f, "paid order not delivered");
+			Assert.Equal(diamonds + 120, lm.m_roleInfo.vipMoney);
 			TownTests.close(g, "UITownStore");
 		}
 

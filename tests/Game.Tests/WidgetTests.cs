@@ -265,5 +265,33 @@ namespace Game.Tests
 			IBaseUI<UIShow>.simpleHide();
 			UnityEngine.Object.Destroy(go);
 		}
+
+		// S15: in a fight a kill with enemies left shows the arrow, turned the way to the nearest one; near it the arrow fades
+		[Fact]
+		public void goArrowPointsToTheNextEnemyUntilReached()
+		{
+			g.enterTown();
+			g.run("click UITownMain/m_imgMap");
+			g.waitShown("UITownMap/m_imgSectionBg1/ItemMap(Clone)");
+			g.run("click UITownMap/m_imgSectionBg1/ItemMap(Clone)");
+			g.run("click UITownMap/m_mapInfoPanel/Btn_start");
+			g.waitShown("UISkill/m_autoAttack");
+			g.run("toggle UISkill/m_autoAttack");
+			g.waitShown("UIGo", 20);
+			g.run("toggle UISkill/m_autoAttack");
+			Unit hero = MonoSingleton<SceneCamera>.Instance.CtrlUnit;
+			hero.AIEnable = false;
+			Unit next = MonoSingleton<UnitMng>.Instance.findNearAttackedUnit(hero);
+			Vector3 way = next.m_cachedTransform.localPosition - hero.m_cachedTransform.localPosition;
+			hero.setPosition(next.m_cachedTransform.localPosition - way.normalized * 20f);
+			frames(0.1f);
+			UIGo go = IBaseUI<UIGo>.Instance;
+			Assert.Equal(1f, go.GetComponent<UIWidget>().alpha);
+			Assert.True(go.m_anchorTrans.up != Vector3.zero);
+			hero.setPosition(next.m_cachedTransform.localPosition);
+			frames(0.1f);
+			Assert.Equal(0f, go.GetComponent<UIWidget>().alpha);
+			g.leaveFight();
+		}
 	}
 }

@@ -148,6 +148,8 @@ namespace SOLVATOR.Scripts
 				m_killed.Add(dead);
 				if (--m_remainEnemyCount <= 0)
 					onEnemiesDead();
+				else
+					showWayToEnemy();
 			}
 			else if (m_vocUnits.ContainsValue(dead))
 			{
@@ -164,8 +166,23 @@ namespace SOLVATOR.Scripts
 			}
 		}
 
+		// the map's objective goes on: the arrow shows the way to the nearest enemy still alive
+		protected void showWayToEnemy()
+		{
+			Unit ctrl = MonoSingleton<SceneCamera>.Instance.CtrlUnit, next = null;
+			if (ctrl == null)
+				return;
+			Vector3 pos = ctrl.m_cachedTransform.localPosition;
+			foreach (Unit unit in m_enemies)
+				if (unit != null && !unit.IsDie && (next == null || Vector3.Distance(pos, unit.m_cachedTransform.localPosition) < Vector3.Distance(pos, next.m_cachedTransform.localPosition)))
+					next = unit;
+			if (next != null)
+				IBaseUI<UIGo>.simpleShow(next.m_cachedTransform.localPosition, 0, 0);
+		}
+
 		protected virtual void onEnemiesDead()
 		{
+			IBaseUI<UIGo>.simpleHide();
 			m_finished = true;
 			win();
 		}

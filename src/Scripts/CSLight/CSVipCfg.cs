@@ -106,10 +106,10 @@ namespace SOLVATOR.Scripts
 
 		public static string[] getGuildBossWarOpenTime() { return new string[] { "12:00-12:30", "20:00-20:30" }; }
 
-		// days "-", a day's steps ";", a step "day:hour:minute?name"
+		// groups "-", a group's steps ";", a step "day:hour:minute?progress" (six steps a week: the slider's dots)
 		public static string getWorldCupDayConfig()
 		{
-			return "1:20:00?报名;1:21:00?小组赛-3:20:00?淘汰赛;3:21:00?半决赛-5:20:00?决赛;5:21:00?颁奖";
+			return "1:20:00?0;1:21:00?0.2;3:20:00?0.4;3:21:00?0.6;5:20:00?0.8;5:21:00?1";
 		}
 
 		public static int[] getWCGuildRankScore()

@@ -162,6 +162,7 @@ namespace SOLVATOR
             m_groupGuildMission.SetActive(m_toggleMission.value);
             m_groupGuildShop.SetActive(m_toggleShop.value);
             m_groupGuildSkill.SetActive(m_toggleSkill.value);
+            m_groupGuildBoss.SetActive(m_curTab == Tab.eBoss);
 
             resetGuildList(set);
             resetGuildBase(set);
