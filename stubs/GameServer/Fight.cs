@@ -454,7 +454,7 @@ namespace SOLVATOR.Server
 			c.send(CmdEnum.LandStart, land);
 		}
 
-		// Land{isWin}: a won attack takes 50 gold of the territory; both are recorded for its owner (isWin: the attacker's)
+		// Land{isWin, msg}: a won attack takes the territory's gold and diamonds (as UIWinLandWar shows them); both are recorded for its owner (isWin: the attacker's)
 		void onLandFinish(Conn c, Player p, CMessage msg)
 		{
 			Land req = (Land)msg.GetProtoObj(typeof(Land));
@@ -466,9 +466,10 @@ namespace SOLVATOR.Server
 					sendMail(other, p.m_role.name + (req.isWin ? " 攻下了你的领地" : " 攻打你的领地失败"));
 				}
 			}
-			if (req.isWin)
+			Land land = getOtherLands(p).Find(l => l.dbid == req.dbid);
+			if (req.isWin && land != null)
 			{
-				reward(c, p, new CommonFlagData[] { new CommonFlagData(CommonFlag.eCoin, 50) });
+				reward(c, p, new CommonFlagData[] { new CommonFlagData(CommonFlag.eCoin, land.baseMoney), new CommonFlagData(CommonFlag.eIngot, land.vipMoney) });
 			}
 			c.send(CmdEnum.LandFinish, req);
 		}

@@ -327,8 +327,9 @@ namespace SOLVATOR.Server
 				c.tip(0, "没有权限");
 				return;
 			}
+			// a join level, or else the notice (may be emptied)
 			guild.needLevel = req.needLevel != 0 ? req.needLevel : guild.needLevel;
-			guild.guildPublic = req.guildPublic ?? guild.guildPublic;
+			guild.guildPublic = req.needLevel != 0 ? guild.guildPublic : req.guildPublic ?? "";
 			c.send(CmdEnum.GuildInfoUpdate, new GuildInfo { guildID = guild.guildID, needLevel = guild.needLevel, guildPublic = guild.guildPublic });
 		}
 

@@ -15,6 +15,9 @@ namespace Game.Tests
 
 		LocalMng lm => MonoSingleton<LocalMng>.Instance;
 
+		// the role of these fights: one hero (two stars at most), level 40 (every fight open)
+		const string Player = "fight13";
+
 		// a map started as its town screen's start button does (the screens' own paths: DungeonTests, FightTests)
 		void startMap(int mapID)
 		{
@@ -30,12 +33,21 @@ namespace Game.Tests
 			foreach (Unit enemy in MonoSingleton<UnitMng>.Instance.getUnitsByCamp(CampType.Monster)) enemy.FinalAttrSet.curHP = 1;
 		}
 
+		// the flip cards once dealt (their 10 s countdown running): the n-th picked, its item shown
+		UILottery pickCard(int n)
+		{
+			g.waitUntil(() => g.label("UILottery/m_txtCountDown") == "00:09", 10f, "cards not dealt");
+			g.run("click UILottery/Card" + n);
+			g.waitShown("UILottery/m_btnOK");
+			return IBaseUI<UILottery>.Instance;
+		}
+
 		// F2, F14: the boss map shows the boss's name and HP bars; a skill picks the nearest target; won, the map's three
 		// conditions (beat the boss, the hero's HP above half, in time) are ticked on UISFightWin; OK back to the town
 		[Fact]
 		public void bossBarAndWinByConditions()
 		{
-			g.enterTownGrown("boss13", 5);
+			g.enterTownGrown(Player, 40);
 			startMap(10201);
 			g.waitUntil(() => g.label("UIAttackTarget/m_targetName") != "", 5f, "no boss bar");
 			Assert.Equal("[FF9900]魔王", g.label("UIAttackTarget/m_targetName"));
@@ -47,12 +59,21 @@ namespace Game.Tests
 
 			autoAgainstWeakened();
 			g.waitUntil(() => g.shown("UISFightWin/m_btnOK") && IBaseUI<UISFightWin>.Instance.m_star3SucFlag.gameObject.activeSelf, 60f, "not won");
-			Unit h = MonoSingleton<SceneCamera>.Instance.CtrlUnit;
-			Assert.True(111 == lm.m_lastSFightScore, h.FinalAttrSet.curHP + "/" + h.FinalAttrSet.maxHP + " t " + lm.m_lastWinCostTime);
+			g.run("wait 0.5");
+			// the score's digits are the conditions met: the boss beaten, in time; the HP one as the hero ended
+			Unit hero = MonoSingleton<SceneCamera>.Instance.CtrlUnit;
+			bool healthy = hero.FinalAttrSet.curHP * 2 > hero.FinalAttrSet.maxHP;
+			Assert.Equal(healthy ? 111 : 101, lm.m_lastSFightScore);
+			Assert.Equal(healthy, IBaseUI<UISFightWin>.Instance.m_star2SucFlag.gameObject.activeSelf);
 			Assert.Equal("击败魔王", g.label("UISFightWin/m_star1Need"));
 			Assert.Equal("目标血量大于50%", g.label("UISFightWin/m_star2Need"));
 			Assert.Equal("120秒内通关", g.label("UISFightWin/m_star3Need"));
 			g.run("click UISFightWin/m_btnOK");
+			if (healthy)
+			{
+				pickCard(1);
+				g.run("click UILottery/m_btnOK");
+			}
 			g.waitShown("UITownMain");
 		}
 
@@ -79,10 +100,7 @@ namespace Game.Tests
 			g.waitShown("UIWin/m_btnOK", 60f);
 			Assert.Equal(3, lm.m_lastWinStarCount);
 			g.run("click UIWin/m_btnOK");
-			g.waitUntil(() => g.label("UILottery/m_txtCountDown") == "00:09", 10f, "cards not dealt");
-			UILottery lottery = IBaseUI<UILottery>.Instance;
-			g.run("click UILottery/Card2");
-			g.waitShown("UILottery/m_btnOK");
+			UILottery lottery = pickCard(2);
 			Assert.False(lottery.m_imgLotteryBGs[1].enabled);
 			g.run("click UILottery/Card3");
 			g.run("wait 0.5");
@@ -96,7 +114,7 @@ namespace Game.Tests
 		[Fact]
 		public void emzcWavesCountedAndResultShown()
 		{
-			g.enterTownGrown("dung13", 40);
+			g.enterTownGrown(Player, 40);
 			startMap(40301);
 			g.waitShown("UIEmzcProcess/m_remainWaves");
 			Assert.Equal("当前波数: 1/3", g.label("UIEmzcProcess/m_remainWaves"));
@@ -115,15 +133,15 @@ namespace Game.Tests
 		[Fact]
 		public void dcmbProgressAndGoodsBought()
 		{
-			g.enterTownGrown("dung13", 40);
+			g.enterTownGrown(Player, 40);
+			g.m_server.grow(Player, 40, 100);
 			startMap(40201);
 			g.waitShown("UIDcmbProcess/m_remainSmallBox");
 			Assert.Equal("0/1", g.label("UIDcmbProcess/m_remainSmallBox"));
 			Assert.Equal("暗黑守卫: 0/1", g.label("UIDcmbProcess/m_remainSmallBoss"));
 			autoAgainstWeakened();
-			g.waitShown("UIWin/m_btnOK", 60f);
-			Assert.Equal("1/1", g.label("UIDcmbProcess/m_remainSmallBox"));
-			Assert.Equal("暗黑守卫: 1/1", g.label("UIDcmbProcess/m_remainSmallBoss"));
+			g.waitUntil(() => g.label("UIDcmbProcess/m_remainSmallBox") == "1/1" && g.label("UIDcmbProcess/m_remainSmallBoss") == "暗黑守卫: 1/1", 30f, "not all broken");
+			g.waitShown("UIWin/m_btnOK", 10f);
 			g.run("click UIWin/m_btnOK");
 			g.waitShown("UIMapDoneBuy/m_btnQuit");
 			Assert.Equal("你还有[00ff00]2[-]次购买机会，购买一次自动刷新物品", g.label("UIMapDoneBuy/m_labelTip"));
@@ -131,7 +149,7 @@ namespace Game.Tests
 			uint diamonds = lm.m_roleInfo.vipMoney ?? 0;
 			g.run("click UIMapDoneBuy/Card2");
 			g.run("type UIInputNum/m_inputNum 99");
-			Assert.Equal("10", g.label("UIInputNum/m_inputNum"));
+			Assert.Contains("input  UIInputNum/m_inputNum = 10\n", g.show());
 			g.run("click UIInputNum/Btn_ok");
 			g.waitUntil(() => lm.m_roleInfo.vipMoney == diamonds - 50, 5f, "not paid");
 			Assert.Equal("你还有[00ff00]1[-]次购买机会，购买一次自动刷新物品", g.label("UIMapDoneBuy/m_labelTip"));
@@ -145,7 +163,7 @@ namespace Game.Tests
 		[Fact]
 		public void lhmyFloorBuffChosen()
 		{
-			g.enterTownGrown("dung13", 40);
+			g.enterTownGrown(Player, 40);
 			startMap(30101);
 			autoAgainstWeakened();
 			g.waitShown("UIWin/m_btnOK", 60f);
@@ -169,6 +187,76 @@ namespace Game.Tests
 			Assert.Equal(name, MonoSingleton<ResTableMng>.Instance.getInfo<BuffInfoTab>(chosen[0]).name);
 			g.run("click UIChooseBuff/m_btnOK");
 			g.waitShown("UITownMain");
+		}
+
+		// F11, F12: in the guild's boss fight (a guild made for it) the boss has its five bars and the ranking lists the
+		// role's own damage (green); fallen, the revive asks 10 diamonds (short: red, refused), the free one comes after
+		// its countdown; fallen again, the player gives up back to the town
+		[Fact]
+		public void guildBossRankingReviveAndGiveUp()
+		{
+			g.enterTownGrown(Player, 40);
+			g.m_server.grow(Player, 40, 505);
+			g.waitUntil(() => lm.m_roleInfo.vipMoney == 505, 5f, "no diamonds");
+			MonoSingleton<NetMng>.Instance.SendProto(CmdEnum.GuildCreate, new GuildInfo { guildName = "Boss13" });
+			g.waitUntil(() => lm.m_roleInfo.guildMemberInfo?.guildID > 0 && lm.m_roleInfo.vipMoney == 5, 5f, "no guild");
+			MonoSingleton<NetMng>.Instance.SendProto(CmdEnum.GuildBossStart);
+			g.waitUntil(() => MonoSingleton<SceneMng>.Instance.m_curSceneID == SceneMng.GuildBossSceneID && g.shown("UIGuildBossDamage"), 20f, "no boss fight");
+			g.waitUntil(() => g.label("UIAttackTarget/m_targetBarHPCountLabel") == "x5", 5f, "no boss bars");
+			g.run("toggle UISkill/m_autoAttack");
+			g.waitUntil(() => g.label("UIGuildBossDamage/m_labelName") == "[00ff00]" + Player + "\\n" && g.label("UIGuildBossDamage/m_labelDamage") != "[00ff00]0\\n", 20f, "no own damage ranked");
+			Assert.Equal("[00ff00]1\\n", g.label("UIGuildBossDamage/m_labelRank"));
+
+			Unit hero = MonoSingleton<SceneCamera>.Instance.CtrlUnit;
+			hero.FinalAttrSet.curHP = 1;
+			g.waitShown("UIWaitForReborn/Btn_ok", 20f);
+			Assert.Equal("免费复活倒计时: [00ff00]10秒", g.label("UIWaitForReborn/m_freeCountDown"));
+			Assert.Equal("[ff0000]10", g.label("UIWaitForReborn/m_costVipMoney"));
+			g.run("click UIWaitForReborn/Btn_ok");
+			g.waitUntil(() => g.show().Contains("钻石不足"), 5f, "no shortage told");
+			Assert.True(hero.IsDie);
+			g.waitUntil(() => !g.shown("UIWaitForReborn"), 15f, "no free revive");
+			Assert.Equal(hero.FinalAttrSet.maxHP, hero.FinalAttrSet.curHP);
+
+			hero.FinalAttrSet.curHP = 1;
+			g.waitShown("UIWaitForReborn/Btn_quit", 20f);
+			g.run("click UIWaitForReborn/Btn_quit");
+			g.waitShown("UIMsgbox/m_btnOK");
+			g.run("click UIMsgbox/m_btnOK");
+			g.waitShown("UITownMain");
+		}
+
+		// F17: an enemy territory attacked and taken: UIWinLandWar shows its gold and the message to its owner (edited);
+		// OK takes the gold home
+		[Fact]
+		public void territoryTakenWithAMessage()
+		{
+			g.enterTownGrown(Player, 40);
+			g.run("click UITownMain/m_imgLandWar");
+			g.waitShown("UITownLandWar/m_groupSelfLand/Land1/mapName");
+			g.run("toggle UITownLandWar/m_toggleAttackLand");
+			uint daySeconds = MonoSingleton<NetMng>.Instance.CurServerDaySeconds;
+			if (daySeconds < 8 * 3600 || daySeconds >= 23 * 3600)
+			{
+				// no war from 23:00 to 8:00 (LandWarTests)
+				g.run("click UITownLandWar/Panel_base/Btn_close");
+				return;
+			}
+			string item = "UITownLandWar/m_groupAttackLand/m_attackLandItem/mapName";
+			g.waitUntil(() => g.label(item) != "", 5f, "no enemy land");
+			g.run("click UITownLandWar/m_groupAttackLand/m_attackLandStartBtn");
+			g.waitUntil(() => g.label("UITownLandWar/m_groupAttackLand/m_attackLandStartBtn/Label") == "攻打", 5f, "no blessing");
+			g.run("click UITownLandWar/m_groupAttackLand/m_attackLandStartBtn");
+			g.waitUntil(() => MonoSingleton<SceneMng>.Instance.m_curSceneID == 50101 && g.shown("UISkill"), 20f, "land fight not entered");
+			autoAgainstWeakened();
+			g.waitShown("UIWinLandWar/m_btnOK", 30f);
+			Assert.Equal("+100", g.label("UIWinLandWar/m_money"));
+			Assert.Contains("input  UIWinLandWar/m_inputMsg = 100金币我收下了哈~\n", g.show());
+			uint money = lm.m_roleInfo.money ?? 0;
+			g.run("type UIWinLandWar/m_inputMsg 你是傻逼");
+			g.run("click UIWinLandWar/m_btnOK");
+			g.waitShown("UITownMain");
+			g.waitUntil(() => lm.m_roleInfo.money == money + 100, 5f, "no gold taken");
 		}
 	}
 }

@@ -69,7 +69,7 @@ namespace Game.Tests
 			close();
 		}
 
-		// T50, T54: too few stones keep the summon off; summoned, levelled for gold up to the stage's last level, then broken
+		// T50, T53, T54: too few stones keep the summon off; summoned, levelled for gold up to the stage's last level, then broken
 		// through for stage stuff: the popup shows the skill it unlocked; the level stops at the role's
 		[Fact]
 		public void summonLevelUpBreakThroughAndItsPopup()
@@ -98,6 +98,10 @@ namespace Game.Tests
 			}
 			Assert.Equal("突  破", g.label("UITownDevil/Info/Btn_upgrade/Label"));
 			Assert.Equal("0/10", g.label("UITownDevil/Info/Stuff/Bar/Count"));
+			g.run("click UITownDevil/Info/Stuff");
+			g.waitShown("UIQuickObtain/Btn_go");
+			Assert.Equal("魔王城门掉落", g.label("UIQuickObtain/m_labelObtain"));
+			g.run("click UIQuickObtain/Panel_base/Btn_close");
 			g.m_server.give("devil50", 202002, 10);
 			g.waitUntil(() => g.label("UITownDevil/Info/Stuff/Bar/Count") == "10/10", 5f, "stage stuff not counted");
 			g.run("click UITownDevil/Info/Btn_upgrade");

@@ -67,14 +67,19 @@ namespace Game.Tests
 				if (g.shown(button)) { g.run("click " + button); return false; }
 			if (g.shown("UISkill/m_autoAttack = off")) { g.run("toggle UISkill/m_autoAttack"); return false; }
 			UIWidget target = UIGuideTip.isSimpleShow() ? (UIWidget)s_tipTarget.GetValue(UIGuideTip.Instance) : null;
-			if (target != null && g.shown(pathOf(target.cachedTransform)))
+			// the click lands on the pointed object or the nearest one up that takes it
+			Transform t = target == null ? null : target.cachedTransform;
+			while (t != null && t.GetComponent<IBaseUIAction>() == null && !g.shown(pathOf(t))) t = t.parent;
+			if (t != null && t.GetComponent<IBaseUIAction>() == null)
 			{
 				tips.Add(g.label("UIGuideTip/m_content"));
-				g.run("click " + pathOf(target.cachedTransform));
+				g.run("click " + pathOf(t));
 			}
 			else { try { typeof(LocalMng).GetMethod("updateGuide", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(MonoSingleton<LocalMng>.Instance, null); } catch (Exception e) { System.IO.File.AppendAllText("/tmp/guide_dbg.txt", e.InnerException + "\n"); }
+				if (UITownMap.isSimpleShow()) { typeof(LocalMng).GetMethod("guideHard1Map", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(MonoSingleton<LocalMng>.Instance, new object[] { GuideStep.eNone });
+				System.IO.File.AppendAllText("/tmp/guide_dbg.txt", "hard1: " + MonoSingleton<LocalMng>.Instance.getLastFinishMapBaseID(1) + " " + UIGuideTip.isSimpleShow() + " " + UIGuideTip.Instance.m_content.text + " " + UITownMap.Instance.m_btnPageDown.GetComponent<UISprite>() + " " + MonoSingleton<LocalMng>.Instance.m_roleInfo.vocations.Count + "\n"); }
 				System.IO.File.AppendAllText("/tmp/guide_dbg.txt", "after: " + MonoSingleton<LocalMng>.Instance.hasMapChestCanGet(1, 1) + " " + UIGuideTip.isSimpleShow() + " " + (UIGuideTip.HasInstance ? UIGuideTip.Instance.m_content.text + " " + s_tipTarget.GetValue(UIGuideTip.Instance) : "") + "\n"); }
-			System.IO.File.AppendAllText("/tmp/guide_dbg.txt", role.guideStep + " " + role.guideStepFight + " tip=" + UIGuideTip.isSimpleShow() + " " + (target == null ? "null" : pathOf(target.cachedTransform)) + (UITownMap.isSimpleShow() ? " map " + UITownMap.Instance.m_curSection + " " + UITownMap.Instance.m_curDifficulty+ " " + MonoSingleton<LocalMng>.Instance.getLastUnLockMap(1)?.id + " [" + string.Join(",", UITownMap.Instance.m_imgSectionBg1.GetComponentsInChildren<ItemMap>().Select(i => i.mapBase?.id)) + "] info " + UITownMap.Instance.m_mapInfoPanel.gameObject.activeSelf : "") + "\n");
+			System.IO.File.AppendAllText("/tmp/guide_dbg.txt", role.guideStep + " " + role.guideStepFight + " tip=" + UIGuideTip.isSimpleShow() + " " + (target == null ? "null" : pathOf(target.cachedTransform)) + (UITownMap.isSimpleShow() ? " map " + UITownMap.Instance.m_curSection + " " + UITownMap.Instance.m_curDifficulty+ " " + MonoSingleton<LocalMng>.Instance.getLastUnLockMap(1)?.id + " [" + string.Join(",", UITownMap.Instance.m_imgSectionBg1.GetComponentsInChildren<ItemMap>().Select(i => i.mapBase?.id)) + "] info " + UITownMap.Instance.m_mapInfoPanel.gameObject.activeSelf + " cur " + UITownMap.Instance.m_curViewMap?.mapBase?.id + " same " + (UITownMap.Instance.m_curViewMap?.mapBase == MonoSingleton<LocalMng>.Instance.getLastUnLockMap(1)) + " close " + IBaseUIShareData.s_curFullScreenUI?.findCloseBtn(false) + " btn " + UITownMap.Instance.m_mapInfoStartBtn?.GetComponent<UISprite>() : "") + "\n");
 			return false;
 		}
 

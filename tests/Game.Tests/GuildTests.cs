@@ -43,7 +43,11 @@ namespace Game.Tests
 		{
 			g.enterTownGrown(account, level);
 			openGuild();
-			if (inGuild) return;
+			if (inGuild)
+			{
+				g.waitUntil(() => g.label(Info + "m_groupGuildDesc").StartsWith("名称: " + name), 5f, "guild not shown");
+				return;
+			}
 			g.m_server.grow(account, level, 1000);
 			g.waitUntil(() => role.vipMoney >= 1000, 5f, "no diamonds");
 			g.run("click UITownGuild/m_groupGuildList/m_groupGuildBtnCreate");
@@ -126,7 +130,7 @@ namespace Game.Tests
 		[Fact]
 		public void guildNoticeSetThenDisbanded()
 		{
-			leadGuild("guildlead3", 30, "Gamma12");
+			leadGuild("guildlead2", 30, "Beta12");
 			Assert.Equal("欢迎加入", g.label(Info + "m_groupGuildPublic"));
 			g.run("click " + Info + "m_groupGuildPublicModify");
 			g.run("type UITownGuild/m_groupGuildModifyPublic/m_groupGuildModifyPublicInput 傻逼勿进");
@@ -144,6 +148,124 @@ namespace Game.Tests
 			Assert.Equal("确定要解散公会?", g.label("UIMsgbox/m_labelContent"));
 			g.run("click UIMsgbox/m_btnOK");
 			g.waitUntil(() => !inGuild && g.shown("UITownGuild/m_groupGuildList/m_groupGuildBtnCreate"), 5f, "not disbanded");
+			g.run("click UITownGuild/Panel_base/Btn_close");
+		}
+
+		// T46: three gold donations a day, each a guild money and a contribution, then the count is spent (red, the button
+		// off); the dungeon mission starts its map
+		[Fact]
+		public void guildMissionsDonateAndFight()
+		{
+			leadGuild("guildlead2", 30, "Beta12");
+			int present = role.guildMemberInfo.selfWholePresent;
+			uint money = role.money ?? 0, guildMoney = role.guildMoney ?? 0;
+			g.run("toggle " + Guild + "m_toggleMission");
+			string rows = Guild + "m_groupGuildMission/m_groupGuildMissionScrollView/ItemGuildMission(Clone)";
+			g.waitUntil(() => g.label(rows + "/labelName") == "公会捐献", 5f, "no donation");
+			Assert.Equal("[00bb00]x2000", g.label(rows + "/costNum"));
+			for (int left = 2; left >= 0; left--)
+			{
+				g.run("click " + rows + "/btnOK");
+				string count = "[333333]次数: " + (left > 0 ? "[00bb00]" : "[cc0000]") + left + "/3";
+				g.waitUntil(() => g.label(rows + "/remainCount") == count || g.label(rows + "[1]/remainCount") == count, 5f, "not donated");
+			}
+			Assert.Equal("地城冒险", g.label(rows + "/labelName"));
+			Assert.False(IBaseUI<UITownGuild>.Instance.GetComponentsInChildren<ItemGuildMission>()[1].btnOK.isEnabled);
+			Assert.Equal(money - 6000, role.money);
+			Assert.Equal(guildMoney + 3, role.guildMoney);
+			Assert.Equal(present + 3, role.guildMemberInfo.selfWholePresent);
+
+			g.run("click " + rows + "/btnOK");
+			g.waitUntil(() => MonoSingleton<SceneMng>.Instance.m_curSceneID == 40201, 10f, "no dungeon");
+			g.leaveFight();
+		}
+
+		// T47: too little guild money: the price red; with it a gem is bought; the shop refreshed for diamonds
+		[Fact]
+		public void guildShopBuysAndRefreshes()
+		{
+			leadGuild("guildlead2", 30, "Beta12");
+			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "1 " + System.DateTime.Now.ToString("ss.fff") + "\n");
+			g.run("toggle " + Guild + "m_toggleShop");
+			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "2 " + System.DateTime.Now.ToString("ss.fff") + "\n");
+			string row = Guild + "m_groupGuildShop/m_groupGuildShopScrollView/ItemStore(Clone)/";
+			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "3 " + System.DateTime.Now.ToString("ss.fff") + "\n");
+			g.waitUntil(() => g.label(row + "labelName") == "一级宝石", 5f, "no shop");
+			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "4 " + System.DateTime.Now.ToString("ss.fff") + "\n");
+			if (role.guildMoney < 50)
+			{
+				g.run("click " + row + "btnOK");
+			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "5 " + System.DateTime.Now.ToString("ss.fff") + "\n");
+				Assert.Equal("[ff0000]50", g.label("UIInputNum/m_labelWholePrice"));
+			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "6 " + System.DateTime.Now.ToString("ss.fff") + "\n");
+				g.run("click UIInputNum/Panel_base/Btn_close");
+			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "7 " + System.DateTime.Now.ToString("ss.fff") + "\n");
+			}
+			g.m_server.give("guildlead2", (int)CommonFlag.eGuildMoney, 50);
+			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "8 " + System.DateTime.Now.ToString("ss.fff") + "\n");
+			uint guildMoney = (role.guildMoney ?? 0) + 50, diamonds = role.vipMoney ?? 0;
+			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "9 " + System.DateTime.Now.ToString("ss.fff") + "\n");
+			int gems = MonoSingleton<LocalMng>.Instance.getBagItemCountByID(401001);
+			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "10 " + System.DateTime.Now.ToString("ss.fff") + "\n");
+			g.waitUntil(() => g.label(Guild + "m_groupGuildShop/m_groupGuildShopMoney").EndsWith(guildMoney.ToString()), 5f, "no guild money");
+			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "11 " + System.DateTime.Now.ToString("ss.fff") + "\n");
+			g.run("click " + row + "btnOK");
+			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "12 " + System.DateTime.Now.ToString("ss.fff") + "\n");
+			Assert.Equal("50", g.label("UIInputNum/m_labelWholePrice"));
+			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "13 " + System.DateTime.Now.ToString("ss.fff") + "\n");
+			g.run("click UIInputNum/Btn_ok");
+			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "14 " + System.DateTime.Now.ToString("ss.fff") + "\n");
+			g.waitUntil(() => MonoSingleton<LocalMng>.Instance.getBagItemCountByID(401001) == gems + 1, 5f, "no gem");
+			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "15 " + System.DateTime.Now.ToString("ss.fff") + "\n");
+			Assert.Equal(guildMoney - 50, role.guildMoney);
+			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "16 " + System.DateTime.Now.ToString("ss.fff") + "\n");
+			g.waitUntil(() => g.label(row + "labelRemain") == "[333333]今日可购买: [009900]4/5", 5f, "count not shown");
+			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "17 " + System.DateTime.Now.ToString("ss.fff") + "\n");
+
+			g.run("click " + Guild + "m_groupGuildShop/Btn_refresh");
+			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "18 " + System.DateTime.Now.ToString("ss.fff") + "\n");
+			g.waitShown("UIMsgbox/m_btnOK");
+			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "19 " + System.DateTime.Now.ToString("ss.fff") + "\n");
+			Assert.StartsWith("确定要刷新商店吗？\\n需要消耗[00ff00]10钻石", g.label("UIMsgbox/m_labelContent"));
+			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "20 " + System.DateTime.Now.ToString("ss.fff") + "\n");
+			g.run("click UIMsgbox/m_btnOK");
+			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "21 " + System.DateTime.Now.ToString("ss.fff") + "\n");
+			g.waitUntil(() => g.label(row + "labelRemain") == "[333333]今日可购买: [009900]5/5", 5f, "not refreshed");
+			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "22 " + System.DateTime.Now.ToString("ss.fff") + "\n");
+			Assert.Equal(diamonds - 10, role.vipMoney);
+			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "23 " + System.DateTime.Now.ToString("ss.fff") + "\n");
+			g.run("click UITownGuild/Panel_base/Btn_close");
+			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "24 " + System.DateTime.Now.ToString("ss.fff") + "\n");
+		}
+
+		// T48: the open times and the reward tables; the boss war started and left counts one attendance in the ranking
+		[Fact]
+		public void guildBossRankingRewardsAndStart()
+		{
+			leadGuild("guildlead2", 30, "Beta12");
+			string boss = Guild + "m_groupGuildBoss/", reward = boss + "m_panelGuildBossReward/";
+			g.run("toggle " + Guild + "m_toggleBoss");
+			Assert.Equal("开启时间:\\n12:00-12:30\\n20:00-20:30\\n", g.label(boss + "m_bossWarOpenTimeDesc"));
+			g.run("click " + boss + "Btn_reward");
+			Assert.Equal("20", g.label(reward + "m_bossTotalReward/ItemBossReward(Clone)[2]/txtPersonNum"));
+			Assert.Equal("150%", g.label(reward + "m_bossTotalReward/ItemBossReward(Clone)[2]/txtPercentReward"));
+			Assert.Equal("第2名", g.label(reward + "m_bossTopRewardView/ItemBossTopReward(Clone)[1]/txtRank"));
+			Assert.Equal("8000", g.label(reward + "m_bossTopRewardView/ItemBossTopReward(Clone)[1]/txtBaseReward"));
+			g.run("click " + reward + "Btn_close");
+
+			g.run("click " + boss + "Btn_start");
+			g.waitUntil(() => MonoSingleton<SceneMng>.Instance.m_curSceneID == SceneMng.GuildBossSceneID, 10f, "no boss war");
+			g.leaveFight();
+			// the ranking is asked for at most every 5 s: the tabs shown again until it comes
+			openGuild();
+			g.waitUntil(() =>
+			{
+				g.run("toggle " + Guild + "m_toggleInfo");
+				g.run("toggle " + Guild + "m_toggleBoss");
+				return g.label(boss + "m_bossDamageListScoreView/ItemBossDamage(Clone)/labelName") == "[00aa00]guildlead2";
+			}, 10f, "not ranked");
+			Assert.Equal("第1名", g.label(boss + "m_bossDamageListScoreView/ItemBossDamage(Clone)/rank"));
+			Assert.StartsWith("参战人次1\\n还差[ff0000]4[-]人次", g.label(boss + "m_bossTotalPerson"));
 			g.run("click UITownGuild/Panel_base/Btn_close");
 		}
 	}

@@ -66,6 +66,7 @@ namespace Game.Tests
 			Assert.Equal(diamonds - 30, lm.m_roleInfo.vipMoney);
 			Assert.Equal(30103, lm.getLastFinishMapBaseID(3));
 			Assert.False(ui.m_btnSweep.isEnabled);
+			g.waitShown("UITownLhmy/m_sweepPanel/m_sweepCloseBtn");
 			g.run("click UITownLhmy/m_sweepPanel/m_sweepCloseBtn");
 			g.run("click UITownLhmy/Panel_base/Btn_close");
 		}

@@ -130,7 +130,8 @@ namespace Game.Tests
 			// the monsters worn down to 1 HP as they come, so that the first hits win
 			g.waitUntil(() =>
 			{
-				foreach (Unit monster in MonoSingleton<UnitMng>.Instance.getUnitsByCamp(CampType.Monster) ?? new List<Unit>()) monster.FinalAttrSet.curHP = 1;
+				foreach (Unit monster in MonoSingleton<UnitMng>.Instance.getUnitsByCamp(CampType.Monster) ?? new List<Unit>())
+					if (!monster.IsDie) monster.FinalAttrSet.curHP = System.Math.Min(monster.FinalAttrSet.curHP, 1);
 				return g.shown("UIWin/m_btnOK");
 			}, 30f, "map not won");
 			g.run("click UIWin/m_btnOK");

@@ -21,7 +21,7 @@ namespace Game.Tests
 			g.waitShown("UITownPVP/m_groupModePanel/m_btnMode1");
 		}
 
-		// a tapped card starts the arena fight; left, it is lost: the ladder's record row says so
+		// a tapped card starts the arena fight; lost, the ladder's record row says so
 		[Theory]
 		[InlineData(1, 201)]
 		[InlineData(2, 202)]
@@ -33,17 +33,24 @@ namespace Game.Tests
 			g.waitUntil(() => g.label(card + "/labelName") != "", 5f, "no opponent");
 			Assert.StartsWith("排名: ", g.label(card + "/labelRank"));
 			Assert.StartsWith("战斗力: ", g.label(card + "/labelPower"));
-			string name = lm.getPVPTargetTopInfos(false) == null || mode == 2 ? null : g.label(card + "/labelName");
 			g.run("click " + card);
 			g.waitUntil(() => MonoSingleton<SceneMng>.Instance.m_curSceneID == sceneID && g.shown("UIRightTop/Btn_home"), 20f, "arena not entered");
-			g.leaveFight();
+			// the heroes at 1 HP: the opponent's first hits win
+			foreach (Vocation voc in new[] { Vocation.warrior, Vocation.assassin, Vocation.magician })
+			{
+				Unit unit = SOLVATOR.Scripts.CSMap_fight.s_me.getVocUnit(voc);
+				if (unit != null) unit.FinalAttrSet.curHP = 1;
+			}
+			g.waitShown("UILose/Btn_ok", 30f);
+			g.run("click UILose/Btn_ok");
+			g.waitShown("UITownMain");
 
 			g.run("click UITownMain/m_imgPVP");
 			g.waitShown("UITownPVP/m_groupModePanel/m_btnMode" + mode);
 			g.run("click UITownPVP/m_groupModePanel/m_btnMode" + mode);
 			g.run("click UITownPVP/Btn_onOpenRecord");
 			string row = "UITownPVP/m_pvpRecordPanel/ItemPVPRecord(Clone)";
-			g.waitShown(row);
+			g.waitUntil(() => g.label(row + "/title") != "", 5f, "no record row");
 			Assert.Equal("[ff0000]失败", g.label(row + "/title"));
 			Assert.Contains("，你挑战了[00aaaa]", g.label(row + "/labelRecord"));
 			Assert.EndsWith("\\n你失败了", g.label(row + "/labelRecord"));

@@ -275,15 +275,17 @@ namespace Game.Tests
 			g.waitShown("UITownMap/m_imgSectionBg1/ItemMap(Clone)");
 			g.run("click UITownMap/m_imgSectionBg1/ItemMap(Clone)");
 			g.run("click UITownMap/m_mapInfoPanel/Btn_start");
-			g.waitShown("UISkill/m_autoAttack");
+			g.waitUntil(() => g.shown("UISkill/m_autoAttack") && MonoSingleton<UnitMng>.Instance.collectAreaAttackedUnits(MonoSingleton<SceneCamera>.Instance.CtrlUnit).Count > 1, 20, "no enemies");
+			Unit hero = MonoSingleton<SceneCamera>.Instance.CtrlUnit;
+			// the last enemy far away: the first kill leaves it
+			Unit next = MonoSingleton<UnitMng>.Instance.collectAreaAttackedUnits(hero).Last();
+			next.setPosition(hero.m_cachedTransform.localPosition + new Vector3(60f, 0f, 0f));
+			next.AIEnable = false;
 			g.run("toggle UISkill/m_autoAttack");
 			g.waitShown("UIGo", 20);
 			g.run("toggle UISkill/m_autoAttack");
-			Unit hero = MonoSingleton<SceneCamera>.Instance.CtrlUnit;
 			hero.AIEnable = false;
-			Unit next = MonoSingleton<UnitMng>.Instance.findNearAttackedUnit(hero);
-			Vector3 way = next.m_cachedTransform.localPosition - hero.m_cachedTransform.localPosition;
-			hero.setPosition(next.m_cachedTransform.localPosition - way.normalized * 20f);
+			hero.setPosition(next.m_cachedTransform.localPosition - new Vector3(20f, 0f, 0f));
 			frames(0.1f);
 			UIGo go = IBaseUI<UIGo>.Instance;
 			Assert.Equal(1f, go.GetComponent<UIWidget>().alpha);

@@ -16,6 +16,7 @@ namespace SOLVATOR.Scripts
 		protected float m_startTime;
 		protected int m_remainEnemyCount = 0;
 		protected bool m_finished = false;
+		protected int m_bossHPTimes = 3;
 
 		public CSMap_fight()
 		{
@@ -100,7 +101,10 @@ namespace SOLVATOR.Scripts
 			{
 				UnitGenerator.genScriptUnit(int.Parse(t.name), level, t.position, t.eulerAngles.y, true, m_enemies, delegate(Unit unit) {
 					if (rootPath == "__boss__")
+					{
 						unit.m_unitType |= UnitType.Boss;
+						unit.setBaseAttrHP(unit.FinalAttrSet.maxHP * m_bossHPTimes);
+					}
 					if (group != null)
 						group.Add(unit);
 				});

@@ -13,6 +13,11 @@ namespace SOLVATOR.Scripts
 
 		protected int m_rebornCount = 0;
 
+		public CSMap_guildBoss()
+		{
+			m_bossHPTimes = 100;
+		}
+
 		public override void start()
 		{
 			base.start();

@@ -74,6 +74,9 @@ namespace SOLVATOR
             if (isShow() && (msg.m_protoBody.cmd == CmdEnum.lTopUpdate || msg.m_protoBody.cmd == CmdEnum.lRoleInfoUpdate))
             {
                 resetTargets(false);
+                // the records come with a top update: the open list again
+                if (msg.m_protoBody.cmd == CmdEnum.lTopUpdate && m_pvpRecordPanel.gameObject.activeSelf)
+                    onOpenRecord();
             }
         }
 
