@@ -40,8 +40,11 @@ public static class Boot
 		root.transform.parent = go.transform;
 		GameObject cam = new GameObject("Camera", typeof(Camera), typeof(UICamera));
 		cam.transform.parent = root.transform;
-		// the scene's camera: SceneCamera follows the role with it
-		new GameObject("Main Camera", typeof(Camera), typeof(SceneCamera));
+		// the scene's camera: SceneCamera follows the role with it, under the object its shakes move
+		GameObject shaker = new GameObject("Camera Shaker");
+		GameObject sceneCam = new GameObject("Main Camera", typeof(Camera));
+		sceneCam.transform.parent = shaker.transform;
+		sceneCam.AddComponent<SceneCamera>().m_shakerObj = shaker;
 		Main main = go.AddComponent<Main>();
 		main.m_uiRoot = root.GetComponent<UIRoot>();
 		main.m_uiCamera = cam.GetComponent<UICamera>();

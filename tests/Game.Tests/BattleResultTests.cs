@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using GameNet.Protocol;
 using SOLVATOR;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -257,6 +258,40 @@ namespace Game.Tests
 			g.run("click UIWinLandWar/m_btnOK");
 			g.waitShown("UITownMain");
 			g.waitUntil(() => lm.m_roleInfo.money == money + 100, 5f, "no gold taken");
+		}
+
+		// S23, J45-J47: in a fight the joystick walks the hero and the camera follows; the first table skill's effect flies
+		// homing at its target, the camera shakes; a killed monster carries its death effect, gone after its life
+		[Fact]
+		public void joystickWalksCameraFollowsEffectsShow()
+		{
+			g.enterTownGrown(Player, 40);
+			startMap(10101);
+			Unit hero = MonoSingleton<SceneCamera>.Instance.CtrlUnit;
+			SceneCamera cam = MonoSingleton<SceneCamera>.Instance;
+			Vector3 from = hero.m_cachedTransform.position, camFrom = cam.m_cachedTransform.position;
+			g.run("stick UIJoystick/m_wholeCollide 100 0 0.5");
+			Vector3 walked = hero.m_cachedTransform.position - from;
+			Assert.True(walked.magnitude > 3f && walked.x > 0f, "walked " + walked);
+			Assert.True(Vector3.Distance(walked, cam.m_cachedTransform.position - camFrom) < 0.5f, "the camera stayed");
+			Assert.False(IBaseUI<UIJoystick>.Instance.IsDraging);
+
+			hero.setPosition(from);
+			g.run("wait 1");
+			g.run("click UISkill/m_btnSkill2");
+			TraceMath flying = null;
+			g.waitUntil(() => (flying = (TraceMath)System.Array.Find(Object.FindObjectsOfType(typeof(TraceMath)), t => true)) != null, 3f, "no skill effect");
+			Assert.Equal("eft_skill_hit", flying.name);
+			Assert.NotNull(flying.m_targetTrans.GetComponent<Unit>());
+			g.waitUntil(() => cam.m_shakerObj.GetComponent<iTween>() != null, 1f, "the camera not shaken");
+
+			autoAgainstWeakened();
+			Unit dead = null;
+			g.waitUntil(() => (dead = MonoSingleton<UnitMng>.Instance.getUnitsByCamp(CampType.Monster).Find(u => u.IsDie)) != null, 20f, "none killed");
+			Transform effect = dead.m_cachedTransform.Find("eft_die_1");
+			Assert.NotNull(effect);
+			g.waitUntil(() => effect == null, 5f, "the death effect stayed");
+			g.leaveFight();
 		}
 	}
 }

@@ -1,4 +1,3 @@
-using GameNet.Protocol;
 using SOLVATOR;
 using Xunit;
 
@@ -69,8 +68,9 @@ namespace Game.Tests
 			close();
 		}
 
-		// T50, T53, T54: too few stones keep the summon off; summoned, levelled for gold up to the stage's last level, then broken
-		// through for stage stuff: the popup shows the skill it unlocked; the level stops at the role's
+		// T50, T53, T54: too few stones keep the summon off; summoned, levelled for gold up to the stage's last level, then
+		// broken through for stage stuff (where to get it shown first): the popup shows the skill it unlocked; the level stops
+		// at the role's
 		[Fact]
 		public void summonLevelUpBreakThroughAndItsPopup()
 		{

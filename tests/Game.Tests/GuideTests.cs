@@ -38,6 +38,8 @@ namespace Game.Tests
 			IBaseUI<UITownPlayer>.simpleHide();
 		}
 
+		static System.Collections.Generic.List<string> s_dbg = new System.Collections.Generic.List<string>();
+		static void dbg(string s) { s_dbg.Add(s); if (s_dbg.Count > 30) s_dbg.RemoveAt(0); }
 		static readonly FieldInfo s_tipTarget = typeof(UIGuideTip).GetField("m_targetWidget", BindingFlags.Instance | BindingFlags.NonPublic);
 
 		// the host's path of an object (as `show` lists it)
@@ -63,7 +65,7 @@ namespace Game.Tests
 		bool follow(RoleInfo role, int step, System.Collections.Generic.List<string> tips)
 		{
 			if (role.guideStep >= step) return true;
-			foreach (string button in new[] { "UIAnnouncement/Panel_base/Btn_close", "UIStory/m_nextBtn", "UIUnlockVoc/m_btnClose", "UIWin/m_btnOK" })
+			foreach (string button in new[] { "UIAnnouncement/Panel_base/Btn_close", "UIStory/m_nextBtn", "UIUnlockVoc/m_btnClose", "UIWin/m_btnOK", "UILose/Btn_ok" })
 				if (g.shown(button)) { g.run("click " + button); return false; }
 			if (g.shown("UISkill/m_autoAttack = off")) { g.run("toggle UISkill/m_autoAttack"); return false; }
 			UIWidget target = UIGuideTip.isSimpleShow() ? (UIWidget)s_tipTarget.GetValue(UIGuideTip.Instance) : null;
@@ -75,11 +77,11 @@ namespace Game.Tests
 				tips.Add(g.label("UIGuideTip/m_content"));
 				g.run("click " + pathOf(t));
 			}
-			else { try { typeof(LocalMng).GetMethod("updateGuide", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(MonoSingleton<LocalMng>.Instance, null); } catch (Exception e) { System.IO.File.AppendAllText("/tmp/guide_dbg.txt", e.InnerException + "\n"); }
+			else { try { typeof(LocalMng).GetMethod("updateGuide", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(MonoSingleton<LocalMng>.Instance, null); } catch (Exception e) { dbg(e.InnerException + "\n"); }
 				if (UITownMap.isSimpleShow()) { typeof(LocalMng).GetMethod("guideHard1Map", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(MonoSingleton<LocalMng>.Instance, new object[] { GuideStep.eNone });
-				System.IO.File.AppendAllText("/tmp/guide_dbg.txt", "hard1: " + MonoSingleton<LocalMng>.Instance.getLastFinishMapBaseID(1) + " " + UIGuideTip.isSimpleShow() + " " + UIGuideTip.Instance.m_content.text + " " + UITownMap.Instance.m_btnPageDown.GetComponent<UISprite>() + " " + MonoSingleton<LocalMng>.Instance.m_roleInfo.vocations.Count + "\n"); }
-				System.IO.File.AppendAllText("/tmp/guide_dbg.txt", "after: " + MonoSingleton<LocalMng>.Instance.hasMapChestCanGet(1, 1) + " " + UIGuideTip.isSimpleShow() + " " + (UIGuideTip.HasInstance ? UIGuideTip.Instance.m_content.text + " " + s_tipTarget.GetValue(UIGuideTip.Instance) : "") + "\n"); }
-			System.IO.File.AppendAllText("/tmp/guide_dbg.txt", role.guideStep + " " + role.guideStepFight + " tip=" + UIGuideTip.isSimpleShow() + " " + (target == null ? "null" : pathOf(target.cachedTransform)) + (UITownMap.isSimpleShow() ? " map " + UITownMap.Instance.m_curSection + " " + UITownMap.Instance.m_curDifficulty+ " " + MonoSingleton<LocalMng>.Instance.getLastUnLockMap(1)?.id + " [" + string.Join(",", UITownMap.Instance.m_imgSectionBg1.GetComponentsInChildren<ItemMap>().Select(i => i.mapBase?.id)) + "] info " + UITownMap.Instance.m_mapInfoPanel.gameObject.activeSelf + " cur " + UITownMap.Instance.m_curViewMap?.mapBase?.id + " same " + (UITownMap.Instance.m_curViewMap?.mapBase == MonoSingleton<LocalMng>.Instance.getLastUnLockMap(1)) + " close " + IBaseUIShareData.s_curFullScreenUI?.findCloseBtn(false) + " btn " + UITownMap.Instance.m_mapInfoStartBtn?.GetComponent<UISprite>() : "") + "\n");
+				dbg("hard1: " + MonoSingleton<LocalMng>.Instance.getLastFinishMapBaseID(1) + " " + UIGuideTip.isSimpleShow() + " " + UIGuideTip.Instance.m_content.text + " " + UITownMap.Instance.m_btnPageDown.GetComponent<UISprite>() + " " + MonoSingleton<LocalMng>.Instance.m_roleInfo.vocations.Count + "\n"); }
+				dbg("after: " + MonoSingleton<LocalMng>.Instance.hasMapChestCanGet(1, 1) + " " + UIGuideTip.isSimpleShow() + " " + (UIGuideTip.HasInstance ? UIGuideTip.Instance.m_content.text + " " + s_tipTarget.GetValue(UIGuideTip.Instance) : "") + "\n"); }
+			dbg(role.guideStep + " " + role.guideStepFight + " tip=" + UIGuideTip.isSimpleShow() + " " + (target == null ? "null" : pathOf(target.cachedTransform)) + (UITownMap.isSimpleShow() ? " map " + UITownMap.Instance.m_curSection + " " + UITownMap.Instance.m_curDifficulty+ " " + MonoSingleton<LocalMng>.Instance.getLastUnLockMap(1)?.id + " [" + string.Join(",", UITownMap.Instance.m_imgSectionBg1.GetComponentsInChildren<ItemMap>().Select(i => i.mapBase?.id)) + "] info " + UITownMap.Instance.m_mapInfoPanel.gameObject.activeSelf + " cur " + UITownMap.Instance.m_curViewMap?.mapBase?.id + " same " + (UITownMap.Instance.m_curViewMap?.mapBase == MonoSingleton<LocalMng>.Instance.getLastUnLockMap(1)) + " close " + IBaseUIShareData.s_curFullScreenUI?.findCloseBtn(false) + " btn " + UITownMap.Instance.m_mapInfoStartBtn?.GetComponent<UISprite>() : "") + "\n");
 			return false;
 		}
 
@@ -100,7 +102,8 @@ namespace Game.Tests
 					g.m_server.grow(account, step / 10, 0, false);
 					g.waitUntil(() => role.level == step / 10, 5, "not grown");
 				}
-				g.waitUntil(() => follow(role, step, tips), 30, "guide stops before " + (GuideStep)step + " at " + (GuideStep)role.guideStep + ", level " + role.level + ", tips " + string.Join(",", tips));
+				try { g.waitUntil(() => follow(role, step, tips), 30, "guide stops before " + (GuideStep)step); }
+				catch (Exception e) { throw new Exception((GuideStep)role.guideStep + ", level " + role.level + ", tips " + string.Join(",", tips) + "\n" + string.Join("", s_dbg) + e.Message); }
 			}
 			g.enterTown(account);
 		}

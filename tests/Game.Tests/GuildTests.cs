@@ -185,57 +185,33 @@ namespace Game.Tests
 		public void guildShopBuysAndRefreshes()
 		{
 			leadGuild("guildlead2", 30, "Beta12");
-			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "1 " + System.DateTime.Now.ToString("ss.fff") + "\n");
 			g.run("toggle " + Guild + "m_toggleShop");
-			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "2 " + System.DateTime.Now.ToString("ss.fff") + "\n");
 			string row = Guild + "m_groupGuildShop/m_groupGuildShopScrollView/ItemStore(Clone)/";
-			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "3 " + System.DateTime.Now.ToString("ss.fff") + "\n");
 			g.waitUntil(() => g.label(row + "labelName") == "一级宝石", 5f, "no shop");
-			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "4 " + System.DateTime.Now.ToString("ss.fff") + "\n");
 			if (role.guildMoney < 50)
 			{
 				g.run("click " + row + "btnOK");
-			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "5 " + System.DateTime.Now.ToString("ss.fff") + "\n");
 				Assert.Equal("[ff0000]50", g.label("UIInputNum/m_labelWholePrice"));
-			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "6 " + System.DateTime.Now.ToString("ss.fff") + "\n");
 				g.run("click UIInputNum/Panel_base/Btn_close");
-			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "7 " + System.DateTime.Now.ToString("ss.fff") + "\n");
 			}
 			g.m_server.give("guildlead2", (int)CommonFlag.eGuildMoney, 50);
-			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "8 " + System.DateTime.Now.ToString("ss.fff") + "\n");
 			uint guildMoney = (role.guildMoney ?? 0) + 50, diamonds = role.vipMoney ?? 0;
-			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "9 " + System.DateTime.Now.ToString("ss.fff") + "\n");
 			int gems = MonoSingleton<LocalMng>.Instance.getBagItemCountByID(401001);
-			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "10 " + System.DateTime.Now.ToString("ss.fff") + "\n");
 			g.waitUntil(() => g.label(Guild + "m_groupGuildShop/m_groupGuildShopMoney").EndsWith(guildMoney.ToString()), 5f, "no guild money");
-			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "11 " + System.DateTime.Now.ToString("ss.fff") + "\n");
 			g.run("click " + row + "btnOK");
-			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "12 " + System.DateTime.Now.ToString("ss.fff") + "\n");
 			Assert.Equal("50", g.label("UIInputNum/m_labelWholePrice"));
-			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "13 " + System.DateTime.Now.ToString("ss.fff") + "\n");
 			g.run("click UIInputNum/Btn_ok");
-			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "14 " + System.DateTime.Now.ToString("ss.fff") + "\n");
 			g.waitUntil(() => MonoSingleton<LocalMng>.Instance.getBagItemCountByID(401001) == gems + 1, 5f, "no gem");
-			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "15 " + System.DateTime.Now.ToString("ss.fff") + "\n");
 			Assert.Equal(guildMoney - 50, role.guildMoney);
-			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "16 " + System.DateTime.Now.ToString("ss.fff") + "\n");
 			g.waitUntil(() => g.label(row + "labelRemain") == "[333333]今日可购买: [009900]4/5", 5f, "count not shown");
-			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "17 " + System.DateTime.Now.ToString("ss.fff") + "\n");
 
 			g.run("click " + Guild + "m_groupGuildShop/Btn_refresh");
-			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "18 " + System.DateTime.Now.ToString("ss.fff") + "\n");
 			g.waitShown("UIMsgbox/m_btnOK");
-			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "19 " + System.DateTime.Now.ToString("ss.fff") + "\n");
 			Assert.StartsWith("确定要刷新商店吗？\\n需要消耗[00ff00]10钻石", g.label("UIMsgbox/m_labelContent"));
-			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "20 " + System.DateTime.Now.ToString("ss.fff") + "\n");
 			g.run("click UIMsgbox/m_btnOK");
-			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "21 " + System.DateTime.Now.ToString("ss.fff") + "\n");
 			g.waitUntil(() => g.label(row + "labelRemain") == "[333333]今日可购买: [009900]5/5", 5f, "not refreshed");
-			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "22 " + System.DateTime.Now.ToString("ss.fff") + "\n");
 			Assert.Equal(diamonds - 10, role.vipMoney);
-			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "23 " + System.DateTime.Now.ToString("ss.fff") + "\n");
 			g.run("click UITownGuild/Panel_base/Btn_close");
-			System.IO.File.AppendAllText("/tmp/guild12/t.txt", "24 " + System.DateTime.Now.ToString("ss.fff") + "\n");
 		}
 
 		// T48: the open times and the reward tables; the boss war started and left counts one attendance in the ranking

@@ -25,7 +25,7 @@ namespace Game.Tests
 				want[id] = (want.ContainsKey(id) ? want[id] : local.getBagItemCountByID(id)) + 1;
 				g.m_server.give(account, id, 1);
 			}
-			g.waitUntil(() => new List<int>(want.Keys).TrueForAll(id => local.getBagItemCountByID(id) == want[id]), 10f, "items not given" + string.Join(",", new List<int>(want.Keys).ConvertAll(id => id + ":" + local.getBagItemCountByID(id) + "/" + want[id])));
+			g.waitUntil(() => new List<int>(want.Keys).TrueForAll(id => local.getBagItemCountByID(id) == want[id]), 10f, "items not given");
 		}
 
 		// T5 / UIQuickObtain: strengthening all without a stone opens where to get it; go leads to the map that drops it,

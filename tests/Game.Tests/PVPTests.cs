@@ -35,15 +35,18 @@ namespace Game.Tests
 			Assert.StartsWith("战斗力: ", g.label(card + "/labelPower"));
 			g.run("click " + card);
 			g.waitUntil(() => MonoSingleton<SceneMng>.Instance.m_curSceneID == sceneID && g.shown("UIRightTop/Btn_home"), 20f, "arena not entered");
-			// the heroes at 1 HP: the opponent's first hits win
-			foreach (Vocation voc in new[] { Vocation.warrior, Vocation.assassin, Vocation.magician })
+			// the heroes (each as it comes in) at 1 HP: the opponent's first hits win
+			g.waitUntil(() =>
 			{
-				Unit unit = SOLVATOR.Scripts.CSMap_fight.s_me.getVocUnit(voc);
-				if (unit != null) unit.FinalAttrSet.curHP = 1;
-			}
-			g.waitShown("UILose/Btn_ok", 30f);
+				foreach (Vocation voc in new[] { Vocation.warrior, Vocation.assassin, Vocation.magician })
+				{
+					Unit unit = SOLVATOR.Scripts.CSMap_fight.s_me?.getVocUnit(voc);
+					if (unit != null && unit.FinalAttrSet.curHP > 1) unit.FinalAttrSet.curHP = 1;
+				}
+				return g.shown("UILose/Btn_ok");
+			}, 30f, "arena not lost");
 			g.run("click UILose/Btn_ok");
-			g.waitShown("UITownMain");
+			g.waitUntil(() => MonoSingleton<SceneMng>.Instance.m_curSceneID == SceneMng.TownSceneID && g.shown("UITownMain"), 20f, "town not reached");
 
 			g.run("click UITownMain/m_imgPVP");
 			g.waitShown("UITownPVP/m_groupModePanel/m_btnMode" + mode);

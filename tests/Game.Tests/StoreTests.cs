@@ -126,6 +126,7 @@ namespace Game.Tests
 			PlatformBase platform = MonoSingleton<PlatformMng>.Instance.m_curPlatform;
 			FieldInfo order = typeof(PlatformBase).GetField("m_curStoreChargeInfo", BindingFlags.Instance | BindingFlags.NonPublic);
 			FieldInfo sdk = typeof(PlatformImpl).GetField("m_javaSDK", BindingFlags.Instance | BindingFlags.NonPublic);
+			FieldInfo paying = typeof(PlatformBase).GetField("m_isDoingPay", BindingFlags.Instance | BindingFlags.NonPublic);
 			object before = order.GetValue(platform);
 			uint diamonds = lm.m_roleInfo.vipMoney ?? 0;
 			Application.isEditor = false;
@@ -140,8 +141,10 @@ namespace Game.Tests
 				Application.isEditor = true;
 				sdk.SetValue(platform, null);
 			}
+			// the SDK was asked to pay it (its flow ends at once on the device)
 			StoreChargeInfo got = (StoreChargeInfo)order.GetValue(platform);
 			Assert.Equal(3, got.storeID);
+			Assert.False((bool)paying.GetValue(platform));
 			// a heartbeat later (the server delivers paid orders then) still unpaid
 			g.run("wait 11");
 			Assert.Equal(diamonds, lm.m_roleInfo.vipMoney);
