@@ -106,12 +106,13 @@ namespace SOLVATOR.Server
 			DevilInfo req = (DevilInfo)msg.GetProtoObj(typeof(DevilInfo));
 			DevilInfo devil = getDevil(p, req.baseID);
 			int skillID = req.skillIDs == null || req.skillIDs.Count == 0 ? 0 : req.skillIDs[0];
-			int index = devil == null ? -1 : devil.superSkillID == skillID ? devil.skillIDs.Count : devil.skillIDs.IndexOf(skillID);
-			string[] next = index < 0 ? null : learnable(devil, skillID + 1);
+			bool super = devil != null && devil.superSkillID == skillID;
+			int index = devil == null ? -1 : devil.skillIDs.IndexOf(skillID);
+			string[] next = super || index >= 0 ? learnable(devil, skillID + 1) : null;
 			List<Item> changed = new List<Item>();
 			if (next != null && pay(c, p, CommonFlagData.parseItem(next[5].Trim()), changed))
 			{
-				if (index == devil.skillIDs.Count)
+				if (super)
 				{
 					devil.superSkillID++;
 				}

@@ -4,7 +4,7 @@
 // point the client's account host and the server list's game host at 127.0.0.1:<port>.
 // tableDir (env GAME_SERVER_TABLES; default the first res/**/TABLE folder) holds the game's CSV tables (the TABLE bundle); the
 // server takes from them what it hands out: StoreTable (goods, prices; storeType 3 = charges), ItemTable (a new hero's
-// equipment: the lowest id of each part, ids 1 v p iii), SkillTable (skills by SkillIndex 0-4: ids v*1000+slot*100+level),
+// equipment: the lowest id of each part, ids 1 v p iii; an item's attrs, col 13), SkillTable (skills by SkillIndex 0-4: ids v*1000+slot*100+level),
 // MissionTable, EggTable, DevilTable, SceneTable (land maps: ids 5xxxx) and VipTable (needRMB).
 // The account server's activation codes answer over HTTP on the same port (POST /getcode, /code).
 // Tests: new GameServer().Start(0) in-process, Stop(); GameServer.markPaid(orderId) pays a charge (nothing else does).

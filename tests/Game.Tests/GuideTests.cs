@@ -65,10 +65,17 @@ namespace Game.Tests
 		bool follow(RoleInfo role, int step, System.Collections.Generic.List<string> tips)
 		{
 			if (role.guideStep >= step) return true;
-			foreach (string button in new[] { "UIAnnouncement/Panel_base/Btn_close", "UIStory/m_nextBtn", "UIUnlockVoc/m_btnClose", "UIWin/m_btnOK", "UILose/Btn_ok" })
+			foreach (string button in new[] { "UIAnnouncement/Panel_base/Btn_close", "UIStory/m_nextBtn", "UIUnlockVoc/m_btnClose", "UIWin/m_btnOK", "UISFightWin/m_btnOK", "UILose/Btn_ok" })
 				if (g.shown(button)) { g.run("click " + button); return false; }
 			if (g.shown("UISkill/m_autoAttack = off")) { g.run("toggle UISkill/m_autoAttack"); return false; }
 			UIWidget target = UIGuideTip.isSimpleShow() ? (UIWidget)s_tipTarget.GetValue(UIGuideTip.Instance) : null;
+			// a dragged icon (the host has no drag): dropped where the pointer says, the first devil fight slot
+			if (target != null && target.GetComponent<ItemDragDrop>() != null && UITownDevil.isSimpleShow())
+			{
+				tips.Add(g.label("UIGuideTip/m_content"));
+				UICamera.Notify(UITownDevil.Instance.m_devilListSelectedDragDrops[0].gameObject, "OnDrop", target.gameObject);
+				return false;
+			}
 			// the click lands on the pointed object or the nearest one up that takes it
 			Transform t = target == null ? null : target.cachedTransform;
 			while (t != null && t.GetComponent<IBaseUIAction>() == null && !g.shown(pathOf(t))) t = t.parent;

@@ -21,10 +21,10 @@ namespace Game.Tests
 			g.waitUntil(() => g.shown("UITownGuild/m_groupGuildList/m_groupGuildBtnCreate") || g.shown(Info + "m_groupGuildDesc"), 5f, "no guild screen");
 		}
 
-		// the create dialog's OK: a guild of that name, its info shown (a list reply on the way leaves the list up: closed)
-		void create(string name)
+		// after a create or a join: in the guild of that name, its info shown (an update on the way leaves the list up:
+		// closed, which shows the guild)
+		void toGuild(string name)
 		{
-			g.run("click UITownGuild/m_groupGuildCreate/Btn_ok");
 			g.waitUntil(() => inGuild, 5f, "no guild");
 			if (!g.shown(Info + "m_groupGuildDesc")) g.run("click UITownGuild/Panel_base/Btn_close");
 			g.waitUntil(() => g.label(Info + "m_groupGuildDesc").StartsWith("名称: " + name), 5f, "guild not shown");
@@ -38,21 +38,26 @@ namespace Game.Tests
 			g.waitUntil(() => g.label(Row + "labelName").StartsWith(name), 5f, "guild not found");
 		}
 
-		// the account's role at the level leading a guild of that name (created the first time), its info shown
-		void leadGuild(string account, int level, string name)
+		// the create dialog opened from the list, the name typed, OK
+		void create(string name)
 		{
-			g.enterTownGrown(account, level);
-			openGuild();
-			if (inGuild)
-			{
-				g.waitUntil(() => g.label(Info + "m_groupGuildDesc").StartsWith("名称: " + name), 5f, "guild not shown");
-				return;
-			}
-			g.m_server.grow(account, level, 1000);
-			g.waitUntil(() => role.vipMoney >= 1000, 5f, "no diamonds");
 			g.run("click UITownGuild/m_groupGuildList/m_groupGuildBtnCreate");
 			g.run("type UITownGuild/m_groupGuildCreate/m_groupGuildCreateInput " + name);
-			create(name);
+			g.run("click UITownGuild/m_groupGuildCreate/Btn_ok");
+		}
+
+		// guildlead2 at level 30 leading the guild Beta12 (created the first time), its info shown
+		void leadGuild()
+		{
+			g.enterTownGrown("guildlead2", 30);
+			openGuild();
+			if (!inGuild)
+			{
+				g.m_server.grow("guildlead2", 30, 1000);
+				g.waitUntil(() => role.vipMoney >= 1000, 5f, "no diamonds");
+				create("Beta12");
+			}
+			toGuild("Beta12");
 		}
 
 		// T43: too few diamonds: the way to buy them; with them the guild is made and shown
@@ -62,18 +67,15 @@ namespace Game.Tests
 			g.enterTownGrown("guildman1", 30);
 			if (inGuild) return;
 			openGuild();
-			g.run("click UITownGuild/m_groupGuildList/m_groupGuildBtnCreate");
-			g.run("type UITownGuild/m_groupGuildCreate/m_groupGuildCreateInput Alpha12");
-			g.run("click UITownGuild/m_groupGuildCreate/Btn_ok");
+			create("Alpha12");
 			g.waitShown("UIMsgbox/m_btnCancel");
 			Assert.Equal("[00ffff]钻石[-]不足，是否前往购买？", g.label("UIMsgbox/m_labelContent"));
 			g.run("click UIMsgbox/m_btnCancel");
 
 			g.m_server.grow("guildman1", 30, 1000);
 			g.waitUntil(() => role.vipMoney == 1000, 5f, "no diamonds");
-			g.run("click UITownGuild/m_groupGuildList/m_groupGuildBtnCreate");
-			g.run("type UITownGuild/m_groupGuildCreate/m_groupGuildCreateInput Alpha12");
 			create("Alpha12");
+			toGuild("Alpha12");
 			Assert.StartsWith("名称: Alpha12\\n等级: 1\\n成员: 1/25\\n贡献: 0\\n排名: ", g.label(Info + "m_groupGuildDesc"));
 			g.run("click UITownGuild/Panel_base/Btn_close");
 		}
@@ -83,7 +85,7 @@ namespace Game.Tests
 		[Fact]
 		public void guildFoundJoinedAndLeft()
 		{
-			leadGuild("guildlead2", 30, "Beta12");
+			leadGuild();
 			g.run("click " + Info + "Btn_setting");
 			g.waitShown("UIPlayerMenu/Menu1");
 			Assert.Equal("入会设置", g.label("UIPlayerMenu/Menu1/Label"));
@@ -102,14 +104,14 @@ namespace Game.Tests
 			g.run("click " + Row + "btnJoin");
 			g.waitUntil(() => g.show().Contains("等级不足"), 5f, "no refusal");
 			Assert.False(inGuild);
-
 			g.run("click UITownGuild/Panel_base/Btn_close");
 
 			g.enterTownGrown("guildjoin2", 40);
 			openGuild();
 			search("Beta");
 			g.run("click " + Row + "btnJoin");
-			g.waitUntil(() => g.label(Info + "m_groupGuildDesc").StartsWith("名称: Beta12\\n等级: 1\\n成员: 2/25"), 5f, "not joined");
+			toGuild("Beta12");
+			Assert.StartsWith("名称: Beta12\\n等级: 1\\n成员: 2/25", g.label(Info + "m_groupGuildDesc"));
 			string members = Info + "m_groupGuildMemberScrollView/m_groupGuildMemberGrid/ItemGuildMember(Clone)";
 			Assert.Equal("[777777]guildlead2", g.label(members + "/labelName"));
 			Assert.Equal("[00aa00]guildjoin2", g.label(members + "[1]/labelName"));
@@ -130,7 +132,7 @@ namespace Game.Tests
 		[Fact]
 		public void guildNoticeSetThenDisbanded()
 		{
-			leadGuild("guildlead2", 30, "Beta12");
+			leadGuild();
 			Assert.Equal("欢迎加入", g.label(Info + "m_groupGuildPublic"));
 			g.run("click " + Info + "m_groupGuildPublicModify");
 			g.run("type UITownGuild/m_groupGuildModifyPublic/m_groupGuildModifyPublicInput 傻逼勿进");
@@ -156,7 +158,7 @@ namespace Game.Tests
 		[Fact]
 		public void guildMissionsDonateAndFight()
 		{
-			leadGuild("guildlead2", 30, "Beta12");
+			leadGuild();
 			int present = role.guildMemberInfo.selfWholePresent;
 			uint money = role.money ?? 0, guildMoney = role.guildMoney ?? 0;
 			g.run("toggle " + Guild + "m_toggleMission");
@@ -184,7 +186,7 @@ namespace Game.Tests
 		[Fact]
 		public void guildShopBuysAndRefreshes()
 		{
-			leadGuild("guildlead2", 30, "Beta12");
+			leadGuild();
 			g.run("toggle " + Guild + "m_toggleShop");
 			string row = Guild + "m_groupGuildShop/m_groupGuildShopScrollView/ItemStore(Clone)/";
 			g.waitUntil(() => g.label(row + "labelName") == "一级宝石", 5f, "no shop");
@@ -218,7 +220,7 @@ namespace Game.Tests
 		[Fact]
 		public void guildBossRankingRewardsAndStart()
 		{
-			leadGuild("guildlead2", 30, "Beta12");
+			leadGuild();
 			string boss = Guild + "m_groupGuildBoss/", reward = boss + "m_panelGuildBossReward/";
 			g.run("toggle " + Guild + "m_toggleBoss");
 			Assert.Equal("开启时间:\\n12:00-12:30\\n20:00-20:30\\n", g.label(boss + "m_bossWarOpenTimeDesc"));

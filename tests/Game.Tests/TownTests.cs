@@ -23,7 +23,7 @@ namespace Game.Tests
 		{
 			if (g.shown("UITownMain") && MonoSingleton<LocalMng>.Instance.m_roleInfo.name != "jobs10") g.toLogin();
 			g.enterTown("jobs10");
-			enterUnlocked(g);
+			MonoSingleton<LocalMng>.Instance.setGuideStep((GuideStep)312);
 		}
 
 		// a screen closed by its close button when it has one, as a player does
