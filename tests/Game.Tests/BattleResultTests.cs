@@ -243,8 +243,7 @@ namespace Game.Tests
 				g.run("click UITownLandWar/Panel_base/Btn_close");
 				return;
 			}
-			string item = "UITownLandWar/m_groupAttackLand/m_attackLandItem/mapName";
-			g.waitUntil(() => g.label(item) != "", 5f, "no enemy land");
+			g.waitUntil(() => IBaseUI<UITownLandWar>.Instance.m_attackLandItem.land != null, 5f, "no enemy land");
 			g.run("click UITownLandWar/m_groupAttackLand/m_attackLandStartBtn");
 			g.waitUntil(() => g.label("UITownLandWar/m_groupAttackLand/m_attackLandStartBtn/Label") == "攻打", 5f, "no blessing");
 			g.run("click UITownLandWar/m_groupAttackLand/m_attackLandStartBtn");
@@ -291,6 +290,23 @@ namespace Game.Tests
 			Transform effect = dead.m_cachedTransform.Find("eft_die_1");
 			Assert.NotNull(effect);
 			g.waitUntil(() => effect == null, 5f, "the death effect stayed");
+			g.leaveFight();
+		}
+
+		[Fact]
+		public void scratchZoom()
+		{
+			g.enterTownGrown(Player, 40);
+			MonoSingleton<NetMng>.Instance.SendProto(CmdEnum.UpgradeSkill, new ProtoInt { param = (int)lm.m_roleInfo.mainVocation, param2 = 4 });
+			g.run("wait 0.5");
+			startMap(10101);
+			Unit hero = MonoSingleton<SceneCamera>.Instance.CtrlUnit;
+			string log = "valid " + hero.isValidSkill(SkillIndex.SP4) + " cd " + hero.getSkillCD(SkillIndex.SP4) + " dis " + hero.m_cameraDis + " min " + hero.m_cameraDisMin + "\n";
+			g.run("wait 1");
+			log += "cd " + hero.getSkillCD(SkillIndex.SP4) + "\n";
+			g.run("click UISkill/m_btnSkill5");
+			for (int i = 0; i < 10; i++) { g.run("wait 0.1"); log += hero.getLaseUseSkill() + " dis " + hero.m_cameraDis + "\n"; }
+			System.IO.File.WriteAllText("/tmp/f13/zoom.txt", log);
 			g.leaveFight();
 		}
 	}

@@ -65,8 +65,11 @@ namespace Game.Tests
 		bool follow(RoleInfo role, int step, System.Collections.Generic.List<string> tips)
 		{
 			if (role.guideStep >= step) return true;
-			foreach (string button in new[] { "UIAnnouncement/Panel_base/Btn_close", "UIStory/m_nextBtn", "UIUnlockVoc/m_btnClose", "UIWin/m_btnOK", "UISFightWin/m_btnOK", "UILose/Btn_ok" })
+			foreach (string button in new[] { "UIAnnouncement/Panel_base/Btn_close", "UIStory/m_nextBtn", "UIUnlockVoc/m_btnClose", "UILose/Btn_ok" })
 				if (g.shown(button)) { g.run("click " + button); return false; }
+			// a fight's result (won, its flip cards) closed
+			System.Text.RegularExpressions.Match won = System.Text.RegularExpressions.Regex.Match(g.show(), @"button (UI\w*Win\w*|UILottery)/m_btnOK\n");
+			if (won.Success) { g.run("click " + won.Groups[1].Value + "/m_btnOK"); return false; }
 			if (g.shown("UISkill/m_autoAttack = off")) { g.run("toggle UISkill/m_autoAttack"); return false; }
 			UIWidget target = UIGuideTip.isSimpleShow() ? (UIWidget)s_tipTarget.GetValue(UIGuideTip.Instance) : null;
 			// a dragged icon (the host has no drag): dropped where the pointer says, the first devil fight slot
@@ -110,7 +113,7 @@ namespace Game.Tests
 					g.waitUntil(() => role.level == step / 10, 5, "not grown");
 				}
 				try { g.waitUntil(() => follow(role, step, tips), 30, "guide stops before " + (GuideStep)step); }
-				catch (Exception e) { throw new Exception((GuideStep)role.guideStep + ", level " + role.level + ", tips " + string.Join(",", tips) + "\n" + string.Join("", s_dbg) + e.Message); }
+				catch (Exception e) { throw new Exception((GuideStep)role.guideStep + ", level " + role.level + ", tips " + string.Join(",", tips.Distinct()) + "\n" + string.Join("", s_dbg) + e.Message); }
 			}
 			g.enterTown(account);
 		}

@@ -212,7 +212,6 @@ namespace SOLVATOR.Scripts
 			{
 				case CommonFlag.eMember: return AliveVocCount >= cond.Count;
 				case CommonFlag.eTime: return costSecs <= cond.Count;
-				case CommonFlag.eBoss: return m_killed.Exists(u => u.IsBoss);
 				case CommonFlag.eTargetHP:
 					Unit unit = MonoSingleton<SceneCamera>.Instance.CtrlUnit;
 					return unit != null && unit.FinalAttrSet.curHP * 100 > cond.Count * unit.FinalAttrSet.maxHP;

@@ -32,7 +32,7 @@ namespace SOLVATOR.Scripts
 
 		private IEnumerator requestDamageThread()
 		{
-			while (!m_finished)
+			while (s_me == this)
 			{
 				MonoSingleton<NetMng>.Instance.SendProto(CmdEnum.GuildBossDamageRequest);
 				yield return new WaitForSeconds(DamageRequestGap);
@@ -65,7 +65,6 @@ namespace SOLVATOR.Scripts
 				unit.changeMotionForce(MotionHash.Idle, -1f, false);
 			}
 			m_finished = false;
-			MonoSingleton<CSLightMng>.Instance.StartCoroutine(requestDamageThread());
 			changeVoc(MonoSingleton<LocalMng>.Instance.m_roleInfo.mainVocation);
 		}
 	}

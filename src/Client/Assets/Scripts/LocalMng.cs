@@ -116,7 +116,7 @@ namespace SOLVATOR
 		private IEnumerator delayUILose()
 		{
 			yield return new WaitForSeconds(2f);
-			IBaseUI<UILose>.simpleShow();
+			IBaseUI<UILose>.simpleShow(0, 0, 0);
 		}
 		/// <summary>
 		/// 根据难度和章节取得地图宝箱列表
