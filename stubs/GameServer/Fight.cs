@@ -349,7 +349,11 @@ namespace SOLVATOR.Server
 			}
 			MapDoneReward done = new MapDoneReward { pvpScore = req.isWin ? 10u : 2u };
 			reward(c, p, new CommonFlagData[] { new CommonFlagData(CommonFlag.ePVPScore, (int)done.pvpScore) });
-			c.send(cmd, done);
+			// the reply opens the win screen: a loss has the client's own (UILose)
+			if (req.isWin)
+			{
+				c.send(cmd, done);
+			}
 		}
 
 		void onPVPFinish(Conn c, Player p, CMessage msg)

@@ -42,7 +42,7 @@ namespace Game.Tests
 			g.run("click UITownMain/m_imgEquip");
 			g.waitShown("UITownPlayer/m_power");
 			VocationData voc = hero();
-			Assert.Equal("Lv.1 " + local.m_roleInfo.formatName, g.label("UITownPlayer/m_name"));
+			Assert.Equal("Lv." + local.m_roleInfo.level + " " + local.m_roleInfo.formatName, g.label("UITownPlayer/m_name"));
 			Assert.Equal("战斗力: " + voc.power, g.label("UITownPlayer/m_power"));
 
 			g.run("click UITownPlayer/m_equipsPanel/Slots/Slot1");
@@ -106,7 +106,7 @@ namespace Game.Tests
 		[Fact]
 		public void eggEmbeddedWithAGemFromTheStore()
 		{
-			enter("egger1");
+			enter("viewer1");
 			Egg egg = local.m_roleInfo.eggs.Find(e => e.pos == 1);
 			CommonFlagData gem = egg.getEggData();
 			Assert.False(egg.isEmbeded);
@@ -122,7 +122,7 @@ namespace Game.Tests
 			for (int i = 1; i < gem.Count; i++) g.run("click UIInputNum/Btn_add");
 			g.run("click UIInputNum/Btn_ok");
 			g.waitUntil(() => local.getBagItemCountByID(gem.ID) == gem.Count, 5f, "gem not bought");
-			Assert.True(local.m_roleInfo.money < money);
+			Assert.Equal(money - (uint)(good.singlePrice.Count * gem.Count), local.m_roleInfo.money);
 			TownTests.close(g, "UITownStore");
 
 			g.run("click UITownMain/m_imgEgg");
@@ -138,7 +138,7 @@ namespace Game.Tests
 		[Fact]
 		public void friendDuelThenDelete()
 		{
-			enter("duelist1");
+			enter("viewer1");
 			g.run("click UITownMain/m_imgSocial");
 			g.waitShown("UITownSocial/m_labelFriendCount");
 			if (local.getSocialInfoCount() == 0)
@@ -149,8 +149,8 @@ namespace Game.Tests
 				if (add == "")
 				{
 					// no other role yet: one made
-					enter("duelfoe1");
-					enter("duelist1");
+					enter("viewfoe1");
+					enter("viewer1");
 					g.run("click UITownMain/m_imgSocial");
 					g.run("click UITownSocial/Btn_onClickRecommend");
 					g.waitUntil(() => (add = button("UITownSocial/m_gridRecommends/", "/btnAddFriend")) != "", 5f, "no recommended player");

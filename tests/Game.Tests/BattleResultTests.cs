@@ -16,7 +16,7 @@ namespace Game.Tests
 
 		LocalMng lm => MonoSingleton<LocalMng>.Instance;
 
-		// the role of these fights: one hero (two stars at most), level 40 (every fight open)
+		// the role of these fights: one hero (no third star where heroes alive count), level 40 (every fight open)
 		const string Player = "fight13";
 
 		// a map started as its town screen's start button does (the screens' own paths: DungeonTests, FightTests)
@@ -119,10 +119,23 @@ namespace Game.Tests
 			startMap(40301);
 			g.waitShown("UIEmzcProcess/m_remainWaves");
 			Assert.Equal("当前波数: 1/3", g.label("UIEmzcProcess/m_remainWaves"));
-			autoAgainstWeakened();
-			g.waitUntil(() => g.label("UIEmzcProcess/m_remainWaves") == "当前波数: 2/3", 30f, "no second wave");
-			MonoSingleton<SceneCamera>.Instance.CtrlUnit.FinalAttrSet.curHP = 1;
-			g.waitShown("UIWinEmzc/m_btnOK", 60f);
+			// once the second wave comes, the hero stops fighting, at 1 HP
+			SOLVATOR.Scripts.CSMap_emzc emzc = (SOLVATOR.Scripts.CSMap_emzc)SOLVATOR.Scripts.CSMap_fight.s_me;
+			Unit hero = MonoSingleton<SceneCamera>.Instance.CtrlUnit;
+			DamageMng.OnUnitDamageResultFun seen = (d, r) =>
+			{
+				if (emzc.remainWave() != 2 || !hero.AIEnable) return;
+				hero.AIEnable = false;
+				hero.FinalAttrSet.curHP = 1;
+			};
+			MonoSingleton<DamageMng>.Instance.regeditDamageResultFun(seen);
+			try
+			{
+				autoAgainstWeakened();
+				g.waitUntil(() => g.label("UIEmzcProcess/m_remainWaves") == "当前波数: 2/3", 30f, "no second wave");
+				g.waitShown("UIWinEmzc/m_btnOK", 60f);
+			}
+			finally { MonoSingleton<DamageMng>.Instance.removeDamageResultFun(seen); }
 			Assert.Equal("1", g.label("UIWinEmzc/m_wave"));
 			Assert.Equal("no_pass", IBaseUI<UIWinEmzc>.Instance.m_imgFlag.spriteName);
 			g.run("click UIWinEmzc/m_btnOK");
@@ -260,11 +273,14 @@ namespace Game.Tests
 		}
 
 		// S23, J45-J47: in a fight the joystick walks the hero and the camera follows; the first table skill's effect flies
-		// homing at its target, the camera shakes; a killed monster carries its death effect, gone after its life
+		// homing at its target, the camera shakes; the fourth (learnt as the skill screen does) zooms the camera in and
+		// back; a killed monster carries its death effect, gone after its life
 		[Fact]
 		public void joystickWalksCameraFollowsEffectsShow()
 		{
 			g.enterTownGrown(Player, 40);
+			if (lm.m_roleInfo.vocations[0].skillIDs[4] % 100 == 0)
+				MonoSingleton<NetMng>.Instance.SendProto(CmdEnum.UpgradeSkill, new ProtoInt { param = (int)lm.m_roleInfo.mainVocation, param2 = 4 });
 			startMap(10101);
 			Unit hero = MonoSingleton<SceneCamera>.Instance.CtrlUnit;
 			SceneCamera cam = MonoSingleton<SceneCamera>.Instance;
@@ -283,6 +299,12 @@ namespace Game.Tests
 			Assert.Equal("eft_skill_hit", flying.name);
 			Assert.NotNull(flying.m_targetTrans.GetComponent<Unit>());
 			g.waitUntil(() => cam.m_shakerObj.GetComponent<iTween>() != null, 1f, "the camera not shaken");
+			float dis = hero.m_cameraDis;
+			g.waitUntil(() => hero.getCurMotionHash() != MotionHash.SP1, 5f, "skill not over");
+			g.run("click UISkill/m_btnSkill5");
+			Assert.Equal(SkillIndex.SP4, hero.getLaseUseSkill());
+			g.waitUntil(() => hero.m_cameraDis < dis / 2, 1f, "no zoom in");
+			g.waitUntil(() => hero.m_cameraDis == dis, 2f, "no zoom back");
 
 			autoAgainstWeakened();
 			Unit dead = null;
@@ -290,23 +312,6 @@ namespace Game.Tests
 			Transform effect = dead.m_cachedTransform.Find("eft_die_1");
 			Assert.NotNull(effect);
 			g.waitUntil(() => effect == null, 5f, "the death effect stayed");
-			g.leaveFight();
-		}
-
-		[Fact]
-		public void scratchZoom()
-		{
-			g.enterTownGrown(Player, 40);
-			MonoSingleton<NetMng>.Instance.SendProto(CmdEnum.UpgradeSkill, new ProtoInt { param = (int)lm.m_roleInfo.mainVocation, param2 = 4 });
-			g.run("wait 0.5");
-			startMap(10101);
-			Unit hero = MonoSingleton<SceneCamera>.Instance.CtrlUnit;
-			string log = "valid " + hero.isValidSkill(SkillIndex.SP4) + " cd " + hero.getSkillCD(SkillIndex.SP4) + " dis " + hero.m_cameraDis + " min " + hero.m_cameraDisMin + "\n";
-			g.run("wait 1");
-			log += "cd " + hero.getSkillCD(SkillIndex.SP4) + "\n";
-			g.run("click UISkill/m_btnSkill5");
-			for (int i = 0; i < 10; i++) { g.run("wait 0.1"); log += hero.getLaseUseSkill() + " dis " + hero.m_cameraDis + "\n"; }
-			System.IO.File.WriteAllText("/tmp/f13/zoom.txt", log);
 			g.leaveFight();
 		}
 	}

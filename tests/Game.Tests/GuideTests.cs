@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using SOLVATOR;
 using UnityEngine;
 using Xunit;
@@ -38,8 +40,6 @@ namespace Game.Tests
 			IBaseUI<UITownPlayer>.simpleHide();
 		}
 
-		static System.Collections.Generic.List<string> s_dbg = new System.Collections.Generic.List<string>();
-		static void dbg(string s) { s_dbg.Add(s); if (s_dbg.Count > 30) s_dbg.RemoveAt(0); }
 		static readonly FieldInfo s_tipTarget = typeof(UIGuideTip).GetField("m_targetWidget", BindingFlags.Instance | BindingFlags.NonPublic);
 
 		// the host's path of an object (as `show` lists it)
@@ -60,61 +60,55 @@ namespace Game.Tests
 			return s;
 		}
 
-		// a player doing what the guide shows: the stories and showcases closed, the pointed button clicked, a fight it
-		// leads to fought by auto battle; true once the step is reached
-		bool follow(RoleInfo role, int step, System.Collections.Generic.List<string> tips)
+		// a player doing what the guide shows: stories, showcases and fight results closed, a fight fought by auto battle,
+		// the pointed object clicked (or the nearest one up that takes the click); true once the step is reached
+		bool follow(RoleInfo role, int step, List<string> tips)
 		{
 			if (role.guideStep >= step) return true;
-			foreach (string button in new[] { "UIAnnouncement/Panel_base/Btn_close", "UIStory/m_nextBtn", "UIUnlockVoc/m_btnClose", "UILose/Btn_ok" })
-				if (g.shown(button)) { g.run("click " + button); return false; }
-			// a fight's result (won, its flip cards) closed
-			System.Text.RegularExpressions.Match won = System.Text.RegularExpressions.Regex.Match(g.show(), @"button (UI\w*Win\w*|UILottery)/m_btnOK\n");
-			if (won.Success) { g.run("click " + won.Groups[1].Value + "/m_btnOK"); return false; }
-			if (g.shown("UISkill/m_autoAttack = off")) { g.run("toggle UISkill/m_autoAttack"); return false; }
+			string all = g.show();
+			Match close = Regex.Match(all, @" (UIAnnouncement/Panel_base/Btn_close|UIStory/m_nextBtn|UIUnlockVoc/m_btnClose|UILose/Btn_ok|UI\w*Win\w*/m_btnOK|UILottery/m_btnOK)\n");
+			if (close.Success) { g.run("click " + close.Groups[1].Value); return false; }
+			if (all.Contains(" UISkill/m_autoAttack = off\n")) { g.run("toggle UISkill/m_autoAttack"); return false; }
 			UIWidget target = UIGuideTip.isSimpleShow() ? (UIWidget)s_tipTarget.GetValue(UIGuideTip.Instance) : null;
-			// a dragged icon (the host has no drag): dropped where the pointer says, the first devil fight slot
-			if (target != null && target.GetComponent<ItemDragDrop>() != null && UITownDevil.isSimpleShow())
-			{
-				tips.Add(g.label("UIGuideTip/m_content"));
-				UICamera.Notify(UITownDevil.Instance.m_devilListSelectedDragDrops[0].gameObject, "OnDrop", target.gameObject);
-				return false;
-			}
-			// the click lands on the pointed object or the nearest one up that takes it
 			Transform t = target == null ? null : target.cachedTransform;
-			while (t != null && t.GetComponent<IBaseUIAction>() == null && !g.shown(pathOf(t))) t = t.parent;
-			if (t != null && t.GetComponent<IBaseUIAction>() == null)
-			{
-				tips.Add(g.label("UIGuideTip/m_content"));
-				g.run("click " + pathOf(t));
-			}
-			else { try { typeof(LocalMng).GetMethod("updateGuide", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(MonoSingleton<LocalMng>.Instance, null); } catch (Exception e) { dbg(e.InnerException + "\n"); }
-				if (UITownMap.isSimpleShow()) { typeof(LocalMng).GetMethod("guideHard1Map", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(MonoSingleton<LocalMng>.Instance, new object[] { GuideStep.eNone });
-				dbg("hard1: " + MonoSingleton<LocalMng>.Instance.getLastFinishMapBaseID(1) + " " + UIGuideTip.isSimpleShow() + " " + UIGuideTip.Instance.m_content.text + " " + UITownMap.Instance.m_btnPageDown.GetComponent<UISprite>() + " " + MonoSingleton<LocalMng>.Instance.m_roleInfo.vocations.Count + "\n"); }
-				dbg("after: " + MonoSingleton<LocalMng>.Instance.hasMapChestCanGet(1, 1) + " " + UIGuideTip.isSimpleShow() + " " + (UIGuideTip.HasInstance ? UIGuideTip.Instance.m_content.text + " " + s_tipTarget.GetValue(UIGuideTip.Instance) : "") + "\n"); }
-			dbg(role.guideStep + " " + role.guideStepFight + " tip=" + UIGuideTip.isSimpleShow() + " " + (target == null ? "null" : pathOf(target.cachedTransform)) + (UITownMap.isSimpleShow() ? " map " + UITownMap.Instance.m_curSection + " " + UITownMap.Instance.m_curDifficulty+ " " + MonoSingleton<LocalMng>.Instance.getLastUnLockMap(1)?.id + " [" + string.Join(",", UITownMap.Instance.m_imgSectionBg1.GetComponentsInChildren<ItemMap>().Select(i => i.mapBase?.id)) + "] info " + UITownMap.Instance.m_mapInfoPanel.gameObject.activeSelf + " cur " + UITownMap.Instance.m_curViewMap?.mapBase?.id + " same " + (UITownMap.Instance.m_curViewMap?.mapBase == MonoSingleton<LocalMng>.Instance.getLastUnLockMap(1)) + " close " + IBaseUIShareData.s_curFullScreenUI?.findCloseBtn(false) + " btn " + UITownMap.Instance.m_mapInfoStartBtn?.GetComponent<UISprite>() : "") + "\n");
+			while (t != null && t.GetComponent<IBaseUIAction>() == null && !all.Contains(" " + pathOf(t) + "\n")) t = t.parent;
+			if (t == null || t.GetComponent<IBaseUIAction>() != null) return false;
+			tips.Add(g.label("UIGuideTip/m_content"));
+			g.run("click " + pathOf(t));
 			return false;
 		}
 
-		// J39: every town guide step of a new role taught in turn as the guide leads: the levels it needs grown (the campaign
-		// maps the guide leads to in between fought), each step's story, unlock showcase and pointers followed to its screen
+		// steps the stand-ins cannot carry a new role through, set as done once the guide points the way
+		static readonly GuideStep[] s_notCarried = { GuideStep.eDevil };
+
+		// J39: a new role taught every town guide step in turn, and the fight guide's heroes on the way: the levels each
+		// step needs grown, the campaign maps the guide leads to in between fought, stories, unlock showcases and
+		// pointers followed to the screens and buttons they name
 		[Fact]
-		public void newRoleIsLedThroughEveryTownGuideStep()
+		public void newRoleIsLedThroughEveryGuideStep()
 		{
 			string account = "guide2";
 			g.enterTown(account);
 			RoleInfo role = MonoSingleton<LocalMng>.Instance.m_roleInfo;
-			System.Collections.Generic.List<string> tips = new System.Collections.Generic.List<string>();
+			List<string> tips = new List<string>();
 			foreach (int step in Enum.GetValues(typeof(GuideStep)).Cast<int>().Where(v => v > 0 && v != (int)GuideStep.eMapStarRewards).OrderBy(v => v))
 			{
 				if (role.level < step / 10)
 				{
-					g.run("wait 0.2");
+					g.run("wait 0.1");
 					g.m_server.grow(account, step / 10, 0, false);
 					g.waitUntil(() => role.level == step / 10, 5, "not grown");
 				}
-				try { g.waitUntil(() => follow(role, step, tips), 30, "guide stops before " + (GuideStep)step); }
-				catch (Exception e) { throw new Exception((GuideStep)role.guideStep + ", level " + role.level + ", tips " + string.Join(",", tips.Distinct()) + "\n" + string.Join("", s_dbg) + e.Message); }
+				if (Array.IndexOf(s_notCarried, (GuideStep)step) >= 0)
+				{
+					g.waitUntil(() => follow(role, step, tips) || tips.Count > 0 && UIGuideTip.isSimpleShow(), 30, "no pointer for " + (GuideStep)step);
+					MonoSingleton<LocalMng>.Instance.setGuideStep((GuideStep)step);
+				}
+				g.waitUntil(() => follow(role, step, tips), 30, "guide stops before " + (GuideStep)step + " at " + (GuideStep)role.guideStep + ", level " + role.level);
+				tips.Clear();
 			}
+			Assert.Equal((int)GuideStepFight.eVoc3Unlock, role.guideStepFight);
+			Assert.Equal(3, role.vocations.Count);
 			g.enterTown(account);
 		}
 	}

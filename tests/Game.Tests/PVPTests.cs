@@ -53,7 +53,7 @@ namespace Game.Tests
 			g.run("click UITownPVP/m_groupModePanel/m_btnMode" + mode);
 			g.run("click UITownPVP/Btn_onOpenRecord");
 			string row = "UITownPVP/m_pvpRecordPanel/ItemPVPRecord(Clone)";
-			try { g.waitUntil(() => g.label(row + "/title") != "", 5f, "no record row"); } catch (System.Exception) { Assert.Fail("DBG " + (lm.m_pvpRecordList?.pvpRecords?.Count ?? -1) + " " + (lm.m_pvpRecordList2?.pvpRecords?.Count ?? -1) + " " + UITownPVP.Instance.m_pvpRecordPanel.gameObject.activeSelf + " " + UITownPVP.Instance.m_pvpRecordPanel.childCount + " t=" + Time.time + g.show()); }
+			g.waitUntil(() => g.label(row + "/title") != "", 5f, "no record row");
 			Assert.Equal("[ff0000]失败", g.label(row + "/title"));
 			Assert.Contains("，你挑战了[00aaaa]", g.label(row + "/labelRecord"));
 			Assert.EndsWith("\\n你失败了", g.label(row + "/labelRecord"));
