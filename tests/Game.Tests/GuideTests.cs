@@ -104,7 +104,8 @@ namespace Game.Tests
 					g.waitUntil(() => follow(role, step, tips) || tips.Count > 0 && UIGuideTip.isSimpleShow(), 30, "no pointer for " + (GuideStep)step);
 					MonoSingleton<LocalMng>.Instance.setGuideStep((GuideStep)step);
 				}
-				g.waitUntil(() => follow(role, step, tips), 30, "guide stops before " + (GuideStep)step + " at " + (GuideStep)role.guideStep + ", level " + role.level);
+				try { g.waitUntil(() => follow(role, step, tips), 30, "guide stops before " + (GuideStep)step + " at " + (GuideStep)role.guideStep + ", level " + role.level); }
+				catch (Exception e) { throw new Exception(string.Join(",", tips.Distinct()) + " tip " + (UIGuideTip.isSimpleShow() ? UIGuideTip.Instance.m_content.text + " " + pathOf(((UIWidget)s_tipTarget.GetValue(UIGuideTip.Instance)).cachedTransform) : "") + " " + e.Message); }
 				tips.Clear();
 			}
 			Assert.Equal((int)GuideStepFight.eVoc3Unlock, role.guideStepFight);

@@ -43,7 +43,7 @@ namespace Game.Tests
 		[Fact]
 		public void resetThenSweepBackToTheBestFloor()
 		{
-			openPassed("lhmyvip1");
+			openPassed("pvpman1");
 			UITownLhmy ui = UITownLhmy.Instance;
 			g.waitUntil(() => g.label("UITownLhmy/m_labelResetCount") == "今日剩余重置次数: [00ff00]1", 5f, "no reset");
 			Assert.False(ui.m_btnSweep.isEnabled);
@@ -76,10 +76,10 @@ namespace Game.Tests
 		[Fact]
 		public void rankingAndShop()
 		{
-			openPassed("lhmytop1");
+			openPassed("pvpman1");
 			g.waitUntil(() => g.label("UITownLhmy/m_labelMaxScore") == "本周最高积分: [00ff00]9[-]\\n历史最高关数: [00ff00]3[-]", 5f, "no score");
 			g.run("click UITownLhmy/Btn_onOpenTop");
-			g.waitUntil(() => g.show().Contains("/labelName: [00aa00]lhmytop1\n"), 5f, "not ranked");
+			g.waitUntil(() => g.show().Contains("/labelName: [00aa00]pvpman1\n"), 5f, "not ranked");
 			Assert.Contains("/labelPower: 积分: 9\n", g.show());
 			g.run("click UITownLhmy/m_topPanel/Btn_close");
 

@@ -93,11 +93,11 @@ namespace Game.Tests
 			Assert.Equal("周一20:00", g.label("UITownWorldCup/Week/Day1"));
 			Assert.Equal("周五21:00", g.label("UITownWorldCup/Week/Day6"));
 
-			openCup("cupman2");
+			openCup("pvpman1");
 			g.run("click UITownWorldCup/m_btnRegister");
 			g.waitUntil(() => g.label("UITownWorldCup/m_txtLastChampion") == "[ff8c00]cupman1", 5f, "no champion");
 			UITownWorldCup cup = UITownWorldCup.Instance;
-			Assert.Equal("cupman2", g.label("UITownWorldCup/Names/Name2"));
+			Assert.Equal("pvpman1", g.label("UITownWorldCup/Names/Name2"));
 			Assert.Equal("cupman1", g.label("UITownWorldCup/m_txtCenterName"));
 			Assert.Equal(Color.red, cup.m_imgline16s[0].color);
 			Assert.Equal(Color.white, cup.m_imgline16s[1].color);
@@ -109,7 +109,7 @@ namespace Game.Tests
 
 			string row = "UITownWorldCup/m_objMyZhanKuang/m_ScrollView/Row1";
 			g.run("click UITownWorldCup/Btn_myZhankuang");
-			g.waitUntil(() => g.label(row + "/m_myName") == "cupman2", 5f, "no own match");
+			g.waitUntil(() => g.label(row + "/m_myName") == "pvpman1", 5f, "no own match");
 			Assert.Equal("[FF7F50]16强赛", g.label(row + "/m_recordName"));
 			Assert.Equal("cupman1", g.label(row + "/m_enemyName"));
 			Assert.Equal("shibai", cup.m_myZhankuang[0].m_myVsResult.spriteName);
