@@ -108,6 +108,7 @@ namespace SOLVATOR.Server
 			List<Item> changed = new List<Item>();
 			gain(p, new CommonFlagData(CommonFlag.eExp, (int)done.exp), changed);
 			gain(p, new CommonFlagData(CommonFlag.eCoin, 500), changed);
+			gainLhmyMoney(p, req.baseID, changed);
 			foreach (Item item in req.allowDropItems ?? new List<Item>())
 			{
 				gain(p, new CommonFlagData(item.baseID, (int)(item.curCount ?? 1)), changed);
@@ -160,6 +161,7 @@ namespace SOLVATOR.Server
 			MapDoneReward done = new MapDoneReward { exp = getBattleExp(p), money = 500 };
 			gain(p, new CommonFlagData(CommonFlag.eExp, (int)done.exp), changed);
 			gain(p, new CommonFlagData(CommonFlag.eCoin, 500), changed);
+			gainLhmyMoney(p, baseID, changed);
 			pushChanges(c, p, changed);
 			c.notice(NoticeEnum.MapUpdate, map);
 			return done;

@@ -1,5 +1,4 @@
-// Stand-in for the game's servers: the day's Lhmy resets by VIP level, and a test's own call that sets a role's Lhmy start
-using System;
+// Stand-in for the game's servers: the day's Lhmy resets by VIP level, Lhmy money, and a test's own call that sets a role's Lhmy start
 using System.Collections.Generic;
 using GameNet.Protocol;
 
@@ -12,6 +11,15 @@ namespace SOLVATOR.Server
 		{
 			string[] row = findRow("VipTable", (int)(r.vip ?? 0));
 			return row == null ? 0 : int.Parse(row[9].Trim());
+		}
+
+		// a Lhmy floor won or swept: 10 Lhmy money (the Lhmy shop's)
+		void gainLhmyMoney(Player p, int baseID, List<Item> changed)
+		{
+			if (baseID / 10000 == (int)MapType.eMapNightmare)
+			{
+				gain(p, new CommonFlagData(CommonFlag.eLhmyMoney, 10), changed);
+			}
 		}
 
 		// the account's role at the VIP level (the day's Lhmy resets with it) with the Lhmy floors up to the map won (3 stars),

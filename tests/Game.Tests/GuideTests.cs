@@ -71,7 +71,7 @@ namespace Game.Tests
 			if (all.Contains(" UISkill/m_autoAttack = off\n")) { g.run("toggle UISkill/m_autoAttack"); return false; }
 			UIWidget target = UIGuideTip.isSimpleShow() ? (UIWidget)s_tipTarget.GetValue(UIGuideTip.Instance) : null;
 			Transform t = target == null ? null : target.cachedTransform;
-			while (t != null && t.GetComponent<IBaseUIAction>() == null && !all.Contains(" " + pathOf(t) + "\n")) t = t.parent;
+			while (t != null && t.GetComponent<IBaseUIAction>() == null && !all.Contains(" " + pathOf(t) + "\n") && !all.Contains(" " + pathOf(t) + " = ")) t = t.parent;
 			if (t == null || t.GetComponent<IBaseUIAction>() != null) return false;
 			tips.Add(g.label("UIGuideTip/m_content"));
 			g.run("click " + pathOf(t));

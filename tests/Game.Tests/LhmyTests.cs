@@ -39,7 +39,8 @@ namespace Game.Tests
 		}
 
 		// T57, T56: nothing to sweep on the best floor; reset (asked first) to floor 1, the day's one reset used; the sweep
-		// then wins the three floors back for 10 diamonds each, a row a floor and the end row; nothing left to sweep
+		// then wins the three floors back for 10 diamonds each (10 Lhmy money each), a row a floor and the end row; nothing
+		// left to sweep
 		[Fact]
 		public void resetThenSweepBackToTheBestFloor()
 		{
@@ -54,7 +55,7 @@ namespace Game.Tests
 			Assert.False(ui.m_btnReset.isEnabled);
 			Assert.Equal(0, lm.getLastFinishMapBaseID(3));
 
-			uint diamonds = lm.m_roleInfo.vipMoney ?? 0;
+			uint diamonds = lm.m_roleInfo.vipMoney ?? 0, money = lm.m_roleInfo.lhmyMoney ?? 0;
 			g.run("click UITownLhmy/m_btnSweep");
 			Assert.Equal("[dd66ff]梦魇 第一章[-]: 可扫荡[00ff00]3[-]关", g.label("UITownLhmy/m_sweepPanel/m_sweepTitle"));
 			Assert.Equal("[00ff00]30[-] （每关钻石10）", g.label("UITownLhmy/m_sweepPanel/m_sweepCost"));
@@ -64,6 +65,8 @@ namespace Game.Tests
 			Assert.Equal("第1战", g.label(rows + "/title"));
 			Assert.Equal("第3战", g.label(rows + "[2]/title"));
 			Assert.Equal(diamonds - 30, lm.m_roleInfo.vipMoney);
+			Assert.Equal(money + 30, lm.m_roleInfo.lhmyMoney);
+			Assert.Equal("[00ff00]" + (money + 30), g.label("UITownLhmy/m_lhmyMoney"));
 			Assert.Equal(30103, lm.getLastFinishMapBaseID(3));
 			Assert.False(ui.m_btnSweep.isEnabled);
 			g.waitShown("UITownLhmy/m_sweepPanel/m_sweepCloseBtn");
@@ -71,8 +74,8 @@ namespace Game.Tests
 			g.run("click UITownLhmy/Panel_base/Btn_close");
 		}
 
-		// T58, T59: the floors' stars are the Lhmy score, the role ranked with it; the shop's goods in Lhmy money: too little
-		// shows the price red; a refresh (asked first) costs 15 diamonds
+		// T58, T59: the floors' stars are the Lhmy score, the role ranked with it; the shop's goods in Lhmy money: a role
+		// without any sees the price red; a refresh (asked first) costs 15 diamonds
 		[Fact]
 		public void rankingAndShop()
 		{
@@ -82,7 +85,12 @@ namespace Game.Tests
 			g.waitUntil(() => g.show().Contains("/labelName: [00aa00]pvpman1\n"), 5f, "not ranked");
 			Assert.Contains("/labelPower: 积分: 9\n", g.show());
 			g.run("click UITownLhmy/m_topPanel/Btn_close");
+			g.run("click UITownLhmy/Panel_base/Btn_close");
 
+			// a role with no Lhmy floor won
+			g.enterTownGrown("dungeon1", 40);
+			g.run("click UITownMain/m_imgLhmy");
+			g.waitShown("UITownLhmy/Btn_onOpenStore");
 			g.run("click UITownLhmy/Btn_onOpenStore");
 			string row = "UITownLhmy/m_lhmyStorePanel/m_lhmyStoreScrollView/ItemStore(Clone)";
 			g.waitUntil(() => g.label(row + "/labelName") == "炎魔魂石", 5f, "no Lhmy goods");
