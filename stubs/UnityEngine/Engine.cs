@@ -25,7 +25,7 @@ namespace UnityEngine
 		internal static bool s_assetMode;
 		internal class Invocation { public MonoBehaviour owner; public string method; public float at, rate; }
 
-		// One frame: Start, Update, Invoke, coroutines, LateUpdate, end-of-frame coroutines, then pending destroys and level loads.
+		// One frame: Start, trigger events, Update, Invoke, coroutines, LateUpdate, end-of-frame coroutines, then pending destroys and level loads.
 		public static void RunFrame()
 		{
 			Time.Advance(frameStep);
@@ -40,6 +40,7 @@ namespace UnityEngine
 						if (Call(mb, "Start") is IEnumerator e) Start(mb, e, "Start");
 					}
 			}
+			Triggers.Step();
 			Each("Update");
 			foreach (Invocation i in s_invokes.ToArray())
 			{

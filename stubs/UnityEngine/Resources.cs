@@ -144,7 +144,7 @@ namespace UnityEngine
 		}
 
 		// Text prefab: "path/to/child: Type[,Type]" makes a child with components ("." is the root);
-		// "[path.]field = ..." sets a field of the root's (or the child's) component, "field[i].member = ..." a member of the i-th
+		// "[path.]localPosition = x,y,z" places the node; "[path.]field = ..." sets a field of the root's (or the child's) component, "field[i].member = ..." a member of the i-th
 		// plain object of a List field: to the object(s) at the path(s) or, after the blanks are filled, to a value.
 		// Every public Component or GameObject field (or array/List of them) still empty gets a blank child named after it.
 		internal static GameObject BuildPrefab(string name, Type root, string text)
@@ -200,6 +200,12 @@ namespace UnityEngine
 		{
 			Match m = Regex.Match(field, @"^(?:([^\[]*)\.)?(\w+)(?:\[(\d+)\]\.(\w+))?$");
 			GameObject node = m.Groups[1].Success ? Child(go, m.Groups[1].Value) : go;
+			if (m.Groups[2].Value == "localPosition")
+			{
+				float[] v = Array.ConvertAll(value.Split(','), x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture));
+				if (!objects) node.transform.localPosition = new Vector3(v[0], v[1], v[2]);
+				return;
+			}
 			foreach (Component c in node.GetComponents<MonoBehaviour>())
 			{
 				object target = c;

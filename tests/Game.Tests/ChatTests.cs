@@ -15,7 +15,7 @@ namespace Game.Tests
 
 		static RoleInfo s_friend;
 
-		// another player: a role of its own account (made once), then back in town as tester1; its client is a plain session
+		// another player: a role of its own account (made once), then back in town as this player; its client is a plain session
 		RoleInfo friend()
 		{
 			if (s_friend == null)

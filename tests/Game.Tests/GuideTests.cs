@@ -88,9 +88,12 @@ namespace Game.Tests
 		public void newRoleIsLedThroughEveryGuideStep()
 		{
 			string account = "guide2";
+			// another role to befriend
+			g.enterTown();
 			g.enterTown(account);
 			RoleInfo role = MonoSingleton<LocalMng>.Instance.m_roleInfo;
 			List<string> tips = new List<string>();
+			System.Diagnostics.Stopwatch sw = System.Diagnostics.Stopwatch.StartNew(); List<string> times = new List<string>();
 			foreach (int step in Enum.GetValues(typeof(GuideStep)).Cast<int>().Where(v => v > 0 && v != (int)GuideStep.eMapStarRewards).OrderBy(v => v))
 			{
 				if (role.level < step / 10)
@@ -105,8 +108,8 @@ namespace Game.Tests
 					MonoSingleton<LocalMng>.Instance.setGuideStep((GuideStep)step);
 				}
 				try { g.waitUntil(() => follow(role, step, tips), 30, "guide stops before " + (GuideStep)step + " at " + (GuideStep)role.guideStep + ", level " + role.level); }
-				catch (Exception e) { throw new Exception(string.Join(",", tips.Distinct()) + " tip " + (UIGuideTip.isSimpleShow() ? UIGuideTip.Instance.m_content.text + " " + pathOf(((UIWidget)s_tipTarget.GetValue(UIGuideTip.Instance)).cachedTransform) : "") + " " + e.Message); }
-				tips.Clear();
+				catch (Exception e) { throw new Exception(string.Join(" ", times) + "\n" + string.Join(",", tips.Distinct()) + " tip " + (UIGuideTip.isSimpleShow() ? UIGuideTip.Instance.m_content.text + " " + pathOf(((UIWidget)s_tipTarget.GetValue(UIGuideTip.Instance)).cachedTransform) : "") + " " + e.Message); }
+				tips.Clear(); times.Add((GuideStep)step + "=" + sw.ElapsedMilliseconds); sw.Restart();
 			}
 			Assert.Equal((int)GuideStepFight.eVoc3Unlock, role.guideStepFight);
 			Assert.Equal(3, role.vocations.Count);

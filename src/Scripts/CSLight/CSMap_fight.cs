@@ -17,6 +17,8 @@ namespace SOLVATOR.Scripts
 		protected int m_remainEnemyCount = 0;
 		protected bool m_finished = false;
 		protected int m_bossHPTimes = 3;
+		protected int m_wholeTreasure = 0;
+		protected int m_foundTreasure = 0;
 
 		public CSMap_fight()
 		{
@@ -35,7 +37,30 @@ namespace SOLVATOR.Scripts
 			MonoSingleton<DamageMng>.Instance.regeditDamageResultFun(onDamageResult);
 			spawnPlayers(MonoSingleton<LocalMng>.Instance.m_roleInfo);
 			spawnEnemies();
+			placeTreasures();
 			showFightUI();
+		}
+
+		// the chests the scene hides under "__treasure__" (for the star "find all chests"): a hero walking into one finds it
+		protected void placeTreasures()
+		{
+			GameObject root = GameObject.Find("__treasure__");
+			if (root == null)
+				return;
+			foreach (Transform t in root.transform)
+			{
+				t.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+				t.gameObject.AddComponent<ITrigger>().m_onUnitEnter = onTreasureEnter;
+				++m_wholeTreasure;
+			}
+		}
+
+		protected void onTreasureEnter(ITrigger trigger, Unit unit)
+		{
+			if (!m_vocUnits.ContainsValue(unit))
+				return;
+			trigger.gameObject.SetActive(false);
+			IBaseUI<UIFloatMng>.Instance.genTopTip(string.Format("找到宝箱 {0}/{1}", ++m_foundTreasure, m_wholeTreasure), 28);
 		}
 
 		protected virtual void showFightUI()
@@ -215,6 +240,7 @@ namespace SOLVATOR.Scripts
 				case CommonFlag.eTargetHP:
 					Unit unit = MonoSingleton<SceneCamera>.Instance.CtrlUnit;
 					return unit != null && unit.FinalAttrSet.curHP * 100 > cond.Count * unit.FinalAttrSet.maxHP;
+				case CommonFlag.eTreasure: return m_foundTreasure >= m_wholeTreasure;
 				default: return true;
 			}
 		}
