@@ -200,6 +200,7 @@ public partial class LocalMng : MonoSingleton<LocalMng>
         clearDevil();
         clearTownAoi();
         clearMerge();
+        clearFlzd();
     }
 
     public void clearYesterdayData()

@@ -239,18 +239,26 @@ namespace SOLVATOR.Server
 			}
 		}
 
-		// comrades for a Flzd battle: the other roles
+		// comrades for a Flzd battle: the other roles, as many as one reply holds
 		void onFlzdArmsListGet(Conn c, Player p, CMessage msg)
 		{
-			RoleInfoList list = new RoleInfoList { roleInfos = new List<RoleInfo>() };
+			List<RoleInfo> roles = new List<RoleInfo>();
 			foreach (Player other in getPlayers())
 			{
 				if (other != p)
 				{
-					list.roleInfos.Add(other.m_role);
+					roles.Add(other.m_role);
 				}
 			}
-			c.send(CmdEnum.FlzdArmsListGet, list);
+			c.send(CmdEnum.FlzdArmsListGet, new RoleInfoList { roleInfos = fit(roles) });
+		}
+
+		// the leading items that one reply holds (its body at most RecvBufferSize bytes)
+		static List<T> fit<T>(List<T> items)
+		{
+			int n = 0;
+			for (int size = 16; n < items.Count && (size += ProtoBody.toBytes(items[n]).Length + 4) < d.TcpSocket.RecvBufferSize; n++) { }
+			return items.GetRange(0, n);
 		}
 
 		// the arena: the other roles and, while they are fewer than three, copies of the role itself as opponents
@@ -418,7 +426,7 @@ namespace SOLVATOR.Server
 
 		void onLandsOther(Conn c, Player p, CMessage msg)
 		{
-			c.send(CmdEnum.LandsOther, new LandList { lands = getOtherLands(p) });
+			c.send(CmdEnum.LandsOther, new LandList { lands = fit(getOtherLands(p)) });
 		}
 
 		// the script's price for the n-th refresh

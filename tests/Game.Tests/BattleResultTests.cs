@@ -314,5 +314,28 @@ namespace Game.Tests
 			g.waitUntil(() => effect == null, 5f, "the death effect stayed");
 			g.leaveFight();
 		}
+
+		// J47: map 10102's scene hides a chest off the birth point, a trigger zone its script makes: the hero walked into it
+		// finds it (the tip, the chest gone); the map won, its third star "find all chests" is ticked
+		[Fact]
+		public void heroWalksIntoChestAndFindsIt()
+		{
+			g.enterTownGrown(Player, 40);
+			startMap(10102);
+			GameObject chest = GameObject.Find("__treasure__/1");
+			Assert.True(chest.activeSelf);
+			g.run("stick UIJoystick/m_wholeCollide 100 0 1");
+			Assert.False(chest.activeSelf, "not found at " + MonoSingleton<SceneCamera>.Instance.CtrlUnit.m_cachedTransform.position);
+			Assert.Contains("找到宝箱 1/1", g.show());
+
+			autoAgainstWeakened();
+			g.waitUntil(() => g.shown("UISFightWin/m_btnOK") && IBaseUI<UISFightWin>.Instance.m_star3SucFlag.gameObject.activeSelf, 60f, "not won");
+			Assert.Equal(111, lm.m_lastSFightScore);
+			Assert.Equal("找到所有宝箱", g.label("UISFightWin/m_star3Need"));
+			g.run("click UISFightWin/m_btnOK");
+			pickCard(1);
+			g.run("click UILottery/m_btnOK");
+			g.waitShown("UITownMain");
+		}
 	}
 }

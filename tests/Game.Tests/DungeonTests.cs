@@ -36,7 +36,8 @@ namespace Game.Tests
 			g.enterTownGrown("dungeon1", 40);
 			g.run("click UITownMain/m_imgDcmb");
 			g.waitShown("UITownDcmb");
-			g.run("wait 1");
+			// the dungeons' map list in (its arrival redraws the screen, which ends a swipe)
+			g.waitUntil(() => MonoSingleton<LocalMng>.Instance.getMapList(4, 2) != null, 5f, "no dungeon maps");
 			Assert.Contains("地城冒险(精英)", g.label("UITownDcmb/m_labelTitle"));
 			g.run("click UITownDcmb/m_btnPageUp");
 			g.waitUntil(() => !g.shown("UITownDcmb/m_btnPageUp"), 5f, "no swipe");
@@ -52,29 +53,22 @@ namespace Game.Tests
 		public void flzdStartsWithAnInvitedComrade()
 		{
 			g.enterTown("dungeon2");
-			uint comrade = MonoSingleton<LocalMng>.Instance.m_roleInfo.dbid;
 			g.enterTownGrown("dungeon1", 40);
 			g.run("click UITownMain/m_imgFlzd");
 			g.waitShown("UITownFlzd/m_toggleStar1");
 			g.run("toggle UITownFlzd/m_toggleStar2");
 			Assert.Contains("[ff0000]请先通关1星难度", g.show());
-			string row = "";
-			g.waitUntil(() =>
-			{
-				for (int i = 0; i < 20 && row == ""; i++)
-				{
-					string at = "UITownFlzd/m_flzdListScrollView/ItemFlzd(Clone)" + (i > 0 ? "[" + i + "]" : "");
-					if (g.label(at + "/labelName").Contains("dungeon2")) row = at;
-				}
-				return row != "";
-			}, 5f, "no comrade row");
+			// the first comrade listed (as many others as one reply holds: dungeon2 when run alone)
+			string row = "UITownFlzd/m_flzdListScrollView/ItemFlzd(Clone)";
+			g.waitShown(row + "/labelName");
+			string comrade = g.label(row + "/labelName");
 			g.run("click " + row + "/btnInvite");
 			Assert.Equal("[ffaa00]取 消", g.label(row + "/labelInvite"));
 			g.run("click UITownFlzd/Btn_start");
 			Assert.Contains("战友不足", g.label("UIMsgbox/m_labelContent"));
 			g.run("click UIMsgbox/m_btnOK");
 			waitScene(40501);
-			Assert.Equal(comrade, MonoSingleton<LocalMng>.Instance.m_lastFlzdInviteArms1.dbid);
+			Assert.Equal(comrade, "[004488]" + MonoSingleton<LocalMng>.Instance.m_lastFlzdInviteArms1.formatName);
 			g.leaveFight();
 		}
 	}

@@ -9,36 +9,12 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// issue 14 J39: the town guide leads a new role step by step: story, pointer on the town button, the screen opened
+	// issue 14 J39: the guide leads a new role step by step: stories, unlock showcases, pointers on the buttons, the screens opened
 	[Collection("game")]
 	public class GuideTests
 	{
 		readonly GameFixture g;
 		public GuideTests(GameFixture game) { g = game; }
-
-		[Fact]
-		public void newRoleIsLedFromTheStoryToTheEquipScreen()
-		{
-			g.enterTown("guide1");
-			RoleInfo role = MonoSingleton<LocalMng>.Instance.m_roleInfo;
-			// the day's announcement comes first the first time
-			g.waitUntil(() =>
-			{
-				if (g.shown("UIAnnouncement/Panel_base/Btn_close")) g.run("click UIAnnouncement/Panel_base/Btn_close");
-				return g.shown("UIStory/m_nextBtn");
-			}, 5, "no guide story");
-			g.waitUntil(() =>
-			{
-				if (g.shown("UIStory/m_nextBtn")) g.run("click UIStory/m_nextBtn");
-				return role.guideStep == (int)GuideStep.eEquipStory;
-			}, 15, "story step not done");
-			g.waitUntil(() => g.label("UIGuideTip/m_content") == "点击装备", 5, "no pointer");
-			g.run("click UITownMain/m_imgEquip");
-			g.waitShown("UITownPlayer", 5);
-			g.waitUntil(() => role.guideStep == (int)GuideStep.eEquip, 5, "equip step not done");
-			Assert.False(g.shown("UIGuideTip/m_content"));
-			IBaseUI<UITownPlayer>.simpleHide();
-		}
 
 		static readonly FieldInfo s_tipTarget = typeof(UIGuideTip).GetField("m_targetWidget", BindingFlags.Instance | BindingFlags.NonPublic);
 
@@ -93,7 +69,6 @@ namespace Game.Tests
 			g.enterTown(account);
 			RoleInfo role = MonoSingleton<LocalMng>.Instance.m_roleInfo;
 			List<string> tips = new List<string>();
-			System.Diagnostics.Stopwatch sw = System.Diagnostics.Stopwatch.StartNew(); List<string> times = new List<string>();
 			foreach (int step in Enum.GetValues(typeof(GuideStep)).Cast<int>().Where(v => v > 0 && v != (int)GuideStep.eMapStarRewards).OrderBy(v => v))
 			{
 				if (role.level < step / 10)
@@ -107,9 +82,8 @@ namespace Game.Tests
 					g.waitUntil(() => follow(role, step, tips) || tips.Count > 0 && UIGuideTip.isSimpleShow(), 30, "no pointer for " + (GuideStep)step);
 					MonoSingleton<LocalMng>.Instance.setGuideStep((GuideStep)step);
 				}
-				try { g.waitUntil(() => follow(role, step, tips), 30, "guide stops before " + (GuideStep)step + " at " + (GuideStep)role.guideStep + ", level " + role.level); }
-				catch (Exception e) { throw new Exception(string.Join(" ", times) + "\n" + string.Join(",", tips.Distinct()) + " tip " + (UIGuideTip.isSimpleShow() ? UIGuideTip.Instance.m_content.text + " " + pathOf(((UIWidget)s_tipTarget.GetValue(UIGuideTip.Instance)).cachedTransform) : "") + " " + e.Message); }
-				tips.Clear(); times.Add((GuideStep)step + "=" + sw.ElapsedMilliseconds); sw.Restart();
+				g.waitUntil(() => follow(role, step, tips), 30, "guide stops before " + (GuideStep)step);
+				tips.Clear();
 			}
 			Assert.Equal((int)GuideStepFight.eVoc3Unlock, role.guideStepFight);
 			Assert.Equal(3, role.vocations.Count);

@@ -25,7 +25,8 @@ namespace Game.Tests
 			g.m_server.dropConnections();
 			g.waitUntil(() => !session.IsConnected, 10f, "drop not seen");
 			bool answered = false;
-			TcpDelegate listener = msg => answered |= msg.m_protoBody.cmd == CmdEnum.GetMailList;
+			// on the new connection (an answer to the town's own request on the old one may still be queued)
+			TcpDelegate listener = msg => answered |= msg.m_protoBody.cmd == CmdEnum.GetMailList && msg.m_socketHashCode != before;
 			MonoSingleton<NetMng>.Instance.regeditListener(listener);
 			Assert.False(MonoSingleton<NetMng>.Instance.waitSendProto(CmdEnum.GetMailList, null));
 			g.waitUntil(() => answered, 20f, "no answer after reconnect");

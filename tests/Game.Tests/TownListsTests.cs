@@ -52,7 +52,7 @@ namespace Game.Tests
 		{
 			TownTests.enterOwn(g);
 			g.run("click UITownMain/m_imgActivity");
-			g.waitUntil(() => g.show().Contains("labelModel2: 在线奖励"), 5f, "gifts not listed");
+			g.waitUntil(() => g.show().Contains("labelModel2: 在线奖励") && lm.getMission(4) != null, 5f, "gifts not listed");
 			string row = "UITownActivity/List/ItemActivity(Clone)[2]";
 			Assert.Equal("在线奖励", g.label(row + "/labelModel2"));
 			Mission gift = lm.getMission(4);

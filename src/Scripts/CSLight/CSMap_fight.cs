@@ -41,7 +41,7 @@ namespace SOLVATOR.Scripts
 			showFightUI();
 		}
 
-		// the chests the scene hides under "__treasure__" (for the star "find all chests"): a hero walking into one finds it
+		// the chests the scene hides under "__treasure__" (for the star "find all chests"): a hero coming within 2 m finds one
 		protected void placeTreasures()
 		{
 			GameObject root = GameObject.Find("__treasure__");
@@ -49,7 +49,9 @@ namespace SOLVATOR.Scripts
 				return;
 			foreach (Transform t in root.transform)
 			{
-				t.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+				BoxCollider zone = t.gameObject.AddComponent<BoxCollider>();
+				zone.isTrigger = true;
+				zone.size = new Vector3(4f, 2f, 4f);
 				t.gameObject.AddComponent<ITrigger>().m_onUnitEnter = onTreasureEnter;
 				++m_wholeTreasure;
 			}
