@@ -66,15 +66,15 @@ namespace Game.Tests
 			TownTests.close(g, "UITownPlayer");
 		}
 
-		// T26, J17: a better weapon got is recommended; the bag filtered (devil stones only, then all), the weapon inspected beside
+		// T26, J17: a better weapon got is recommended; the bag filtered (devil stones, equipment, then all), the weapon inspected beside
 		// the worn one, then worn: the power rises, the old one goes to the bag
 		[Fact]
 		public void bagFilterInspectAndWearABetterWeapon()
 		{
 			enter("wearer5", 5);
-			g.m_server.give("wearer5", 111002, 1);
+			g.m_server.give("wearer5", 711002, 1);
 			g.m_server.give("wearer5", 800001, 2);
-			g.waitUntil(() => local.getBagItemCountByID(111002) == 1 && local.getBagItemCountByID(800001) == 2, 5f, "items not in the bag");
+			g.waitUntil(() => local.getBagItemCountByID(711002) == 1 && local.getBagItemCountByID(800001) == 2, 5f, "items not in the bag");
 			Assert.Equal(0, local.hasRecommendEquipVocation());
 
 			g.run("click UITownMain/m_imgEquip");
@@ -82,10 +82,12 @@ namespace Game.Tests
 			g.run("toggle UITownPlayer/m_togBagItems/TogBagItems3");
 			Assert.Equal("1/100", g.label("UITownPlayer/m_bagItemsPanel/m_labelCount"));
 			Assert.Equal("2", g.label("UITownPlayer/m_bagItemsPanel/m_scrollView/ItemSlot(Clone)/num"));
+			g.run("toggle UITownPlayer/m_togBagItems/TogBagItems2");
+			Assert.Equal("1/100", g.label("UITownPlayer/m_bagItemsPanel/m_labelCount"));
 			g.run("toggle UITownPlayer/m_togBagItems/TogBagItems1");
 			Assert.Equal("2/100", g.label("UITownPlayer/m_bagItemsPanel/m_labelCount"));
 
-			int at = local.getBagItemList().items.FindIndex(it => it.baseID == 111002);
+			int at = local.getBagItemList().items.FindIndex(it => it.baseID == 711002);
 			Item sword = local.getBagItemList().items[at], worn = hero().equips[0];
 			g.run("click UITownPlayer/m_bagItemsPanel/m_scrollView/ItemSlot(Clone)" + (at == 0 ? "" : "[" + at + "]"));
 			Assert.Equal("精良铁剑", g.label("UITownPlayer/m_itemViewPanel/m_itemShow/m_labelName"));
@@ -95,7 +97,7 @@ namespace Game.Tests
 
 			int power = hero().power;
 			g.run("click UITownPlayer/m_itemViewPanel/m_btnUse");
-			g.waitUntil(() => hero().equips[0].baseID == 111002 && local.getBagItemCountByID(worn.baseID) == 1, 5f, "weapon not worn");
+			g.waitUntil(() => hero().equips[0].baseID == 711002 && local.getBagItemCountByID(worn.baseID) == 1, 5f, "weapon not worn");
 			Assert.True(hero().power > power);
 			g.waitUntil(() => g.label("UITownPlayer/m_power") == "战斗力: " + hero().power, 5f, "new power not shown");
 			Assert.Equal(-1, local.hasRecommendEquipVocation());

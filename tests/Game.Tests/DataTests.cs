@@ -154,13 +154,13 @@ namespace Game.Tests
 			int bonus = MonoSingleton<LocalMng>.Instance.getCurBaseVip().storeNormalBuyCount;
 			Assert.Equal(5 + bonus - 2, new StoreItem { baseID = 11, hadBuyCount = 2 }.remainCount);
 			Assert.Equal(0, new StoreItem { baseID = 11, hadBuyCount = 99 }.remainCount);
-			Assert.Equal(300001, potion.TempItem.baseID);
+			Assert.Equal(100001, potion.TempItem.baseID);
 
-			CommonFlagData[] prices = CommonFlagData.parseItemArray("1:500;111001:2");
+			CommonFlagData[] prices = CommonFlagData.parseItemArray("1:500;711001:2");
 			Assert.Equal(CommonFlag.eCoin, prices[0].Flag);
 			Assert.Equal(500, prices[0].Count);
 			Assert.Equal(CommonFlag.eItem, prices[1].Flag);
-			Assert.Equal(111001, prices[1].ID);
+			Assert.Equal(711001, prices[1].ID);
 
 			TownAoiData look = TownAoiData.fromRoleInfo(role);
 			Assert.Equal(role.name, look.name);

@@ -198,12 +198,12 @@ namespace Game.Tests
 			}
 			g.m_server.give("guildlead2", (int)CommonFlag.eGuildMoney, 50);
 			uint guildMoney = (role.guildMoney ?? 0) + 50, diamonds = role.vipMoney ?? 0;
-			int gems = MonoSingleton<LocalMng>.Instance.getBagItemCountByID(401001);
+			int gems = MonoSingleton<LocalMng>.Instance.getBagItemCountByID(301001);
 			g.waitUntil(() => g.label(Guild + "m_groupGuildShop/m_groupGuildShopMoney").EndsWith(guildMoney.ToString()), 5f, "no guild money");
 			g.run("click " + row + "btnOK");
 			Assert.Equal("50", g.label("UIInputNum/m_labelWholePrice"));
 			g.run("click UIInputNum/Btn_ok");
-			g.waitUntil(() => MonoSingleton<LocalMng>.Instance.getBagItemCountByID(401001) == gems + 1, 5f, "no gem");
+			g.waitUntil(() => MonoSingleton<LocalMng>.Instance.getBagItemCountByID(301001) == gems + 1, 5f, "no gem");
 			Assert.Equal(guildMoney - 50, role.guildMoney);
 			g.waitUntil(() => g.label(row + "labelRemain") == "[333333]今日可购买: [009900]4/5", 5f, "count not shown");
 

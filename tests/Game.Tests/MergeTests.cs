@@ -59,8 +59,8 @@ namespace Game.Tests
 		[Fact]
 		public void mergeMakesTheSuitPieceFromItsCosts()
 		{
-			enter("merger6", 111001, 201001, 201001, 201001, 201001);
-			int made = local.getBagItemCountByID(111002), stones = local.getBagItemCountByID(201001);
+			enter("merger6", 711001, 201001, 201001, 201001, 201001);
+			int made = local.getBagItemCountByID(711002), stones = local.getBagItemCountByID(201001);
 			g.run("click UITownMain/m_imgMerge");
 			g.waitShown("UITownMerge/m_labelName", 10f);
 			Assert.Equal("精良铁剑", g.label("UITownMerge/m_labelName"));
@@ -72,8 +72,8 @@ namespace Game.Tests
 				g.waitUntil(() => UITownMerge.Instance.m_btnMerge.isEnabled, 10f, "not enough after the stone came");
 			}
 			g.run("click UITownMerge/m_btnMerge");
-			g.waitUntil(() => local.getBagItemCountByID(111002) == made + 1, 10f, "nothing made");
-			Assert.Equal(0, local.getBagItemCountByID(111001));
+			g.waitUntil(() => local.getBagItemCountByID(711002) == made + 1, 10f, "nothing made");
+			Assert.Equal(0, local.getBagItemCountByID(711001));
 			Assert.Equal(System.Math.Max(stones, 5) - 5, local.getBagItemCountByID(201001));
 			g.waitUntil(() => g.label("UITownMerge/m_labelCost").StartsWith("铁剑 [ff0000]0/1[-]"), 10f, "costs not refreshed");
 			TownTests.close(g, "UITownMerge");
@@ -84,7 +84,7 @@ namespace Game.Tests
 		[Fact]
 		public void recycleGivesWhatTheEquipmentResolvesInto()
 		{
-			enter("recycler6", 112001, 111002);
+			enter("recycler6", 712001, 711002);
 			uint money = local.m_roleInfo.money.Value;
 			int stones = local.getBagItemCountByID(201001), strong = local.getBagItemCountByID(201002);
 			g.run("click UITownMain/m_imgRecover");
@@ -102,8 +102,8 @@ namespace Game.Tests
 			Assert.Equal(": x4", g.label("UITownRecover/m_resultNums/ResultNums2"));
 			Assert.Equal(": x2", g.label("UITownRecover/m_resultNums/ResultNums3"));
 			g.run("click UITownRecover/m_btnOK");
-			g.waitUntil(() => local.getBagItemCountByID(111002) == 0 && local.getBagItemCountByID(201002) == strong + 2, 10f, "not recycled");
-			Assert.Equal(0, local.getBagItemCountByID(112001));
+			g.waitUntil(() => local.getBagItemCountByID(711002) == 0 && local.getBagItemCountByID(201002) == strong + 2, 10f, "not recycled");
+			Assert.Equal(0, local.getBagItemCountByID(712001));
 			Assert.Equal(stones + 4, local.getBagItemCountByID(201001));
 			Assert.Equal(money + 250, local.m_roleInfo.money.Value);
 			Assert.False(g.shown("UITownRecover/m_recoverItemsPanel/m_scrollView/ItemSlot(Clone)"));

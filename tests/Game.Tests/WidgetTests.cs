@@ -112,7 +112,7 @@ namespace Game.Tests
 			int money = (int)MonoSingleton<LocalMng>.Instance.m_roleInfo.money;
 			Receiver receiver = new GameObject("receiver").AddComponent<Receiver>();
 			UIInputNum.option.reset();
-			UIInputNum.option.viewItem = new Item { baseID = 111001, curCount = 1 };
+			UIInputNum.option.viewItem = new Item { baseID = 711001, curCount = 1 };
 			UIInputNum.option.singlePrice = new CommonFlagData { ID = (int)CommonFlag.eCoin, Count = money / 2 + 1 };
 			UIInputNum.option.compareMoney = true;
 			UIInputNum.option.maxNum = 5;
@@ -127,7 +127,7 @@ namespace Game.Tests
 			Assert.Contains("UIInputNum/m_inputNum = 5\n", g.show());
 			g.run("click UIInputNum/Btn_ok");
 			Assert.Equal(5, receiver.m_got[1]);
-			Assert.Equal(111001, ((Item)receiver.m_got[0]).baseID);
+			Assert.Equal(711001, ((Item)receiver.m_got[0]).baseID);
 			UnityEngine.Object.Destroy(receiver.gameObject);
 		}
 	
@@ -136,7 +136,7 @@ namespace Game.Tests
 		public void lootListEquipsAndShowsItems()
 		{
 			g.enterTown();
-			List<Item> got = new List<Item> { new Item { baseID = 111001, curCount = 1 }, new Item { baseID = 300001, curCount = 3 } };
+			List<Item> got = new List<Item> { new Item { baseID = 711001, curCount = 1 }, new Item { baseID = 100001, curCount = 3 } };
 			IBaseUI<UIGotItemTip>.simpleShow(got);
 			string row = "UIGotItemTip/m_itemScrollView/ItemGotTip(Clone)";
 			Assert.Equal("铁剑", g.label(row + "/labelName"));
@@ -257,7 +257,7 @@ namespace Game.Tests
 		{
 			g.enterTown();
 			GameObject go = new GameObject("link", typeof(UILabel));
-			go.GetComponent<UILabel>().text = "[url=" + (int)HT.CHAT_LINK_ITEM_INFO_NO_MAP + "@" + new Item { baseID = 300001, curCount = 1 }.ToString() + "]生命药水[/url]";
+			go.GetComponent<UILabel>().text = "[url=" + (int)HT.CHAT_LINK_ITEM_INFO_NO_MAP + "@" + new Item { baseID = 100001, curCount = 1 }.ToString() + "]生命药水[/url]";
 			go.AddComponent<Hypertext>();
 			UICamera.lastWorldPosition = go.transform.position;
 			UICamera.Notify(go, "OnClick", null);

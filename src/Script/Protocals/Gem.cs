@@ -52,7 +52,7 @@ namespace SOLVATOR
 				{
 					return null;
 				}
-				return new int[] { 0, 401000 + (int)this.stage, this.level >= MaxLevel ? 3 : 1 };
+				return new int[] { 0, 301000 + (int)this.stage, this.level >= MaxLevel ? 3 : 1 };
 			}
 		}
 
