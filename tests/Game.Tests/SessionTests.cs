@@ -46,17 +46,10 @@ namespace Game.Tests
 			closed.Start();
 			int port = ((IPEndPoint)closed.LocalEndpoint).Port;
 			closed.Stop();
-			// frames at their real pace: the retries (3 s apart) outlast each refused connect, as on a device
-			Boot.fast = false;
-			try
-			{
-				MonoSingleton<NetMng>.Instance.m_mainTcpSession.Connect("127.0.0.1", port, true, true);
-				g.waitUntil(() => g.show().Contains("连接失败"), 30f, "no disconnect box");
-			}
-			finally
-			{
-				Boot.fast = true;
-			}
+			// each refused connect seen before the frames go on: the retries (3 s apart) outlast it, as on a device
+			TCPSession session = MonoSingleton<NetMng>.Instance.m_mainTcpSession;
+			session.Connect("127.0.0.1", port, true, true);
+			g.waitUntil(() => System.Threading.SpinWait.SpinUntil(() => !session.IsConnecting, 5000) && g.show().Contains("连接失败"), 30f, "no disconnect box");
 			g.run("click UIMsgbox/m_btnOK");
 			g.waitShown("UILogin");
 			loginToTown(login);

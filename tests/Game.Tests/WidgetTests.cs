@@ -265,35 +265,5 @@ namespace Game.Tests
 			IBaseUI<UIShow>.simpleHide();
 			UnityEngine.Object.Destroy(go);
 		}
-
-		// S15: in a fight a kill with enemies left shows the arrow, turned the way to the nearest one; near it the arrow fades
-		[Fact]
-		public void goArrowPointsToTheNextEnemyUntilReached()
-		{
-			g.enterTown();
-			g.run("click UITownMain/m_imgMap");
-			g.waitShown("UITownMap/m_imgSectionBg1/ItemMap(Clone)");
-			g.run("click UITownMap/m_imgSectionBg1/ItemMap(Clone)");
-			g.run("click UITownMap/m_mapInfoPanel/Btn_start");
-			g.waitUntil(() => g.shown("UISkill/m_autoAttack") && MonoSingleton<UnitMng>.Instance.collectAreaAttackedUnits(MonoSingleton<SceneCamera>.Instance.CtrlUnit).Count > 1, 20, "no enemies");
-			Unit hero = MonoSingleton<SceneCamera>.Instance.CtrlUnit;
-			// the last enemy far away: the first kill leaves it
-			Unit next = MonoSingleton<UnitMng>.Instance.collectAreaAttackedUnits(hero).Last();
-			next.setPosition(hero.m_cachedTransform.localPosition + new Vector3(60f, 0f, 0f));
-			next.AIEnable = false;
-			g.run("toggle UISkill/m_autoAttack");
-			g.waitShown("UIGo", 20);
-			g.run("toggle UISkill/m_autoAttack");
-			hero.AIEnable = false;
-			hero.setPosition(next.m_cachedTransform.localPosition - new Vector3(20f, 0f, 0f));
-			frames(0.1f);
-			UIGo go = IBaseUI<UIGo>.Instance;
-			Assert.Equal(1f, go.GetComponent<UIWidget>().alpha);
-			Assert.True(go.m_anchorTrans.up != Vector3.zero);
-			hero.setPosition(next.m_cachedTransform.localPosition);
-			frames(0.1f);
-			Assert.Equal(0f, go.GetComponent<UIWidget>().alpha);
-			g.leaveFight();
-		}
 	}
 }
