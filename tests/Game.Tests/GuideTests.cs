@@ -73,6 +73,8 @@ namespace Game.Tests
 			{
 				if (role.level < step / 10)
 				{
+					// the server has the step the client sent last before it pushes the grown role back
+					System.Threading.Thread.Sleep(100);
 					g.run("wait 0.1");
 					g.m_server.grow(account, step / 10, 0, false);
 					g.waitUntil(() => role.level == step / 10, 5, "not grown");
