@@ -119,12 +119,12 @@ namespace Game.Tests
 			startMap(40301);
 			g.waitShown("UIEmzcProcess/m_remainWaves");
 			Assert.Equal("当前波数: 1/3", g.label("UIEmzcProcess/m_remainWaves"));
-			// once the second wave comes, the hero stops fighting, at 1 HP
+			// once the second wave comes (or the third, if a blow under way cleared the second), the hero stops fighting, at 1 HP
 			SOLVATOR.Scripts.CSMap_emzc emzc = (SOLVATOR.Scripts.CSMap_emzc)SOLVATOR.Scripts.CSMap_fight.s_me;
 			Unit hero = MonoSingleton<SceneCamera>.Instance.CtrlUnit;
 			DamageMng.OnUnitDamageResultFun seen = (d, r) =>
 			{
-				if (emzc.remainWave() != 2 || !hero.AIEnable) return;
+				if (emzc.remainWave() > 2 || !hero.AIEnable) return;
 				hero.AIEnable = false;
 				hero.FinalAttrSet.curHP = 1;
 			};
@@ -136,7 +136,7 @@ namespace Game.Tests
 				g.waitShown("UIWinEmzc/m_btnOK", 60f);
 			}
 			finally { MonoSingleton<DamageMng>.Instance.removeDamageResultFun(seen); }
-			Assert.Equal("1", g.label("UIWinEmzc/m_wave"));
+			Assert.Equal((emzc.wholeWave() - emzc.remainWave()).ToString(), g.label("UIWinEmzc/m_wave"));
 			Assert.Equal("no_pass", IBaseUI<UIWinEmzc>.Instance.m_imgFlag.spriteName);
 			g.run("click UIWinEmzc/m_btnOK");
 			g.waitShown("UITownMain");

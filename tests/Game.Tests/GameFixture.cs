@@ -179,13 +179,20 @@ namespace Game.Tests
 			waitUntil(() => SOLVATOR.MonoSingleton<SOLVATOR.LocalMng>.Instance.m_roleInfo.level == level, 5f, "not grown");
 		}
 
-		// From a fight back to the town as a player leaves it (home, then OK: counted as lost).
+		// From a fight back to the town as a player leaves it (home, then OK: counted as lost; a fight already won: its OK).
 		public void leaveFight()
 		{
-			waitShown("UIRightTop/Btn_home");
-			run("click UIRightTop/Btn_home");
-			waitShown("UIMsgbox/m_btnOK");
-			run("click UIMsgbox/m_btnOK");
+			waitUntil(() => shown("UIRightTop/Btn_home") || shown("UIWin/m_btnOK"), 20f, "no way out of the fight");
+			if (shown("UIWin/m_btnOK"))
+			{
+				run("click UIWin/m_btnOK");
+			}
+			else
+			{
+				run("click UIRightTop/Btn_home");
+				waitShown("UIMsgbox/m_btnOK");
+				run("click UIMsgbox/m_btnOK");
+			}
 			waitShown("UITownMain");
 		}
 
