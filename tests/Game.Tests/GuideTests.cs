@@ -73,7 +73,9 @@ namespace Game.Tests
 			{
 				if (role.level < step / 10)
 				{
-					// the server has the step the client sent last before it pushes the grown role back
+					// grown back in the town (a fight the last step started played out first); the server has the step the
+					// client sent last before it pushes the grown role back
+					g.waitUntil(() => g.shown("UITownMain") || follow(role, int.MaxValue, tips), 60, "not back in the town");
 					System.Threading.Thread.Sleep(100);
 					g.run("wait 0.1");
 					g.m_server.grow(account, step / 10, 0, false);

@@ -16,6 +16,9 @@ namespace SOLVATOR
 		private IEnumerator resUpdateThread(string strResCfg, string strCheckIncludeKey, GameObject callbackObj, string callbackFun, int hashCode,
 		                                    float startProcess, float weightProcess, bool resetProcess, bool synDataFile, Dictionary<string, object>[] backstageResCfgs)
 		{
+			// a new load (SceneMng's clearOldData) drops the bundles a load given up left in the list
+			if (resetProcess)
+				releaseAllListAssetBundle(false);
 			UILoading.option.reset(resetProcess);
 			UILoading.option.resetProcess = resetProcess;
 			UILoading.option.callbackObj = callbackObj;
