@@ -460,7 +460,7 @@ namespace SOLVATOR.Server
 		{
 			ProtoInt req = (ProtoInt)msg.GetProtoObj(typeof(ProtoInt));
 			VocationData voc = getHero(p, (uint)req.param);
-			if (voc == null || req.param2 < 0 || req.param2 >= voc.skillIDs.Count)
+			if (voc == null || req.param2 < 0 || req.param2 >= voc.skillIDs.Count || findRow("SkillTable", voc.skillIDs[req.param2] + 1) == null)
 			{
 				return;
 			}
