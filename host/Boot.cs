@@ -196,7 +196,7 @@ public static class Boot
 	}
 
 	// Names from the UI root; the n-th of active siblings with one name is "name[n]" (n from 1).
-	static string path(Transform root, Transform t)
+	public static string path(Transform root, Transform t)
 	{
 		string s = "";
 		for (; t != root; t = t.parent)

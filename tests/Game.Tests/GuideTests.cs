@@ -19,22 +19,7 @@ namespace Game.Tests
 		static readonly FieldInfo s_tipTarget = typeof(UIGuideTip).GetField("m_targetWidget", BindingFlags.Instance | BindingFlags.NonPublic);
 
 		// the host's path of an object (as `show` lists it)
-		static string pathOf(Transform t)
-		{
-			Transform root = MonoSingleton<Main>.Instance.m_uiRoot.transform;
-			string s = "";
-			for (; t != root; t = t.parent)
-			{
-				int n = 0;
-				foreach (Transform c in t.parent)
-				{
-					if (c == t) break;
-					if (c.name == t.name && c.gameObject.activeSelf) n++;
-				}
-				s = t.name + (n > 0 ? "[" + n + "]" : "") + (s.Length > 0 ? "/" + s : "");
-			}
-			return s;
-		}
+		static string pathOf(Transform t) => Boot.path(MonoSingleton<Main>.Instance.m_uiRoot.transform, t);
 
 		// a player doing what the guide shows: stories, showcases and fight results closed, a fight fought by auto battle,
 		// the pointed object clicked (or the nearest one up that takes the click); true once the step is reached
