@@ -5,7 +5,7 @@ namespace SOLVATOR.Scripts
 {
 	// entry of a fight map: the role's vocations (one controlled, changeable) against the monsters the scene places
 	// under "__monster__" and the bosses under "__boss__" (each child named by its unit key); won when they are all dead,
-	// lost when the vocations are
+	// lost when the vocations are all dead
 	public class CSMap_fight
 	{
 		public static CSMap_fight s_me;
