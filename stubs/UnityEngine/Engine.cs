@@ -25,7 +25,7 @@ namespace UnityEngine
 		internal static bool s_assetMode;
 		internal class Invocation { public MonoBehaviour owner; public string method; public float at, rate; }
 
-		// One frame: Start, trigger events, Update, Invoke, coroutines, LateUpdate, end-of-frame coroutines, then pending destroys and level loads.
+		// One frame: Start, trigger events, Update, navigation agents, Invoke, coroutines, LateUpdate, end-of-frame coroutines, then pending destroys and level loads.
 		public static void RunFrame()
 		{
 			Time.Advance(frameStep);
@@ -42,6 +42,7 @@ namespace UnityEngine
 			}
 			Triggers.Step();
 			Each("Update");
+			NavMeshAgent.Step();
 			foreach (Invocation i in s_invokes.ToArray())
 			{
 				if (i.owner.m_destroyed) { s_invokes.Remove(i); continue; }

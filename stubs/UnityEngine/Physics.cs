@@ -1,4 +1,5 @@
-// Stand-in for Unity's physics, animation, navigation, particle and audio types: they hold their values.
+// Stand-in for Unity's physics, animation, navigation, particle and audio types: they hold their values;
+// a navigation agent walks straight to its destination.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -127,10 +128,27 @@ namespace UnityEngine
 		public float stoppingDistance { get; set; }
 		public ObstacleAvoidanceType obstacleAvoidanceType { get; set; }
 		public Vector3 destination { get; private set; }
-		public bool SetDestination(Vector3 target) { destination = target; return true; }
+		static readonly List<NavMeshAgent> s_moving = new List<NavMeshAgent>();
+		public bool SetDestination(Vector3 target) { destination = target; if (!s_moving.Contains(this)) s_moving.Add(this); return true; }
 		// Straight line: the stand-in has no navigation mesh.
 		public bool CalculatePath(Vector3 targetPosition, NavMeshPath path) { path.corners = new[] { transform.position, targetPosition }; return true; }
-		public void Stop() => destination = transform.position;
+		public void Stop() => s_moving.Remove(this);
+
+		// After Update: each agent with a destination walks straight to it at its speed, facing the way, and stops within stoppingDistance.
+		internal static void Step()
+		{
+			foreach (NavMeshAgent a in s_moving.ToArray())
+			{
+				if (a.m_destroyed) { s_moving.Remove(a); continue; }
+				if (!a.enabled || !a.gameObject.activeInHierarchy) continue;
+				Vector3 way = a.destination - a.transform.position;
+				way.y = 0f;
+				float step = a.speed * Time.deltaTime;
+				if (way.magnitude <= a.stoppingDistance) { s_moving.Remove(a); continue; }
+				a.transform.rotation = Quaternion.LookRotation(way);
+				a.transform.position += way.magnitude <= step ? way : way.normalized * step;
+			}
+		}
 	}
 	public sealed class NavMeshObstacle : Behaviour
 	{

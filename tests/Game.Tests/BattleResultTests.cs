@@ -285,7 +285,7 @@ namespace Game.Tests
 			Unit hero = MonoSingleton<SceneCamera>.Instance.CtrlUnit;
 			SceneCamera cam = MonoSingleton<SceneCamera>.Instance;
 			Vector3 from = hero.m_cachedTransform.position, camFrom = cam.m_cachedTransform.position;
-			g.run("stick UIJoystick/m_wholeCollide 100 0 0.5");
+			g.run("stick UIJoystick/m_wholeCollide 100 0 1");
 			Vector3 walked = hero.m_cachedTransform.position - from;
 			Assert.True(walked.magnitude > 3f && walked.x > 0f, "walked " + walked);
 			Assert.True(Vector3.Distance(walked, cam.m_cachedTransform.position - camFrom) < 0.5f, "the camera stayed");
@@ -324,7 +324,7 @@ namespace Game.Tests
 			startMap(10102);
 			GameObject chest = GameObject.Find("__treasure__/1");
 			Assert.True(chest.activeSelf);
-			g.run("stick UIJoystick/m_wholeCollide 100 0 1");
+			g.run("stick UIJoystick/m_wholeCollide 100 0 2");
 			Assert.False(chest.activeSelf, "not found at " + MonoSingleton<SceneCamera>.Instance.CtrlUnit.m_cachedTransform.position);
 			Assert.Contains("找到宝箱 1/1", g.show());
 

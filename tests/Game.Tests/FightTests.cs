@@ -53,6 +53,20 @@ namespace Game.Tests
 				Assert.True(kill.damageUnit.IsDie);
 				Assert.Equal(0, kill.damageUnit.FinalAttrSet.curHP);
 				Assert.Contains("\n  label  UIFloatMng/", g.show());
+
+				// S15: an enemy left, the arrow shows the way to it from afar, and goes once the hero stands there
+				Unit next = MonoSingleton<UnitMng>.Instance.getUnitsByCamp(CampType.Monster).Find(u => !u.IsDie);
+				next.AIEnable = hero.AIEnable = false;
+				next.stopMove();
+				UIWidget arrow = IBaseUI<UIGo>.Instance.GetComponent<UIWidget>();
+				hero.setPosition(next.m_cachedTransform.localPosition + new Vector3(10f, 0f, 0f));
+				g.run("wait 0.1");
+				Assert.Equal(1f, arrow.alpha);
+				Assert.True(IBaseUI<UIGo>.Instance.m_anchorTrans.up.x < -0.9f, "points " + IBaseUI<UIGo>.Instance.m_anchorTrans.up);
+				hero.setPosition(next.m_cachedTransform.localPosition);
+				g.run("wait 0.1");
+				Assert.Equal(0f, arrow.alpha);
+				next.AIEnable = hero.AIEnable = true;
 			}
 			finally { MonoSingleton<DamageMng>.Instance.removeDamageResultFun(seen); }
 			g.waitShown("UIWin/m_btnOK");

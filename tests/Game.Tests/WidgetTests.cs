@@ -198,6 +198,38 @@ namespace Game.Tests
 			public void onDropped(ItemDragDrop[] got) { m_got = got; }
 		}
 
+		class SlotReceiver : MonoBehaviour
+		{
+			public List<string> m_calls = new List<string>();
+			public void onShow(ItemSlot slot) { m_calls.Add("show " + slot.item.baseID); }
+			public void onClick(ItemSlot slot) { m_calls.Add("click " + slot.item.baseID); }
+			public void onHide(ItemSlot slot) { m_calls.Add("hide " + slot.item.baseID); }
+		}
+
+		// S9: a script's grid rows (GridDynItemSlot made by its keyword): each fills an item cell and calls back when shown,
+		// clicked and cleared
+		[Fact]
+		public void scriptGridRowsShowClickAndHideTheirItems()
+		{
+			g.enterTown();
+			SlotReceiver receiver = new GameObject("receiver").AddComponent<SlotReceiver>();
+			UIGridDyn grid = new GameObject("grid").AddComponent<UIGridDyn>();
+			grid.transform.parent = MonoSingleton<Main>.Instance.m_uiRoot.transform;
+			grid.m_itemPrefabName = "ItemSlot";
+			foreach (int id in new[] { 711001, 100001 })
+				grid.AddItem(id.ToString(), (UIGridDyn.IDynItem)B.Q.afm.New("GridDynItemSlot", new Item { baseID = id, curCount = 3 }, 10, false, receiver.gameObject, "onClick", "onShow", "onHide").value);
+			Assert.Equal(new[] { "show 711001", "show 100001" }, receiver.m_calls);
+			ItemSlot second = grid.transform.GetChild(1).GetComponent<ItemSlot>();
+			Assert.Equal("3", second.num.text);
+			Assert.Equal(11, second.bg.depth);
+			g.run("click grid/ItemSlot(Clone)[1]");
+			Assert.Equal("click 100001", receiver.m_calls[2]);
+			grid.Clear();
+			Assert.Equal(new[] { "hide 711001", "hide 100001" }, receiver.m_calls.Skip(3));
+			UnityEngine.Object.Destroy(receiver.gameObject);
+			UnityEngine.Object.Destroy(grid.gameObject);
+		}
+
 		// S24: a dragged icon follows the finger; dropped on a slot that accepts its group, the dragged one's receiver gets both
 		[Fact]
 		public void draggedIconDropsOnAnAcceptingSlot()

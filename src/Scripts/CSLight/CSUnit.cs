@@ -66,6 +66,7 @@ namespace SOLVATOR.Scripts
 		// data: players the done callback, sprites their SpriteInfo, devils their DevilInfo, monsters their level
 		public static void init(object key, Unit unit, object data)
 		{
+			unit.NavEnable = true;
 			giveSkills(unit, unit.m_playerData);
 			if (key is string)
 			{
