@@ -182,18 +182,16 @@ namespace Game.Tests
 		// From a fight back to the town as a player leaves it (home, then OK: counted as lost; a fight already won: its OK).
 		public void leaveFight()
 		{
-			waitUntil(() => shown("UIRightTop/Btn_home") || shown("UIWin/m_btnOK"), 20f, "no way out of the fight");
-			if (shown("UIWin/m_btnOK"))
+			bool asked = false;
+			waitUntil(() =>
 			{
-				run("click UIWin/m_btnOK");
-			}
-			else
-			{
-				run("click UIRightTop/Btn_home");
-				waitShown("UIMsgbox/m_btnOK");
-				run("click UIMsgbox/m_btnOK");
-			}
-			waitShown("UITownMain");
+				if (shown("UITownMain")) return true;
+				// a win may come while the box asks
+				if (shown("UIWin/m_btnOK")) run("click UIWin/m_btnOK");
+				else if (shown("UIMsgbox/m_btnOK")) run("click UIMsgbox/m_btnOK");
+				else if (!asked && shown("UIRightTop/Btn_home")) { run("click UIRightTop/Btn_home"); asked = true; }
+				return false;
+			}, 20f, "no way out of the fight");
 		}
 
 		public void Dispose()

@@ -39,9 +39,6 @@ namespace Game.Tests
 			return false;
 		}
 
-		// steps the stand-ins cannot carry a new role through, set as done once the guide points the way
-		static readonly GuideStep[] s_notCarried = { GuideStep.eDevil };
-
 		// J39: a new role taught every town guide step in turn, and the fight guide's heroes on the way: the levels each
 		// step needs grown, the campaign maps the guide leads to in between fought, stories, unlock showcases and
 		// pointers followed to the screens and buttons they name
@@ -58,18 +55,28 @@ namespace Game.Tests
 			{
 				if (role.level < step / 10)
 				{
-					// grown back in the town (a fight the last step started played out first); the server has the step the
-					// client sent last before it pushes the grown role back
+					// grown back in the town (a fight the last step started, once it has left the town, played out first); the
+					// server has the step the client sent last before it pushes the grown role back
+					g.run("wait 0.5");
 					g.waitUntil(() => g.shown("UITownMain") || follow(role, int.MaxValue, tips), 60, "not back in the town");
 					System.Threading.Thread.Sleep(100);
 					g.run("wait 0.1");
 					g.m_server.grow(account, step / 10, 0, false);
 					g.waitUntil(() => role.level == step / 10, 5, "not grown");
 				}
-				if (Array.IndexOf(s_notCarried, (GuideStep)step) >= 0)
+				if ((GuideStep)step == GuideStep.eDevil)
 				{
-					g.waitUntil(() => follow(role, step, tips) || tips.Count > 0 && UIGuideTip.isSimpleShow(), 30, "no pointer for " + (GuideStep)step);
-					MonoSingleton<LocalMng>.Instance.setGuideStep((GuideStep)step);
+					// a devil to drag into the fight list: summoned first, with the stones given
+					g.m_server.give(account, 800001, 10);
+					g.waitUntil(() => MonoSingleton<LocalMng>.Instance.getBagItemCountByID(800001) >= 10, 5, "no stones");
+					string card = "UITownDevil/List/View/ItemDevil";
+					g.waitUntil(() => UIGuideTip.isSimpleShow() && g.label("UIGuideTip/m_content").Contains("拖动图标") || follow(role, step, tips), 30, "no pointer for eDevil");
+					g.run("click " + card);
+					g.run("click UITownDevil/Info/Btn_upgrade");
+					g.waitShown("UIUnlockVoc/m_btnClose");
+					g.run("click UIUnlockVoc/m_btnClose");
+					g.run("click UITownDevil/Panel_base/Btn_close");
+					g.run("drag " + card + "/Icon UITownDevil/List/Slot1/Icon");
 				}
 				g.waitUntil(() => follow(role, step, tips), 30, "guide stops before " + (GuideStep)step);
 				tips.Clear();

@@ -31,6 +31,23 @@ namespace Game.Tests
 			TownTests.close(g, "UITownTop");
 		}
 
+		// S10: a full page of ranks ends with a "more" row that turns to the next page; there one leads back
+		[Fact]
+		public void moreRowsTurnTheRankingPages()
+		{
+			for (int i = 1; i <= 10; i++) g.enterTown("ranked" + i);
+			TownTests.enterOwn(g);
+			g.run("click UITownMain/m_imgTop");
+			string list = "UITownTop/m_topScrollView/";
+			g.waitUntil(() => g.label(list + "ItemTop(Clone)/rank").Contains("第 1 名"), 5f, "ranking not listed");
+			g.run("click " + list + "ItemMore(Clone)");
+			g.waitUntil(() => g.label(list + "ItemTop(Clone)/rank").Contains("第 11 名"), 5f, "next page not listed");
+			// the "more" row back up comes after the one down (shown while a third page follows)
+			g.run("click " + list + "ItemMore(Clone)" + (g.shown(list + "ItemMore(Clone)[1]") ? "[1]" : ""));
+			g.waitUntil(() => g.label(list + "ItemTop(Clone)/rank").Contains("第 1 名"), 5f, "first page not listed again");
+			TownTests.close(g, "UITownTop");
+		}
+
 		[Fact]
 		public void dailyMissionShowsItsProgressAndItsScriptLeadsToTheTask()
 		{
