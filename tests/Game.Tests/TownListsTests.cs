@@ -13,6 +13,7 @@ namespace Game.Tests
 
 		static LocalMng lm => MonoSingleton<LocalMng>.Instance;
 
+		// S11: the ranking rows by tab, the own rank above them
 		[Fact]
 		public void rankingsListPlayersByTabWithTheOwnRank()
 		{
@@ -25,6 +26,11 @@ namespace Game.Tests
 			Assert.Contains("第 1 名", g.label("UITownTop/m_topScrollView/ItemTop(Clone)/rank"));
 			TopPage page = lm.getTopPage(TopType.ePower, 1);
 			Assert.Contains(page.topInfos[0].name, g.label("UITownTop/m_topScrollView/ItemTop(Clone)/labelName"));
+			// S11: a row's photo opens that player's menu
+			g.run("click UITownTop/m_topScrollView/ItemTop(Clone)/photo");
+			g.waitShown("UIPlayerMenu");
+			Assert.Equal(page.topInfos[0].name, IBaseUI<UIPlayerMenu>.Instance.m_labelTitle.text);
+			TownTests.close(g, "UIPlayerMenu");
 			g.run("toggle UITownTop/m_toggleMap");
 			g.waitUntil(() => lm.getTopPage(TopType.eMap, 1) != null && lm.getTopPage(TopType.eMap, 1).topInfos != null, 5f, "map ranking not received");
 			Assert.Equal("on", g.show().Contains("toggle UITownTop/m_toggleMap = on") ? "on" : "off");
