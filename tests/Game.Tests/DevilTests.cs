@@ -12,7 +12,7 @@ namespace Game.Tests
 		public DevilTests(GameFixture game) { g = game; }
 
 		static LocalMng local => MonoSingleton<LocalMng>.Instance;
-		const string Card = "UITownDevil/List/View/ItemDevil";
+		internal const string Card = "UITownDevil/List/View/ItemDevil";
 
 		// the devil screen as the account's role at level 10 (its own devils), with the summon stones if given
 		void open(string account, int stones)
@@ -26,7 +26,7 @@ namespace Game.Tests
 		}
 
 		// the devil's page, summoned there (its unlock box closed)
-		void summon()
+		internal static void summon(GameFixture g)
 		{
 			g.run("click " + Card);
 			g.waitShown("UITownDevil/Info/Btn_upgrade");
@@ -55,7 +55,7 @@ namespace Game.Tests
 			g.run("drag " + Card + "/Icon UITownDevil/List/Slot1/Icon");
 			Assert.Contains("[ff0000]您还未拥有该魔灵", g.show());
 
-			summon();
+			summon(g);
 			g.run("click UITownDevil/Panel_base/Btn_close");
 			g.waitUntil(() => g.label(Card + "/title") == "[ffffff]炎魔 Lv.1", 5f, "card not owned");
 			int power = local.m_roleInfo.power;
@@ -84,7 +84,7 @@ namespace Game.Tests
 			g.m_server.give("devil50", 800001, 10);
 			g.waitUntil(() => g.label("UITownDevil/Info/Stuff/Bar/Count") == "10/10", 5f, "stones not counted");
 			g.run("click UITownDevil/Panel_base/Btn_close");
-			summon();
+			summon(g);
 
 			g.m_server.give("devil50", (int)CommonFlag.eCoin, 40000);
 			g.waitUntil(() => local.m_roleInfo.money >= 40000, 5f, "no gold");
@@ -123,7 +123,7 @@ namespace Game.Tests
 		public void raiseAStarWhereToGetStonesAndSuperSkill()
 		{
 			open("devil51", 10);
-			summon();
+			summon(g);
 			g.run("toggle UITownDevil/Info/Tabs/StarUp");
 			g.waitShown("UITownDevil/Info/StarUp/Desc");
 			Assert.Equal("[ffff00]1星 生命 +1000  [00ff00](角色攻击 +50)\\n[aaaaaa]2星 生命 +2000  (角色攻击 +100)\\n[aaaaaa]3星 生命 +3000  (角色攻击 +150)", g.label("UITownDevil/Info/StarUp/Desc"));
@@ -161,7 +161,7 @@ namespace Game.Tests
 		public void attributesAndSkills()
 		{
 			open("devil52", 10);
-			summon();
+			summon(g);
 			Assert.Equal("[00ff00]1000\\n[00ff00]0\\n[00ff00]0\\n[00ff00]0\\n[00ff00]0\\n[00ff00]0.00%\\n[00ff00]0\\n[00ff00]0\\n[00ff00]0%\\n[ffff00]200\\n", g.label("UITownDevil/Info/Attr/View/Values"));
 			g.run("toggle UITownDevil/Info/Tabs/SuperSkill");
 			g.waitShown("UITownDevil/Info/Super/Need");

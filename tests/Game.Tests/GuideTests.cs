@@ -69,14 +69,10 @@ namespace Game.Tests
 					// a devil to drag into the fight list: summoned first, with the stones given
 					g.m_server.give(account, 800001, 10);
 					g.waitUntil(() => MonoSingleton<LocalMng>.Instance.getBagItemCountByID(800001) >= 10, 5, "no stones");
-					string card = "UITownDevil/List/View/ItemDevil";
 					g.waitUntil(() => UIGuideTip.isSimpleShow() && g.label("UIGuideTip/m_content").Contains("拖动图标") || follow(role, step, tips), 30, "no pointer for eDevil");
-					g.run("click " + card);
-					g.run("click UITownDevil/Info/Btn_upgrade");
-					g.waitShown("UIUnlockVoc/m_btnClose");
-					g.run("click UIUnlockVoc/m_btnClose");
+					DevilTests.summon(g);
 					g.run("click UITownDevil/Panel_base/Btn_close");
-					g.run("drag " + card + "/Icon UITownDevil/List/Slot1/Icon");
+					g.run("drag " + DevilTests.Card + "/Icon UITownDevil/List/Slot1/Icon");
 				}
 				g.waitUntil(() => follow(role, step, tips), 30, "guide stops before " + (GuideStep)step);
 				tips.Clear();
