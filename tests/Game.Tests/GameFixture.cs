@@ -68,21 +68,35 @@ namespace Game.Tests
 		public void waitShown(string path, float timeout = 20f) => waitUntil(() => shown(path), timeout, path + " not shown");
 
 		// Runs frames until the condition holds (checked every few frames); fails after timeout seconds, or once the game
-		// logged an exception (its own record, SGTDebug) and the screens stayed as they were for 3 seconds after it.
+		// logged an exception (its own record, SGTDebug) and the screens stayed as they were for 3 seconds after it. The
+		// seconds count on both clocks, the machine's and the game's (frames run), so that a slower machine waits longer.
 		public void waitUntil(Func<bool> done, float timeout, string failure)
 		{
 			Stopwatch wall = Stopwatch.StartNew(), still = Stopwatch.StartNew();
+			int frame = 0, stillFrame = 0;
+			Func<Stopwatch, int, float, bool> past = (clock, from, secs) => clock.Elapsed.TotalSeconds > secs && (frame - from) * UnityEngine.Engine.frameStep > secs;
 			List<string> logged = (List<string>)s_exceptions.GetValue(d.SGTDebug.Instance);
 			string last = logged.Count > 0 ? logged[logged.Count - 1] : null, screens = show(), thrown = null;
 			while (!done())
 			{
-				if (logged.Count > 0 && logged[logged.Count - 1] != last) { last = thrown = logged[logged.Count - 1]; still.Restart(); }
+				if (logged.Count > 0 && logged[logged.Count - 1] != last) { last = thrown = logged[logged.Count - 1]; still.Restart(); stillFrame = frame; }
 				string now = show();
-				if (now != screens) { screens = now; still.Restart(); }
-				bool stuck = thrown != null && still.Elapsed.TotalSeconds > 3;
-				Assert.False(stuck || wall.Elapsed.TotalSeconds > timeout, failure + (thrown == null ? "" : "\nafter the exception " + thrown) + "\n" + screens);
+				if (now != screens) { screens = now; still.Restart(); stillFrame = frame; }
+				bool stuck = thrown != null && past(still, stillFrame, 3);
+				Assert.False(stuck || past(wall, 0, timeout), failure + (thrown == null ? "" : "\nafter the exception " + thrown) + "\n" + screens);
 				frames(5);
+				frame += 5;
 			}
+		}
+
+		// A round trip on the game's connection (the mail list asked for and handled): what the client sent before it is
+		// answered and the answers handled, however long the machine takes.
+		public void sync()
+		{
+			LocalMng local = MonoSingleton<LocalMng>.Instance;
+			object before = local.m_mailList;
+			MonoSingleton<NetMng>.Instance.SendProto(CmdEnum.GetMailList);
+			waitUntil(() => local.m_mailList != before, 20f, "no answer on the connection");
 		}
 
 		static void frames(int n) { for (int i = 0; i < n; i++) Boot.frame(); }
@@ -110,7 +124,8 @@ namespace Game.Tests
 		public void toLogin()
 		{
 			serverUp();
-			for (Stopwatch wall = Stopwatch.StartNew(); loading && wall.Elapsed.TotalSeconds < 10;) frames(5);
+			Stopwatch wall = Stopwatch.StartNew();
+			for (int n = 0; loading && (wall.Elapsed.TotalSeconds < 10 || n < 300); n += 5) frames(5);
 			// a load that died on an exception never ends: dropped, so that the logout's load runs
 			if (loading) s_loading.SetValue(MonoSingleton<SceneMng>.Instance, 0);
 			if (!MonoSingleton<SceneMng>.Instance.isLoginScene || !shown("UILogin") || closeOthers()) MonoSingleton<SceneMng>.Instance.returnLoginScene();

@@ -27,7 +27,7 @@ namespace Game.Tests
 		{
 			if (role.guideStep >= step) return true;
 			string all = g.show();
-			Match close = Regex.Match(all, @" (UIAnnouncement/Panel_base/Btn_close|UIStory/m_nextBtn|UIUnlockVoc/m_btnClose|UILose/Btn_ok|UI\w*Win\w*/m_btnOK|UILottery/m_btnOK)\n");
+			Match close = Regex.Match(all, @" (UIAnnouncement/Panel_base/Btn_close|UIGotItemTip/Panel_base/Btn_close|UIStory/m_nextBtn|UIUnlockVoc/m_btnClose|UILose/Btn_ok|UI\w*Win\w*/m_btnOK|UILottery/m_btnOK)\n");
 			if (close.Success) { g.run("click " + close.Groups[1].Value); return false; }
 			if (all.Contains(" UISkill/m_autoAttack = off\n")) { g.run("toggle UISkill/m_autoAttack"); return false; }
 			UIWidget target = UIGuideTip.isSimpleShow() ? (UIWidget)s_tipTarget.GetValue(UIGuideTip.Instance) : null;
@@ -36,6 +36,8 @@ namespace Game.Tests
 			if (t == null || t.GetComponent<IBaseUIAction>() != null) return false;
 			tips.Add(g.label("UIGuideTip/m_content"));
 			g.run("click " + pathOf(t));
+			// as a player waits for what the click asked of the server (a fight started...) before the next
+			g.sync();
 			return false;
 		}
 
@@ -55,12 +57,10 @@ namespace Game.Tests
 			{
 				if (role.level < step / 10)
 				{
-					// grown back in the town (a fight the last step started, once it has left the town, played out first); the
-					// server has the step the client sent last before it pushes the grown role back
-					g.run("wait 0.5");
+					// grown back in the town (a fight the last step started played out first); the server has the step the
+					// client sent last before it pushes the grown role back
 					g.waitUntil(() => g.shown("UITownMain") || follow(role, int.MaxValue, tips), 60, "not back in the town");
-					System.Threading.Thread.Sleep(100);
-					g.run("wait 0.1");
+					g.sync();
 					g.m_server.grow(account, step / 10, 0, false);
 					g.waitUntil(() => role.level == step / 10, 5, "not grown");
 				}

@@ -314,6 +314,11 @@ namespace SOLVATOR
 		private IEnumerator delayUIWin(MapDoneReward pMapDoneReward)
 		{
 			yield return new WaitForSeconds(2f);
+			// the fight was left meanwhile (its screens went with it): no result over the next scene
+			if (!IBaseUI<UITime>.HasInstance)
+			{
+				yield break;
+			}
 			// the wave dungeon's result, a map scored by its conditions (winSFightMap), else the stars and times
 			if (getEmzcWavesByMapID(m_lastFightMap.baseID) > 0)
 			{
