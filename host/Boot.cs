@@ -78,14 +78,30 @@ public static class Boot
 		}
 	}
 
-	// One frame, then a sleep to keep 30 frames a second (unless fast).
+	static readonly FieldInfo s_heartSent = typeof(TCPSession).GetField("m_lastSendHeartMsgTime", BindingFlags.Instance | BindingFlags.NonPublic);
+	static readonly FieldInfo s_heartGot = typeof(TCPSession).GetField("m_lastRecvHeartMsgTime", BindingFlags.Instance | BindingFlags.NonPublic);
+
+	// One frame, then a sleep to keep 30 frames a second. Fast: no sleep, but as the game's clock then runs far ahead of
+	// the machine's, a frame waits (up to 10 s) for the answer to a heartbeat that the game would soon take for lost.
 	public static void frame()
 	{
+		for (Stopwatch wall = Stopwatch.StartNew(); fast && heartbeatLate() && wall.Elapsed.TotalSeconds < 10;) Thread.Sleep(1);
 		Engine.RunFrame();
 		if (fast) return;
 		s_nextFrame = Math.Max(s_nextFrame + Engine.frameStep, s_clock.Elapsed.TotalSeconds - 0.1);
 		double wait = s_nextFrame - s_clock.Elapsed.TotalSeconds;
 		if (wait > 0) Thread.Sleep(TimeSpan.FromSeconds(wait));
+	}
+
+	static bool heartbeatLate()
+	{
+		if (!MonoSingleton<NetMng>.HasInstance) return false;
+		foreach (TCPSession s in new[] { MonoSingleton<NetMng>.Instance.m_mainTcpSession, MonoSingleton<NetMng>.Instance.m_chatTcpSession })
+		{
+			float sent = s == null ? 0f : (float)s_heartSent.GetValue(s);
+			if (s != null && s.IsConnected && sent > (float)s_heartGot.GetValue(s) && ConfigUtility.time - sent > 5f) return true;
+		}
+		return false;
 	}
 
 	// show | click PATH [X Y] | type PATH TEXT | toggle PATH | drag PATH ONTO | stick PATH X Y SECONDS | wait SECONDS | quit; returns what it prints.
