@@ -1,6 +1,7 @@
 // Stand-in for the game's servers: store and billing, mail, missions, sign-in and lottery
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using GameNet.Protocol;
 using SOLVATOR.Scripts;
@@ -11,6 +12,9 @@ namespace SOLVATOR.Server
 	{
 		static Random s_random = new Random();
 		Dictionary<string, StoreChargeInfo> m_orders = new Dictionary<string, StoreChargeInfo>();
+		// the random shop's offer of each role: RandomShopOffer of its goods (storeType 6), drawn anew by a refresh
+		const int RandomShopOffer = 4;
+		Dictionary<Player, List<int>> m_randomOffers = new Dictionary<Player, List<int>>();
 
 		// StoreTable: id, itemID, storeType, buyCount (0 = no limit), price "id:count", -, needVip
 		Dictionary<int, string[]> getStoreRows()
@@ -30,12 +34,30 @@ namespace SOLVATOR.Server
 			return new StoreItem { baseID = baseID, hadBuyCount = count };
 		}
 
+		// a draw that differs from the last one while there are more goods than the offer
+		List<int> drawRandomShop(Player p)
+		{
+			List<int> goods = readIds("StoreTable").FindAll(id => getStoreRows()[id][2].Trim() == ((int)StoreType.eRandomShop).ToString());
+			List<int> last, offer;
+			m_randomOffers.TryGetValue(p, out last);
+			do
+			{
+				offer = goods.OrderBy(id => s_random.Next()).Take(RandomShopOffer).OrderBy(id => id).ToList();
+			}
+			while (last != null && goods.Count > RandomShopOffer && offer.SequenceEqual(last));
+			return m_randomOffers[p] = offer;
+		}
+
 		void onGetStoreItemList(Conn c, Player p, CMessage msg)
 		{
 			StoreItemList list = new StoreItemList { storeItems = new List<StoreItem>() };
-			foreach (int baseID in getStoreRows().Keys)
+			List<int> offer = m_randomOffers.ContainsKey(p) ? m_randomOffers[p] : drawRandomShop(p);
+			foreach (KeyValuePair<int, string[]> row in getStoreRows())
 			{
-				list.storeItems.Add(getStoreItem(p, baseID));
+				if (row.Value[2].Trim() != ((int)StoreType.eRandomShop).ToString() || offer.Contains(row.Key))
+				{
+					list.storeItems.Add(getStoreItem(p, row.Key));
+				}
 			}
 			c.send(CmdEnum.GetStoreItemList, list);
 		}
@@ -93,7 +115,7 @@ namespace SOLVATOR.Server
 		}
 
 		// ProtoInt: param 1 by a refresh token (item 205001, as the client asks), 0 by the script's diamonds; param2 the store
-		// type: its goods again, buy counts reset
+		// type: its goods again (the random shop's drawn anew), buy counts reset
 		void onStoreRandomRefresh(Conn c, Player p, CMessage msg)
 		{
 			ProtoInt req = (ProtoInt)msg.GetProtoObj(typeof(ProtoInt));
@@ -104,12 +126,16 @@ namespace SOLVATOR.Server
 				return;
 			}
 			StoreItemList list = new StoreItemList { storeItems = new List<StoreItem>() };
+			List<int> offer = req.param2 == (int)StoreType.eRandomShop ? drawRandomShop(p) : null;
 			foreach (KeyValuePair<int, string[]> row in getStoreRows())
 			{
 				if (int.Parse(row.Value[2].Trim()) == req.param2)
 				{
 					p.m_storeBuys.Remove(row.Key);
-					list.storeItems.Add(getStoreItem(p, row.Key));
+					if (offer == null || offer.Contains(row.Key))
+					{
+						list.storeItems.Add(getStoreItem(p, row.Key));
+					}
 				}
 			}
 			pushChanges(c, p, changed);
@@ -227,22 +253,27 @@ namespace SOLVATOR.Server
 			c.send(CmdEnum.GetMissionReward, req);
 		}
 
-		// SignIn: getFlag 0 signs today (once a day, the next day bit of signInFlag); else claims the days of its bits:
-		// SignInTable (day, reward, VIP level that doubles it)
+		// SignIn: getFlag 0 asks the days; else claims the days of its bits, the next day's bit signing today first (once a
+		// day, the next day bit of signInFlag): SignInTable (day, reward, VIP level that doubles it)
 		void onSignInInfo(Conn c, Player p, CMessage msg)
 		{
 			SignIn req = (SignIn)msg.GetProtoObj(typeof(SignIn));
 			RoleInfo r = p.m_role;
 			int today = (int)(now() / (24 * 3600));
-			if (req.getFlag == 0 && p.m_lastSignInDay != today)
+			int days = 0;
+			while (days < 31 && ((r.signInFlag ?? 0) & (1u << (days + 1))) != 0)
 			{
-				p.m_lastSignInDay = today;
-				int days = 0;
-				while (days < 31 && ((r.signInFlag ?? 0) & (1u << (days + 1))) != 0)
+				days++;
+			}
+			if (days < 31 && (req.getFlag & (1u << (days + 1))) != 0)
+			{
+				if (p.m_lastSignInDay == today)
 				{
-					days++;
+					c.tip(0, "今日已签到");
+					return;
 				}
-				r.signInFlag = (r.signInFlag ?? 0) | (days < 31 ? 1u << (days + 1) : 0);
+				p.m_lastSignInDay = today;
+				r.signInFlag = (r.signInFlag ?? 0) | 1u << (days + 1);
 				c.tip(3, "签到成功");
 			}
 			uint claim = req.getFlag & (r.signInFlag ?? 0) & ~(r.signInGetFlag ?? 0);

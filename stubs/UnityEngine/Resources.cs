@@ -146,7 +146,7 @@ namespace UnityEngine
 		// Text prefab: "path/to/child: Type[,Type]" makes a child with components ("." is the root);
 		// "[path.]localPosition = x,y,z" places the node; "[path.]field = ..." sets a field of the root's (or the child's) component, "field[i].member = ..." a member of the i-th
 		// plain object of a List field: to the object(s) at the path(s) or, after the blanks are filled, to a value.
-		// Every public Component or GameObject field (or array/List of them) still empty gets a blank child named after it.
+		// Every public Component or GameObject field (or array of them) still empty gets a blank child named after it.
 		internal static GameObject BuildPrefab(string name, Type root, string text)
 		{
 			bool was = Engine.s_assetMode;
@@ -289,8 +289,8 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
 				{
 					Type et = ElementType(f.FieldType);
-					// a callback receiver is set by code, not a part of the prefab
-					if (et == null || et.IsAbstract || et == typeof(GameObject) && f.Name.IndexOf("callback", StringComparison.OrdinalIgnoreCase) >= 0) continue;
+					// a callback receiver is set by code, not a part of the prefab; so are a List's rows (the code adds them, dynamicCreate)
+					if (et == null || et.IsAbstract || et == typeof(GameObject) && f.Name.IndexOf("callback", StringComparison.OrdinalIgnoreCase) >= 0 || f.FieldType.IsGenericType) continue;
 					object cur = f.GetValue(c);
 					if (cur is Object u && u != null || cur is ICollection col && col.Count > 0) continue;
 					GameObject node = Child(c.gameObject, f.Name);

@@ -131,13 +131,37 @@ namespace Game.Tests
 		[Fact]
 		public void signInMailTitlesAndFriendsShowTheirData()
 		{
-			enter();
+			// its own role: asking the days signs none, the next day's cell signs today and claims its reward (1000 gold)
+			if (g.shown("UITownMain") && local.m_roleInfo.name != "signer21") g.toLogin();
+			g.enterTown("signer21");
+			local.setGuideStep((GuideStep)312);
+			// the town's red-dot check asks (LocalMng.requestSignIn, at most every 10 s): answered, still no day signed
+			bool asked = false;
+			LocalMng.OnSendLocalMsg heard = m => asked |= m.m_protoBody.cmd == CmdEnum.SignInInfo;
+			local.regeditListener(heard);
+			int askedOn = 0;
+			g.waitUntil(() =>
+			{
+				// asked again on a new connection: the answer on a dropped one is lost
+				var main = MonoSingleton<NetMng>.Instance.m_mainTcpSession;
+				if (!asked && main.IsConnectedWithMsg && main.SocketHashCode != askedOn) MonoSingleton<NetMng>.Instance.SendProto(CmdEnum.SignInInfo, new SignIn());
+				askedOn = main.IsConnectedWithMsg ? main.SocketHashCode : askedOn;
+				return asked;
+			}, 10f, "days not answered");
+			local.releaseListener(heard);
 			g.run("click UITownMain/m_imgSignIn");
 			g.waitShown("UITownSignIn/m_labelDays");
-			Assert.Equal("本月已签到 " + local.getSignInDays() + " 天", g.label("UITownSignIn/m_labelDays"));
-			Assert.Equal("第 1 天", g.label("UITownSignIn/m_gridRewards/ItemSignIn(Clone)/day"));
+			Assert.Equal("本月已签到 0 天", g.label("UITownSignIn/m_labelDays"));
+			string day1 = "UITownSignIn/m_gridRewards/ItemSignIn(Clone)";
+			Assert.Equal("第 1 天", g.label(day1 + "/day"));
+			// day 1 has no VIP double: no "V0双倍"
+			Assert.DoesNotContain("V0双倍", g.show());
+			uint money = local.m_roleInfo.money.Value;
+			g.run("click " + day1);
+			g.waitUntil(() => g.label("UITownSignIn/m_labelDays") == "本月已签到 1 天" && local.m_roleInfo.money == money + 1000, 5f, "day not signed");
 			TownTests.close(g, "UITownSignIn");
 
+			enter();
 			g.run("click UITownMain/Btn_mail");
 			g.waitShown("UITownMail/m_mailScrollView/ItemMail(Clone)/title");
 			string title = g.label("UITownMail/m_mailScrollView/ItemMail(Clone)/title");

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Reflection;
 using GameNet.Protocol;
 using SOLVATOR;
@@ -85,7 +86,8 @@ namespace Game.Tests
 			g.run("click UITownMain/Btn_store");
 			g.waitUntil(() => lm.getStoreItem(12) != null && g.show().Contains("labelName: 强化石"), 5f, "normal goods not listed");
 			g.run("toggle UITownStore/m_toggleVipItem");
-			g.waitUntil(() => g.show().Contains("VIP1限购一次"), 5f, "VIP goods not listed");
+			// T11: the VIP goods alone (gold and fatigue are no rows of it)
+			g.waitUntil(() => g.show().Contains("VIP1限购一次") && !g.show().Contains("labelName: 强化石"), 5f, "VIP goods not listed alone");
 			g.run("toggle UITownStore/m_toggleNormal");
 			g.waitUntil(() => g.show().Contains("labelName: 强化石"), 5f, "normal goods not back");
 
@@ -157,12 +159,18 @@ namespace Game.Tests
 			TownTests.close(g, "UITownStore");
 		}
 
+		static string offer() => string.Join(",", lm.getStoreItemsByType(StoreType.eRandomShop, false).Select(s => s.baseID).OrderBy(id => id));
+
 		[Fact]
 		public void randomShopRefreshesForDiamondsAfterConfirming()
 		{
 			TownTests.enterOwn(g);
 			g.run("click UITownMain/m_imgRandomShop");
-			g.waitUntil(() => g.show().Contains("labelName: 精良铁剑"), 10f, "random goods not listed");
+			// T12: four of the six random goods, drawn anew by a refresh
+			string row4 = "UITownRandomShop/m_storeScrollView/ItemStore(Clone)[3]/labelName";
+			g.waitUntil(() => g.shown(row4), 10f, "random goods not listed");
+			string drawn = offer();
+			Assert.Equal(4, drawn.Split(',').Length);
 			int cost = (int)MonoSingleton<CSLightMng>.Instance.callScriptStaticFun("CSVipCfg", "getRandomShopRefreshCost", StoreType.eRandomShop);
 			uint diamonds = lm.m_roleInfo.vipMoney ?? 0;
 			g.run("click UITownRandomShop/Btn_onClickRefreshByMoney");
@@ -171,6 +179,8 @@ namespace Game.Tests
 			g.run("click UIMsgbox/m_btnOK");
 			g.waitUntil(() => lm.m_roleInfo.vipMoney == diamonds - cost, 5f, "not refreshed");
 			g.waitUntil(() => g.label("UITownRandomShop/m_labelVipMoney") == (diamonds - cost).ToString(), 5f, "diamonds not shown");
+			g.waitUntil(() => offer() != drawn, 5f, "not drawn again");
+			Assert.True(g.shown(row4));
 			TownTests.close(g, "UITownRandomShop");
 		}
 

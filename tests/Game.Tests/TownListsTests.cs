@@ -59,12 +59,13 @@ namespace Game.Tests
 		{
 			TownTests.enterOwn(g);
 			g.run("click UITownMain/m_imgMission");
-			g.waitUntil(() => lm.getMission(1) != null && g.label("UITownMission/m_itemMissions/labelName") == "每日挑战", 5f, "missions not listed");
+			string row = "UITownMission/m_missionScrollView/ItemMission(Clone)";
+			g.waitUntil(() => lm.getMission(1) != null && g.label(row + "/labelName") == "每日挑战", 5f, "missions not listed");
 			Mission mission = lm.getMission(1);
-			Assert.Contains("每天赢得3场战斗 [cc0000](" + mission.complete + "/3)", g.label("UITownMission/m_itemMissions/labelDesc"));
-			Assert.Equal("前往", g.label("UITownMission/m_itemMissions/btnLabel"));
-			// not done yet: its guide script leads to the task (the map)
-			MonoSingleton<CSLightMng>.Instance.execute(MonoSingleton<ResTableMng>.Instance.getInfo<MissionInfoTab>(1).guideScript);
+			Assert.Contains("每天赢得3场战斗 [cc0000](" + mission.complete + "/3)", g.label(row + "/labelDesc"));
+			Assert.Equal("前往", g.label(row + "/btnLabel"));
+			// not done yet: "前往" runs its guide script, which leads to the task (the map)
+			g.run("click " + row + "/btnOK");
 			g.waitShown("UITownMap", 10f);
 			TownTests.close(g, "UITownMap");
 			if (g.shown("UITownMission")) TownTests.close(g, "UITownMission");

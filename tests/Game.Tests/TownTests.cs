@@ -90,14 +90,21 @@ namespace Game.Tests
 				{ "LandWar", "UITownLandWar" }, { "Flzd", "UITownFlzd" }, { "Recover", "UITownRecover" }, { "Merge", "UITownMerge" },
 				{ "Map", "UITownMap" }, { "Lhmy", "UITownLhmy" },
 			};
+			int walks = 0;
 			for (int i = 0; i < npcs.GetLength(0); i++)
 			{
-				g.run("click UITownMain/m_img" + npcs[i, 0]);
-				g.waitShown(npcs[i, 1], 10f);
 				UnityEngine.Vector3 npc = SceneMng.safeGetPos("__NPC__/" + npcs[i, 0]);
+				bool far = UnityEngine.Vector3.Distance(npc, MonoSingleton<SceneCamera>.Instance.CtrlUnit.m_cachedTransform.localPosition) > 10f;
+				g.run("click UITownMain/m_img" + npcs[i, 0]);
+				g.run("wait 0.2");
+				// from afar the hero walks there first ("寻路中..."); its screen opens on arrival
+				Assert.True(!far || !g.shown(npcs[i, 1]) && g.show().Contains("寻路中..."), npcs[i, 0]);
+				walks += far ? 1 : 0;
+				g.waitShown(npcs[i, 1], 20f);
 				Assert.True(UnityEngine.Vector3.Distance(npc, MonoSingleton<SceneCamera>.Instance.CtrlUnit.m_cachedTransform.localPosition) <= 4f, npcs[i, 0]);
 				close(g, npcs[i, 1]);
 			}
+			Assert.True(walks >= npcs.GetLength(0) - 1);
 		}
 
 		[Fact]

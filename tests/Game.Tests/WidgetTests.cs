@@ -53,7 +53,10 @@ namespace Game.Tests
 			g.run("click UITownSystem/Btn_about");
 			g.waitUntil(() => g.label("UITownAbout/m_labelDesc") != "", 5, "no about text");
 			Assert.StartsWith("本地测试版", g.label("UITownAbout/m_labelDesc"));
-			IBaseUI<UITownAbout>.simpleHide();
+			// "more" asks the platform (none in the editor); the close button leaves
+			g.run("click UITownAbout/Btn_more");
+			g.run("click UITownAbout/Panel_base/Btn_close");
+			Assert.False(g.shown("UITownAbout"));
 		}
 
 		// S3, S22, S20: a toast that fades, the level-up message with the next unlock, the new skill for 3 s

@@ -17,10 +17,11 @@ namespace SOLVATOR.Scripts
 
 		private static RoleInfo Role { get { return MonoSingleton<LocalMng>.Instance.m_roleInfo; } }
 
+		// the gold and fatigue goods: rows of no store tab (storeType 0), bought by their own screens
 		private static int vipStoreID(CommonFlag flag)
 		{
 			foreach (StoreInfoTab tab in MonoSingleton<ResTableMng>.Instance.getTable<StoreInfoTab>().Values)
-				if (tab.storeType == StoreType.eVipItem && tab.itemID == (int)flag)
+				if (tab.storeType == 0 && tab.itemID == (int)flag)
 					return tab.id;
 			return 0;
 		}

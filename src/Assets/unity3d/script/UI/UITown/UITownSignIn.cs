@@ -74,11 +74,12 @@ namespace SOLVATOR
             }
         }
 
-        // claim the reward of a signed day
+        // claim the reward of a signed day, or of the next day: that signs today (the server signs once a day)
         void onClickReward(ItemSignIn item)
         {
             int day = s_rewards.IndexOf(item.data) + 1;
-            if (MonoSingleton<LocalMng>.Instance.getSignInGetFlag(day) != (int)SignInGetFlag.SignInGetFlag_Unget)
+            LocalMng lm = MonoSingleton<LocalMng>.Instance;
+            if (lm.getSignInGetFlag(day) != (int)SignInGetFlag.SignInGetFlag_Unget && day != lm.getSignInDays() + 1)
                 return;
             SignIn req = new SignIn();
             req.getFlag = 1u << day;
