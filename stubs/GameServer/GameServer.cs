@@ -86,6 +86,10 @@ namespace SOLVATOR.Server
 			catch (ObjectDisposedException)
 			{
 			}
+			// stopped before the next accept
+			catch (InvalidOperationException)
+			{
+			}
 		}
 
 		// seconds since the client's epoch, UTC (the client turns them into its local time)

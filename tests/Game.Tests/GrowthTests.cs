@@ -139,15 +139,8 @@ namespace Game.Tests
 			bool asked = false;
 			LocalMng.OnSendLocalMsg heard = m => asked |= m.m_protoBody.cmd == CmdEnum.SignInInfo;
 			local.regeditListener(heard);
-			int askedOn = 0;
-			g.waitUntil(() =>
-			{
-				// asked again on a new connection: the answer on a dropped one is lost
-				var main = MonoSingleton<NetMng>.Instance.m_mainTcpSession;
-				if (!asked && main.IsConnectedWithMsg && main.SocketHashCode != askedOn) MonoSingleton<NetMng>.Instance.SendProto(CmdEnum.SignInInfo, new SignIn());
-				askedOn = main.IsConnectedWithMsg ? main.SocketHashCode : askedOn;
-				return asked;
-			}, 10f, "days not answered");
+			MonoSingleton<NetMng>.Instance.SendProto(CmdEnum.SignInInfo, new SignIn());
+			g.waitUntil(() => asked, 10f, "days not answered");
 			local.releaseListener(heard);
 			g.run("click UITownMain/m_imgSignIn");
 			g.waitShown("UITownSignIn/m_labelDays");
