@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using SOLVATOR;
 using UnityEngine;
 using Xunit;
@@ -88,11 +89,27 @@ namespace Game.Tests
 			g.waitUntil(() => !g.shown("UIMsgbox"), 5f, "exit box stays");
 			Assert.False(Engine.quit);
 
-			MonoSingleton<Config>.Instance.loadRemoteConfig(new Dictionary<string, object> { { "versionLatest", (long)(AppGlobal.versionNumber + 1) } });
+			// J6, J3 at the start, before the screens' bundle: the update host's config offers a newer version, then misses a bundle
+			g.toLogin();
+			WWWResourceMng res = MonoSingleton<WWWResourceMng>.Instance;
+			res.releaseRes(WWWResourceMng.K_GUI_PREFAB, false);
+			UnityEngine.Object.Destroy(UIMsgbox.Instance.gameObject);
+			((Dictionary<string, GameObject>)typeof(IBaseUIShareData).GetField("s_dictUIPrefab", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Remove("UIMsgbox");
+			string cfg = Application.dataPath + "/update/Data_editor/startCfg";
+			File.WriteAllText(cfg, "{\"remoteConfig\": {\"versionLatest\": " + (AppGlobal.versionNumber + 1) + "}}");
+			g.waitUntil(() => !UIMsgbox.HasInstance, 5f, "box kept");
+			res.checkResUpdate("startCfg", null, null, null, 0f, 1f);
 			g.waitShown("UIMsgbox/m_btnCancel");
 			Assert.Contains("发现新版本，是否更新？", g.show());
 			g.run("click UIMsgbox/m_btnCancel");
 			g.waitUntil(() => !g.shown("UIMsgbox"), 5f, "update box stays");
+			File.WriteAllText(cfg, "{\"res\": [{\"key\": \"GUI_PREFAB\", \"path\": \"GUI_PREFAB\", \"version\": 1}, {\"key\": \"NONE\", \"path\": \"NONE\", \"version\": 1}]}");
+			res.checkResUpdate("startCfg", null, null, null, 0f, 1f);
+			g.waitShown("UIMsgbox/m_btnOK");
+			Assert.Contains("更新资源失败，请检查网络连接是否正常", g.show());
+			g.run("click UIMsgbox/m_btnOK");
+			Assert.True(Engine.quit && res.hasResByKey(WWWResourceMng.K_GUI_PREFAB));
+			Engine.quit = false;
 		}
 
 		// J7: the game's log goes to a file of the day under the settings folder
