@@ -150,6 +150,7 @@ public static class Boot
 			{
 				string[] xy = p[2].Split(' ');
 				UICamera.currentTouch.pos = new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
+				UICamera.Raycast(UICamera.currentTouch.pos);
 			}
 			UICamera.Notify(go, "OnPress", true);
 			UICamera.Notify(go, "OnPress", false);

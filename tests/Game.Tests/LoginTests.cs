@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Text.RegularExpressions;
 using SOLVATOR;
 using UnityEngine;
 using Xunit;
@@ -94,9 +93,8 @@ namespace Game.Tests
 			g.run("click UIAccountActive/Btn_ok");
 			Assert.Contains("激活码不能为空", g.show());
 
-			Hypertext link = IBaseUI<UIAccountActive>.Instance.m_activeCodeUrl.GetComponent<Hypertext>();
-			link.m_curHyperText = Regex.Match(link.m_label.text, @"\[url=(.*?)\]").Groups[1].Value;
-			MonoSingleton<HypertextMng>.Instance.processHypertext(link);
+			// the link's text "点击领取" at that screen point (README)
+			g.run("click UIAccountActive/m_activeCodeUrl 720 360");
 			g.waitShown("UIMsgbox/m_btnOK");
 			Assert.Contains("激活码已领取", g.show());
 			g.run("click UIMsgbox/m_btnOK");
@@ -107,6 +105,7 @@ namespace Game.Tests
 			Assert.Contains("账号激活成功", g.show());
 			g.run("click UIMsgbox/m_btnOK");
 			g.waitUntil(() => !g.shown("UIAccountActive"), 5f, "activation screen stays");
+			Assert.True(g.shown("UILogin"));
 			backToTown(back);
 		}
 

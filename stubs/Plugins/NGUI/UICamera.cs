@@ -22,6 +22,14 @@ public class UICamera : MonoBehaviour
     void OnEnable() { s_list.Add(this); }
     void OnDisable() { s_list.Remove(this); }
 
+    // As NGUI's raycast of a touch sets lastWorldPosition: the point under the screen point on the UI root's plane
+    // (its view: the screen's centre at the root, one unit a virtual pixel).
+    public static void Raycast(Vector3 inPos)
+    {
+        UIRoot root = s_list.Count > 0 ? s_list[0].GetComponentInParent<UIRoot>() : null;
+        if (root != null) lastWorldPosition = root.transform.TransformPoint(new Vector3(inPos.x - Screen.width * 0.5f, inPos.y - Screen.height * 0.5f, 0f) * root.pixelSizeAdjustment);
+    }
+
     // Sends an NGUI event (OnClick, OnPress, OnDrag, OnSubmit...) to an active object.
     public static void Notify(GameObject go, string funcName, object obj)
     {
