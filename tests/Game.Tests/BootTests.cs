@@ -62,6 +62,26 @@ namespace Game.Tests
 			g.waitShown("UITownMain");
 		}
 
+		// J2: the settings screen's toggles start as the saved settings say (here the opposite of what it showed last, a
+		// new screen's toggles being off): opening it changes none, a toggle changes its own
+		[Fact]
+		public void settingsScreenShowsTheSettingsUnchanged()
+		{
+			GameFixture g = m_game;
+			g.enterTown();
+			UITownSystem sys = IBaseUI<UITownSystem>.HasInstance ? IBaseUI<UITownSystem>.Instance : null;
+			bool bg = sys == null || !sys.m_toggleBG.value, se = sys == null || !sys.m_toggleSE.value;
+			MonoSingleton<Config>.Instance.applyBG(bg, true);
+			MonoSingleton<Config>.Instance.applySE(se, true);
+			g.run("click UITownMain/m_btnHome");
+			g.waitShown("UITownSystem");
+			Assert.Contains("UITownSystem/m_toggleSE = " + (se ? "on" : "off"), g.show());
+			AudioMng audio = MonoSingleton<AudioMng>.Instance;
+			Assert.Equal((bg, se), (audio.EnableBG, audio.EnableSE));
+			g.run("toggle UITownSystem/m_toggleSE");
+			Assert.Equal((bg, !se), (audio.EnableBG, audio.EnableSE));
+		}
+
 		// J3: the base bundles named by the update host's config are loaded, the tables read from them
 		[Fact]
 		public void baseResourcesLoadedFromTheUpdateHost()

@@ -9,6 +9,7 @@ namespace SOLVATOR
         public UIToggle m_toggleBG;
         public UIToggle m_toggleSE;
         public UIToggle[] m_toggleQualitys;
+        bool m_resetting;
 
         protected override void Awake()
         {
@@ -25,17 +26,20 @@ namespace SOLVATOR
         public override void reset(object A, object a, object B)
         {
             base.reset(A, a, B);
+            // the toggles take the settings as they are: nothing is applied meanwhile
+            m_resetting = true;
             m_toggleBG.value = MonoSingleton<AudioMng>.Instance.EnableBG;
             m_toggleSE.value = MonoSingleton<AudioMng>.Instance.EnableSE;
             for (int i = 0; i < m_toggleQualitys.Length; i++)
             {
                 m_toggleQualitys[i].value = QualitySettings.GetQualityLevel() == Config.MinGraphicQualittyLevel + i;
             }
+            m_resetting = false;
         }
 
         void onChangeSetting()
         {
-            if (!isShow())
+            if (!isShow() || m_resetting)
                 return;
             Config config = MonoSingleton<Config>.Instance;
             config.applyBG(m_toggleBG.value, true);
