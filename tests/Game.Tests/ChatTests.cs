@@ -116,6 +116,16 @@ namespace Game.Tests
 			g.waitShown("UITownPlayer");
 			TownTests.close(g, "UITownPlayer");
 			TownTests.close(g, "UIChat");
+
+			// J16: the menu on one's own name (as its link opens it) closes by its button; its info is one's own role
+			UIPlayerMenu.showMenu_1(self.dbid, self.name);
+			g.run("click UIPlayerMenu/Panel_base/Btn_close");
+			g.waitUntil(() => !g.shown("UIPlayerMenu"), 5f, "menu stays");
+			UIPlayerMenu.showMenu_1(self.dbid, self.name);
+			g.run("click UIPlayerMenu/Menu1");
+			g.waitShown("UITownPlayer");
+			Assert.True(IBaseUI<UITownPlayer>.Instance.IsLocalPlayer);
+			TownTests.close(g, "UITownPlayer");
 		}
 
 		[Fact]

@@ -125,7 +125,9 @@ namespace SOLVATOR
 
         static IEnumerator waitRoleInfo(uint dbid, string name)
         {
-            RoleInfo role = MonoSingleton<LocalMng>.Instance.getOtherRoleInfo(dbid, name, true);
+            // one's own id: the own role (its reply is merged there, not among the others')
+            RoleInfo own = MonoSingleton<LocalMng>.Instance.m_roleInfo;
+            RoleInfo role = dbid == own.dbid ? own : MonoSingleton<LocalMng>.Instance.getOtherRoleInfo(dbid, name, true);
             while (!role.isComplete)
             {
                 yield return 0;
