@@ -37,6 +37,12 @@ namespace Game.Tests
 			g.run("click UISelectServer/Btn_ok");
 			g.waitShown("UISelectRole");
 			g.run("toggle UISelectRole/Voc_magician");
+			// J8: the name keeps digits, letters, '_' and CJK; one holding a filtered word is refused
+			g.run("type UISelectRole/m_inputName Bad<Name>");
+			Assert.Contains("UISelectRole/m_inputName = BadName\n", g.show());
+			g.run("type UISelectRole/m_inputName admin1");
+			g.run("click UISelectRole/Btn_ok");
+			Assert.Contains("无效名称", g.show());
 			g.run("type UISelectRole/m_inputName Hero1");
 			g.run("click UISelectRole/Btn_ok");
 

@@ -23,6 +23,8 @@ namespace SOLVATOR
 			{
 				UIEventListener.Get(m_toggleVocations[i].gameObject).onClick = onClickVocation;
 			}
+			// typed: digits, letters, '_' and CJK only
+			m_inputName.onValidate = ConfigUtility.b;
 		}
 
 		protected override void OnDestroy()
@@ -64,6 +66,17 @@ namespace SOLVATOR
 			if (string.IsNullOrEmpty(m_inputName.value))
 			{
 				IBaseUI<UIFloatMng>.Instance.genTopTip("[ff0000]请输入角色名字", 28);
+				return;
+			}
+			// checked as a guild's name is
+			if (m_inputName.value.Length < 2)
+			{
+				IBaseUI<UIFloatMng>.Instance.genTopTip("[ff0000]名称长度不正确", 28);
+				return;
+			}
+			if (!m_inputName.value.IsValidText())
+			{
+				IBaseUI<UIFloatMng>.Instance.genTopTip("[ff0000]无效名称", 28);
 				return;
 			}
 			RoleInfo roleInfo = new RoleInfo();
