@@ -118,6 +118,8 @@ namespace Game.Tests
 			if (!g.shown("UIAnnouncement"))
 				g.run("click UITownMain/Btn_announcement");
 			g.waitUntil(() => g.label("UIAnnouncement/m_labelDesc").Contains("本地测试服已开放"), 10f, "no announcement");
+			// it promises nothing the game lacks (the welcome mail carries nothing)
+			Assert.DoesNotContain("见邮件", g.label("UIAnnouncement/m_labelDesc"));
 			if (!MonoSingleton<Config>.Instance.TodayDontShowAnnouncement)
 				g.run("toggle UIAnnouncement/m_toggleTip");
 			g.run("click UIAnnouncement/Panel_base/Btn_close");
