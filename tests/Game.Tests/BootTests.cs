@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using SOLVATOR;
 using UnityEngine;
 using Xunit;
@@ -61,6 +62,26 @@ namespace Game.Tests
 			g.waitShown("UITownMain");
 		}
 
+		// J2: the settings screen's toggles start as the saved settings say (here the opposite of what it showed last, a
+		// new screen's toggles being off): opening it changes none, a toggle changes its own
+		[Fact]
+		public void settingsScreenShowsTheSettingsUnchanged()
+		{
+			GameFixture g = m_game;
+			g.enterTown();
+			UITownSystem sys = IBaseUI<UITownSystem>.HasInstance ? IBaseUI<UITownSystem>.Instance : null;
+			bool bg = sys == null || !sys.m_toggleBG.value, se = sys == null || !sys.m_toggleSE.value;
+			MonoSingleton<Config>.Instance.applyBG(bg, true);
+			MonoSingleton<Config>.Instance.applySE(se, true);
+			g.run("click UITownMain/m_btnHome");
+			g.waitShown("UITownSystem");
+			Assert.Contains("UITownSystem/m_toggleSE = " + (se ? "on" : "off"), g.show());
+			AudioMng audio = MonoSingleton<AudioMng>.Instance;
+			Assert.Equal((bg, se), (audio.EnableBG, audio.EnableSE));
+			g.run("toggle UITownSystem/m_toggleSE");
+			Assert.Equal((bg, !se), (audio.EnableBG, audio.EnableSE));
+		}
+
 		// J3: the base bundles named by the update host's config are loaded, the tables read from them
 		[Fact]
 		public void baseResourcesLoadedFromTheUpdateHost()
@@ -88,11 +109,27 @@ namespace Game.Tests
 			g.waitUntil(() => !g.shown("UIMsgbox"), 5f, "exit box stays");
 			Assert.False(Engine.quit);
 
-			MonoSingleton<Config>.Instance.loadRemoteConfig(new Dictionary<string, object> { { "versionLatest", (long)(AppGlobal.versionNumber + 1) } });
+			// J6, J3 at the start, before the screens' bundle: the update host's config offers a newer version, then misses a bundle
+			g.toLogin();
+			WWWResourceMng res = MonoSingleton<WWWResourceMng>.Instance;
+			res.releaseRes(WWWResourceMng.K_GUI_PREFAB, false);
+			UnityEngine.Object.Destroy(UIMsgbox.Instance.gameObject);
+			((Dictionary<string, GameObject>)typeof(IBaseUIShareData).GetField("s_dictUIPrefab", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Remove("UIMsgbox");
+			string cfg = Application.dataPath + "/update/Data_editor/startCfg";
+			File.WriteAllText(cfg, "{\"remoteConfig\": {\"versionLatest\": " + (AppGlobal.versionNumber + 1) + "}}");
+			g.waitUntil(() => !UIMsgbox.HasInstance, 5f, "box kept");
+			res.checkResUpdate("startCfg", null, null, null, 0f, 1f);
 			g.waitShown("UIMsgbox/m_btnCancel");
 			Assert.Contains("发现新版本，是否更新？", g.show());
 			g.run("click UIMsgbox/m_btnCancel");
 			g.waitUntil(() => !g.shown("UIMsgbox"), 5f, "update box stays");
+			File.WriteAllText(cfg, "{\"res\": [{\"key\": \"GUI_PREFAB\", \"path\": \"GUI_PREFAB\", \"version\": 1}, {\"key\": \"NONE\", \"path\": \"NONE\", \"version\": 1}]}");
+			res.checkResUpdate("startCfg", null, null, null, 0f, 1f);
+			g.waitShown("UIMsgbox/m_btnOK");
+			Assert.Contains("更新资源失败，请检查网络连接是否正常", g.show());
+			g.run("click UIMsgbox/m_btnOK");
+			Assert.True(Engine.quit && res.hasResByKey(WWWResourceMng.K_GUI_PREFAB));
+			Engine.quit = false;
 		}
 
 		// J7: the game's log goes to a file of the day under the settings folder
