@@ -49,7 +49,7 @@ namespace Game.Tests
 			// each refused connect seen before the frames go on: the retries (3 s apart) outlast it, as on a device
 			TCPSession session = MonoSingleton<NetMng>.Instance.m_mainTcpSession;
 			session.Connect("127.0.0.1", port, true, true);
-			g.waitUntil(() => System.Threading.SpinWait.SpinUntil(() => !session.IsConnecting, 5000) && g.show().Contains("连接失败"), 30f, "no disconnect box");
+			g.waitUntil(() => System.Threading.SpinWait.SpinUntil(() => !session.IsConnecting, 30000) && g.show().Contains("连接失败"), 30f, "no disconnect box");
 			g.run("click UIMsgbox/m_btnOK");
 			g.waitShown("UILogin");
 			loginToTown(login);
