@@ -56,10 +56,26 @@ namespace SOLVATOR.Server
 			return new CommonFlagData(CommonFlag.eFatigue, row != null && row.Length > 14 ? int.Parse("0" + row[14].Trim()) : 0);
 		}
 
-		// Map{baseID} (also Dcmb, Emzc, Flzd, Lhmy and guild mission maps): its fatigue, then the client loads the map
+		// Map{baseID} (also Dcmb, Emzc, Flzd, Lhmy and guild mission maps): refused above the role's level (SceneTable col 15)
+		// or with the day's tries of its group used (col 11 "group:count": the passes of the group's maps, as the town screens
+		// count them; Lhmy floors go by its resets); else its fatigue, then the client loads the map
 		void onBattleStart(Conn c, Player p, CMessage msg)
 		{
 			Map req = (Map)msg.GetProtoObj(typeof(Map));
+			List<string[]> scenes = readTable("SceneTable");
+			string[] row = scenes.Find(s => int.Parse(s[0].Trim()) == req.baseID);
+			string tries = row == null || req.baseID / 10000 == (int)MapType.eMapNightmare ? "" : row[11].Trim();
+			Map passed;
+			if (row != null && p.m_role.level < int.Parse("0" + row[15].Trim()))
+			{
+				c.tip(0, "等级不足" + row[15].Trim() + "级");
+				return;
+			}
+			if (tries != "" && scenes.Where(s => s[11].Trim() == tries).Sum(s => p.m_maps.TryGetValue(int.Parse(s[0].Trim()), out passed) ? (int)(passed.hadPassCount ?? 0) : 0) >= int.Parse(tries.Split(':')[1]))
+			{
+				c.tip(0, "今日进入次数已用完");
+				return;
+			}
 			List<Item> changed = new List<Item>();
 			if (!pay(c, p, getMapCost(req.baseID), changed))
 			{
@@ -465,27 +481,48 @@ namespace SOLVATOR.Server
 			int buffSet;
 			p.m_landBuffs.TryGetValue(land.dbid, out buffSet);
 			land.buffSet = buffSet;
-			c.send(CmdEnum.LandStart, land);
+			// its gold on offer as the target panel counts it (UIWinLandWar shows it)
+			p.m_landFight = ProtoBuf.Serializer.DeepClone(land);
+			p.m_landFight.baseMoney = getLandGold(land);
+			c.send(CmdEnum.LandStart, p.m_landFight);
 		}
 
-		// Land{isWin, msg}: a won attack takes the territory's gold and diamonds (as UIWinLandWar shows them); both are recorded for its owner (isWin: the attacker's)
+		// Land{isWin, msg}: a won attack takes the gold and diamonds its start offered (as UIWinLandWar shows them) from the
+		// territory's owner; both are recorded for the owner (isWin: the attacker's; vipMoney: the gold lost, as its row shows it)
 		void onLandFinish(Conn c, Player p, CMessage msg)
 		{
 			Land req = (Land)msg.GetProtoObj(typeof(Land));
+			Land land = req.isWin && p.m_landFight != null && p.m_landFight.dbid == req.dbid ? p.m_landFight : new Land();
 			foreach (Player other in getPlayers())
 			{
 				if (other != p && other.m_lands.Exists(l => l.dbid == req.dbid))
 				{
-					other.m_landRecords.Insert(0, new LandWarRecord { ownerInfo = p.m_role, time = now(), isWin = req.isWin, vipMoney = req.isWin ? 50 : 0, msg = req.msg });
+					RoleInfo r = other.m_role;
+					List<Item> changed = new List<Item>();
+					gain(other, new CommonFlagData(CommonFlag.eCoin, -Math.Min(land.baseMoney, (int)(r.money ?? 0))), changed);
+					gain(other, new CommonFlagData(CommonFlag.eIngot, -Math.Min(land.vipMoney, (int)(r.vipMoney ?? 0))), changed);
+					if (other.m_account.m_gameConn != null)
+					{
+						pushRole(other.m_account.m_gameConn, other);
+					}
+					other.m_landRecords.Insert(0, new LandWarRecord { ownerInfo = p.m_role, time = now(), isWin = req.isWin, vipMoney = land.baseMoney, msg = req.msg });
 					sendMail(other, p.m_role.name + (req.isWin ? " 攻下了你的领地" : " 攻打你的领地失败"));
 				}
 			}
-			Land land = getOtherLands(p).Find(l => l.dbid == req.dbid);
-			if (req.isWin && land != null)
+			if (req.isWin)
 			{
 				reward(c, p, new CommonFlagData[] { new CommonFlagData(CommonFlag.eCoin, land.baseMoney), new CommonFlagData(CommonFlag.eIngot, land.vipMoney) });
 			}
 			c.send(CmdEnum.LandFinish, req);
+		}
+
+		// a land's gold: its base and what it made since the last take at the script's rate (SceneTable needLevel col 15,
+		// quality col 8), as the land panels count it (a guard's land makes none)
+		int getLandGold(Land land)
+		{
+			string[] map = findRow("SceneTable", land.baseID);
+			int speed = CSVipCfg.getLandProductCoinOneHour(int.Parse(map[15]), (ItemQuality)int.Parse(map[8]));
+			return land.lastMoneyTakeTime == 0 ? land.baseMoney : (int)(land.baseMoney + speed * (long)(now() - land.lastMoneyTakeTime) / 3600);
 		}
 
 		// the box of an own territory: its gold once its time has come
@@ -498,10 +535,7 @@ namespace SOLVATOR.Server
 				c.tip(0, "宝箱未开启");
 				return;
 			}
-			// the gold made since the last take at the script's rate (SceneTable needLevel col 15, quality col 8)
-			string[] map = findRow("SceneTable", land.baseID);
-			int speed = CSVipCfg.getLandProductCoinOneHour(int.Parse(map[15]), (ItemQuality)int.Parse(map[8]));
-			int gold = (int)(land.baseMoney + speed * (long)(now() - land.lastMoneyTakeTime) / 3600);
+			int gold = getLandGold(land);
 			land.nextBoxOpenTime = now() + 3600;
 			land.lastMoneyTakeTime = now();
 			reward(c, p, new CommonFlagData[] { new CommonFlagData(CommonFlag.eCoin, gold) });
@@ -518,6 +552,13 @@ namespace SOLVATOR.Server
 			if (p.m_role.guildMemberInfo == null || p.m_role.guildMemberInfo.guildID == 0)
 			{
 				c.tip(0, "请先加入公会");
+				return;
+			}
+			// open at the times the guild screen shows (CSVipCfg, "HH:mm-HH:mm" local time)
+			string time = localNow().ToString("HH:mm");
+			if (!Array.Exists(CSVipCfg.getGuildBossWarOpenTime(), t => string.CompareOrdinal(time, t.Substring(0, 5)) >= 0 && string.CompareOrdinal(time, t.Substring(6)) < 0))
+			{
+				c.tip(0, "公会BOSS战未到开启时间");
 				return;
 			}
 			// each start counts once in the role's attendance (参战人次)

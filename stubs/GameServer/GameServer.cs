@@ -15,6 +15,7 @@ namespace SOLVATOR.Server
 	{
 		static HashSet<string> s_paidOrders = new HashSet<string>();
 		static DateTime s_epoch = DateTime.Parse(ta.aax.Sf());
+		static TimeSpan s_clockShift;
 
 		TcpListener m_listener;
 		List<Conn> m_conns = new List<Conn>();
@@ -91,7 +92,19 @@ namespace SOLVATOR.Server
 		// seconds since the client's epoch, UTC (the client turns them into its local time)
 		public static uint now()
 		{
-			return (uint)(DateTime.UtcNow - s_epoch).TotalSeconds;
+			return (uint)(DateTime.UtcNow + s_clockShift - s_epoch).TotalSeconds;
+		}
+
+		// the local time (as the client shows times of day)
+		static DateTime localNow()
+		{
+			return DateTime.Now + s_clockShift;
+		}
+
+		// a test's own call: the clock set to this local time of day, today (null: the real clock again)
+		public static void setClock(TimeSpan? timeOfDay)
+		{
+			s_clockShift = timeOfDay == null ? TimeSpan.Zero : timeOfDay.Value - DateTime.Now.TimeOfDay;
 		}
 
 		// a request runs the method named "on" + its command: (Conn, CMessage), or (Conn, Player, CMessage) once a role plays

@@ -7,7 +7,8 @@
 // equipment: the lowest id of each part, ids 1 v p iii; an item's attrs, col 13), SkillTable (skills by SkillIndex 0-4: ids v*1000+slot*100+level),
 // MissionTable, EggTable, DevilTable, SceneTable (land maps: ids 5xxxx) and VipTable (needRMB).
 // The account server's activation codes answer over HTTP on the same port (POST /getcode, /code).
-// Tests: new GameServer().Start(0) in-process, Stop(); GameServer.markPaid(orderId) pays a charge (nothing else does).
+// Tests: new GameServer().Start(0) in-process, Stop(); GameServer.markPaid(orderId) pays a charge (nothing else does);
+// GameServer.setClock(timeOfDay) sets the clock it judges by and tells the client (null: the real one).
 using System;
 using System.Threading;
 

@@ -28,6 +28,7 @@ namespace SOLVATOR.Server
 		public List<Land> m_lands = new List<Land>();
 		public Dictionary<uint, int> m_landBuffs = new Dictionary<uint, int>();
 		public List<LandWarRecord> m_landRecords = new List<LandWarRecord>();
+		public Land m_landFight;
 		public List<StoreChargeInfo> m_orders = new List<StoreChargeInfo>();
 	}
 
@@ -114,6 +115,11 @@ namespace SOLVATOR.Server
 			r.landHasRefreshCount = 0;
 			r.lhmyTodayRemainResetCount = getLhmyResets(r);
 			r.lotteryRemainCount = 5;
+			// the maps' tries (SceneTable enterCount) count the day's passes
+			foreach (Map map in p.m_maps.Values)
+			{
+				map.hadPassCount = 0;
+			}
 		}
 
 		// a hero: the lowest equipment of each part of its vocation, its skills by SkillIndex 0-4 (the lowest level of ids

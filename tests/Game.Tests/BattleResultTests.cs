@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using GameNet.Protocol;
 using SOLVATOR;
+using SOLVATOR.Server;
 using UnityEngine;
 using Xunit;
 
@@ -214,8 +215,14 @@ namespace Game.Tests
 			g.waitUntil(() => lm.m_roleInfo.vipMoney == 505, 5f, "no diamonds");
 			MonoSingleton<NetMng>.Instance.SendProto(CmdEnum.GuildCreate, new GuildInfo { guildName = "Boss13" });
 			g.waitUntil(() => lm.m_roleInfo.guildMemberInfo?.guildID > 0 && lm.m_roleInfo.vipMoney == 5, 5f, "no guild");
-			MonoSingleton<NetMng>.Instance.SendProto(CmdEnum.GuildBossStart);
-			g.waitUntil(() => MonoSingleton<SceneMng>.Instance.m_curSceneID == SceneMng.GuildBossSceneID && g.shown("UIGuildBossDamage"), 20f, "no boss fight");
+			// started at its open time (GuildTests)
+			try
+			{
+				GameServer.setClock(new System.TimeSpan(20, 10, 0));
+				MonoSingleton<NetMng>.Instance.SendProto(CmdEnum.GuildBossStart);
+				g.waitUntil(() => MonoSingleton<SceneMng>.Instance.m_curSceneID == SceneMng.GuildBossSceneID && g.shown("UIGuildBossDamage"), 20f, "no boss fight");
+			}
+			finally { GameServer.setClock(null); }
 			g.waitUntil(() => g.label("UIAttackTarget/m_targetBarHPCountLabel") == "x5", 5f, "no boss bars");
 			g.run("toggle UISkill/m_autoAttack");
 			g.waitUntil(() => g.label("UIGuildBossDamage/m_labelName") == "[00ff00]" + Player + "\\n" && g.label("UIGuildBossDamage/m_labelDamage") != "[00ff00]0\\n", 20f, "no own damage ranked");
@@ -263,13 +270,12 @@ namespace Game.Tests
 			g.waitUntil(() => MonoSingleton<SceneMng>.Instance.m_curSceneID == 50101 && g.shown("UISkill"), 20f, "land fight not entered");
 			autoAgainstWeakened();
 			g.waitShown("UIWinLandWar/m_btnOK", 30f);
-			Assert.Equal("+100", g.label("UIWinLandWar/m_money"));
-			Assert.Contains("input  UIWinLandWar/m_inputMsg = 100金币我收下了哈~\n", g.show());
-			uint money = lm.m_roleInfo.money ?? 0;
+			uint gold = uint.Parse(g.label("UIWinLandWar/m_money").Substring(1)), money = lm.m_roleInfo.money ?? 0;
+			Assert.Contains("input  UIWinLandWar/m_inputMsg = " + gold + "金币我收下了哈~\n", g.show());
 			g.run("type UIWinLandWar/m_inputMsg 你是傻逼");
 			g.run("click UIWinLandWar/m_btnOK");
 			g.waitShown("UITownMain");
-			g.waitUntil(() => lm.m_roleInfo.money == money + 100, 5f, "no gold taken");
+			g.waitUntil(() => lm.m_roleInfo.money == money + gold, 5f, "no gold taken");
 		}
 
 		// S23, J45-J47: in a fight the joystick walks the hero and the camera follows; the first table skill's effect flies

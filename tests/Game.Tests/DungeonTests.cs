@@ -29,26 +29,31 @@ namespace Game.Tests
 			g.leaveFight();
 		}
 
-		// T34: the dungeons swipe (the highest open first), the chosen one starts
+		// T34: the dungeons swipe (the highest open first); the one above the role's level refused, the open one starts
 		[Fact]
 		public void dcmbSwipedDungeonStarts()
 		{
-			g.enterTownGrown("dungeon1", 40);
+			g.enterTownGrown("dungeon3", 15);
 			g.run("click UITownMain/m_imgDcmb");
 			g.waitShown("UITownDcmb");
 			// the dungeons' map list in (its arrival redraws the screen, which ends a swipe)
 			g.waitUntil(() => MonoSingleton<LocalMng>.Instance.getMapList(4, 2) != null, 5f, "no dungeon maps");
+			Assert.Equal("挑战等级: [00ff00]10级[-]\\n时间限制: [ffff00]3分钟", g.label("UITownDcmb/m_labelLimit"));
+			g.run("click UITownDcmb/m_btnPageDown");
+			g.waitUntil(() => !g.shown("UITownDcmb/m_btnPageDown"), 5f, "no swipe");
 			Assert.Contains("地城冒险(精英)", g.label("UITownDcmb/m_labelTitle"));
+			g.run("click UITownDcmb/m_btnStart");
+			g.waitUntil(() => g.show().Contains("等级不足20级"), 5f, "not refused");
+			Assert.True(MonoSingleton<SceneMng>.Instance.isTownScene);
 			g.run("click UITownDcmb/m_btnPageUp");
 			g.waitUntil(() => !g.shown("UITownDcmb/m_btnPageUp"), 5f, "no swipe");
-			Assert.Equal("挑战等级: [00ff00]10级[-]\\n时间限制: [ffff00]3分钟", g.label("UITownDcmb/m_labelLimit"));
 			g.run("click UITownDcmb/m_btnStart");
 			waitScene(40201);
 			g.leaveFight();
 		}
 
 		// T35, T36: a locked difficulty says so; a comrade invited (the button turns to cancel), too few asked to confirm,
-		// the fight starts with the comrade's role fetched
+		// the fight starts with the comrade's role fetched; won, the day's one try is used: the next start refused
 		[Fact]
 		public void flzdStartsWithAnInvitedComrade()
 		{
@@ -69,7 +74,17 @@ namespace Game.Tests
 			g.run("click UIMsgbox/m_btnOK");
 			waitScene(40501);
 			Assert.Equal(comrade, "[004488]" + MonoSingleton<LocalMng>.Instance.m_lastFlzdInviteArms1.formatName);
-			g.leaveFight();
+			// won as its script ends it
+			MonoSingleton<LocalMng>.Instance.winMap(60, 1, 0, 0, null, null);
+			g.waitShown("UIWin/m_btnOK");
+			g.run("click UIWin/m_btnOK");
+			g.waitShown("UITownMain");
+			g.run("click UITownMain/m_imgFlzd");
+			g.waitUntil(() => g.label("UITownFlzd/m_labelRemainCount") == "进入次数: [ff0000]0/1", 5f, "no try used");
+			g.run("click UITownFlzd/Btn_start");
+			g.run("click UIMsgbox/m_btnOK");
+			g.waitUntil(() => g.show().Contains("今日进入次数已用完"), 5f, "not refused");
+			Assert.True(MonoSingleton<SceneMng>.Instance.isTownScene);
 		}
 	}
 }

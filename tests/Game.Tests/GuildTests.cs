@@ -1,4 +1,5 @@
 using SOLVATOR;
+using SOLVATOR.Server;
 using Xunit;
 
 namespace Game.Tests
@@ -216,7 +217,8 @@ namespace Game.Tests
 			g.run("click UITownGuild/Panel_base/Btn_close");
 		}
 
-		// T48: the open times and the reward tables; the boss war started and left counts one attendance in the ranking
+		// T48: the open times and the reward tables; the boss war refused after its open time (the server's clock set), started
+		// at it and left counts one attendance in the ranking
 		[Fact]
 		public void guildBossRankingRewardsAndStart()
 		{
@@ -231,8 +233,16 @@ namespace Game.Tests
 			Assert.Equal("8000", g.label(reward + "m_bossTopRewardView/ItemBossTopReward(Clone)[1]/txtBaseReward"));
 			g.run("click " + reward + "Btn_close");
 
-			g.run("click " + boss + "Btn_start");
-			g.waitUntil(() => MonoSingleton<SceneMng>.Instance.m_curSceneID == SceneMng.GuildBossSceneID, 10f, "no boss war");
+			try
+			{
+				GameServer.setClock(new System.TimeSpan(12, 40, 0));
+				g.run("click " + boss + "Btn_start");
+				g.waitUntil(() => g.show().Contains("公会BOSS战未到开启时间"), 5f, "not refused");
+				GameServer.setClock(new System.TimeSpan(12, 0, 0));
+				g.run("click " + boss + "Btn_start");
+				g.waitUntil(() => MonoSingleton<SceneMng>.Instance.m_curSceneID == SceneMng.GuildBossSceneID, 10f, "no boss war");
+			}
+			finally { GameServer.setClock(null); }
 			g.leaveFight();
 			// the ranking is asked for at most every 5 s: the tabs shown again until it comes
 			openGuild();

@@ -38,12 +38,14 @@ namespace Game.Tests
 			g.run("click UITownLandWar/Panel_base/Btn_close");
 		}
 
-		// T39-T41: the enemy nearest in level is found, a blessing drawn, the attack started and lost; its owner reads
-		// that it held
+		// T39-T41: the enemy nearest in level is found, a blessing drawn, the attack started and lost; a second one won takes
+		// the gold the panel offered; its owner reads that it held, then lost that gold
 		[Fact]
 		public void attackedTerritoryIsInItsOwnersRecords()
 		{
+			const string Attack = "UITownLandWar/m_groupAttackLand/";
 			g.enterTownGrown("landwar1", 37);
+			uint owned = MonoSingleton<LocalMng>.Instance.m_roleInfo.money ?? 0;
 			g.enterTownGrown("landwar2", 37);
 			openLandWar();
 			g.run("toggle UITownLandWar/m_toggleAttackLand");
@@ -70,13 +72,30 @@ namespace Game.Tests
 			g.waitShown("UITownMain");
 			Assert.Equal(2, (int)MonoSingleton<LocalMng>.Instance.m_roleInfo.landRemainAttackCount);
 
+			openLandWar();
+			g.run("toggle UITownLandWar/m_toggleAttackLand");
+			g.waitUntil(() => g.label(Attack + "m_attackLandItem/mapName").Contains("landwar1") && g.label(Attack + "m_attackLandStartBtn/Label") == "攻打", 5f, "no blessed land");
+			int offered = int.Parse(g.label(Attack + "m_attackLandItem/money"));
+			g.run("click " + Attack + "m_attackLandStartBtn");
+			g.waitUntil(() => MonoSingleton<SceneMng>.Instance.m_curSceneID == 50101 && g.shown("UISkill"), 20f, "land fight not entered");
+			MonoSingleton<LocalMng>.Instance.winLandWar();
+			g.waitShown("UIWinLandWar/m_btnOK");
+			// the panel's gold as it was at the start (it grows by the minute)
+			int gold = int.Parse(g.label("UIWinLandWar/m_money").Substring(1));
+			Assert.InRange(gold, offered, offered + 50);
+			g.run("click UIWinLandWar/m_btnOK");
+			g.waitShown("UITownMain");
+
 			g.enterTown("landwar1");
+			Assert.Equal(owned - (uint)gold, MonoSingleton<LocalMng>.Instance.m_roleInfo.money);
 			openLandWar();
 			g.run("click UITownLandWar/Btn_record");
 			string row = "UITownLandWar/m_landWarRecordPanel/m_landWarRecordScrollView/ItemLandWarRecord(Clone)";
-			g.waitShown(row + "/labelRecord");
-			Assert.Contains("landwar2[-]挑战了你\\n你防守胜利了", g.label(row + "/labelRecord"));
-			Assert.Equal("[00ff00]胜利", g.label(row + "/title"));
+			g.waitShown(row + "[1]/labelRecord");
+			Assert.Contains("landwar2[-]挑战了你\\n你失去了", g.label(row + "/labelRecord"));
+			Assert.Equal("[aa0000]" + gold, g.label(row + "/vipMoney"));
+			Assert.Contains("landwar2[-]挑战了你\\n你防守胜利了", g.label(row + "[1]/labelRecord"));
+			Assert.Equal("[00ff00]胜利", g.label(row + "[1]/title"));
 			g.run("click UITownLandWar/m_landWarRecordPanel/Btn_close");
 			g.run("click UITownLandWar/Panel_base/Btn_close");
 		}
