@@ -105,10 +105,12 @@ namespace SOLVATOR.Server
 			return DateTime.Now + s_clockShift;
 		}
 
-		// a test's own call: the clock set to this local time of day, today (null: the real clock again)
-		public static void setClock(TimeSpan? timeOfDay)
+		// a test's own call: the clock moved on to the next time it shows this local time of day (never back, so that the
+		// times it stamped stay past)
+		public static void setClock(TimeSpan timeOfDay)
 		{
-			s_clockShift = timeOfDay == null ? TimeSpan.Zero : timeOfDay.Value - DateTime.Now.TimeOfDay;
+			TimeSpan ahead = timeOfDay - localNow().TimeOfDay;
+			s_clockShift += ahead < TimeSpan.Zero ? ahead + TimeSpan.FromDays(1) : ahead;
 		}
 
 		// a request runs the method named "on" + its command: (Conn, CMessage), or (Conn, Player, CMessage) once a role plays

@@ -8,7 +8,7 @@
 // MissionTable, EggTable, DevilTable, SceneTable (land maps: ids 5xxxx) and VipTable (needRMB).
 // The account server's activation codes answer over HTTP on the same port (POST /getcode, /code).
 // Tests: new GameServer().Start(0) in-process, Stop(); GameServer.markPaid(orderId) pays a charge (nothing else does);
-// GameServer.setClock(timeOfDay) sets the clock it judges by and tells the client (null: the real one).
+// GameServer.setClock(timeOfDay) moves the clock it judges by (and tells the client at its next heartbeat) on to that time of day.
 using System;
 using System.Threading;
 

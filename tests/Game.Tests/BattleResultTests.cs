@@ -133,7 +133,7 @@ namespace Game.Tests
 			try
 			{
 				autoAgainstWeakened();
-				g.waitUntil(() => g.label("UIEmzcProcess/m_remainWaves") == "当前波数: 2/3", 30f, "no second wave");
+				g.waitUntil(() => emzc.remainWave() <= 2 && g.label("UIEmzcProcess/m_remainWaves") == "当前波数: " + (4 - emzc.remainWave()) + "/3", 30f, "no second wave");
 				g.waitShown("UIWinEmzc/m_btnOK", 60f);
 			}
 			finally { MonoSingleton<DamageMng>.Instance.removeDamageResultFun(seen); }
@@ -216,13 +216,9 @@ namespace Game.Tests
 			MonoSingleton<NetMng>.Instance.SendProto(CmdEnum.GuildCreate, new GuildInfo { guildName = "Boss13" });
 			g.waitUntil(() => lm.m_roleInfo.guildMemberInfo?.guildID > 0 && lm.m_roleInfo.vipMoney == 5, 5f, "no guild");
 			// started at its open time (GuildTests)
-			try
-			{
-				GameServer.setClock(new System.TimeSpan(20, 10, 0));
-				MonoSingleton<NetMng>.Instance.SendProto(CmdEnum.GuildBossStart);
-				g.waitUntil(() => MonoSingleton<SceneMng>.Instance.m_curSceneID == SceneMng.GuildBossSceneID && g.shown("UIGuildBossDamage"), 20f, "no boss fight");
-			}
-			finally { GameServer.setClock(null); }
+			GameServer.setClock(new System.TimeSpan(20, 10, 0));
+			MonoSingleton<NetMng>.Instance.SendProto(CmdEnum.GuildBossStart);
+			g.waitUntil(() => MonoSingleton<SceneMng>.Instance.m_curSceneID == SceneMng.GuildBossSceneID && g.shown("UIGuildBossDamage"), 20f, "no boss fight");
 			g.waitUntil(() => g.label("UIAttackTarget/m_targetBarHPCountLabel") == "x5", 5f, "no boss bars");
 			g.run("toggle UISkill/m_autoAttack");
 			g.waitUntil(() => g.label("UIGuildBossDamage/m_labelName") == "[00ff00]" + Player + "\\n" && g.label("UIGuildBossDamage/m_labelDamage") != "[00ff00]0\\n", 20f, "no own damage ranked");
@@ -253,16 +249,10 @@ namespace Game.Tests
 		public void territoryTakenWithAMessage()
 		{
 			g.enterTownGrown(Player, 40);
+			LandWarTests.atHour(g, 12);
 			g.run("click UITownMain/m_imgLandWar");
 			g.waitShown("UITownLandWar/m_groupSelfLand/Land1/mapName");
 			g.run("toggle UITownLandWar/m_toggleAttackLand");
-			uint daySeconds = MonoSingleton<NetMng>.Instance.CurServerDaySeconds;
-			if (daySeconds < 8 * 3600 || daySeconds >= 23 * 3600)
-			{
-				// no war from 23:00 to 8:00 (LandWarTests)
-				g.run("click UITownLandWar/Panel_base/Btn_close");
-				return;
-			}
 			g.waitUntil(() => IBaseUI<UITownLandWar>.Instance.m_attackLandItem.land != null, 5f, "no enemy land");
 			g.run("click UITownLandWar/m_groupAttackLand/m_attackLandStartBtn");
 			g.waitUntil(() => g.label("UITownLandWar/m_groupAttackLand/m_attackLandStartBtn/Label") == "攻打", 5f, "no blessing");

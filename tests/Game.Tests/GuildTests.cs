@@ -233,16 +233,12 @@ namespace Game.Tests
 			Assert.Equal("8000", g.label(reward + "m_bossTopRewardView/ItemBossTopReward(Clone)[1]/txtBaseReward"));
 			g.run("click " + reward + "Btn_close");
 
-			try
-			{
-				GameServer.setClock(new System.TimeSpan(12, 40, 0));
-				g.run("click " + boss + "Btn_start");
-				g.waitUntil(() => g.show().Contains("公会BOSS战未到开启时间"), 5f, "not refused");
-				GameServer.setClock(new System.TimeSpan(12, 0, 0));
-				g.run("click " + boss + "Btn_start");
-				g.waitUntil(() => MonoSingleton<SceneMng>.Instance.m_curSceneID == SceneMng.GuildBossSceneID, 10f, "no boss war");
-			}
-			finally { GameServer.setClock(null); }
+			GameServer.setClock(new System.TimeSpan(12, 40, 0));
+			g.run("click " + boss + "Btn_start");
+			g.waitUntil(() => g.show().Contains("公会BOSS战未到开启时间"), 5f, "not refused");
+			GameServer.setClock(new System.TimeSpan(12, 0, 0));
+			g.run("click " + boss + "Btn_start");
+			g.waitUntil(() => MonoSingleton<SceneMng>.Instance.m_curSceneID == SceneMng.GuildBossSceneID, 10f, "no boss war");
 			g.leaveFight();
 			// the ranking is asked for at most every 5 s: the tabs shown again until it comes
 			openGuild();

@@ -1,4 +1,6 @@
+using System;
 using SOLVATOR;
+using SOLVATOR.Server;
 using Xunit;
 
 namespace Game.Tests
@@ -15,6 +17,13 @@ namespace Game.Tests
 		{
 			g.run("click UITownMain/m_imgLandWar");
 			g.waitShown("UITownLandWar/m_groupSelfLand/Land1/mapName");
+		}
+
+		// the server's clock moved on to the hour of the day, and the client told by its next heartbeat
+		public static void atHour(GameFixture g, int hour)
+		{
+			GameServer.setClock(new TimeSpan(hour, 0, 0));
+			g.waitUntil(() => MonoSingleton<NetMng>.Instance.CurServerDaySeconds / 3600 == hour, 20f, "clock not set");
 		}
 
 		// T38: two lands at level 30 (the third waits for VIP3); a new land's chest opens for its gold, then counts down
@@ -45,18 +54,21 @@ namespace Game.Tests
 		{
 			const string Attack = "UITownLandWar/m_groupAttackLand/";
 			g.enterTownGrown("landwar1", 37);
+			// gold enough for whatever its land made meanwhile
+			g.m_server.give("landwar1", (int)CommonFlag.eCoin, 1000000);
+			g.waitUntil(() => MonoSingleton<LocalMng>.Instance.m_roleInfo.money >= 1000000, 5f, "no gold");
 			uint owned = MonoSingleton<LocalMng>.Instance.m_roleInfo.money ?? 0;
 			g.enterTownGrown("landwar2", 37);
+			// no war from 23:00 to 8:00
+			atHour(g, 2);
 			openLandWar();
 			g.run("toggle UITownLandWar/m_toggleAttackLand");
-			uint daySeconds = MonoSingleton<NetMng>.Instance.CurServerDaySeconds;
-			if (daySeconds < 8 * 3600 || daySeconds >= 23 * 3600)
-			{
-				// no war from 23:00 to 8:00
-				Assert.True(g.shown("UITownLandWar/m_groupPauseWar/Label"));
-				g.run("click UITownLandWar/Panel_base/Btn_close");
-				return;
-			}
+			Assert.True(g.shown("UITownLandWar/m_groupPauseWar/Label"));
+			Assert.False(g.shown("UITownLandWar/m_groupAttackLand/m_attackLandStartBtn"));
+			g.run("click UITownLandWar/Panel_base/Btn_close");
+			atHour(g, 12);
+			openLandWar();
+			g.run("toggle UITownLandWar/m_toggleAttackLand");
 			g.waitUntil(() => g.label("UITownLandWar/m_groupAttackLand/m_attackLandItem/mapName").Contains("landwar1"), 5f, "no enemy land");
 			Assert.Equal("[00ff00]3/3", g.label("UITownLandWar/m_remainCount"));
 			Assert.Equal("抽取\\n祝福", g.label("UITownLandWar/m_groupAttackLand/m_attackLandStartBtn/Label"));
