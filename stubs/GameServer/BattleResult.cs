@@ -8,7 +8,7 @@ namespace SOLVATOR.Server
 	{
 		// a won map's offers: three stars flip three cards of the map's view items (SceneTable col 21, ItemGroupTable);
 		// a Lhmy floor three helpful buffs (BuffTable) to choose one of; a Dcmb dungeon two rounds of three goods of the
-		// normal store
+		// normal store that the role may still buy (a limit not used up: the client's amount box goes up to what is left)
 		void addOffers(Player p, Map req, MapDoneReward done)
 		{
 			string[] map = findRow("SceneTable", req.baseID);
@@ -30,9 +30,10 @@ namespace SOLVATOR.Server
 			}
 			else if (req.baseID / 100 == 402)
 			{
-				List<int> goods = readIds("StoreTable").FindAll(id => getStoreRows()[id][2].Trim() == ((int)StoreType.eNormal).ToString());
+				Dictionary<int, string[]> rows = getStoreRows();
+				List<int> goods = readIds("StoreTable").FindAll(id => rows[id][2].Trim() == ((int)StoreType.eNormal).ToString() && int.Parse(rows[id][3].Trim()) > getStoreItem(p, id).hadBuyCount);
 				done.buyStoreItems = new List<StoreItem>();
-				for (int i = 0; i < 6; i++)
+				for (int i = 0; i < 6 && goods.Count > 0; i++)
 				{
 					done.buyStoreItems.Add(getStoreItem(p, goods[(i + i / 3) % goods.Count]));
 				}

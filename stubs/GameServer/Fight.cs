@@ -288,6 +288,40 @@ namespace SOLVATOR.Server
 			return copy;
 		}
 
+		// the arena ladders, the roles' dbids from the first rank: a role not on one yet comes in last
+		List<uint>[] m_pvpLadders = { new List<uint>(), new List<uint>() };
+
+		List<uint> getLadder(TopType type)
+		{
+			List<uint> ladder = m_pvpLadders[type == TopType.ePVP ? 0 : 1];
+			foreach (Player other in getPlayers())
+			{
+				if (!ladder.Contains(other.m_role.dbid))
+				{
+					ladder.Add(other.m_role.dbid);
+				}
+			}
+			return ladder;
+		}
+
+		// a role's rank on the ladder, its best kept (pvpMaxRank, pvpMaxRank2); a stand-in opponent's below the roles
+		uint getPVPRank(RoleInfo r, TopType type)
+		{
+			List<uint> ladder = getLadder(type);
+			int at = ladder.IndexOf(r.dbid);
+			uint rank = at >= 0 ? (uint)at + 1 : (uint)ladder.Count + r.dbid - 0xff00u;
+			if (at >= 0 && type == TopType.ePVP && (r.pvpMaxRank == 0 || rank < r.pvpMaxRank))
+			{
+				r.pvpMaxRank = rank;
+			}
+			if (at >= 0 && type == TopType.ePVP2 && (r.pvpMaxRank2 == 0 || rank < r.pvpMaxRank2))
+			{
+				r.pvpMaxRank2 = rank;
+			}
+			return rank;
+		}
+
+		// the opponents' cards; the role (its best rank) pushed along
 		void refreshTargets(Conn c, Player p, CmdEnum cmd, TopType type)
 		{
 			TopPage page = new TopPage { topType = type, topInfos = new List<TopInfo>() };
@@ -295,6 +329,8 @@ namespace SOLVATOR.Server
 			{
 				page.topInfos.Add(getTopInfo(target, type));
 			}
+			getPVPRank(p.m_role, type);
+			pushRole(c, p);
 			c.send(cmd, page);
 		}
 
@@ -343,13 +379,20 @@ namespace SOLVATOR.Server
 			startPVP(c, p, msg, CmdEnum.PVPStart2);
 		}
 
-		// PVPRecord{isWin}: recorded (for both sides), a win 10 arena points, a loss 2
+		// PVPRecord{isWin}: recorded (for both sides, with the ranks before), a win over a higher rank takes it (the two change
+		// places), a win 10 arena points, a loss 2
 		void finishPVP(Conn c, Player p, CMessage msg, int ladder, CmdEnum cmd)
 		{
 			PVPRecord req = (PVPRecord)msg.GetProtoObj(typeof(PVPRecord));
 			TopType type = ladder == 0 ? TopType.ePVP : TopType.ePVP2;
 			RoleInfo target = p.m_pvpTarget ?? p.m_role;
 			PVPRecord record = new PVPRecord { topInfo1 = getTopInfo(p.m_role, type), topInfo2 = getTopInfo(target, type), isWin = req.isWin, time = now() };
+			if (req.isWin && record.topInfo2.rank < record.topInfo1.rank)
+			{
+				getLadder(type)[(int)record.topInfo2.rank - 1] = p.m_role.dbid;
+				getLadder(type)[(int)record.topInfo1.rank - 1] = target.dbid;
+				getPVPRank(p.m_role, type);
+			}
 			p.m_pvpRecords[ladder].Insert(0, record);
 			// a real opponent keeps the record too
 			Player defender = findPlayer(target.dbid);

@@ -65,12 +65,14 @@ namespace SOLVATOR.Server
 			return power;
 		}
 
+		// a role's row of a ranking; of an arena ladder (PVP, PVP2) with its rank there
 		TopInfo getTopInfo(RoleInfo r, TopType type)
 		{
-			return new TopInfo { dbid = r.dbid, name = r.name, photoID = (uint)r.photoID, vip = r.vip ?? 0, level = (uint)r.level, power = getScore(r, TopType.ePower), score = getScore(r, type) };
+			uint rank = type == TopType.ePVP || type == TopType.ePVP2 ? getPVPRank(r, type) : 0;
+			return new TopInfo { dbid = r.dbid, name = r.name, photoID = (uint)r.photoID, vip = r.vip ?? 0, level = (uint)r.level, power = getScore(r, TopType.ePower), score = getScore(r, type), rank = rank };
 		}
 
-		// every role ranked by the type's score, ranks from 1
+		// every role ranked by its ladder rank (the arena's), else by the type's score, ranks from 1
 		List<TopInfo> getRanking(TopType type)
 		{
 			List<TopInfo> ranking = type == TopType.eWorldCupGuildReward ? getCupGuildScores() : new List<TopInfo>();
@@ -78,7 +80,7 @@ namespace SOLVATOR.Server
 			{
 				ranking.Add(getTopInfo(p.m_role, type));
 			}
-			ranking.Sort((x, y) => y.score != x.score ? y.score.CompareTo(x.score) : x.dbid.CompareTo(y.dbid));
+			ranking.Sort((x, y) => x.rank != y.rank ? x.rank.CompareTo(y.rank) : y.score != x.score ? y.score.CompareTo(x.score) : x.dbid.CompareTo(y.dbid));
 			for (int i = 0; i < ranking.Count; i++)
 			{
 				ranking[i].rank = (uint)(i + 1);

@@ -263,7 +263,9 @@ namespace SOLVATOR.Server
 		}
 
 		// ProtoInt kind (none: the flip card after a battle): 1 coin (the day's free draws 10 min apart, else 1000 gold), 2 ingot
-		// and 3 devil (free daily, else 100 diamonds): one item of the battle's view or of the item table
+		// and 3 devil (free daily, else 100 diamonds): one item of the battle's view or of the item table. Of the battle's
+		// cards the first pick is free, a second one too where the VIP level flips one more (VipTable col 8), a re-draw costs
+		// the script's diamonds; each turns a card not yet turned
 		void onMapLottery(Conn c, Player p, CMessage msg)
 		{
 			ProtoInt req = (ProtoInt)msg.GetProtoObj(typeof(ProtoInt));
@@ -274,12 +276,15 @@ namespace SOLVATOR.Server
 			if (req.param == 0)
 			{
 				List<Item> view = p.m_lastReward == null ? null : p.m_lastReward.lotteryViewItems;
-				if (view == null || view.Count == 0)
+				string[] vip = findRow("VipTable", (int)(r.vip ?? 0));
+				int picked = 3 - (view == null ? 3 : view.Count);
+				bool free = picked == 0 || picked == 1 && vip != null && vip[8].Trim() == "1";
+				if (view == null || view.Count == 0 || !free && !pay(c, p, new CommonFlagData(CommonFlag.eIngot, CSVipCfg.getMapLotteryAgainNeed()), changed))
 				{
 					return;
 				}
 				item = view[s_random.Next(view.Count)];
-				p.m_lastReward = null;
+				view.Remove(item);
 			}
 			else
 			{

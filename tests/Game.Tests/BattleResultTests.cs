@@ -69,6 +69,8 @@ namespace Game.Tests
 			Assert.Equal("击败魔王", g.label("UISFightWin/m_star1Need"));
 			Assert.Equal("目标血量大于50%", g.label("UISFightWin/m_star2Need"));
 			Assert.Equal("120秒内通关", g.label("UISFightWin/m_star3Need"));
+			// a level-40 win's exp: half of what LevelTable says the level needs
+			g.waitUntil(() => g.label("UISFightWin/m_exp") == "80000", 10f, "the exp does not roll to 80000");
 			g.run("click UISFightWin/m_btnOK");
 			if (healthy)
 			{
@@ -80,7 +82,7 @@ namespace Game.Tests
 
 		// F3, F21: the second hero (the fight guide's unlock) switched in, then cooling down 30 s (a click meanwhile does
 		// nothing); both alive win the map's three stars; of the flip cards the picked one is turned (a second pick is not
-		// taken without VIP); OK back to the town
+		// taken without VIP, a paid re-draw is); OK back to the town
 		[Fact]
 		public void heroSwitchedAndThreeStarsFlipACard()
 		{
@@ -98,14 +100,20 @@ namespace Game.Tests
 			Assert.Equal(second, MonoSingleton<SceneCamera>.Instance.CtrlUnit);
 
 			g.run("toggle UISkill/m_autoAttack");
-			g.waitShown("UIWin/m_btnOK", 60f);
+			g.waitShown("UISFightWin/m_btnOK", 60f);
 			Assert.Equal(3, lm.m_lastWinStarCount);
-			g.run("click UIWin/m_btnOK");
+			g.run("click UISFightWin/m_btnOK");
 			UILottery lottery = pickCard(2);
 			Assert.False(lottery.m_imgLotteryBGs[1].enabled);
 			g.run("click UILottery/Card3");
 			g.run("wait 0.5");
 			Assert.True(lottery.m_imgLotteryBGs[2].enabled);
+			// the re-draw is paid (20 diamonds) and turns another card
+			g.m_server.grow("hero13", 5, 20);
+			g.waitUntil(() => lm.m_roleInfo.vipMoney >= 20, 5f, "no diamonds");
+			uint diamonds = lm.m_roleInfo.vipMoney ?? 0;
+			g.run("click UILottery/m_btnAgain");
+			g.waitUntil(() => lm.m_roleInfo.vipMoney == diamonds - 20 && System.Array.FindAll(lottery.m_imgLotteryBGs, b => !b.enabled).Length == 2, 5f, "no paid re-draw");
 			g.run("click UILottery/m_btnOK");
 			g.waitShown("UITownMain");
 		}
@@ -155,10 +163,12 @@ namespace Game.Tests
 			Assert.Equal("暗黑守卫: 0/1", g.label("UIDcmbProcess/m_remainSmallBoss"));
 			autoAgainstWeakened();
 			g.waitUntil(() => g.label("UIDcmbProcess/m_remainSmallBox") == "1/1" && g.label("UIDcmbProcess/m_remainSmallBoss") == "暗黑守卫: 1/1", 30f, "not all broken");
-			g.waitShown("UIWin/m_btnOK", 10f);
-			g.run("click UIWin/m_btnOK");
+			g.waitShown("UISFightWin/m_btnOK", 10f);
+			g.run("click UISFightWin/m_btnOK");
 			g.waitShown("UIMapDoneBuy/m_btnQuit");
 			Assert.Equal("你还有[00ff00]2[-]次购买机会，购买一次自动刷新物品", g.label("UIMapDoneBuy/m_labelTip"));
+			// every good offered has a count to buy (the amount box's maximum)
+			Assert.All(lm.m_lastFightReward.buyStoreItems, item => Assert.True(item.remainCount > 0, item.baseID + " has none"));
 			Assert.Equal("[45dd45]强化石[-]", g.label("UIMapDoneBuy/Card2/Txt_name"));
 			uint diamonds = lm.m_roleInfo.vipMoney ?? 0;
 			g.run("click UIMapDoneBuy/Card2");
@@ -180,8 +190,8 @@ namespace Game.Tests
 			g.enterTownGrown(Player, 40);
 			startMap(30101);
 			autoAgainstWeakened();
-			g.waitShown("UIWin/m_btnOK", 60f);
-			g.run("click UIWin/m_btnOK");
+			g.waitShown("UISFightWin/m_btnOK", 60f);
+			g.run("click UISFightWin/m_btnOK");
 			g.waitShown("UIChooseBuff/Card3");
 			Assert.Equal("2星评价获得2级BUFF", g.label("UIChooseBuff/m_labelTip"));
 			string name = g.label("UIChooseBuff/Card2/Txt_name");

@@ -33,6 +33,10 @@ namespace Game.Tests
 			GameFixture g = m_game;
 			startFirstMap();
 			Unit hero = MonoSingleton<SceneCamera>.Instance.CtrlUnit;
+			// S4: over their heads (a pooled widget off the screen is not) the hero its HP bar and the role's name, the monsters theirs
+			System.Func<Component, bool> over = w => w.name.EndsWith("(Clone)") && w.transform.localPosition.x != 9999f;
+			g.waitUntil(() => System.Array.Exists(IBaseUI<UIFloatMng>.Instance.GetComponentsInChildren<UILabel>(), l => over(l) && l.text == "[00ddff]" + MonoSingleton<LocalMng>.Instance.m_roleInfo.name)
+				&& System.Array.FindAll(IBaseUI<UIFloatMng>.Instance.GetComponentsInChildren<UISlider>(), s => over(s)).Length > 1, 2f, "no overheads");
 			List<DamageResult> results = new List<DamageResult>();
 			List<SkillIndex> used = new List<SkillIndex>();
 			DamageMng.OnUnitDamageResultFun seen = (d, r) => { if (d.m_srcUnit == hero) results.Add(r); };
@@ -69,14 +73,14 @@ namespace Game.Tests
 				next.AIEnable = hero.AIEnable = true;
 			}
 			finally { MonoSingleton<DamageMng>.Instance.removeDamageResultFun(seen); }
-			g.waitShown("UIWin/m_btnOK");
-			g.run("click UIWin/m_btnOK");
+			g.waitShown("UISFightWin/m_btnOK");
+			g.run("click UISFightWin/m_btnOK");
 			g.waitShown("UITownMain");
 		}
 
-		// J20, F7, F8, F13: the map's objective and clock shown, the first map won in time by auto battle (2 stars of 3:
-		// one hero alive, not two), its time limit on UIWin; back in town the map keeps its stars and the next map is
-		// open; the next section's map stays locked
+		// J20, F7, F8, F14: the map's objective and clock shown, the first map won in time by auto battle (2 stars of 3:
+		// one hero alive, not two), its conditions (a time, the heroes alive) named on UISFightWin; back in town the map
+		// keeps its stars and the next map is open; the next section's map stays locked
 		[Fact]
 		public void campaignMapWonKeepsStarsAndOpensTheNext()
 		{
@@ -86,11 +90,12 @@ namespace Game.Tests
 			Assert.Equal("击败所有怪物", g.label("UIMapTarget/m_txtTarget"));
 			Assert.StartsWith("[eeff00]挑战时间", g.label("UITime/m_normalTime"));
 			g.run("toggle UISkill/m_autoAttack");
-			g.waitShown("UIWin/m_btnOK", 30f);
+			g.waitShown("UISFightWin/m_btnOK", 30f);
 			Assert.Equal(2, lm.m_lastWinStarCount);
-			Assert.Equal("3:00", g.label("UIWin/m_star2Need"));
-			g.waitUntil(() => g.label("UIWin/m_money") == "500", 10f, "the gold does not roll to 500");
-			g.run("click UIWin/m_btnOK");
+			Assert.Equal("180秒内通关", g.label("UISFightWin/m_star2Need"));
+			Assert.Equal("至少存活2个角色", g.label("UISFightWin/m_star3Need"));
+			g.waitUntil(() => g.label("UISFightWin/m_money") == "500", 10f, "the gold does not roll to 500");
+			g.run("click UISFightWin/m_btnOK");
 			g.waitShown("UITownMain");
 
 			Map won = lm.getMapList(1, 1).maps.Find(m => m.baseID == 10101);

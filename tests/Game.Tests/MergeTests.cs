@@ -132,9 +132,9 @@ namespace Game.Tests
 			{
 				foreach (Unit monster in MonoSingleton<UnitMng>.Instance.getUnitsByCamp(CampType.Monster) ?? new List<Unit>())
 					if (!monster.IsDie) monster.FinalAttrSet.curHP = System.Math.Min(monster.FinalAttrSet.curHP, 1);
-				return g.shown("UIWin/m_btnOK");
+				return g.shown("UISFightWin/m_btnOK");
 			}, 30f, "map not won");
-			g.run("click UIWin/m_btnOK");
+			g.run("click UISFightWin/m_btnOK");
 			g.waitShown("UIMapDoneBuyLottery/Slot1", 5f);
 			Assert.Equal("[00ffff]10", g.label("UIMapDoneBuyLottery/Slot1/Txt_money"));
 			uint diamonds = local.m_roleInfo.vipMoney.Value;

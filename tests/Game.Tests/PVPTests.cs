@@ -21,31 +21,38 @@ namespace Game.Tests
 			g.waitShown("UITownPVP/m_groupModePanel/m_btnMode1");
 		}
 
-		// a tapped card starts the arena fight; lost, the ladder's record row says so
+		// a card shows its rank on the ladder, its photo opens the player's menu, its OK button starts the arena fight. Lost,
+		// the record row says so; won (a new role, made after pvpman1: ranked below the first card), the role takes the
+		// card's rank, its best, the row says so and the ranking (full the first time it opens) lists it there
 		[Theory]
-		[InlineData(1, 201)]
-		[InlineData(2, 202)]
-		public void opponentCardStartsTheArenaFight(int mode, int sceneID)
+		[InlineData(1, 201, "pvprank1")]
+		[InlineData(2, 202, "pvpman1")]
+		public void opponentCardStartsTheArenaFight(int mode, int sceneID, string account)
 		{
-			openTemple("pvpman1");
+			bool win = account == "pvprank1";
+			if (win) g.enterTown("pvpman1");
+			openTemple(account);
 			g.run("click UITownPVP/m_groupModePanel/m_btnMode" + mode);
 			string card = "UITownPVP/m_groupFightPanel/PvpTargets1";
-			g.waitUntil(() => g.label(card + "/labelName") != "", 5f, "no opponent");
-			Assert.StartsWith("排名: ", g.label(card + "/labelRank"));
+			g.waitUntil(() => g.label(card + "/labelName") != "" && g.label("UITownPVP/m_labelRank") != "最高排名: 0", 5f, "no opponent");
+			uint rank = IBaseUI<UITownPVP>.Instance.m_pvpTargets[0].pvpTopInfo.rank;
+			Assert.Equal("排名: " + rank, g.label(card + "/labelRank"));
 			Assert.StartsWith("战斗力: ", g.label(card + "/labelPower"));
-			g.run("click " + card);
+			Assert.True(!win || rank < lm.m_roleInfo.pvpMaxRank, rank + " not above " + lm.m_roleInfo.pvpMaxRank);
+			g.run("click " + card + "/photo");
+			g.waitShown("UIPlayerMenu");
+			TownTests.close(g, "UIPlayerMenu");
+			g.run("click " + card + "/btnOK");
 			g.waitUntil(() => MonoSingleton<SceneMng>.Instance.m_curSceneID == sceneID && g.shown("UIRightTop/Btn_home"), 20f, "arena not entered");
-			// the heroes (each as it comes in) at 1 HP: the opponent's first hits win
+			if (win) g.run("toggle UISkill/m_autoAttack");
+			// the losing side's units (each as it comes in) at 1 HP: the other side's first hits win
 			g.waitUntil(() =>
 			{
-				foreach (Vocation voc in new[] { Vocation.warrior, Vocation.assassin, Vocation.magician })
-				{
-					Unit unit = SOLVATOR.Scripts.CSMap_fight.s_me?.getVocUnit(voc);
-					if (unit != null && unit.FinalAttrSet.curHP > 1) unit.FinalAttrSet.curHP = 1;
-				}
-				return g.shown("UILose/Btn_ok");
-			}, 30f, "arena not lost");
-			g.run("click UILose/Btn_ok");
+				foreach (Unit unit in MonoSingleton<UnitMng>.Instance.getUnitsByCamp(win ? CampType.People2 : CampType.People) ?? new System.Collections.Generic.List<Unit>())
+					if (unit.FinalAttrSet.curHP > 1) unit.FinalAttrSet.curHP = 1;
+				return g.shown(win ? "UIWinPVP/m_btnOK" : "UILose/Btn_ok");
+			}, 30f, "arena not ended");
+			g.run(win ? "click UIWinPVP/m_btnOK" : "click UILose/Btn_ok");
 			g.waitUntil(() => MonoSingleton<SceneMng>.Instance.m_curSceneID == SceneMng.TownSceneID && g.shown("UITownMain"), 20f, "town not reached");
 
 			g.run("click UITownMain/m_imgPVP");
@@ -54,9 +61,15 @@ namespace Game.Tests
 			g.run("click UITownPVP/Btn_onOpenRecord");
 			string row = "UITownPVP/m_pvpRecordPanel/ItemPVPRecord(Clone)";
 			g.waitUntil(() => g.label(row + "/title") != "", 5f, "no record row");
-			Assert.Equal("[ff0000]失败", g.label(row + "/title"));
+			Assert.Equal(win ? "[00ff00]胜利" : "[ff0000]失败", g.label(row + "/title"));
 			Assert.Contains("，你挑战了[00aaaa]", g.label(row + "/labelRecord"));
-			Assert.EndsWith("\\n你失败了", g.label(row + "/labelRecord"));
+			Assert.EndsWith(win ? "\\n你胜利了，排名上升至[008800]" + rank : "\\n你失败了", g.label(row + "/labelRecord"));
+			if (win)
+			{
+				Assert.Equal("最高排名: " + rank, g.label("UITownPVP/m_labelRank"));
+				g.run("click UITownPVP/Btn_onOpenTop");
+				g.waitUntil(() => System.Array.Exists(IBaseUI<UITownPVP>.Instance.m_pvpTopPanel.GetComponentsInChildren<ItemTop>(), r => r.topInfo.name == account && r.rank.text == "第 " + rank + " 名"), 5f, "not ranked " + rank);
+			}
 			g.run("click UITownPVP/Panel_base/Btn_close");
 		}
 

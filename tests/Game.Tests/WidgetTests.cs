@@ -261,7 +261,8 @@ namespace Game.Tests
 			foreach (Component c in new Component[] { receiver, source, target }) UnityEngine.Object.Destroy(c.gameObject);
 		}
 	
-		// S4: a unit shown with HP and name gets a bar, a name and its title over its head, fight numbers float up; hidden, they go back
+		// S4: a unit shown with HP and name gets a bar (the fights' bars back in the pool, off the screen), a name and its
+		// title over its head, fight numbers float up; hidden, they go back
 		[Fact]
 		public void unitOverheadBarNameTitleAndNumbers()
 		{
@@ -271,7 +272,7 @@ namespace Game.Tests
 			player.m_guiShowName = true;
 			player.m_title = "title1";
 			g.run("wait 0.2");
-			UISlider bar = IBaseUI<UIFloatMng>.Instance.GetComponentsInChildren<UISlider>().Single(s => s.gameObject.activeSelf && s.name != "m_prefabBarHP");
+			UISlider bar = IBaseUI<UIFloatMng>.Instance.GetComponentsInChildren<UISlider>().Single(s => s.gameObject.activeSelf && s.name != "m_prefabBarHP" && s.cachedTransform.localPosition.x != 9999f);
 			Assert.Equal((float)player.FinalAttrSet.curHP / player.FinalAttrSet.maxHP, bar.value);
 			Assert.Contains(": " + player.gameObject.name + "\n", g.show());
 			Assert.Contains(IBaseUI<UIFloatMng>.Instance.GetComponentsInChildren<UISprite>(), s => s.spriteName == "title1");

@@ -96,6 +96,7 @@ namespace SOLVATOR.Scripts
 				UnitGenerator.genScriptPlayer(null, voc, delegate(Unit unit) {
 					unit.setPosition(pos);
 					unit.tag = "Player";
+					CSUnit.showOverhead(unit, role, "[00ddff]");
 					m_vocUnits[(Vocation)voc.vocation] = unit;
 					unit.m_aiUpdate = CSUnit.fightAI(unit);
 					unit.AIEnable = false;
@@ -254,8 +255,9 @@ namespace SOLVATOR.Scripts
 			CommonFlagData cond2 = conds.Length > 0 ? conds[0] : null, cond3 = conds.Length > 1 ? conds[1] : null;
 			List<Item> drops = killedDrops();
 			Map map = MonoSingleton<LocalMng>.Instance.m_lastFightMap;
-			// conditions other than times and heroes alive: the score's digits are the 3 conditions met
-			if (System.Array.Exists(conds, c => c.Flag != CommonFlag.eTime && c.Flag != CommonFlag.eMember))
+			// conditions other than times (UIWin shows each star's time limit): the score's digits are the 3 conditions met,
+			// UISFightWin names them
+			if (System.Array.Exists(conds, c => c.Flag != CommonFlag.eTime))
 			{
 				MonoSingleton<LocalMng>.Instance.winSFightMap(cost, 100 + (scoreMet(cond2, cost) ? 10 : 0) + (scoreMet(cond3, cost) ? 1 : 0), drops, map == null ? new List<uint>() : map.armsDbids);
 				return;

@@ -37,6 +37,7 @@ namespace SOLVATOR.Scripts
 				UnitGenerator.genScriptPlayer(null, voc, delegate(Unit unit) {
 					unit.setPosition(pos);
 					unit.changeCamp(CampType.People2);
+					CSUnit.showOverhead(unit, target, "[00ff00]");
 					unit.m_aiUpdate = CSUnit.fightAI(unit);
 					unit.AIEnable = true;
 					m_enemies.Add(unit);

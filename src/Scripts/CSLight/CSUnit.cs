@@ -101,6 +101,20 @@ namespace SOLVATOR.Scripts
 			unit.setBaseAttr(attr);
 			unit.m_aiUpdate = fightAI(unit);
 			unit.AIEnable = true;
+			showOverhead(unit, null, null);
+		}
+
+		// over a fight unit's head its HP bar and name; a role's hero carries the role's name (in its colour) and dressed
+		// title, as the town's players do
+		public static void showOverhead(Unit unit, RoleInfo role, string color)
+		{
+			unit.m_guiShowHP = true;
+			unit.m_guiShowName = true;
+			if (role == null)
+				return;
+			unit.name = color + role.name;
+			Title title = role.curTitle;
+			unit.m_title = title == null ? null : tab<TitleInfoTab>(title.baseID).icon;
 		}
 
 		// every unit has the normal attack and its combos; a vocation its 4 table skills (SP1-SP4) at the levels the role

@@ -30,9 +30,11 @@ namespace SOLVATOR
             base.Awake();
             IBaseUIShareData.regeditSceneReleaseUI(this);
             MonoSingleton<LocalMng>.Instance.regeditListener(onSendLocalMsg);
+            // a card, or its OK button, challenges
             for (int i = 0; i < m_pvpTargets.Length; i++)
             {
                 UIEventListener.Get(m_pvpTargets[i].gameObject).onClick = onClickTarget;
+                UIEventListener.Get(m_pvpTargets[i].btnOK.gameObject).onClick = onClickTarget;
             }
         }
 
@@ -74,16 +76,18 @@ namespace SOLVATOR
             if (isShow() && (msg.m_protoBody.cmd == CmdEnum.lTopUpdate || msg.m_protoBody.cmd == CmdEnum.lRoleInfoUpdate))
             {
                 resetTargets(false);
-                // the records come with a top update: the open list again
+                // the records and the ranking come with a top update: the open list again
                 if (msg.m_protoBody.cmd == CmdEnum.lTopUpdate && m_pvpRecordPanel.gameObject.activeSelf)
                     onOpenRecord();
+                else if (msg.m_protoBody.cmd == CmdEnum.lTopUpdate && m_pvpTopPanel.gameObject.activeSelf)
+                    onOpenTop();
             }
         }
 
         void onClickTarget(GameObject go)
         {
             TopInfo target = new TopInfo();
-            target.dbid = go.GetComponent<ItemPVP>().pvpTopInfo.dbid;
+            target.dbid = go.GetComponentInParent<ItemPVP>().pvpTopInfo.dbid;
             MonoSingleton<NetMng>.Instance.SendProto(m_curMode == 1 ? CmdEnum.PVPStart : CmdEnum.PVPStart2, target);
         }
 
