@@ -101,9 +101,9 @@ namespace Game.Tests
 			Assert.Equal(second, MonoSingleton<SceneCamera>.Instance.CtrlUnit);
 
 			g.run("toggle UISkill/m_autoAttack");
-			g.waitShown("UISFightWin/m_btnOK", 60f);
+			g.waitShown("UIWin/m_btnOK", 60f);
 			Assert.Equal(3, lm.m_lastWinStarCount);
-			g.run("click UISFightWin/m_btnOK");
+			g.run("click UIWin/m_btnOK");
 			UILottery lottery = pickCard(2);
 			Assert.False(lottery.m_imgLotteryBGs[1].enabled);
 			g.run("click UILottery/Card3");

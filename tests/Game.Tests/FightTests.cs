@@ -73,14 +73,13 @@ namespace Game.Tests
 				next.AIEnable = hero.AIEnable = true;
 			}
 			finally { MonoSingleton<DamageMng>.Instance.removeDamageResultFun(seen); }
-			g.waitShown("UISFightWin/m_btnOK");
-			g.run("click UISFightWin/m_btnOK");
-			g.waitShown("UITownMain");
+			g.waitShown("UIWin/m_btnOK");
+			g.leaveFight();
 		}
 
-		// J20, F7, F8, F14: the map's objective and clock shown, the first map won in time by auto battle (2 stars of 3:
-		// one hero alive, not two), its conditions (a time, the heroes alive) named on UISFightWin; back in town the map
-		// keeps its stars and the next map is open; the next section's map stays locked
+		// J20, F7, F8, F13: the map's objective and clock shown, the first map won in time by auto battle (3 stars: within
+		// both its time limits), its time limits on UIWin; back in town the map keeps its stars and the next map is open;
+		// the next section's map stays locked
 		[Fact]
 		public void campaignMapWonKeepsStarsAndOpensTheNext()
 		{
@@ -90,16 +89,15 @@ namespace Game.Tests
 			Assert.Equal("击败所有怪物", g.label("UIMapTarget/m_txtTarget"));
 			Assert.StartsWith("[eeff00]挑战时间", g.label("UITime/m_normalTime"));
 			g.run("toggle UISkill/m_autoAttack");
-			g.waitShown("UISFightWin/m_btnOK", 30f);
-			Assert.Equal(2, lm.m_lastWinStarCount);
-			Assert.Equal("180秒内通关", g.label("UISFightWin/m_star2Need"));
-			Assert.Equal("至少存活2个角色", g.label("UISFightWin/m_star3Need"));
-			g.waitUntil(() => g.label("UISFightWin/m_money") == "500", 10f, "the gold does not roll to 500");
-			g.run("click UISFightWin/m_btnOK");
-			g.waitShown("UITownMain");
+			g.waitShown("UIWin/m_btnOK", 30f);
+			Assert.Equal(3, lm.m_lastWinStarCount);
+			Assert.Equal("3:00", g.label("UIWin/m_star2Need"));
+			Assert.Equal("2:00", g.label("UIWin/m_star3Need"));
+			g.waitUntil(() => g.label("UIWin/m_money") == "500", 10f, "the gold does not roll to 500");
+			g.leaveFight();
 
 			Map won = lm.getMapList(1, 1).maps.Find(m => m.baseID == 10101);
-			Assert.Equal(2, won.starCount);
+			Assert.Equal(3, won.starCount);
 			Assert.True(lm.isMapUnlock(10102));
 			g.run("click UITownMain/m_imgMap");
 			g.waitShown("UITownMap/m_imgSectionBg1/ItemMap(Clone)");

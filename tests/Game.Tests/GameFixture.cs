@@ -194,7 +194,8 @@ namespace Game.Tests
 			waitUntil(() => SOLVATOR.MonoSingleton<SOLVATOR.LocalMng>.Instance.m_roleInfo.level == level, 5f, "not grown");
 		}
 
-		// From a fight back to the town as a player leaves it (home, then OK: counted as lost; a fight already won: its OK).
+		// From a fight back to the town as a player leaves it (home, then OK: counted as lost; a fight already won: its OK and
+		// its flip cards).
 		public void leaveFight()
 		{
 			bool asked = false;
@@ -203,8 +204,11 @@ namespace Game.Tests
 				if (shown("UITownMain")) return true;
 				// a win may come while the box asks
 				if (shown("UIWin/m_btnOK")) run("click UIWin/m_btnOK");
+				else if (shown("UISFightWin/m_btnOK")) run("click UISFightWin/m_btnOK");
+				// three stars: the flip cards, one turned when their time is up
+				else if (shown("UILottery/m_btnOK")) run("click UILottery/m_btnOK");
 				else if (shown("UIMsgbox/m_btnOK")) run("click UIMsgbox/m_btnOK");
-				else if (!asked && shown("UIRightTop/Btn_home")) { run("click UIRightTop/Btn_home"); asked = true; }
+				else if (!asked && shown("UIRightTop/Btn_home") && !shown("UILottery")) { run("click UIRightTop/Btn_home"); asked = true; }
 				return false;
 			}, 20f, "no way out of the fight");
 		}
