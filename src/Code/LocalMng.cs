@@ -322,6 +322,9 @@ public partial class LocalMng : MonoSingleton<LocalMng>
         case CmdEnum.SpriteLevelUp:
             recvSpriteLevelUp(proto);
             break;
+        case CmdEnum.TitleDressed:
+            recvTitleDressed(proto);
+            break;
         case CmdEnum.GuildCreate:
         case CmdEnum.GuildInfoGet:
             recvGuildInfo(proto);

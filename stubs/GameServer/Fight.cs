@@ -97,6 +97,7 @@ namespace SOLVATOR.Server
 			map.starCount = Math.Max(map.starCount, req.starCount);
 			map.hadPassCount++;
 			p.m_battleWins++;
+			gainTitles(p, req.baseID);
 			MapDoneReward done = new MapDoneReward { exp = getBattleExp(p), money = 500, rewardItems = req.allowDropItems };
 			addOffers(p, req, done);
 			// an elite campaign map won without the flip card offers StoreTable's draws of type 8

@@ -422,7 +422,8 @@ namespace SOLVATOR.Server
 			c.send(CmdEnum.StrengthenEquip, reply);
 		}
 
-		// one gem (base id 0: all of the hero's) for its cost: locked opens, else a level, at the top level the next stage
+		// one gem (base id 0: all of the hero's) for its cost: locked opens, else a level, at the top level the next stage.
+		// The reply carries the gems changed (the client finds them against its own before the role comes)
 		void onStrengthenGem(Conn c, Player p, CMessage msg)
 		{
 			Gem req = (Gem)msg.GetProtoObj(typeof(Gem));
@@ -432,6 +433,7 @@ namespace SOLVATOR.Server
 				return;
 			}
 			List<Item> changed = new List<Item>();
+			List<Gem> gems = new List<Gem>();
 			foreach (Gem gem in voc.gems)
 			{
 				// the gem's own cost: the role level that unlocks it, else the gems (item, count) a level takes
@@ -450,22 +452,32 @@ namespace SOLVATOR.Server
 				{
 					gem.level++;
 				}
+				gems.Add(gem);
 			}
+			if (gems.Count == 0)
+			{
+				c.tip(0, "没有可升级的宝石");
+				return;
+			}
+			c.send(CmdEnum.StrengthenGem, new VocationData { vocation = voc.vocation, gems = gems });
 			pushChanges(c, p, changed);
-			c.send(CmdEnum.StrengthenGem, new VocationData { vocation = voc.vocation, gems = voc.gems });
 		}
 
-		// ProtoInt: param the vocation, param2 the skill's index: the next level's id
+		// ProtoInt: param the vocation, param2 the skill's index: the next level's id, at SkillTable's learnLevel for its learnCost
+		// (the reply before the role: the client compares the skills with its own)
 		void onUpgradeSkill(Conn c, Player p, CMessage msg)
 		{
 			ProtoInt req = (ProtoInt)msg.GetProtoObj(typeof(ProtoInt));
 			VocationData voc = getHero(p, (uint)req.param);
-			if (voc == null || req.param2 < 0 || req.param2 >= voc.skillIDs.Count || findRow("SkillTable", voc.skillIDs[req.param2] + 1) == null)
+			string[] row = voc == null || req.param2 < 0 || req.param2 >= voc.skillIDs.Count ? null : findRow("SkillTable", voc.skillIDs[req.param2] + 1);
+			List<Item> changed = new List<Item>();
+			if (row == null || int.Parse(row[4].Trim()) > p.m_role.level || !pay(c, p, CommonFlagData.parseItem(row[5].Trim()), changed))
 			{
 				return;
 			}
 			voc.skillIDs[req.param2]++;
 			c.send(CmdEnum.UpgradeSkill, new VocationData { vocation = voc.vocation, skillIDs = voc.skillIDs });
+			pushChanges(c, p, changed);
 		}
 
 		// the egg at a position, paid with EggTable's gems of its stage, goes a stage up and is embedded
@@ -517,25 +529,42 @@ namespace SOLVATOR.Server
 			c.send(CmdEnum.Exchange, req);
 		}
 
-		// a sprite a level up (it joins the role at level 1, bought for SpriteStageTable's buyCost)
+		// a sprite joins the role at level 1, bought for SpriteStageTable's buyCost; then item 202001 (an exp each) feeds the exp
+		// its level needs (SpriteLevelTable), and it goes a level up once fed, below the role's level and up to the table's last
 		void onSpriteLevelUp(Conn c, Player p, CMessage msg)
 		{
 			SpriteInfo req = (SpriteInfo)msg.GetProtoObj(typeof(SpriteInfo));
 			SpriteInfo sprite = p.m_role.spriteInfos.Find(s => s.baseID == req.baseID);
-			string[] row = findRow("SpriteStageTable", req.baseID);
+			string[] row = sprite == null ? findRow("SpriteStageTable", req.baseID) : findRow("SpriteLevelTable", sprite.level);
 			List<Item> changed = new List<Item>();
-			if (sprite == null && (row == null || !pay(c, p, CommonFlagData.parseItem(row[4].Trim()), changed)))
+			if (sprite != null && (sprite.level >= p.m_role.level || findRow("SpriteLevelTable", sprite.level + 1) == null))
+			{
+				c.tip(0, sprite.level >= p.m_role.level ? "精灵等级不能超过人物等级" : "精灵已满级");
+				return;
+			}
+			int need = sprite == null || row == null ? 0 : int.Parse(row[1].Trim()) - (int)(sprite.exp ?? 0);
+			int fed = Math.Max(1, Math.Min(need, getItemCount(p, 202001)));
+			if (row == null || !pay(c, p, sprite == null ? CommonFlagData.parseItem(row[4].Trim()) : new CommonFlagData(202001, fed), changed))
 			{
 				return;
 			}
 			if (sprite == null)
 			{
-				sprite = new SpriteInfo { baseID = req.baseID, exp = 0, isFight = p.m_role.spriteInfos.Count == 0 };
+				sprite = new SpriteInfo { baseID = req.baseID, level = 1, exp = 0, isFight = p.m_role.spriteInfos.Count == 0 };
 				p.m_role.spriteInfos.Add(sprite);
 			}
-			sprite.level++;
-			pushRole(c, p);
-			c.send(CmdEnum.SpriteLevelUp, sprite);
+			else
+			{
+				sprite.useStuffCount += fed;
+				sprite.exp = fed < need ? sprite.exp + (uint)fed : 0;
+				sprite.level += fed < need ? 0 : 1;
+			}
+			pushChanges(c, p, changed);
+			// the client's answer plays the level-up: fed short of it, the role alone tells the exp
+			if (fed >= need)
+			{
+				c.send(CmdEnum.SpriteLevelUp, sprite);
+			}
 		}
 
 		// a wing bought for the hero of its vocation (base id % 10000 / 1000) for timeout days at WingTable's price for them
@@ -561,6 +590,35 @@ namespace SOLVATOR.Server
 			wing.timeout = Math.Max(wing.timeout, now()) + req.timeout * 24 * 3600;
 			c.notice(NoticeEnum.VocationDataUpdate, voc);
 			c.send(CmdEnum.WingBuy, wing);
+		}
+
+		// the titles a won battle gains (TitleTable: id, name, attrUps, -, gainCond): the first battle's, and the one whose
+		// condition is the map's target (SceneTable col 24, e.g. the boss beaten); the role is pushed by the caller
+		void gainTitles(Player p, int mapID)
+		{
+			string[] map = findRow("SceneTable", mapID);
+			foreach (string[] row in readTable("TitleTable"))
+			{
+				int id = int.Parse(row[0].Trim());
+				if ((row[4].Trim() == "完成第一场战斗" || map != null && map[24].Trim() == row[4].Trim()) && !p.m_role.titles.Exists(t => t.baseID == id))
+				{
+					p.m_role.titles.Add(new Title { baseID = id });
+				}
+			}
+		}
+
+		// Title{baseID, isDressed}: a gained title worn (the others come off) or taken off
+		void onTitleDressed(Conn c, Player p, CMessage msg)
+		{
+			Title req = (Title)msg.GetProtoObj(typeof(Title));
+			Title title = p.m_role.titles.Find(t => t.baseID == req.baseID);
+			if (title == null)
+			{
+				return;
+			}
+			p.m_role.titles.ForEach(t => t.isDressed = t == title && req.isDressed);
+			pushRole(c, p);
+			c.send(CmdEnum.TitleDressed, title);
 		}
 
 		// flag 1 wears it (the others of the hero come off), 2 hides it, 0 takes it off

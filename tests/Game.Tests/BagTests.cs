@@ -104,7 +104,7 @@ namespace Game.Tests
 			TownTests.close(g, "UITownPlayer");
 		}
 
-		// T32, T31: without the egg's gem, the egg screen's store sells it; bought, the egg is embedded
+		// T32, T31: without the egg's gem, the egg screen's store sells it; bought, the egg is embedded (its card closes)
 		[Fact]
 		public void eggEmbeddedWithAGemFromTheStore()
 		{
@@ -129,10 +129,12 @@ namespace Game.Tests
 
 			g.run("click UITownMain/m_imgEgg");
 			g.run("click UITownEgg/m_btnEggs/BtnEggs1");
-			g.waitShown("UITownEgg/m_es_btnEmbed");
-			g.run("click UITownEgg/m_es_btnEmbed");
+			g.waitShown("UITownEgg/m_eggShowPanel/General/m_es_btnEmbed");
+			g.run("click UITownEgg/m_eggShowPanel/General/m_es_btnEmbed");
 			g.waitUntil(() => local.m_roleInfo.eggs.Find(e => e.pos == 1).isEmbeded, 5f, "egg not embedded");
 			Assert.Equal(0, local.getBagItemCountByID(gem.ID));
+			// the board back, the egg's card gone
+			g.waitUntil(() => !g.show().Contains("/m_es_"), 5f, "the egg's card stayed");
 			TownTests.close(g, "UITownEgg");
 		}
 
@@ -147,7 +149,7 @@ namespace Game.Tests
 			{
 				g.run("click UITownSocial/Btn_onClickRecommend");
 				string add = "";
-				for (int i = 0; i < 30 && (add = button("UITownSocial/m_gridRecommends/", "/btnAddFriend")) == ""; i++) Boot.frame();
+				for (int i = 0; i < 30 && (add = button("UITownSocial/m_groupRecommends/m_gridRecommends/", "/btnAddFriend")) == ""; i++) Boot.frame();
 				if (add == "")
 				{
 					// no other role yet: one made
@@ -155,7 +157,7 @@ namespace Game.Tests
 					enter("viewer1");
 					g.run("click UITownMain/m_imgSocial");
 					g.run("click UITownSocial/Btn_onClickRecommend");
-					g.waitUntil(() => (add = button("UITownSocial/m_gridRecommends/", "/btnAddFriend")) != "", 5f, "no recommended player");
+					g.waitUntil(() => (add = button("UITownSocial/m_groupRecommends/m_gridRecommends/", "/btnAddFriend")) != "", 5f, "no recommended player");
 				}
 				g.run("click " + add);
 				g.waitUntil(() => local.getSocialInfoCount() == 1, 5f, "friend not added");
@@ -163,7 +165,7 @@ namespace Game.Tests
 			int friends = local.getSocialInfoCount();
 			g.run("click UITownSocial/Btn_onClickFriends");
 			string solo = "";
-			g.waitUntil(() => (solo = button("UITownSocial/m_gridFriends/", "/btnSolo")) != "", 5f, "no friend shown");
+			g.waitUntil(() => (solo = button("UITownSocial/m_groupFriends/m_gridFriends/", "/btnSolo")) != "", 5f, "no friend shown");
 			g.run("click " + solo);
 			g.waitUntil(() => MonoSingleton<SceneMng>.Instance.m_curSceneID == SceneMng.SocialSoloSceneID, 20f, "duel not loaded");
 			g.leaveFight();
@@ -171,7 +173,7 @@ namespace Game.Tests
 			g.run("click UITownMain/m_imgSocial");
 			g.run("click UITownSocial/Btn_onClickFriends");
 			string info = "";
-			g.waitUntil(() => (info = button("UITownSocial/m_gridFriends/", "/btnInfo")) != "", 5f, "no friend shown");
+			g.waitUntil(() => (info = button("UITownSocial/m_groupFriends/m_gridFriends/", "/btnInfo")) != "", 5f, "no friend shown");
 			g.run("click " + info);
 			g.waitShown("UIPlayerMenu/Menu2");
 			Assert.Equal("删除好友", g.label("UIPlayerMenu/Menu2/Label"));

@@ -76,6 +76,17 @@ namespace Game.Tests
 				g.run("click UILottery/m_btnOK");
 			}
 			g.waitShown("UITownMain");
+
+			// J28, T74: the boss beaten gained 屠魔者 (the first win 初出茅庐): in the got tab, worn, its power the role's
+			int power = lm.m_roleInfo.power;
+			g.run("click UITownMain/m_imgTitle");
+			g.run("click UITownTitle/Btn_onClickTabGot");
+			g.run("click UITownTitle/m_titleScrollView/ItemTitle(Clone)[1]/btnBG");
+			Assert.Equal("屠魔者", g.label("UITownTitle/m_labelName"));
+			g.run("click UITownTitle/Btn_onClickDress");
+			g.waitUntil(() => lm.m_roleInfo.curTitle?.baseID == 2, 5f, "title not worn");
+			Assert.Equal(power + lm.getTitlePower(MonoSingleton<ResTableMng>.Instance.getInfo<TitleInfoTab>(2)), lm.m_roleInfo.power);
+			TownTests.close(g, "UITownTitle");
 		}
 
 		// F3, F21: the second hero (the fight guide's unlock) switched in, then cooling down 30 s (a click meanwhile does

@@ -23,7 +23,7 @@ namespace Game.Tests
 				g.toLogin();
 				g.enterTown(account);
 			}
-			TownTests.enterUnlocked(g);
+			local.setGuideStep((GuideStep)312);
 		}
 
 		// the town as a role the server grew to level 10 (its own account)
@@ -53,6 +53,10 @@ namespace Game.Tests
 			g.run("click UITownWing/m_wingListScoreView/ItemWing(Clone)");
 			g.run("click UITownWing/m_btnGet");
 			Assert.Equal("7天", g.label("UITownWing/buyPanel/m_wingBuyScoreView/ItemWingBuy(Clone)/txtDay"));
+			// the day rows are one group: 30天 ticked unticks 7天, ticked again for the buy
+			g.run("toggle UITownWing/buyPanel/m_wingBuyScoreView/ItemWingBuy(Clone)[1]/toggle");
+			Assert.Contains("ItemWingBuy(Clone)/toggle = off", g.show());
+			g.run("toggle UITownWing/buyPanel/m_wingBuyScoreView/ItemWingBuy(Clone)/toggle");
 			g.run("click UITownWing/Btn_onClickBuyBtn");
 			Wing wing = null;
 			g.waitUntil(() => (wing = local.m_roleInfo.vocations[0].curWing) != null, 10f, "wing not worn");
@@ -76,6 +80,7 @@ namespace Game.Tests
 			int part = hero().equips.FindIndex(e => e.level == 0);
 			if (part < 0) { TownTests.close(g, "UITownEquipStr"); return; }
 			g.run("click UITownEquipStr/m_equipSlots/EquipSlots" + (part + 1));
+			g.waitUntil(() => local.getBagItemList() != null, 10f, "no bag");
 			int stones = local.getBagItemCountByID(201001);
 			if (stones == 0)
 			{
@@ -103,7 +108,8 @@ namespace Game.Tests
 			TownTests.close(g, "UITownEquipStr");
 		}
 	
-		// J19: a skill a level up for its gold at the hero's level; one whose next level needs a higher level has its button off
+		// J19, S20: a skill a level up for its gold at the hero's level; one whose next level needs a higher level has its button
+		// off and is refused when asked; a skill learnt for the first time shows over the skill screen, which stays
 		[Fact]
 		public void skillUpgradeAndItsLevelGate()
 		{
@@ -116,14 +122,22 @@ namespace Game.Tests
 			g.run("click UITownSkill/m_btnUpgrade");
 			g.waitUntil(() => hero().skillIDs[1] == before + 1, 10f, "skill not upgraded");
 			g.waitUntil(() => g.label("UITownSkill/m_labelName") == next.name + " Lv." + next.level, 10f, "new level not shown");
+			g.waitUntil(() => local.m_roleInfo.money == money - (uint)next.learnCost.Count, 10f, "gold not paid");
 
 			int last = hero().skillIDs[4];
 			SkillInfoTab locked = MonoSingleton<ResTableMng>.Instance.getInfo<SkillInfoTab>(last + 1);
 			g.run("click UITownSkill/m_skillIcons/SkillIcons4");
 			Assert.Equal(string.Format("需要等级 {0}  消耗 {1}{2}", locked.learnLevel, locked.learnCost.Name, locked.learnCost.Count), g.label("UITownSkill/m_labelCost"));
+			MonoSingleton<NetMng>.Instance.SendProto(CmdEnum.UpgradeSkill, new ProtoInt { param = (int)hero().vocation, param2 = 4 });
+			int unlearnt = hero().skillIDs[2];
+			g.run("click UITownSkill/m_skillIcons/SkillIcons2");
 			g.run("click UITownSkill/m_btnUpgrade");
-			for (int i = 0; i < 30; i++) Boot.frame();
+			g.waitShown("UIUnlockSkill");
+			// answered in turn: the locked one was refused before
+			Assert.Equal(unlearnt + 1, hero().skillIDs[2]);
 			Assert.Equal(last, hero().skillIDs[4]);
+			g.waitUntil(() => !g.shown("UIUnlockSkill"), 10f, "new skill still shown");
+			Assert.True(g.shown("UITownSkill"));
 			TownTests.close(g, "UITownSkill");
 		}
 
@@ -173,17 +187,23 @@ namespace Game.Tests
 				Assert.Equal("[00ff00]该宝石可解锁", g.label("UITownPlayer/m_gemStrPanel/m_gemStrStuff"));
 				g.run("click UITownPlayer/m_gemStrPanel/m_gemStrBtnOk");
 				g.waitUntil(() => hero().gems.Find(gem => gem.baseID == first.baseID).stage == 1, 10f, "gem not unlocked");
+				g.waitUntil(() => MonoSingleton<Main>.Instance.m_uiRoot.transform.Find("eft_ui_jiesuo") != null, 5f, "no unlock effect");
 			}
 			for (int i = 0; i < 30; i++) Boot.frame();
 			g.run("click UITownPlayer/m_gemStrPanel/Slots/Slot2");
 			g.waitUntil(() => g.label("UITownPlayer/m_gemStrPanel/m_gemStrStuff") == "需要人物等级: [ff0000]30", 5f, "no level gate");
+			int locked = hero().gems.Count(gem => gem.index == 0 && gem.stage == 0), effects = gemEffects();
 			g.run("click UITownPlayer/m_btnGemStrAll");
 			g.waitUntil(() => hero().gems.TrueForAll(gem => gem.index != 0 || gem.stage > 0), 10f, "first gems not all opened");
+			g.waitUntil(() => gemEffects() == effects + locked, 5f, "no effect on each part");
 			Assert.True(hero().gems.TrueForAll(gem => gem.index == 0 || gem.stage == 0));
 			TownTests.close(g, "UITownPlayer");
 		}
 
-		// T30, T32: the egg board's stage and an egg's card; without the egg's gem the card routes to how to get it
+		// the effects played on the gem screen's slots
+		static int gemEffects() => IBaseUI<UITownPlayer>.Instance.GetComponentsInChildren<UnityEngine.Transform>().Count(t => t.name == "eft_ui_xulie_4");
+
+		// T30, T32: the egg board's stage (no egg's card) and an egg's card; without the egg's gem the card routes to how to get it
 		[Fact]
 		public void eggBoardAndHowToGetAnEgg()
 		{
@@ -191,13 +211,14 @@ namespace Game.Tests
 			g.run("click UITownMain/m_imgEgg");
 			g.waitShown("UITownEgg/m_txtStageName");
 			Assert.Equal("[FF6600]贝黑莱特" + (local.localCurEggStage + 1) + "阶", g.label("UITownEgg/m_txtStageName"));
+			Assert.DoesNotContain("/m_es_", g.show());
 			g.run("click UITownEgg/m_btnEggs/BtnEggs1");
-			g.waitShown("UITownEgg/m_es_txtTitle");
+			g.waitShown("UITownEgg/m_eggShowPanel/General/m_es_txtTitle");
 			Egg egg = local.m_roleInfo.eggs.Find(e => e.pos == 1);
-			Assert.Contains(MonoSingleton<ResTableMng>.Instance.getInfo<ItemInfoTab>(egg.getEggData().ID).name, g.label("UITownEgg/m_es_txtTitle"));
+			Assert.Contains(MonoSingleton<ResTableMng>.Instance.getInfo<ItemInfoTab>(egg.getEggData().ID).name, g.label("UITownEgg/m_eggShowPanel/General/m_es_txtTitle"));
 			if (!egg.isEmbeded && local.getBagItemCountByID(egg.getEggData().ID) < egg.getEggData().Count)
 			{
-				g.run("click UITownEgg/m_es_btnHowToGet");
+				g.run("click UITownEgg/m_eggShowPanel/General/m_es_btnHowToGet");
 				g.waitShown("UIMsgbox/m_labelContent");
 				Assert.EndsWith("不足，是否前往购买？", g.label("UIMsgbox/m_labelContent"));
 				g.run("click UIMsgbox/m_btnCancel");
@@ -205,11 +226,15 @@ namespace Game.Tests
 			TownTests.close(g, "UITownEgg");
 		}
 	
-		// J27: a sprite bought from the whole list for its price, then a level up
+		// J27, T73: a sprite bought from the whole list for its price, its skill's card shown; a level takes item 202001 for the
+		// exp it needs, up to the role's level (then refused)
 		[Fact]
 		public void spriteBuyAndLevelUp()
 		{
 			enter("tamer1");
+			g.m_server.grow("tamer1", 2);
+			g.m_server.give("tamer1", 202001, 60);
+			g.waitUntil(() => local.m_roleInfo.level == 2 && local.getBagItemCountByID(202001) == 60, 5f, "not grown, no 202001");
 			g.run("click UITownMain/m_imgSprite");
 			g.waitShown("UITownSprite/Btn_onClickTabAll");
 			g.run("click UITownSprite/Btn_onClickTabAll");
@@ -223,6 +248,13 @@ namespace Game.Tests
 			g.waitUntil(() => g.label("UITownSprite/m_labelLevel") == "Lv." + (level + 1), 10f, "sprite not bought or upgraded");
 			Assert.Equal("升  级", g.label("UITownSprite/m_labelOK"));
 			if (level == 0) Assert.Equal(money - 1000, local.m_roleInfo.money.Value);
+			Assert.Equal("火灵之息", g.label("UITownSprite/m_groupSkill/ItemSpriteSkill(Clone)/title"));
+			Assert.Equal("[444444]精灵[ff0000]5级[-]后自动提升等级", g.label("UITownSprite/m_groupSkill/ItemSpriteSkill(Clone)/needStar"));
+
+			g.run("click UITownSprite/Btn_onClickOK");
+			g.waitUntil(() => g.label("UITownSprite/m_labelLevel") == "Lv.2" && local.getBagItemCountByID(202001) == 60 - (int)local.getSpriteLevelExp(1), 10f, "not levelled up for its exp");
+			g.run("click UITownSprite/Btn_onClickOK");
+			g.waitUntil(() => g.show().Contains("精灵等级不能超过人物等级"), 5f, "not refused at the role's level");
 			TownTests.close(g, "UITownSprite");
 		}
 	
@@ -243,7 +275,7 @@ namespace Game.Tests
 			int friends = local.getSocialInfoCount();
 			g.run("click UITownSocial/Btn_onClickRecommend");
 			string add = "";
-			g.waitUntil(() => (add = firstButton("UITownSocial/m_gridRecommends/", "/btnAddFriend")) != "", 10f, "no recommended player");
+			g.waitUntil(() => (add = firstButton("UITownSocial/m_groupRecommends/m_gridRecommends/", "/btnAddFriend")) != "", 10f, "no recommended player");
 			g.run("click " + add);
 			g.waitUntil(() => local.getSocialInfoCount() == friends + 1, 10f, "friend not added");
 			g.waitUntil(() => g.label("UITownSocial/m_labelFriendCount") == "好友 " + (friends + 1), 10f, "count not shown");
@@ -251,9 +283,12 @@ namespace Game.Tests
 			g.run("click UITownSocial/Btn_onClickFriends");
 			int? gifts = local.m_roleInfo.presentFatigueCount;
 			string present = "";
-			g.waitUntil(() => (present = firstButton("UITownSocial/m_gridFriends/", "/btnPresent")) != "", 10f, "no friend shown");
+			g.waitUntil(() => (present = firstButton("UITownSocial/m_groupFriends/m_gridFriends/", "/btnPresent")) != "", 10f, "no friend shown");
 			g.run("click " + present);
 			g.waitUntil(() => local.m_roleInfo.presentFatigueCount != gifts, 10f, "stamina not given");
+			// one grid at a time: the recommended players without the friends
+			g.run("click UITownSocial/Btn_onClickRecommend");
+			Assert.DoesNotContain("m_gridFriends", g.show());
 			TownTests.close(g, "UITownSocial");
 		}
 	}

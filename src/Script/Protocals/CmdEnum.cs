@@ -25,6 +25,7 @@ namespace SOLVATOR
 		SpriteLevelUp,
 		WingBuy,
 		WingDress,
+		TitleDressed,
 		GetMaps,
 		MapChest,
 		MapChestList,

@@ -21,10 +21,12 @@ namespace SOLVATOR
         public UILabel m_labelLevel;
         public UILabel m_labelAttr;
         public UILabel m_labelOK;
+        public GameObject m_groupSkill;
 
         protected Tab m_curTab;
         protected SpriteStageInfoTab m_curSprite;
         protected List<ItemSprite> m_itemSprites = new List<ItemSprite>();
+        protected ItemSpriteSkill m_itemSpriteSkill;
 
         protected override void Awake()
         {
@@ -94,6 +96,11 @@ namespace SOLVATOR
             m_labelLevel.text = info.isBuyed ? string.Format("Lv.{0}", info.level) : string.Empty;
             m_labelAttr.text = info.attrDesc;
             m_labelOK.text = info.isBuyed ? "升  级" : "购  买";
+            // its skill at its level, with the level the next one comes at
+            if (m_itemSpriteSkill == null)
+                m_itemSpriteSkill = ItemSpriteSkill.dynamicCreate(info, m_spriteListBg.depth, false, m_groupSkill.transform, null, null);
+            else
+                m_itemSpriteSkill.setData(info);
         }
 
         public void onClickTabMine()

@@ -21,6 +21,7 @@ namespace SOLVATOR
         public UILabel m_labelCond;
 
         protected Tab m_curTab;
+        protected TitleInfoTab m_curTitle;
         protected List<ItemTitle> m_itemTitles = new List<ItemTitle>();
 
         protected override void Awake()
@@ -82,6 +83,7 @@ namespace SOLVATOR
 
         public void onClickItem(ItemTitle item)
         {
+            m_curTitle = item.titleTab;
             m_labelName.text = item.titleTab.name;
             m_labelPower.text = string.Format("战力 {0}", MonoSingleton<LocalMng>.Instance.getTitlePower(item.titleTab));
             m_labelCond.text = item.titleTab.gainCond;
@@ -95,6 +97,18 @@ namespace SOLVATOR
         public void onClickTabGot()
         {
             reset(Tab.eGot, null, null);
+        }
+
+        // the chosen title worn, if gained
+        public void onClickDress()
+        {
+            if (m_curTitle != null && MonoSingleton<LocalMng>.Instance.isTitleGain(m_curTitle.id))
+            {
+                Title req = new Title();
+                req.baseID = m_curTitle.id;
+                req.isDressed = true;
+                MonoSingleton<NetMng>.Instance.SendProto(CmdEnum.TitleDressed, req);
+            }
         }
     }
 }
