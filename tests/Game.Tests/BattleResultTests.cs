@@ -231,8 +231,10 @@ namespace Game.Tests
 		[Fact]
 		public void guildBossRankingReviveAndGiveUp()
 		{
-			g.enterTownGrown(Player, 40);
-			g.m_server.grow(Player, 40, 505);
+			// its own role, with no diamonds but those given here
+			const string Owner = "bossman13";
+			g.enterTownGrown(Owner, 40);
+			g.m_server.grow(Owner, 40, 505);
 			g.waitUntil(() => lm.m_roleInfo.vipMoney == 505, 5f, "no diamonds");
 			MonoSingleton<NetMng>.Instance.SendProto(CmdEnum.GuildCreate, new GuildInfo { guildName = "Boss13" });
 			g.waitUntil(() => lm.m_roleInfo.guildMemberInfo?.guildID > 0 && lm.m_roleInfo.vipMoney == 5, 5f, "no guild");
@@ -242,7 +244,7 @@ namespace Game.Tests
 			g.waitUntil(() => MonoSingleton<SceneMng>.Instance.m_curSceneID == SceneMng.GuildBossSceneID && g.shown("UIGuildBossDamage"), 20f, "no boss fight");
 			g.waitUntil(() => g.label("UIAttackTarget/m_targetBarHPCountLabel") == "x5", 5f, "no boss bars");
 			g.run("toggle UISkill/m_autoAttack");
-			g.waitUntil(() => g.label("UIGuildBossDamage/m_labelName") == "[00ff00]" + Player + "\\n" && g.label("UIGuildBossDamage/m_labelDamage") != "[00ff00]0\\n", 20f, "no own damage ranked");
+			g.waitUntil(() => g.label("UIGuildBossDamage/m_labelName") == "[00ff00]" + Owner + "\\n" && g.label("UIGuildBossDamage/m_labelDamage") != "[00ff00]0\\n", 20f, "no own damage ranked");
 			Assert.Equal("[00ff00]1\\n", g.label("UIGuildBossDamage/m_labelRank"));
 
 			Unit hero = MonoSingleton<SceneCamera>.Instance.CtrlUnit;
