@@ -18,7 +18,7 @@ namespace SOLVATOR.Server
 				p.m_role.vipMoney = Math.Max(p.m_role.vipMoney ?? 0, diamonds);
 				if (p.m_account.m_gameConn != null)
 				{
-					pushRole(p.m_account.m_gameConn, p);
+					pushRole(p.m_account.m_gameConn, p, teach);
 				}
 			}
 		}

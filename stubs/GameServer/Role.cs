@@ -159,10 +159,13 @@ namespace SOLVATOR.Server
 			return voc;
 		}
 
-		// the whole role: the client merges it over its own (its lists are overwritten)
-		void pushRole(Conn c, Player p)
+		// the whole role: the client merges it over its own (its lists are overwritten); the guide's steps only where the
+		// server set them, as the client's own may be on the way (a guided click that also asks something of the server)
+		void pushRole(Conn c, Player p, bool guide = false)
 		{
-			c.notice(NoticeEnum.RoleInfoUpdate, p.m_role);
+			RoleInfo role = guide ? p.m_role : ProtoBuf.Serializer.DeepClone(p.m_role);
+			role.guideStepParam = guide ? role.guideStepParam : 0;
+			c.notice(NoticeEnum.RoleInfoUpdate, role);
 		}
 
 		VocationData getHero(Player p, uint vocation)
