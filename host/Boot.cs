@@ -97,10 +97,7 @@ public static class Boot
 	{
 		if (!MonoSingleton<NetMng>.HasInstance) return false;
 		foreach (TCPSession s in new[] { MonoSingleton<NetMng>.Instance.m_mainTcpSession, MonoSingleton<NetMng>.Instance.m_chatTcpSession })
-		{
-			float sent = s == null ? 0f : (float)s_heartSent.GetValue(s);
-			if (s != null && s.IsConnected && sent > (float)s_heartGot.GetValue(s) && ConfigUtility.time - sent > 5f) return true;
-		}
+			if (s != null && s.IsConnected && (float)s_heartSent.GetValue(s) > (float)s_heartGot.GetValue(s) && ConfigUtility.time - (float)s_heartSent.GetValue(s) > 5f) return true;
 		return false;
 	}
 

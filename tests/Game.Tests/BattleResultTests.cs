@@ -118,7 +118,7 @@ namespace Game.Tests
 			UILottery lottery = pickCard(2);
 			Assert.False(lottery.m_imgLotteryBGs[1].enabled);
 			g.run("click UILottery/Card3");
-			g.run("wait 0.5");
+			g.sync();
 			Assert.True(lottery.m_imgLotteryBGs[2].enabled);
 			// the re-draw is paid (20 diamonds) and turns another card
 			g.m_server.grow("hero13", 5, 20);

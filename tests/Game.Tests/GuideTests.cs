@@ -57,8 +57,7 @@ namespace Game.Tests
 			{
 				if (role.level < step / 10)
 				{
-					// grown back in the town (a fight the last step started played out first); the server has the step the
-					// client sent last before it pushes the grown role back
+					// grown back in the town, a fight the last step started played out first and nothing left on the way
 					g.waitUntil(() => g.shown("UITownMain") || follow(role, int.MaxValue, tips), 60, "not back in the town");
 					g.sync();
 					g.m_server.grow(account, step / 10, 0, false);

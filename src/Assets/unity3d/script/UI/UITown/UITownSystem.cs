@@ -9,7 +9,7 @@ namespace SOLVATOR
         public UIToggle m_toggleBG;
         public UIToggle m_toggleSE;
         public UIToggle[] m_toggleQualitys;
-        bool m_resetting;
+        protected bool m_resetting;
 
         protected override void Awake()
         {
