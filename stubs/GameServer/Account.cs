@@ -43,7 +43,7 @@ namespace SOLVATOR.Server
 			if (path == "/getcode")
 			{
 				account.m_activeCode = account.m_activeCode ?? Guid.NewGuid().ToString("N").Substring(0, 8);
-				return account.m_activeCode + ":激活码已领取: " + account.m_activeCode;
+				return account.m_activeCode + ":激活码已领取：" + account.m_activeCode;
 			}
 			if (account.m_active || code == null || code != account.m_activeCode)
 			{

@@ -131,6 +131,8 @@ namespace SOLVATOR.Server
 				gain(p, new CommonFlagData(item.baseID, (int)(item.curCount ?? 1)), changed);
 			}
 			pushChanges(c, p, changed);
+			// the win and the level it may bring count in the missions
+			c.notice(NoticeEnum.MissionUpdate, getMissions(p, 0));
 			if (req.baseID >= 10000)
 			{
 				c.notice(NoticeEnum.MapUpdate, map);

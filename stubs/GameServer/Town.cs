@@ -170,7 +170,7 @@ namespace SOLVATOR.Server
 			}
 		}
 
-		// the role's orders paid since: 10 diamonds a yuan (double on the first charge of stores 3-8, flags charge1-6), the VIP level
+		// the role's orders paid since (their price in fen): 10 diamonds a yuan (double on the first charge of stores 3-8, flags charge1-6), the VIP level
 		void deliverPaid(Conn c, Player p)
 		{
 			foreach (StoreChargeInfo order in p.m_orders)
@@ -185,7 +185,7 @@ namespace SOLVATOR.Server
 				}
 				order.payResult = "paid";
 				RoleInfo r = p.m_role;
-				int rmb = CommonFlagData.parseItem(row[4].Trim()).Count;
+				int rmb = CommonFlagData.parseItem(row[4].Trim()).Count / 100;
 				PropertyInfo first = order.storeID >= 3 ? typeof(RoleInfo).GetProperty("charge" + (order.storeID - 2)) : null;
 				bool twice = first != null && !(bool)first.GetValue(r);
 				if (twice)

@@ -96,9 +96,10 @@ namespace Game.Tests
 			// the link's text "点击领取" at that screen point (README)
 			g.run("click UIAccountActive/m_activeCodeUrl 720 360");
 			g.waitShown("UIMsgbox/m_btnOK");
-			Assert.Contains("激活码已领取", g.show());
+			string box = g.label("UIMsgbox/m_labelContent");
 			g.run("click UIMsgbox/m_btnOK");
 			Assert.Matches("^[0-9a-f]{8}$", IBaseUI<UIAccountActive>.Instance.m_activeCodeInput.value);
+			Assert.Equal("激活码已领取：" + IBaseUI<UIAccountActive>.Instance.m_activeCodeInput.value, box);
 
 			g.run("click UIAccountActive/Btn_ok");
 			g.waitShown("UIMsgbox/m_btnOK");

@@ -125,6 +125,7 @@ namespace Game.Tests
 			g.waitUntil(() => g.show().Contains("labelName: 60钻石"), 5f, "charges not listed");
 			string row = "UITownStore/m_storeScrollView/ItemStore(Clone)";
 			for (int i = 1; g.label(row + "/labelName") != "60钻石"; i++) row = "UITownStore/m_storeScrollView/ItemStore(Clone)[" + i + "]";
+			Assert.Equal("6元", g.label(row + "/labelVipMoney1"));
 			PlatformBase platform = MonoSingleton<PlatformMng>.Instance.m_curPlatform;
 			FieldInfo order = typeof(PlatformBase).GetField("m_curStoreChargeInfo", BindingFlags.Instance | BindingFlags.NonPublic);
 			FieldInfo sdk = typeof(PlatformImpl).GetField("m_javaSDK", BindingFlags.Instance | BindingFlags.NonPublic);

@@ -54,21 +54,32 @@ namespace Game.Tests
 			TownTests.close(g, "UITownTop");
 		}
 
+		// T16: its own role, so its wins are the ones counted here
 		[Fact]
 		public void dailyMissionShowsItsProgressAndItsScriptLeadsToTheTask()
 		{
-			TownTests.enterOwn(g);
+			g.enterTown("mission10");
+			lm.setGuideStep((GuideStep)312);
 			g.run("click UITownMain/m_imgMission");
 			string row = "UITownMission/m_missionScrollView/ItemMission(Clone)";
 			g.waitUntil(() => lm.getMission(1) != null && g.label(row + "/labelName") == "每日挑战", 5f, "missions not listed");
-			Mission mission = lm.getMission(1);
-			Assert.Contains("每天赢得3场战斗 [cc0000](" + mission.complete + "/3)", g.label(row + "/labelDesc"));
+			int wins = lm.getMission(1).complete;
+			Assert.Contains("每天赢得3场战斗 [cc0000](" + wins + "/3)", g.label(row + "/labelDesc"));
 			Assert.Equal("前往", g.label(row + "/btnLabel"));
 			// not done yet: "前往" runs its guide script, which leads to the task (the map)
 			g.run("click " + row + "/btnOK");
-			g.waitShown("UITownMap", 10f);
-			TownTests.close(g, "UITownMap");
+			g.waitShown("UITownMap/m_imgSectionBg1/ItemMap(Clone)", 10f);
 			if (g.shown("UITownMission")) TownTests.close(g, "UITownMission");
+			// a map won there counts in the same session
+			g.run("click UITownMap/m_imgSectionBg1/ItemMap(Clone)");
+			g.run("click UITownMap/m_mapInfoPanel/Btn_start");
+			g.waitShown("UISkill");
+			g.run("toggle UISkill/m_autoAttack");
+			g.waitShown("UIWin/m_btnOK", 30f);
+			g.leaveFight();
+			g.run("click UITownMain/m_imgMission");
+			g.waitUntil(() => g.label(row + "/labelDesc").Contains("(" + (wins + 1) + "/3)"), 5f, "win not counted");
+			TownTests.close(g, "UITownMission");
 		}
 
 		[Fact]

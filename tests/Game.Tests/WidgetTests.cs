@@ -147,7 +147,8 @@ namespace Game.Tests
 			Assert.False(g.shown(row + "[1]/btnEquip"));
 			g.run("click " + row + "[1]/slotView");
 			Assert.Equal("生命药水", g.label("UIShow/m_itemShowPanel1/m_labelName"));
-			IBaseUI<UIShow>.simpleHide();
+			g.run("click UIShow/m_itemShowPanel1/m_btnClose");
+			g.waitUntil(() => !g.shown("UIShow"), 5f, "item detail not closed");
 			g.run("click " + row + "/btnEquip");
 			Assert.Equal("生命药水", g.label(row + "/labelName"));
 			Assert.False(g.shown(row + "[1]/labelName"));
