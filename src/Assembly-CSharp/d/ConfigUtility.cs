@@ -704,17 +704,17 @@ namespace SOLVATOR {
 			dx2 = (start2.x - end2.x);
 			dy1 = (end1.y - start1.y);
 			dy2 = (start2.y - end2.y);
-			denominator = (dx1 * dy1 - dx2 * dy2);
+			denominator = (dx1 * dy2 - dx2 * dy1);
 			if (denominator <= Mathf.Epsilon && denominator >= -1.401298E-45f) {
 				return false;
 			}
 			offsetX = (start2.x - start1.x);
 			offsetY = (start2.y - start1.y);
-			first = (offsetX * offsetY - dx2 * dy2 / denominator);
+			first = ((offsetX * dy2 - dx2 * offsetY) / denominator);
 			if (first > 1f || first < 0f) {
 				return false;
 			}
-			second = (dx1 * dy1 - offsetX * offsetY / denominator);
+			second = ((dx1 * offsetY - offsetX * dy1) / denominator);
 			if (second > 1f || second < 0f) {
 				return false;
 			}
