@@ -2,6 +2,7 @@ namespace SOLVATOR {
 	using System;
 	using System.Collections;
 	using System.Collections.Generic;
+	using System.Globalization;
 	using System.Reflection;
 	using UnityEngine;
 
@@ -244,19 +245,42 @@ namespace SOLVATOR {
 
 			private object expression(bool run)
 			{
-				object val = unary(run);
-				foreach (string op in new string[] { "==", "!=", "&&", "||" })
+				return binary(run, 0);
+			}
+
+			// level 0: "||", level 1: "&&", level 2: "==" and "!=", each grouping left to right
+			private object binary(bool run, int level)
+			{
+				if (level == 3)
+					return unary(run);
+				object val = binary(run, level + 1);
+				string[] ops = level == 0 ? new string[] { "||" } : level == 1 ? new string[] { "&&" } : new string[] { "==", "!=" };
+				bool more = true;
+				while (more)
 				{
-					if (!next(op))
-						continue;
-					object right = expression(run);
-					if (!run)
-						return null;
-					if (op == "==" || op == "!=")
-						return Equals(val, right) == (op == "==");
-					return op == "&&" ? (bool)val && (bool)right : (bool)val || (bool)right;
+					more = false;
+					foreach (string op in ops)
+					{
+						if (!next(op))
+							continue;
+						more = true;
+						if (op == "==" || op == "!=")
+						{
+							object right = binary(run, level + 1);
+							if (run)
+								val = Equals(val, right) == (op == "==");
+						}
+						else
+						{
+							bool sub = run && ((bool)val == (op == "&&"));
+							object right = binary(sub, level + 1);
+							if (run)
+								val = sub ? (bool)right : (bool)val;
+						}
+						break;
+					}
 				}
-				return val;
+				return run ? val : null;
 			}
 
 			private object unary(bool run)
@@ -301,8 +325,8 @@ namespace SOLVATOR {
 						++m_pos;
 					string num = m_code.Substring(start, m_pos - start);
 					if (next("f"))
-						return float.Parse(num);
-					return num.Contains(".") ? (object)float.Parse(num) : int.Parse(num);
+						return float.Parse(num, CultureInfo.InvariantCulture);
+					return num.Contains(".") ? (object)float.Parse(num, CultureInfo.InvariantCulture) : int.Parse(num);
 				}
 				string id = ident();
 				if (id == "true" || id == "false")
