@@ -367,7 +367,7 @@ namespace SOLVATOR
 
                 if (msg.m_protoBody.cmd == CmdEnum.WingDress)
                 {
-                    if (curVocation.curWing != null)
+                    if (curVocation != null && curVocation.curWing != null)
                     {
                         //取消佩戴
                         curVocation.curWing.flag = 0;
@@ -400,7 +400,10 @@ namespace SOLVATOR
                     }
                 }
 
-                curVocation.wingUpdate(beforeWingChangeVocationData);
+                if (curVocation != null)
+                {
+                    curVocation.wingUpdate(beforeWingChangeVocationData);
+                }
             }
 
             sendMsg(new CMessage(CmdEnum.lRoleInfoUpdate));
