@@ -19,7 +19,7 @@ namespace SOLVATOR
             if (A.dbid == m_roleInfo.dbid)
             {
                 int oldLevel = m_roleInfo.level;
-                var oldVip = m_roleInfo.vip.Value;
+                var oldVip = m_roleInfo.vip.GetValueOrDefault();
 
                 m_roleInfo.mergeUpdate(A);
                 sendMsg(new CMessage(CmdEnum.lRoleInfoUpdate));
