@@ -113,10 +113,9 @@ namespace SOLVATOR
                     continue;
                 }
 
-                if (guildBossDamage.aoiData.dbid == MonoSingleton<LocalMng>.Instance.m_roleInfo.dbid)
+                if (pDamage == null && guildBossDamage.aoiData.dbid == MonoSingleton<LocalMng>.Instance.m_roleInfo.dbid)
                 {
                     pDamage = guildBossDamage;
-                    break;
                 }
             }
 
@@ -318,7 +317,7 @@ namespace SOLVATOR
                 {
                     uint curSvrTime32 = MonoSingleton<NetMng>.Instance.CurServerTime32;
                     uint localTime = MonoSingleton<NetMng>.Instance.utcToLocalTime(damage.lastSyncTime);
-                    if (curSvrTime32 - localTime <= DamageValidTime)
+                    if (curSvrTime32 <= localTime || curSvrTime32 - localTime <= DamageValidTime)
                     {
                         result.Add(damage);
                     }
