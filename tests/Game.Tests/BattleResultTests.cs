@@ -291,7 +291,7 @@ namespace Game.Tests
 			g.waitUntil(() => lm.m_roleInfo.money == money + gold, 5f, "no gold taken");
 		}
 
-		// S23, J45-J47: in a fight the joystick walks the hero and the camera follows; the first table skill's effect flies
+		// S23, J45-J47: in a fight the joystick walks the hero either way and the camera follows; the first table skill's effect flies
 		// homing at its target, the camera shakes; the fourth (learnt as the skill screen does) zooms the camera in and
 		// back; a killed monster carries its death effect, gone after its life
 		[Fact]
@@ -309,6 +309,11 @@ namespace Game.Tests
 			Assert.True(walked.magnitude > 3f && walked.x > 0f, "walked " + walked);
 			Assert.True(Vector3.Distance(walked, cam.m_cachedTransform.position - camFrom) < 0.5f, "the camera stayed");
 			Assert.False(IBaseUI<UIJoystick>.Instance.IsDraging);
+			// the other way: the stick's direction from the compass, not the thumb's place on the pad
+			hero.setPosition(from);
+			g.run("stick UIJoystick/m_wholeCollide -100 0 1");
+			walked = hero.m_cachedTransform.position - from;
+			Assert.True(walked.magnitude > 3f && walked.x < 0f, "walked back " + walked);
 
 			hero.setPosition(from);
 			g.run("wait 1");

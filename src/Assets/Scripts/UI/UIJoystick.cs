@@ -353,9 +353,9 @@ namespace SOLVATOR
                     m_vSmoothDestPos += vMinOffset;
                     m_vSmoothDestPos.x = Math.Max(0f, m_vSmoothDestPos.x);
                     m_vSmoothDestPos.y = Math.Max(0f, m_vSmoothDestPos.y);  // 不能让摇杆移动摇杆去背景外面
-                    vMinDir = m_vSmoothDestPos.normalized;
+                    Vector2 vPosDir = m_vSmoothDestPos.normalized;
                     float fLen = Mathf.Clamp(m_vSmoothDestPos.magnitude, 0f, m_wholeRadius + m_thumbRadius);
-                    m_vSmoothDestPos = vMinDir * fLen;
+                    m_vSmoothDestPos = vPosDir * fLen;
                 }
                 else
                 {
