@@ -16,6 +16,7 @@ namespace SOLVATOR
 
         protected bool m_isDoing;
         protected List<Option> m_options = new List<Option>();
+        private Option m_current;
 
         #region 公共函数
         public static Option option = new Option();
@@ -108,11 +109,12 @@ namespace SOLVATOR
             base.reset(A, a, B);
             if (m_isDoing)
             {
-                m_options.Add(option);
+                m_options.Add(option.clone());
             }
             else
             {
                 m_isDoing = true;
+                m_current = option.clone();
                 StartCoroutine(runAni());
             }
         }
@@ -236,9 +238,9 @@ namespace SOLVATOR
         public void onClose()
         {
             hide();
-            if (option.callbackFun != null)
+            if (m_current != null && m_current.callbackFun != null)
             {
-                option.callbackFun();
+                m_current.callbackFun();
             }
             if (m_options.Count > 0)
             {
