@@ -103,6 +103,7 @@ namespace SOLVATOR
         void onClickJob(GameObject go)
         {
             m_curVocIndex = System.Array.IndexOf(m_toggleJobs, go.GetComponent<UIToggle>());
+            m_curSkill = Mathf.Clamp(m_curSkill, 1, CurVocData.skillIDs.Count - 1);
             refresh();
         }
 
