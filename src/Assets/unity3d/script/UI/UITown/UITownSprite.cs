@@ -70,7 +70,8 @@ namespace SOLVATOR
             }
             if (stages.Count > 0)
             {
-                onClickSprite(m_itemSprites[0]);
+                int sel = m_curSprite != null ? stages.FindIndex(s => s.id == m_curSprite.id) : -1;
+                onClickSprite(m_itemSprites[Mathf.Max(sel, 0)]);
             }
         }
 
