@@ -134,12 +134,11 @@ namespace SOLVATOR
             }
             vocWing.Sort((left, right) =>
             {
-                if (curWing != null && curWing.baseID == right.id) return 1;
-                if (curWing != null && curWing.baseID == left.id) return -1;
-                if (wingDict.ContainsKey(right.id)) return 1;
-                if (wingDict.ContainsKey(left.id)) return -1;
-                if (right.needVipLv <= left.needVipLv) return 1;
-                return -1;
+                if (curWing != null && curWing.baseID == right.id && curWing.baseID != left.id) return 1;
+                if (curWing != null && curWing.baseID == left.id && curWing.baseID != right.id) return -1;
+                if (wingDict.ContainsKey(right.id) && !wingDict.ContainsKey(left.id)) return 1;
+                if (wingDict.ContainsKey(left.id) && !wingDict.ContainsKey(right.id)) return -1;
+                return left.needVipLv.CompareTo(right.needVipLv);
             });
             countOldItemWings = m_itemWings.Count;
             int curEditY = 150;
