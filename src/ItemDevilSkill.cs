@@ -147,7 +147,7 @@ namespace SOLVATOR
         {
             // 发起升级学习
             var devilInfo2 = new DevilInfo();
-            devilInfo2.baseID = devilInfo.baseID;
+            devilInfo2.baseID = devilBase.id;
             devilInfo2.skillIDs = new List<int>();
             devilInfo2.skillIDs.Add(skillID);
             NetMng.Instance.SendProto(CmdEnum.DevilSkillUp, devilInfo2);
