@@ -221,6 +221,7 @@ namespace SOLVATOR
                     m_btnOK.gameObject.SetActive(false);
                     m_btnCancel.gameObject.SetActive(false);
                     m_labelOther.gameObject.SetActive(true);
+                    m_labelOther.text = option.strLabelOther;
                     m_labelOther.cachedTransform.localPosition = new Vector3(0, y, 0);
                     break;
             }
