@@ -131,7 +131,7 @@ namespace SOLVATOR
             while (!role.isComplete)
             {
                 yield return 0;
-                role = MonoSingleton<LocalMng>.Instance.getOtherRoleInfo(dbid, name, false);
+                role = dbid == own.dbid ? MonoSingleton<LocalMng>.Instance.m_roleInfo : MonoSingleton<LocalMng>.Instance.getOtherRoleInfo(dbid, name, false);
             }
             IBaseUI<UITownPlayer>.simpleShow(role, UITownPlayer.Tab.eEquip, 0);
         }
