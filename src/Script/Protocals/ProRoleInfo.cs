@@ -683,7 +683,7 @@ namespace SOLVATOR
 			get
 			{
 				int num = 0;
-				for (int i = 0; i < this.mapWholeScores.Length; i++)
+				for (int i = 0; this.mapWholeScores != null && i < this.mapWholeScores.Length; i++)
 				{
 					num += this.mapWholeScores[i];
 				}
@@ -707,7 +707,7 @@ namespace SOLVATOR
 				Serializer.Serialize<RoleInfo>(memoryStream, this);
 				memoryStream.Seek(0L, SeekOrigin.Begin);
 				RoleInfo roleInfo = (RoleInfo)Serializer.Deserialize(typeof(RoleInfo), memoryStream);
-				this.updateVocationData();
+				roleInfo.updateVocationData();
 				t = roleInfo;
 			}
 			return t;
@@ -792,7 +792,7 @@ namespace SOLVATOR
 			}
 			Item tempItem = Item.fromBase64String(A.ToString());
 			VocationData vocData = this.getVocData(info.needVocation);
-			Item item = vocData.equips[(int)(info.equipPart - EquipPart.weapon)];
+			Item item = (vocData == null) ? null : vocData.equips[(int)(info.equipPart - EquipPart.weapon)];
 			tempItem.level = ((item == null) ? 0u : item.level);
 			return new Item[]
 			{
@@ -843,7 +843,7 @@ namespace SOLVATOR
 			int power = A.power;
 			ItemInfoTab info = MonoSingleton<ResTableMng>.Instance.getInfo<ItemInfoTab>(A.baseID);
 			VocationData vocData = this.getVocData(info.needVocation);
-			if (vocData != null && vocData.equips != null)
+			if (vocData != null && vocData.equips != null && vocData.equips[(int)(info.equipPart - EquipPart.weapon)] != null)
 			{
 				return power - vocData.equips[(int)(info.equipPart - EquipPart.weapon)].power;
 			}
