@@ -83,7 +83,7 @@ namespace d
                     }
                 }
                 endpoint = new IPEndPoint(pip, port);
-                this.m_socket = new System.Net.Sockets.Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+                this.m_socket = new System.Net.Sockets.Socket(pip.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
                 this.m_socket.ReceiveBufferSize = 8192;
                 this.m_socket.SendBufferSize = 4096;
                 int zhash = (this.m_socket as object).GetHashCode();
@@ -230,7 +230,7 @@ namespace d
                                             if (!this.m_socket.ReceiveAsync(e))
                                             {
                                                 this.LogInfo(ta.aax.Sp());
-                                                this.CallBackRecv(sender, e);
+                                                System.Threading.ThreadPool.QueueUserWorkItem(_ => this.CallBackRecv(sender, e));
                                             }
                                         }
                                         else
@@ -248,7 +248,7 @@ namespace d
                                             if (!this.m_socket.ReceiveAsync(e))
                                             {
                                                 this.LogInfo(ta.aax.SQ());
-                                                this.CallBackRecv(sender, e);
+                                                System.Threading.ThreadPool.QueueUserWorkItem(_ => this.CallBackRecv(sender, e));
                                             }
                                         }
                                     }
@@ -260,7 +260,7 @@ namespace d
                                             if (!this.m_socket.ReceiveAsync(e))
                                             {
                                                 this.LogInfo(ta.aax.Sq());
-                                                this.CallBackRecv(sender, e);
+                                                System.Threading.ThreadPool.QueueUserWorkItem(_ => this.CallBackRecv(sender, e));
                                             }
                                         }
                                         else
