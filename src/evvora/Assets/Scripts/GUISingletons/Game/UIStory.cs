@@ -57,7 +57,7 @@ namespace SOLVATOR
 						int lastStartIndex = desc.LastIndexOf('[');
 						int lastEndIndex = desc.LastIndexOf(']');
 						if ((lastStartIndex >= 0 && lastEndIndex < lastStartIndex)
-							|| desc.Length == lastEndIndex+1)
+							|| (desc.Length == lastEndIndex+1 && leftLength < contentLength))
 						{
 							m_curContentStartTime -= TextSkipInterval;
 							continue;
