@@ -123,6 +123,7 @@ namespace SOLVATOR
                     if (devils.devils[j].baseID == devilList.devils[i].baseID)
                     {
                         devils.devils.RemoveAt(j);
+                        --count2;
                         break;
                     }
                 }
