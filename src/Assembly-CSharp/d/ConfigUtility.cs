@@ -1,6 +1,7 @@
 namespace SOLVATOR {
 	using System;
 	using System.Collections.Generic;
+	using System.Globalization;
 	using System.IO;
 	using System.Net.NetworkInformation;
 	using System.Text;
@@ -539,7 +540,7 @@ namespace SOLVATOR {
 				return Vector2.zero;
 			}
 			parts = text.Split(bnz, 2);
-			return new Vector2(float.Parse(parts[0]), float.Parse(parts[1]));
+			return new Vector2(float.Parse(parts[0], CultureInfo.InvariantCulture), float.Parse(parts[1], CultureInfo.InvariantCulture));
 		}
 		public static Vector3 ParseVector(this string text) {
 			string[] parts;
@@ -547,7 +548,7 @@ namespace SOLVATOR {
 				return Vector3.zero;
 			}
 			parts = text.Split(bnz, 3);
-			return new Vector3(float.Parse(parts[0]), float.Parse(parts[1]), float.Parse(parts[2]));
+			return new Vector3(float.Parse(parts[0], CultureInfo.InvariantCulture), float.Parse(parts[1], CultureInfo.InvariantCulture), float.Parse(parts[2], CultureInfo.InvariantCulture));
 		}
 		public static Vector4 D(string text) {
 			string[] parts;
@@ -555,12 +556,12 @@ namespace SOLVATOR {
 				return Vector4.zero;
 			}
 			parts = text.Split(bnz, 4);
-			return new Vector4(float.Parse(parts[0]), float.Parse(parts[1]), float.Parse(parts[2]), float.Parse(parts[3]));
+			return new Vector4(float.Parse(parts[0], CultureInfo.InvariantCulture), float.Parse(parts[1], CultureInfo.InvariantCulture), float.Parse(parts[2], CultureInfo.InvariantCulture), float.Parse(parts[3], CultureInfo.InvariantCulture));
 		}
 		public static Rect d(string text) {
 			string[] parts;
 			parts = text.Split(bnz, 4);
-			return Rect.MinMaxRect(float.Parse(parts[0]), float.Parse(parts[1]), float.Parse(parts[2]), float.Parse(parts[3]));
+			return Rect.MinMaxRect(float.Parse(parts[0], CultureInfo.InvariantCulture), float.Parse(parts[1], CultureInfo.InvariantCulture), float.Parse(parts[2], CultureInfo.InvariantCulture), float.Parse(parts[3], CultureInfo.InvariantCulture));
 		}
 		
 		public static string E(string text) {
@@ -741,7 +742,7 @@ namespace SOLVATOR {
 		public static float ParseNum(this string text) {
 			float value;
 			value = 0f;
-			float.TryParse(text, out value);
+			float.TryParse(text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value);
 			return value;
 		}
 		public static long g(string text) {

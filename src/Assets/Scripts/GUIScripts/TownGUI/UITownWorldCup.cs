@@ -449,7 +449,7 @@ namespace SOLVATOR
 
                 if (curTime >= tmpTotalTime)
                 {
-                    lastProgress = float.Parse(progress);
+                    lastProgress = float.Parse(progress, System.Globalization.CultureInfo.InvariantCulture);
                     lastY = (int)tmpTotalTime;
                 }
                 else
