@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// issue 11 (second round): the character screen, the bag and its power evaluation, an egg embedded, a friend dueled and deleted
+	// the character screen, the bag and its power evaluation, an egg embedded, a friend dueled and deleted
 	[Collection("game")]
 	public class BagTests
 	{
@@ -33,7 +33,7 @@ namespace Game.Tests
 			return m.Success ? m.Groups[1].Value : "";
 		}
 
-		// T24, T25, T27: the hero's level, power and worn equipment with the power its attributes give; where to get the next
+		// the hero's level, power and worn equipment with the power its attributes give; where to get the next
 		// weapon (its map locked below its level); the attribute sheet
 		[Fact]
 		public void characterEquipmentAttributesAndWhereToGetMore()
@@ -66,7 +66,7 @@ namespace Game.Tests
 			TownTests.close(g, "UITownPlayer");
 		}
 
-		// T26, J17: a better weapon got is recommended; the bag filtered (devil stones, equipment, then all), the weapon inspected beside
+		// a better weapon got is recommended; the bag filtered (devil stones, equipment, then all), the weapon inspected beside
 		// the worn one, then worn: the power rises, the old one goes to the bag
 		[Fact]
 		public void bagFilterInspectAndWearABetterWeapon()
@@ -104,7 +104,7 @@ namespace Game.Tests
 			TownTests.close(g, "UITownPlayer");
 		}
 
-		// T32, T31: without the egg's gem, the egg screen's store sells it; bought, the egg is embedded (its card closes)
+		// without the egg's gem, the egg screen's store sells it; bought, the egg is embedded (its card closes)
 		[Fact]
 		public void eggEmbeddedWithAGemFromTheStore()
 		{
@@ -138,7 +138,7 @@ namespace Game.Tests
 			TownTests.close(g, "UITownEgg");
 		}
 
-		// T71: a friend dueled (the duel scene, left as lost) and then deleted from the player menu
+		// a friend dueled (the duel scene, left as lost) and then deleted from the player menu
 		[Fact]
 		public void friendDuelThenDelete()
 		{

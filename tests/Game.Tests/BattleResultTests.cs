@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// issue 13: a fight's own screens (boss bar, hero switch, dungeon progress) and what follows a won map (the result
+	// a fight's own screens (boss bar, hero switch, dungeon progress) and what follows a won map (the result
 	// screens, flip cards, buffs, goods)
 	[Collection("game")]
 	public class BattleResultTests
@@ -44,7 +44,7 @@ namespace Game.Tests
 			return IBaseUI<UILottery>.Instance;
 		}
 
-		// F2, F14: the boss map shows the boss's name and HP bars; a skill picks the nearest target; won, the map's three
+		// the boss map shows the boss's name and HP bars; a skill picks the nearest target; won, the map's three
 		// conditions (beat the boss, the hero's HP above half, in time) are ticked on UISFightWin; OK back to the town
 		[Fact]
 		public void bossBarAndWinByConditions()
@@ -80,7 +80,7 @@ namespace Game.Tests
 			}
 			g.waitShown("UITownMain");
 
-			// J28, T74: the boss beaten gained 屠魔者 (the first win 初出茅庐): in the got tab, worn, its power the role's
+			// the boss beaten gained 屠魔者 (the first win 初出茅庐): in the got tab, worn, its power the role's
 			int power = lm.m_roleInfo.power;
 			g.run("click UITownMain/m_imgTitle");
 			g.run("click UITownTitle/Btn_onClickTabGot");
@@ -92,7 +92,7 @@ namespace Game.Tests
 			TownTests.close(g, "UITownTitle");
 		}
 
-		// F3, F21: the second hero (the fight guide's unlock) switched in, then cooling down 30 s (a click meanwhile does
+		// the second hero (the fight guide's unlock) switched in, then cooling down 30 s (a click meanwhile does
 		// nothing); both alive win the map's three stars; of the flip cards the picked one is turned (a second pick is not
 		// taken without VIP, a paid re-draw is); OK back to the town
 		[Fact]
@@ -130,7 +130,7 @@ namespace Game.Tests
 			g.waitShown("UITownMain");
 		}
 
-		// F10, F16: the wave dungeon counts its waves; the first cleared, the heroes fall in the second: UIWinEmzc shows
+		// the wave dungeon counts its waves; the first cleared, the heroes fall in the second: UIWinEmzc shows
 		// the one wave (no pass); OK back to the town
 		[Fact]
 		public void emzcWavesCountedAndResultShown()
@@ -162,7 +162,7 @@ namespace Game.Tests
 			g.waitShown("UITownMain");
 		}
 
-		// F9, F22: the dungeon counts its boxes and guards broken; won, two rounds of three goods: a count above the
+		// the dungeon counts its boxes and guards broken; won, two rounds of three goods: a count above the
 		// offer's limit is cut to it, the bought one paid, the second round skipped, OK back to the town
 		[Fact]
 		public void dcmbProgressAndGoodsBought()
@@ -195,7 +195,7 @@ namespace Game.Tests
 			g.waitShown("UITownMain");
 		}
 
-		// F20: a won Lhmy floor offers three buffs; the chosen one is answered (OK shown), a second choice is not sent
+		// a won Lhmy floor offers three buffs; the chosen one is answered (OK shown), a second choice is not sent
 		[Fact]
 		public void lhmyFloorBuffChosen()
 		{
@@ -225,7 +225,7 @@ namespace Game.Tests
 			g.waitShown("UITownMain");
 		}
 
-		// F11, F12: in the guild's boss fight (a guild made for it) the boss has its five bars and the ranking lists the
+		// in the guild's boss fight (a guild made for it) the boss has its five bars and the ranking lists the
 		// role's own damage (green); fallen, the revive asks 10 diamonds (short: red, refused), the free one comes after
 		// its countdown; fallen again, the player gives up back to the town
 		[Fact]
@@ -266,7 +266,7 @@ namespace Game.Tests
 			g.waitShown("UITownMain");
 		}
 
-		// F17: an enemy territory attacked and taken: UIWinLandWar shows its gold and the message to its owner (edited);
+		// an enemy territory attacked and taken: UIWinLandWar shows its gold and the message to its owner (edited);
 		// OK takes the gold home
 		[Fact]
 		public void territoryTakenWithAMessage()
@@ -291,7 +291,7 @@ namespace Game.Tests
 			g.waitUntil(() => lm.m_roleInfo.money == money + gold, 5f, "no gold taken");
 		}
 
-		// S23, J45-J47: in a fight the joystick walks the hero either way and the camera follows; the first table skill's effect flies
+		// in a fight the joystick walks the hero either way and the camera follows; the first table skill's effect flies
 		// homing at its target, the camera shakes; the fourth (learnt as the skill screen does) zooms the camera in and
 		// back; a killed monster carries its death effect, gone after its life
 		[Fact]
@@ -339,7 +339,7 @@ namespace Game.Tests
 			g.leaveFight();
 		}
 
-		// J47: map 10102's scene hides a chest off the birth point, a trigger zone its script makes: the hero walked into it
+		// map 10102's scene hides a chest off the birth point, a trigger zone its script makes: the hero walked into it
 		// finds it (the tip, the chest gone); the map won, its third star "find all chests" is ticked
 		[Fact]
 		public void heroWalksIntoChestAndFindsIt()

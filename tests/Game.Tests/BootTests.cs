@@ -8,14 +8,14 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// issue 9: boot, frame clock, settings and login history, resources, scenes, platform prompts, file logging
+	// boot, frame clock, settings and login history, resources, scenes, platform prompts, file logging
 	[Collection("game")]
 	public class BootTests
 	{
 		readonly GameFixture m_game;
 		public BootTests(GameFixture game) { m_game = game; }
 
-		// J1: Main.Update hands the frame's clock, sizes and tick flags to the code that reads them
+		// Main.Update hands the frame's clock, sizes and tick flags to the code that reads them
 		[Fact]
 		public void frameClockAndFlagsFollowTheFrames()
 		{
@@ -34,7 +34,7 @@ namespace Game.Tests
 			Assert.Equal(ConfigUtility.activitySwitch, (int)Time.time % 2 == 0);
 		}
 
-		// J2, J5: entering the world saves the account and server; back at login (a scene switch) and on the next start they are preselected
+		// entering the world saves the account and server; back at login (a scene switch) and on the next start they are preselected
 		[Fact]
 		public void loginHistorySavedAndPreselected()
 		{
@@ -62,7 +62,7 @@ namespace Game.Tests
 			g.waitShown("UITownMain");
 		}
 
-		// J2: the settings screen's toggles start as the saved settings say (here the opposite of what it showed last, a
+		// the settings screen's toggles start as the saved settings say (here the opposite of what it showed last, a
 		// new screen's toggles being off): opening it changes none, a toggle changes its own
 		[Fact]
 		public void settingsScreenShowsTheSettingsUnchanged()
@@ -82,7 +82,7 @@ namespace Game.Tests
 			Assert.Equal((bg, !se), (audio.EnableBG, audio.EnableSE));
 		}
 
-		// J3: the base bundles named by the update host's config are loaded, the tables read from them
+		// the base bundles named by the update host's config are loaded, the tables read from them
 		[Fact]
 		public void baseResourcesLoadedFromTheUpdateHost()
 		{
@@ -96,7 +96,7 @@ namespace Game.Tests
 			Assert.Equal("欢迎来到本地测试服", MonoSingleton<NetMng>.Instance.m_strServerNotice);
 		}
 
-		// J6: Escape asks before quitting; a newer version offers the update
+		// Escape asks before quitting; a newer version offers the update
 		[Fact]
 		public void escapeAsksAndNewVersionIsOffered()
 		{
@@ -109,7 +109,7 @@ namespace Game.Tests
 			g.waitUntil(() => !g.shown("UIMsgbox"), 5f, "exit box stays");
 			Assert.False(Engine.quit);
 
-			// J6, J3 at the start, before the screens' bundle: the update host's config offers a newer version, then misses a bundle
+			// at the start, before the screens' bundle: the update host's config offers a newer version, then misses a bundle
 			g.toLogin();
 			WWWResourceMng res = MonoSingleton<WWWResourceMng>.Instance;
 			res.releaseRes(WWWResourceMng.K_GUI_PREFAB, false);
@@ -132,7 +132,7 @@ namespace Game.Tests
 			Engine.quit = false;
 		}
 
-		// J7: the game's log goes to a file of the day under the settings folder
+		// the game's log goes to a file of the day under the settings folder
 		[Fact]
 		public void logWrittenToTheDaysFile()
 		{

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// issue 10: chat over the chat session, its overlay line, its player links and the other players in town
+	// chat over the chat session, its overlay line, its player links and the other players in town
 	[Collection("game")]
 	public class ChatTests
 	{
@@ -64,7 +64,7 @@ namespace Game.Tests
 			TownTests.close(g, "UIChat");
 		}
 
-		// T6: a devil drawn (a rare item) goes round every player's marquee and the system chat, the draw itself on the item ticker
+		// a devil drawn (a rare item) goes round every player's marquee and the system chat, the draw itself on the item ticker
 		[Fact]
 		public void aRareItemGotGoesRoundTheMarqueeAndTheDrawTheItemTicker()
 		{
@@ -117,7 +117,7 @@ namespace Game.Tests
 			TownTests.close(g, "UITownPlayer");
 			TownTests.close(g, "UIChat");
 
-			// J16: the menu on one's own name (as its link opens it) closes by its button; its info is one's own role
+			// the menu on one's own name (as its link opens it) closes by its button; its info is one's own role
 			UIPlayerMenu.showMenu_1(self.dbid, self.name);
 			g.run("click UIPlayerMenu/Panel_base/Btn_close");
 			g.waitUntil(() => !g.shown("UIPlayerMenu"), 5f, "menu stays");

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// issue 14 J4, J8, J13: the game's tables as the start loaded them, its utility library, what its data classes compute
+	// the game's tables as the start loaded them, its utility library, what its data classes compute
 	[Collection("game")]
 	public class DataTests
 	{
@@ -37,7 +37,7 @@ namespace Game.Tests
 		static IEnumerable<string> rows(string csv) =>
 			File.ReadAllLines(Path.Combine(tableDir(), csv + ".csv")).Where(l => l.Length > 0 && l[0] != '#');
 
-		// J4: every id table holds one row a data line of its file; the list tables fill their users
+		// every id table holds one row a data line of its file; the list tables fill their users
 		[Fact]
 		public void everyTableLoadsEveryLine()
 		{
@@ -53,7 +53,7 @@ namespace Game.Tests
 		static long logLength() { using (Stream s = openLog()) return s.Length; }
 		static string readLog(long from) { using (Stream s = openLog()) { s.Position = from; return new StreamReader(s).ReadToEnd(); } }
 
-		// J4: a zero id, a repeated id and a line that doesn't parse are logged and skipped; the good lines load
+		// a zero id, a repeated id and a line that doesn't parse are logged and skipped; the good lines load
 		[Fact]
 		public void badTableLinesAreLoggedAndSkipped()
 		{
@@ -88,7 +88,7 @@ namespace Game.Tests
 			}
 		}
 	
-		// J8: the profanity filter and the random names come from the tables; the input checks keep their character sets
+		// the profanity filter and the random names come from the tables; the input checks keep their character sets
 		[Fact]
 		public void filtersNamesAndInputChecksFollowTheTables()
 		{
@@ -109,7 +109,7 @@ namespace Game.Tests
 			Assert.False(ConfigUtility.a("player.one@"));
 		}
 
-		// J8: the swap cipher undoes itself for texts, bytes and the bundles the update host serves; the parsers read table fields
+		// the swap cipher undoes itself for texts, bytes and the bundles the update host serves; the parsers read table fields
 		[Fact]
 		public void ciphersRoundTripAndParsersReadFields()
 		{
@@ -131,7 +131,7 @@ namespace Game.Tests
 			Assert.Equal(new Vector2(4f, 5f), ConfigUtility.C("4,5"));
 		}
 	
-		// J13: fatigue regrows by the VIP script's period; store limits add the VIP bonus; the town look packs the position in 0.1 m
+		// fatigue regrows by the VIP script's period; store limits add the VIP bonus; the town look packs the position in 0.1 m
 		[Fact]
 		public void dataClassesComputeFromTablesAndScripts()
 		{

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// issue 12, J30: devils (UITownDevil from the town menu): the collection and fight slots, summon, level, break through,
+	// devils (UITownDevil from the town menu): the collection and fight slots, summon, level, break through,
 	// stars, attributes and skills, where to get the stuff, the stage-up and star-up popup
 	[Collection("game")]
 	public class DevilTests
@@ -43,7 +43,7 @@ namespace Game.Tests
 			TownTests.close(g, "UITownDevil");
 		}
 
-		// T49: the cards and the fight slots (opened by level); a devil not owned can't fight, a summoned one dragged onto
+		// the cards and the fight slots (opened by level); a devil not owned can't fight, a summoned one dragged onto
 		// the first slot fights beside the main hero
 		[Fact]
 		public void collectionAndFightSlots()
@@ -68,7 +68,7 @@ namespace Game.Tests
 			close();
 		}
 
-		// T50, T53, T54: too few stones keep the summon off; summoned, levelled for gold up to the stage's last level, then
+		// too few stones keep the summon off; summoned, levelled for gold up to the stage's last level, then
 		// broken through for stage stuff (where to get it shown first): the popup shows the skill it unlocked; the level stops
 		// at the role's
 		[Fact]
@@ -117,7 +117,7 @@ namespace Game.Tests
 			close();
 		}
 
-		// T51, T53, T54: a star short of stones shows where to get them; with them the star rises, the popup shows the gains;
+		// a star short of stones shows where to get them; with them the star rises, the popup shows the gains;
 		// at two stars the super skill learns its next level for gold
 		[Fact]
 		public void raiseAStarWhereToGetStonesAndSuperSkill()
@@ -155,7 +155,7 @@ namespace Game.Tests
 			close();
 		}
 
-		// T52: the attribute sheet; a skill waits for the devil's level (its message), then learns for gold; the super skill
+		// the attribute sheet; a skill waits for the devil's level (its message), then learns for gold; the super skill
 		// waits for a star
 		[Fact]
 		public void attributesAndSkills()

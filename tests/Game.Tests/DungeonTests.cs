@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// issue 12 T33-T36: the town's dungeons (Emzc waves, Dcmb boss, Flzd co-op with comrades) from their NPC to the fight
+	// the town's dungeons (Emzc waves, Dcmb boss, Flzd co-op with comrades) from their NPC to the fight
 	[Collection("game")]
 	public class DungeonTests
 	{
@@ -12,7 +12,7 @@ namespace Game.Tests
 
 		void waitScene(int sceneID) => g.waitUntil(() => MonoSingleton<SceneMng>.Instance.m_curSceneID == sceneID && g.shown("UISkill"), 20f, "scene " + sceneID + " not entered");
 
-		// T33: today's gate (by weekday), its stage with waves, tries and rewards, then the wave fight
+		// today's gate (by weekday), its stage with waves, tries and rewards, then the wave fight
 		[Fact]
 		public void emzcGateStageStartsTheWaveFight()
 		{
@@ -29,7 +29,7 @@ namespace Game.Tests
 			g.leaveFight();
 		}
 
-		// T34: the dungeons swipe (the highest open first); the one above the role's level refused, the open one starts
+		// the dungeons swipe (the highest open first); the one above the role's level refused, the open one starts
 		[Fact]
 		public void dcmbSwipedDungeonStarts()
 		{
@@ -52,7 +52,7 @@ namespace Game.Tests
 			g.leaveFight();
 		}
 
-		// T35, T36: a locked difficulty says so; a comrade invited (the button turns to cancel), too few asked to confirm,
+		// a locked difficulty says so; a comrade invited (the button turns to cancel), too few asked to confirm,
 		// the fight starts with the comrade's role fetched; won, the day's one try is used: the next start refused
 		[Fact]
 		public void flzdStartsWithAnInvitedComrade()

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// issue 13 (and issue 7's fight): campaign maps from the town map screen, the fight itself and its results
+	// campaign maps from the town map screen, the fight itself and its results
 	[Collection("game")]
 	public class FightTests
 	{
@@ -25,7 +25,7 @@ namespace Game.Tests
 			g.waitUntil(() => MonoSingleton<SceneMng>.Instance.m_curSceneID == map && MonoSingleton<SceneCamera>.Instance.CtrlUnit != null && g.shown("UISkill"), 20f, "fight not started");
 		}
 
-		// issue 7: a unit made by UnitGenerator moves, uses its skill, the damage reaches the monsters through DamageMng
+		// a unit made by UnitGenerator moves, uses its skill, the damage reaches the monsters through DamageMng
 		// and UnitMng, shows its number, and the monster dies at 0 HP
 		[Fact]
 		public void heroMovesUsesSkillAndKillsMonsters()
@@ -33,7 +33,7 @@ namespace Game.Tests
 			GameFixture g = m_game;
 			startFirstMap();
 			Unit hero = MonoSingleton<SceneCamera>.Instance.CtrlUnit;
-			// S4: over their heads (a pooled widget off the screen is not) the hero its HP bar and the role's name, the monsters theirs
+			// over their heads (a pooled widget off the screen is not) the hero its HP bar and the role's name, the monsters theirs
 			System.Func<Component, bool> over = w => w.name.EndsWith("(Clone)") && w.transform.localPosition.x != 9999f;
 			g.waitUntil(() => System.Array.Exists(IBaseUI<UIFloatMng>.Instance.GetComponentsInChildren<UILabel>(), l => over(l) && l.text == "[00ddff]" + MonoSingleton<LocalMng>.Instance.m_roleInfo.name)
 				&& System.Array.FindAll(IBaseUI<UIFloatMng>.Instance.GetComponentsInChildren<UISlider>(), s => over(s)).Length > 1, 2f, "no overheads");
@@ -58,7 +58,7 @@ namespace Game.Tests
 				Assert.Equal(0, kill.damageUnit.FinalAttrSet.curHP);
 				Assert.Contains("\n  label  UIFloatMng/", g.show());
 
-				// S15: an enemy left, the arrow shows the way to it from afar, and goes once the hero stands there
+				// an enemy left, the arrow shows the way to it from afar, and goes once the hero stands there
 				Unit next = MonoSingleton<UnitMng>.Instance.getUnitsByCamp(CampType.Monster).Find(u => !u.IsDie);
 				next.AIEnable = hero.AIEnable = false;
 				next.stopMove();
@@ -77,7 +77,7 @@ namespace Game.Tests
 			g.leaveFight();
 		}
 
-		// J20, F7, F8, F13: the map's objective and clock shown, the first map won in time by auto battle (3 stars: within
+		// the map's objective and clock shown, the first map won in time by auto battle (3 stars: within
 		// both its time limits), its time limits on UIWin; back in town the map keeps its stars and the next map is open;
 		// the next section's map stays locked
 		[Fact]
@@ -109,7 +109,7 @@ namespace Game.Tests
 			g.run("click UITownMap/Panel_base/Btn_close");
 		}
 
-		// F1, F5, F4: auto battle off at first, the skill bar's first table skill hits (its cooldown seconds shown, the combo counted);
+		// auto battle off at first, the skill bar's first table skill hits (its cooldown seconds shown, the combo counted);
 		// clicked again while cooling down it gives the normal attack; home asks first, then leaves to the town
 		[Fact]
 		public void skillBarHitsCoolsDownAndHomeLeaves()
@@ -132,7 +132,7 @@ namespace Game.Tests
 			g.waitShown("UITownMain");
 		}
 
-		// F18, F19: every hero down at 1 HP (auto battle off) loses the map; UILose's skill button leads back to the town to
+		// every hero down at 1 HP (auto battle off) loses the map; UILose's skill button leads back to the town to
 		// open the skill screen
 		[Fact]
 		public void allHeroesDownLosesAndLeadsToSkills()
@@ -151,7 +151,7 @@ namespace Game.Tests
 			g.waitUntil(() => g.show().Contains("4级并完成前置引导后开放"), 10f, "no skill screen lock shown");
 		}
 
-		// J22, F6, F15: the arena's first opponent fought (auto battle) after the count down (the opponent's heroes led by AI) and beaten: UIWinPVP's arena points,
+		// the arena's first opponent fought (auto battle) after the count down (the opponent's heroes led by AI) and beaten: UIWinPVP's arena points,
 		// one of the day's fights spent, OK back to the town
 		[Fact]
 		public void arenaFightWonShowsPointsAndReturns()

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// issue 11: hero growth (wings, equipment, gems, eggs, bag, skills, sprites, titles, sign-in, mail, friends)
+	// hero growth (wings, equipment, gems, eggs, bag, skills, sprites, titles, sign-in, mail, friends)
 	[Collection("game")]
 	public class GrowthTests
 	{
@@ -33,7 +33,7 @@ namespace Game.Tests
 			g.enterTownGrown("grower10", 10);
 		}
 
-		// T18-T20: the hero's wings with power, the VIP gate, a wing bought for 7 days (worn at once), then hidden
+		// the hero's wings with power, the VIP gate, a wing bought for 7 days (worn at once), then hidden
 		[Fact]
 		public void wingsListBuyWearAndHide()
 		{
@@ -69,7 +69,7 @@ namespace Game.Tests
 			TownTests.close(g, "UITownWing");
 		}
 	
-		// T21-T23: one piece strengthened (a missing stone bought first from the "not enough" box), then all at once with
+		// one piece strengthened (a missing stone bought first from the "not enough" box), then all at once with
 		// the summary; the next level waits for the hero's level
 		[Fact]
 		public void equipmentStrengthenBuyStoneAndAll()
@@ -108,7 +108,7 @@ namespace Game.Tests
 			TownTests.close(g, "UITownEquipStr");
 		}
 	
-		// J19, S20: a skill a level up for its gold at the hero's level; one whose next level needs a higher level has its button
+		// a skill a level up for its gold at the hero's level; one whose next level needs a higher level has its button
 		// off and is refused when asked; a skill learnt for the first time shows over the skill screen, which stays
 		[Fact]
 		public void skillUpgradeAndItsLevelGate()
@@ -141,7 +141,7 @@ namespace Game.Tests
 			TownTests.close(g, "UITownSkill");
 		}
 
-		// J26, J36, J28, J24: sign-in days, the mail list (a mail opened), the titles and the friends count as the game holds them
+		// sign-in days, the mail list (a mail opened), the titles and the friends count as the game holds them
 		[Fact]
 		public void signInMailTitlesAndFriendsShowTheirData()
 		{
@@ -188,7 +188,7 @@ namespace Game.Tests
 			TownTests.close(g, "UITownSocial");
 		}
 	
-		// T28, T29: the first gem of a part opens at level 10; the second waits for level 30 (its button off); "upgrade all"
+		// the first gem of a part opens at level 10; the second waits for level 30 (its button off); "upgrade all"
 		// opens the first gem of every part and none of the others
 		[Fact]
 		public void gemUnlockAndItsLevelGate()
@@ -220,7 +220,7 @@ namespace Game.Tests
 		// the effects played on the gem screen's slots
 		static int gemEffects() => IBaseUI<UITownPlayer>.Instance.GetComponentsInChildren<UnityEngine.Transform>().Count(t => t.name == "eft_ui_xulie_4");
 
-		// T30, T32: the egg board's stage (no egg's card) and an egg's card; without the egg's gem the card routes to how to get it
+		// the egg board's stage (no egg's card) and an egg's card; without the egg's gem the card routes to how to get it
 		[Fact]
 		public void eggBoardAndHowToGetAnEgg()
 		{
@@ -243,7 +243,7 @@ namespace Game.Tests
 			TownTests.close(g, "UITownEgg");
 		}
 	
-		// J27, T73: a sprite bought from the whole list for its price, its skill's card shown; a level takes item 202001 for the
+		// a sprite bought from the whole list for its price, its skill's card shown; a level takes item 202001 for the
 		// exp it needs, up to the role's level (then refused)
 		[Fact]
 		public void spriteBuyAndLevelUp()
@@ -282,7 +282,7 @@ namespace Game.Tests
 			return m.Success ? m.Groups[1].Value : "";
 		}
 
-		// J24, T70: a recommended player added as a friend (the count goes up), then stamina given to a friend
+		// a recommended player added as a friend (the count goes up), then stamina given to a friend
 		[Fact]
 		public void friendAddAndGiftStamina()
 		{

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// issue 14 J39: the guide leads a new role step by step: stories, unlock showcases, pointers on the buttons, the screens opened
+	// the guide leads a new role step by step: stories, unlock showcases, pointers on the buttons, the screens opened
 	[Collection("game")]
 	public class GuideTests
 	{
@@ -41,7 +41,7 @@ namespace Game.Tests
 			return false;
 		}
 
-		// J39: a new role taught every town guide step in turn, and the fight guide's heroes on the way: the levels each
+		// a new role taught every town guide step in turn, and the fight guide's heroes on the way: the levels each
 		// step needs grown, the campaign maps the guide leads to in between fought, stories, unlock showcases and
 		// pointers followed to the screens and buttons they name
 		[Fact]

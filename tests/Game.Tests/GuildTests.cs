@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// issue 12 T42-T48 (J34): guilds: created for the script's diamonds, found and joined, their members and log, the
+	// guilds: created for the script's diamonds, found and joined, their members and log, the
 	// leader's settings, missions, shop and boss
 	[Collection("game")]
 	public class GuildTests
@@ -61,7 +61,7 @@ namespace Game.Tests
 			toGuild("Beta12");
 		}
 
-		// T43: too few diamonds: the way to buy them; with them the guild is made and shown
+		// too few diamonds: the way to buy them; with them the guild is made and shown
 		[Fact]
 		public void guildCreatedForDiamonds()
 		{
@@ -81,7 +81,7 @@ namespace Game.Tests
 			g.run("click UITownGuild/Panel_base/Btn_close");
 		}
 
-		// T42, T44, T45 (join level, leave): the leader asks level 40; a level-30 role finds the guild by name and is
+		// the join level, then leaving: the leader asks level 40; a level-30 role finds the guild by name and is
 		// refused; at 40 it joins: both members listed, the join in the log; then it leaves
 		[Fact]
 		public void guildFoundJoinedAndLeft()
@@ -129,7 +129,7 @@ namespace Game.Tests
 			g.run("click UITownGuild/Panel_base/Btn_close");
 		}
 
-		// T45: a notice with a filtered word is refused, another one shown; then the leader disbands the guild
+		// a notice with a filtered word is refused, another one shown; then the leader disbands the guild
 		[Fact]
 		public void guildNoticeSetThenDisbanded()
 		{
@@ -154,7 +154,7 @@ namespace Game.Tests
 			g.run("click UITownGuild/Panel_base/Btn_close");
 		}
 
-		// T46: three gold donations a day, each a guild money and a contribution, then the count is spent (red, the button
+		// three gold donations a day, each a guild money and a contribution, then the count is spent (red, the button
 		// off); the dungeon mission starts its map
 		[Fact]
 		public void guildMissionsDonateAndFight()
@@ -183,7 +183,7 @@ namespace Game.Tests
 			g.leaveFight();
 		}
 
-		// T47: too little guild money: the price red; with it a gem is bought; the shop refreshed for diamonds
+		// too little guild money: the price red; with it a gem is bought; the shop refreshed for diamonds
 		[Fact]
 		public void guildShopBuysAndRefreshes()
 		{
@@ -217,7 +217,7 @@ namespace Game.Tests
 			g.run("click UITownGuild/Panel_base/Btn_close");
 		}
 
-		// T48: the open times and the reward tables; the boss war refused after its open time (the server's clock set), started
+		// the open times and the reward tables; the boss war refused after its open time (the server's clock set), started
 		// at it and left counts one attendance in the ranking
 		[Fact]
 		public void guildBossRankingRewardsAndStart()

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// issue 12 T38-T41 (J35): territories: my lands and their chests, an enemy land found, blessed and attacked, the
+	// territories: my lands and their chests, an enemy land found, blessed and attacked, the
 	// defence records of its owner
 	[Collection("game")]
 	public class LandWarTests
@@ -26,7 +26,7 @@ namespace Game.Tests
 			g.waitUntil(() => MonoSingleton<NetMng>.Instance.CurServerDaySeconds / 3600 == hour, 20f, "clock not set");
 		}
 
-		// T38: two lands at level 30 (the third waits for VIP3); a new land's chest opens for its gold, then counts down
+		// two lands at level 30 (the third waits for VIP3); a new land's chest opens for its gold, then counts down
 		[Fact]
 		public void myTerritoriesAndTheirChest()
 		{
@@ -47,7 +47,7 @@ namespace Game.Tests
 			g.run("click UITownLandWar/Panel_base/Btn_close");
 		}
 
-		// T39-T41: the enemy nearest in level is found, a blessing drawn, the attack started and lost; a second one won takes
+		// the enemy nearest in level is found, a blessing drawn, the attack started and lost; a second one won takes
 		// the gold the panel offered; its owner reads that it held, then lost that gold
 		[Fact]
 		public void attackedTerritoryIsInItsOwnersRecords()

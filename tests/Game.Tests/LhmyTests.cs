@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// issue 12 T55-T59: the Lhmy floors: resets wait for VIP1; the first floor inspected and started; a VIP1 role's floors
+	// the Lhmy floors: resets wait for VIP1; the first floor inspected and started; a VIP1 role's floors
 	// reset and swept back; its score ranked; the Lhmy shop
 	[Collection("game")]
 	public class LhmyTests
@@ -38,7 +38,7 @@ namespace Game.Tests
 			g.leaveFight();
 		}
 
-		// T57, T56: nothing to sweep on the best floor; reset (asked first) to floor 1, the day's one reset used; the sweep
+		// nothing to sweep on the best floor; reset (asked first) to floor 1, the day's one reset used; the sweep
 		// then wins the three floors back for 10 diamonds each (10 Lhmy money each), a row a floor and the end row; nothing
 		// left to sweep
 		[Fact]
@@ -74,7 +74,7 @@ namespace Game.Tests
 			g.run("click UITownLhmy/Panel_base/Btn_close");
 		}
 
-		// T58, T59: the floors' stars are the Lhmy score, the role ranked with it; the shop's goods in Lhmy money: a role
+		// the floors' stars are the Lhmy score, the role ranked with it; the shop's goods in Lhmy money: a role
 		// without any sees the price red; a refresh (asked first) costs 15 diamonds
 		[Fact]
 		public void rankingAndShop()

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// issue 9: the account jobs at the login screen (e-mail, passwords, activation codes), the announcement, the server list
+	// the account jobs at the login screen (e-mail, passwords, activation codes), the announcement, the server list
 	[Collection("game")]
 	public class LoginTests
 	{
@@ -43,7 +43,7 @@ namespace Game.Tests
 			return said;
 		}
 
-		// L1-L3: register, bind an e-mail, change the password, recover it by the e-mail; each success logs in with it
+		// register, bind an e-mail, change the password, recover it by the e-mail; each success logs in with it
 		[Fact]
 		public void accountBindsMailChangesAndRecoversPassword()
 		{
@@ -79,7 +79,7 @@ namespace Game.Tests
 			backToTown(back);
 		}
 
-		// L4, L5: the code fetched through the screen's link goes into its input and activates the account (once)
+		// the code fetched through the screen's link goes into its input and activates the account (once)
 		[Fact]
 		public void activationCodeFetchedAndAccountActivated()
 		{
@@ -110,7 +110,7 @@ namespace Game.Tests
 			backToTown(back);
 		}
 
-		// L6: the announcement from the update host; "don't show again today" is kept in the settings
+		// the announcement from the update host; "don't show again today" is kept in the settings
 		[Fact]
 		public void announcementShownAndHiddenForToday()
 		{
@@ -129,7 +129,7 @@ namespace Game.Tests
 			Assert.Contains("\"announcement_day\":" + (int)DateTime.Now.DayOfWeek, File.ReadAllText(Application.persistentDataPath + "/config.jsoncfg"));
 		}
 
-		// L7: eight servers, six a page; a server under maintenance is not entered
+		// eight servers, six a page; a server under maintenance is not entered
 		[Fact]
 		public void serverListPagedAndMaintenanceNotEntered()
 		{

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// issue 6's quick obtain and buy-lottery screens from their callers; issue 11's J32 equipment synthesis and T37 recycling
+	// the quick obtain and buy-lottery screens from their callers; equipment synthesis and recycling
 	[Collection("game")]
 	public class MergeTests
 	{
@@ -28,7 +28,7 @@ namespace Game.Tests
 			g.waitUntil(() => new List<int>(want.Keys).TrueForAll(id => local.getBagItemCountByID(id) == want[id]), 10f, "items not given");
 		}
 
-		// T5 / UIQuickObtain: strengthening all without a stone opens where to get it; go leads to the map that drops it,
+		// UIQuickObtain: strengthening all without a stone opens where to get it; go leads to the map that drops it,
 		// buy to the store
 		[Fact]
 		public void lackingStoneOpensQuickObtainToItsMapOrTheStore()
@@ -55,7 +55,7 @@ namespace Game.Tests
 			TownTests.close(g, "UITownEquipStr");
 		}
 
-		// J32: a suit piece made from its costs (ExchangeTable); one stone short the cost shows red and the button is off
+		// a suit piece made from its costs (ExchangeTable); one stone short the cost shows red and the button is off
 		[Fact]
 		public void mergeMakesTheSuitPieceFromItsCosts()
 		{
@@ -79,7 +79,7 @@ namespace Game.Tests
 			TownTests.close(g, "UITownMerge");
 		}
 
-		// T37: the bag's equipment put into the recycle list shows what it resolves into, recycled the bag loses it and gains
+		// the bag's equipment put into the recycle list shows what it resolves into, recycled the bag loses it and gains
 		// that; nothing chosen the button is off, smart put-in leaves the stronger piece, which asks first
 		[Fact]
 		public void recycleGivesWhatTheEquipmentResolvesInto()
@@ -110,7 +110,7 @@ namespace Game.Tests
 			TownTests.close(g, "UITownRecover");
 		}
 
-		// J20 / UIMapDoneBuyLottery: an elite map won (two stars: no flip card) offers the day's draws; one bought for its
+		// UIMapDoneBuyLottery: an elite map won (two stars: no flip card) offers the day's draws; one bought for its
 		// diamonds, OK goes back to the town
 		[Fact]
 		public void eliteMapWinOffersDrawsToBuy()

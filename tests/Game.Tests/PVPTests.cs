@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// issue 12 T67, T68, J22, T60-T64: the war temple's two arena ladders (opponent cards, the arena fight, its record row)
+	// the war temple's two arena ladders (opponent cards, the arena fight, its record row)
 	// and its World Cup (register, bracket and week, worship, matches, guild score ranking and prizes)
 	[Collection("game")]
 	public class PVPTests
@@ -81,9 +81,9 @@ namespace Game.Tests
 			g.waitShown("UITownWorldCup/m_btnRegister");
 		}
 
-		// T61, T60: a lone registered role waits in the bracket; a second one plays it (the first wins on equal power): the
-		// names, the winner's red lines up to the centre, the week's six days. T62: the other worships once (the button then off)
-		// for 1000 gold. T63: its own match lost, and the bracket's first match from the winner's side. T64: the champion's
+		// a lone registered role waits in the bracket; a second one plays it (the first wins on equal power): the
+		// names, the winner's red lines up to the centre, the week's six days. The other worships once (the button then off)
+		// for 1000 gold. Its own match lost, and the bracket's first match from the winner's side. The champion's
 		// guild first on the guild score ranking (16 points, the first prize), the four prize tiers
 		[Fact]
 		public void twoRegisteredPlayTheCup()

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// issue 14 J49-J51: the script environment the start built, its fast bindings and the script host the game calls
+	// the script environment the start built, its fast bindings and the script host the game calls
 	[Collection("game")]
 	public class ScriptTests
 	{
@@ -18,7 +18,7 @@ namespace Game.Tests
 
 		static string srcDir([System.Runtime.CompilerServices.CallerFilePath] string file = "") => Path.Combine(Path.GetDirectoryName(file), "..", "..", "src");
 
-		// J49: every binding and type the scripts name is registered under its keyword
+		// every binding and type the scripts name is registered under its keyword
 		[Fact]
 		public void environmentRegistersBindingsAndTypes()
 		{
@@ -32,7 +32,7 @@ namespace Game.Tests
 			Assert.Null(env.FindType("NoSuchType"));
 		}
 
-		// J50: the fast bindings make, call, read and write members by keyword
+		// the fast bindings make, call, read and write members by keyword
 		[Fact]
 		public void fastBindingsReachMembersByKeyword()
 		{
@@ -56,7 +56,7 @@ namespace Game.Tests
 			Assert.Same(player.m_playerData, env.FindType("Unit").function.MemberValueGet(new A.A(env), player, "m_playerData").value);
 		}
 
-		// J51: every script class and function the game calls by name is there, and runs with arguments of its types
+		// every script class and function the game calls by name is there, and runs with arguments of its types
 		[Fact]
 		public void everyScriptFunctionTheGameCallsRuns()
 		{

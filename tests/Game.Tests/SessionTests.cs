@@ -6,14 +6,14 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// issue 9: the session to the game server (heartbeat, reconnect, disconnect box) and the server's notices
+	// the session to the game server (heartbeat, reconnect, disconnect box) and the server's notices
 	[Collection("game")]
 	public class SessionTests
 	{
 		readonly GameFixture m_game;
 		public SessionTests(GameFixture game) { m_game = game; }
 
-		// J11, J12: dropped by the server, the session reconnects and logs in again by itself; a request made meanwhile
+		// dropped by the server, the session reconnects and logs in again by itself; a request made meanwhile
 		// waits for the connection and is answered
 		[Fact]
 		public void droppedSessionReconnectsAndSendsTheWaitingRequest()
@@ -35,7 +35,7 @@ namespace Game.Tests
 			Assert.True(g.shown("UITownMain"));
 		}
 
-		// J11: a server that cannot be reached after the retries: the disconnect box leads back to login
+		// a server that cannot be reached after the retries: the disconnect box leads back to login
 		[Fact]
 		public void unreachableServerShowsTheBoxBackToLogin()
 		{
@@ -55,7 +55,7 @@ namespace Game.Tests
 			loginToTown(login);
 		}
 
-		// J14: each notice kind shown its way; a kick (the role taken from elsewhere) closes the session with a box back to login
+		// each notice kind shown its way; a kick (the role taken from elsewhere) closes the session with a box back to login
 		[Fact]
 		public void noticesShownTheirWayAndKickReturnsToLogin()
 		{

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// issue 8: from Main to the town through the game's own screens and the server stand-in
+	// from Main to the town through the game's own screens and the server stand-in
 	[Collection("game")]
 	public class StartChainTests
 	{
@@ -37,7 +37,7 @@ namespace Game.Tests
 			g.run("click UISelectServer/Btn_ok");
 			g.waitShown("UISelectRole");
 			g.run("toggle UISelectRole/Voc_magician");
-			// J8: the name keeps digits, letters, '_' and CJK; one holding a filtered word is refused
+			// the name keeps digits, letters, '_' and CJK; one holding a filtered word is refused
 			g.run("type UISelectRole/m_inputName Bad<Name>");
 			Assert.Contains("UISelectRole/m_inputName = BadName\n", g.show());
 			g.run("type UISelectRole/m_inputName admin1");

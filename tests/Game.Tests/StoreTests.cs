@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// issue 10: gold and fatigue bought with diamonds, the store and its charges, the random shop, VIP and the first charge
+	// gold and fatigue bought with diamonds, the store and its charges, the random shop, VIP and the first charge
 	[Collection("game")]
 	public class StoreTests
 	{
@@ -86,7 +86,7 @@ namespace Game.Tests
 			g.run("click UITownMain/Btn_store");
 			g.waitUntil(() => lm.getStoreItem(12) != null && g.show().Contains("labelName: 强化石"), 5f, "normal goods not listed");
 			g.run("toggle UITownStore/m_toggleVipItem");
-			// T11: the VIP goods alone (gold and fatigue are no rows of it)
+			// the VIP goods alone (gold and fatigue are no rows of it)
 			g.waitUntil(() => g.show().Contains("VIP1限购一次") && !g.show().Contains("labelName: 强化石"), 5f, "VIP goods not listed alone");
 			g.run("toggle UITownStore/m_toggleNormal");
 			g.waitUntil(() => g.show().Contains("labelName: 强化石"), 5f, "normal goods not back");
@@ -113,7 +113,7 @@ namespace Game.Tests
 			TownTests.close(g, "UITownStore");
 		}
 
-		// T11 on the device (the Android SDK build: not the editor, the SDK's Java class at hand): a charge good asks the
+		// on the device (the Android SDK build: not the editor, the SDK's Java class at hand): a charge good asks the
 		// server for an order and the SDK to pay it; the SDK never reports it paid, the server delivers once the order is paid
 		[Fact]
 		public void aRechargeOnTheDeviceGetsAnOrderThatStaysUnpaidUntilPaid()
@@ -167,7 +167,7 @@ namespace Game.Tests
 		{
 			TownTests.enterOwn(g);
 			g.run("click UITownMain/m_imgRandomShop");
-			// T12: four of the six random goods, drawn anew by a refresh
+			// four of the six random goods, drawn anew by a refresh
 			string row4 = "UITownRandomShop/m_storeScrollView/ItemStore(Clone)[3]/labelName";
 			g.waitUntil(() => g.shown(row4), 10f, "random goods not listed");
 			string drawn = offer();

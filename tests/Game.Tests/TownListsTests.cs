@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// issue 10: rankings, daily missions and the activity gifts
+	// rankings, daily missions and the activity gifts
 	[Collection("game")]
 	public class TownListsTests
 	{
@@ -13,7 +13,7 @@ namespace Game.Tests
 
 		static LocalMng lm => MonoSingleton<LocalMng>.Instance;
 
-		// S11: the ranking rows by tab, the own rank above them
+		// the ranking rows by tab, the own rank above them
 		[Fact]
 		public void rankingsListPlayersByTabWithTheOwnRank()
 		{
@@ -26,7 +26,7 @@ namespace Game.Tests
 			Assert.Contains("第 1 名", g.label("UITownTop/m_topScrollView/ItemTop(Clone)/rank"));
 			TopPage page = lm.getTopPage(TopType.ePower, 1);
 			Assert.Contains(page.topInfos[0].name, g.label("UITownTop/m_topScrollView/ItemTop(Clone)/labelName"));
-			// S11: a row's photo opens that player's menu
+			// a row's photo opens that player's menu
 			g.run("click UITownTop/m_topScrollView/ItemTop(Clone)/photo");
 			g.waitShown("UIPlayerMenu");
 			Assert.Equal(page.topInfos[0].name, IBaseUI<UIPlayerMenu>.Instance.m_labelTitle.text);
@@ -37,7 +37,7 @@ namespace Game.Tests
 			TownTests.close(g, "UITownTop");
 		}
 
-		// S10: a full page of ranks ends with a "more" row that turns to the next page; there one leads back
+		// a full page of ranks ends with a "more" row that turns to the next page; there one leads back
 		[Fact]
 		public void moreRowsTurnTheRankingPages()
 		{
@@ -54,7 +54,7 @@ namespace Game.Tests
 			TownTests.close(g, "UITownTop");
 		}
 
-		// T16: its own role, so its wins are the ones counted here
+		// its own role, so its wins are the ones counted here
 		[Fact]
 		public void dailyMissionShowsItsProgressAndItsScriptLeadsToTheTask()
 		{

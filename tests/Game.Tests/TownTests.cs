@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// issue 10: the town HUD, its menu, the NPCs and the "not enough" routes
+	// the town HUD, its menu, the NPCs and the "not enough" routes
 	[Collection("game")]
 	public class TownTests
 	{

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// J10/J11: a CMessage packed on one TCPSession arrives whole at another TCPSession over loopback
+	// a CMessage packed on one TCPSession arrives whole at another TCPSession over loopback
 	[Collection("game")]
 	public class TransportTests
 	{

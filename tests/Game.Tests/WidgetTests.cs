@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// issue 14: the shared widgets, opened as their callers open them, read through the host's `show`
+	// the shared widgets, opened as their callers open them, read through the host's `show`
 	[Collection("game")]
 	public class WidgetTests
 	{
@@ -16,7 +16,7 @@ namespace Game.Tests
 
 		void frames(float seconds) => g.run("wait " + seconds.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
-		// S1: the answer comes by button, or by the countdown when nobody answers
+		// the answer comes by button, or by the countdown when nobody answers
 		[Fact]
 		public void messageBoxAnswersByButtonOrCountdown()
 		{
@@ -44,7 +44,7 @@ namespace Game.Tests
 			Assert.True(answer);
 		}
 
-		// T65: the town's home button, then about: the text the update host serves
+		// the town's home button, then about: the text the update host serves
 		[Fact]
 		public void aboutPageShowsTheHostText()
 		{
@@ -59,7 +59,7 @@ namespace Game.Tests
 			Assert.False(g.shown("UITownAbout"));
 		}
 
-		// S3, S22, S20: a toast that fades, the level-up message with the next unlock, the new skill for 3 s
+		// a toast that fades, the level-up message with the next unlock, the new skill for 3 s
 		[Fact]
 		public void toastLevelUpAndNewSkillShowAndGo()
 		{
@@ -78,7 +78,7 @@ namespace Game.Tests
 			Assert.False(g.shown("UIUnlockSkill"));
 		}
 
-		// S6, S17: the fade calls back at black and at its end; the story runs its lines and calls back at the end
+		// the fade calls back at black and at its end; the story runs its lines and calls back at the end
 		[Fact]
 		public void fadeAndStoryCallBack()
 		{
@@ -107,7 +107,7 @@ namespace Game.Tests
 			public void onNum(object[] got) { m_got = got; }
 		}
 
-		// S2, S8: the picker keeps the count in range, prices it red beyond the player's money and answers count and item
+		// the picker keeps the count in range, prices it red beyond the player's money and answers count and item
 		[Fact]
 		public void quantityPickerClampsPricesAndAnswers()
 		{
@@ -134,7 +134,7 @@ namespace Game.Tests
 			UnityEngine.Object.Destroy(receiver.gameObject);
 		}
 	
-		// S16, S8, S7: the loot list names each item; equipment gets its equip button, which takes the row away; a slot opens the item popup
+		// the loot list names each item; equipment gets its equip button, which takes the row away; a slot opens the item popup
 		[Fact]
 		public void lootListEquipsAndShowsItems()
 		{
@@ -155,7 +155,7 @@ namespace Game.Tests
 			IBaseUI<UIGotItemTip>.simpleHide();
 		}
 	
-		// S5: a scene change shows the loading screen with a tip of the table; the new scene's entry takes it away
+		// a scene change shows the loading screen with a tip of the table; the new scene's entry takes it away
 		[Fact]
 		public void loadingScreenShowsATipUntilTheSceneRuns()
 		{
@@ -168,7 +168,7 @@ namespace Game.Tests
 			g.enterTown();
 		}
 
-		// S19, S21: the unlocked function flies to its town button, then calls back; the new hero waits for its close, then the next one shows
+		// the unlocked function flies to its town button, then calls back; the new hero waits for its close, then the next one shows
 		[Fact]
 		public void unlockShowcasesCallBackInTurn()
 		{
@@ -210,7 +210,7 @@ namespace Game.Tests
 			public void onHide(ItemSlot slot) { m_calls.Add("hide " + slot.item.baseID); }
 		}
 
-		// S9: a script's grid rows (GridDynItemSlot made by its keyword): each fills an item cell and calls back when shown,
+		// a script's grid rows (GridDynItemSlot made by its keyword): each fills an item cell and calls back when shown,
 		// clicked and cleared
 		[Fact]
 		public void scriptGridRowsShowClickAndHideTheirItems()
@@ -234,7 +234,7 @@ namespace Game.Tests
 			UnityEngine.Object.Destroy(grid.gameObject);
 		}
 
-		// S24: a dragged icon follows the finger; dropped on a slot that accepts its group, the dragged one's receiver gets both
+		// a dragged icon follows the finger; dropped on a slot that accepts its group, the dragged one's receiver gets both
 		[Fact]
 		public void draggedIconDropsOnAnAcceptingSlot()
 		{
@@ -265,7 +265,7 @@ namespace Game.Tests
 			foreach (Component c in new Component[] { receiver, source, target }) UnityEngine.Object.Destroy(c.gameObject);
 		}
 	
-		// S4: a unit shown with HP and name gets a bar (the fights' bars back in the pool, off the screen), a name and its
+		// a unit shown with HP and name gets a bar (the fights' bars back in the pool, off the screen), a name and its
 		// title over its head, fight numbers float up; hidden, they go back
 		[Fact]
 		public void unitOverheadBarNameTitleAndNumbers()
@@ -288,7 +288,7 @@ namespace Game.Tests
 			Assert.Equal(9999f, bar.cachedTransform.localPosition.x);
 		}
 	
-		// S13: a clicked item link in a label opens the item popup of the item it carries
+		// a clicked item link in a label opens the item popup of the item it carries
 		[Fact]
 		public void itemLinkInALabelOpensTheItem()
 		{
