@@ -645,13 +645,13 @@ namespace SOLVATOR {
 		}
 		
 		public static float B(Vector3 from, Vector3 to) {
-			return Mathf.Acos(Mathf.Clamp(from.x * to.x + from.y * to.y + from.z * to.z, -1f, 1f)) * 57.29578f;
+			return Mathf.Acos(Mathf.Clamp(from.x * to.x + from.y * to.y + from.z * to.z, -1f, 1f)) * Mathf.Rad2Deg;
 		}
 		public static float b(Vector3 from, Vector3 to) {
-			return Mathf.Acos(Mathf.Clamp(from.x * to.x + from.z * to.z, -1f, 1f)) * 57.29578f;
+			return Mathf.Acos(Mathf.Clamp(from.x * to.x + from.z * to.z, -1f, 1f)) * Mathf.Rad2Deg;
 		}
 		public static float a(Vector2 from, Vector2 to) {
-			return Mathf.Acos(Mathf.Clamp(from.x * to.x + from.y * to.y, -1f, 1f)) * 57.29578f;
+			return Mathf.Acos(Mathf.Clamp(from.x * to.x + from.y * to.y, -1f, 1f)) * Mathf.Rad2Deg;
 		}
 		
 		public static float A(float current, float target, float rate, float minStep) {
@@ -706,7 +706,7 @@ namespace SOLVATOR {
 			dy1 = (end1.y - start1.y);
 			dy2 = (start2.y - end2.y);
 			denominator = (dx1 * dy2 - dx2 * dy1);
-			if (denominator <= Mathf.Epsilon && denominator >= -1.401298E-45f) {
+			if (denominator <= Mathf.Epsilon && denominator >= -Mathf.Epsilon) {
 				return false;
 			}
 			offsetX = (start2.x - start1.x);
@@ -769,7 +769,7 @@ namespace SOLVATOR {
 		}
 		
 		public static float safeDivide(float dividend, float divisor) {
-			if (divisor > Mathf.Epsilon || divisor < -1.401298E-45f) {
+			if (divisor > Mathf.Epsilon || divisor < -Mathf.Epsilon) {
 				return dividend / divisor;
 			}
 			return 0f;
