@@ -26,11 +26,11 @@ namespace SOLVATOR
         public GameObject callBackObj;
         public string callBackFun;
 
-        public static ItemDevilSkill dynamicCreate(int dbid, int skillID, int unlockStage, int depthBase, bool drag, Transform parent, GameObject callbackObj, string callbackFn)
+        public static ItemDevilSkill dynamicCreate(int baseID, int skillID, int unlockStage, int depthBase, bool drag, Transform parent, GameObject callbackObj, string callbackFn)
         {
             var obj = IBaseUIShareData.cloneUIPrefab("ItemDevilSkill").GetComponent<ItemDevilSkill>();
             obj.setParent(depthBase, drag, parent, Vector3.zero, Vector3.one);
-            obj.setData(dbid, skillID, unlockStage);
+            obj.setData(baseID, skillID, unlockStage);
             obj.callBackObj = callbackObj;
             obj.callBackFun = callbackFn;
             return obj;
@@ -64,18 +64,18 @@ namespace SOLVATOR
             if (drag) gameObject.AddComponent<UIDragScrollView>();
         }
 
-        public void setData(int dbid, int skillID, int unlockStage)
+        public void setData(int baseID, int skillID, int unlockStage)
         {
 
-            if (dbid == 0 || skillID == 0)
+            if (baseID == 0 || skillID == 0)
             {
                 gameObject.SetActive(false);
                 return;
             }
             gameObject.SetActive(true);
 
-            devilInfo = LocalMng.Instance.getDevilInfo(dbid);
-            devilBase = ResTableMng.Instance.getInfo<DevilInfoTab>(dbid);
+            devilInfo = LocalMng.Instance.getDevilInfo(baseID);
+            devilBase = ResTableMng.Instance.getInfo<DevilInfoTab>(baseID);
             this.skillID = skillID;
             this.unlockStage = unlockStage;
 
