@@ -22,7 +22,7 @@ namespace SOLVATOR
 
 		#region function
 
-		protected override void	updateDamageResultSet(DamageResultSet A)
+		protected override void	updateDamageResultSet(DamageResultSet damageResultSet)
 		{
 			if(null == m_oriCalculateDamageFun)
 			{
@@ -30,7 +30,7 @@ namespace SOLVATOR
 				m_calculateDamageFun	= calculateDiffuseDamage;
 			}
 
-			A.finish	= CurRadius + float.Epsilon >= m_maxRadius;
+			damageResultSet.finish	= CurRadius + float.Epsilon >= m_maxRadius;
 
 			List<Unit> units = MonoSingleton<UnitMng>.Instance.collectAreaUnits(CurPos, CurRadius, m_campTypeSet, UnitState.None, UnitState.KillerHide | UnitState.NoBlock);
 
@@ -39,7 +39,7 @@ namespace SOLVATOR
 				if (m_damagedUnits.Contains(units[i])) continue;
 
 				var ret = calculateDamageResult(units[i]);
-				A.listDamageResult.Add(ret);
+				damageResultSet.listDamageResult.Add(ret);
 
 				if (ret.resultType == DamageResultType.Normal
 					|| ret.resultType == DamageResultType.CritDamage
@@ -51,13 +51,13 @@ namespace SOLVATOR
 			}
 		}
 
-		protected int	calculateDiffuseDamage(IDamage A, UnitAttrSet a, UnitAttrSet B)
+		protected int	calculateDiffuseDamage(IDamage damage, UnitAttrSet a, UnitAttrSet B)
 		{
 			float elapse	= m_diffuseSpeed * m_timeElapse;
 			float weakness	= m_weakenPercent * elapse;
 			float ratio		= 1.0f - Mathf.Clamp01(weakness * 0.01f);
 
-			int oriDamage	= m_oriCalculateDamageFun(A, a, B);
+			int oriDamage	= m_oriCalculateDamageFun(damage, a, B);
 			return Mathf.Max(1, Mathf.FloorToInt(oriDamage * ratio));
 		}
 		#endregion

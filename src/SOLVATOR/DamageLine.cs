@@ -17,18 +17,18 @@ namespace SOLVATOR
 		#endregion
 
 		#region function
-		protected override bool isInDamageRange(Unit A)
+		protected override bool isInDamageRange(Unit unit)
 		{
-			var pos		= A.m_cachedTransform.localPosition;
-			var dis		= Mathf.Abs(m_A * pos.x + m_B * pos.z + m_C) * m_reSqrAB - A.Radius;
+			var pos		= unit.m_cachedTransform.localPosition;
+			var dis		= Mathf.Abs(m_A * pos.x + m_B * pos.z + m_C) * m_reSqrAB - unit.Radius;
 			if (dis < m_maxToLineDis) return true;
 
 			return false;
 		}
 
-		protected override void updateDamageResultSet(DamageResultSet A)
+		protected override void updateDamageResultSet(DamageResultSet damageResultSet)
 		{
-			A.finish	= true;
+			damageResultSet.finish	= true;
 
 			var center	= CurPos + CurDir * (m_lineLength * 0.5f);
 			var pos0	= Vector3.zero;
@@ -60,7 +60,7 @@ namespace SOLVATOR
 
 			for (int i = 0, imax = Mathf.Min(units.Count, m_maxTargetCount); i < imax; ++i)
 			{
-				A.listDamageResult.Add(calculateDamageResult(units[i]));
+				damageResultSet.listDamageResult.Add(calculateDamageResult(units[i]));
 			}
 		}
 		#endregion

@@ -13,7 +13,7 @@ namespace SOLVATOR
 		#endregion
 
 		#region function
-		protected override void updateDamageResultSet(DamageResultSet A)
+		protected override void updateDamageResultSet(DamageResultSet damageResultSet)
 		{
 			if (Time.time - m_lastDamTime >= m_perDamNeedTime)
 			{
@@ -36,11 +36,11 @@ namespace SOLVATOR
 					m_effectTrans.position	= CurPos;
 				}
 
-				base.updateDamageResultSet(A);
+				base.updateDamageResultSet(damageResultSet);
 			}
 
-			A.finish = m_timeElapse + float.Epsilon >= m_lifeTime;
-			if (A.finish)
+			damageResultSet.finish = m_timeElapse + float.Epsilon >= m_lifeTime;
+			if (damageResultSet.finish)
 			{
 				MonoSingleton<EffectMng>.Instance.poolEffect(m_effectTrans, -1f);
 				m_effectTrans = null;

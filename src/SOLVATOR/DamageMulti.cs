@@ -10,17 +10,17 @@ namespace SOLVATOR
 		#endregion
 
 		#region function
-		protected override void updateDamageResultSet(DamageResultSet A)
+		protected override void updateDamageResultSet(DamageResultSet damageResultSet)
 		{
 			List<Unit> units = MonoSingleton<UnitMng>.Instance.collectAreaUnits(CurPos, CurRadius, m_campTypeSet, UnitState.None, UnitState.KillerHide | UnitState.NoBlock);
 
 			for (int i = 0, imax = Mathf.Min(units.Count, m_maxTargetCount); i < imax; ++i)
 			{
 				var ret = calculateDamageResult(units[i]);
-				A.listDamageResult.Add(ret);
+				damageResultSet.listDamageResult.Add(ret);
 			}
 
-			A.finish	= true;
+			damageResultSet.finish	= true;
 		}
 		#endregion
 	}

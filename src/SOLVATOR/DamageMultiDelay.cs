@@ -7,12 +7,12 @@ namespace SOLVATOR
 		public float			m_damDelay = -1;
 
 		#region function
-		protected override void updateDamageResultSet(DamageResultSet A)
+		protected override void updateDamageResultSet(DamageResultSet damageResultSet)
 		{
 			if (m_timeElapse < m_damDelay)
 				return;
 
-			base.updateDamageResultSet(A);
+			base.updateDamageResultSet(damageResultSet);
 		}
 		#endregion
 	}

@@ -15,13 +15,13 @@ namespace SOLVATOR
 
 		#region function
 
-		protected override void	updateDamageResultSet(DamageResultSet A)
+		protected override void	updateDamageResultSet(DamageResultSet damageResultSet)
 		{
 			if (m_timeElapse >= m_lifeTime - float.Epsilon)
 			{
 				MonoSingleton<EffectMng>.Instance.poolEffect(m_effectTrans, m_effectDelayDestoryTime);
 				m_effectTrans = null;
-				A.finish = true;
+				damageResultSet.finish = true;
 				return;
 			}
 
@@ -48,18 +48,18 @@ namespace SOLVATOR
 					for (int j = 0; j < i; j++)
 					{
 						var ret		= calculateDamageResult(units[j]);
-						A.listDamageResult.Add(ret);
+						damageResultSet.listDamageResult.Add(ret);
 					}
 				}
 				else
 				{
 					var ret		= calculateDamageResult(units[0]);
-					A.listDamageResult.Add(ret);
+					damageResultSet.listDamageResult.Add(ret);
 				}
 
 				MonoSingleton<EffectMng>.Instance.poolEffect(m_effectTrans, m_effectDelayDestoryTime);
 				m_effectTrans = null;
-				A.finish = true;
+				damageResultSet.finish = true;
 				return;
 			}
 

@@ -33,10 +33,10 @@ namespace SOLVATOR
 		#endregion
 		#region function
 
-		protected override void updateDamageResultSet(DamageResultSet A)
+		protected override void updateDamageResultSet(DamageResultSet damageResultSet)
 		{
-			A.finish = m_timeElapse + float.Epsilon >= m_lifeTime;
-			if (A.finish)
+			damageResultSet.finish = m_timeElapse + float.Epsilon >= m_lifeTime;
+			if (damageResultSet.finish)
 			{
 				MonoSingleton<EffectMng>.Instance.poolEffect(m_effectTrans, m_effectDelayDestoryTime);
 				m_effectTrans = null;
@@ -81,7 +81,7 @@ namespace SOLVATOR
 			{
 				if (m_damagedUnits.Contains(units[i])) continue;
 				var ret = calculateDamageResult(units[i]);
-				A.listDamageResult.Add(ret);
+				damageResultSet.listDamageResult.Add(ret);
 
 				if (ret.resultType == DamageResultType.Normal
 					|| ret.resultType == DamageResultType.CritDamage

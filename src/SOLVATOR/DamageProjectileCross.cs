@@ -12,10 +12,10 @@ namespace SOLVATOR
 
 		#region function
 
-		protected override void updateDamageResultSet(DamageResultSet A)
+		protected override void updateDamageResultSet(DamageResultSet damageResultSet)
 		{
-			A.finish = m_timeElapse + float.Epsilon >= m_lifeTime;
-			if (A.finish)
+			damageResultSet.finish = m_timeElapse + float.Epsilon >= m_lifeTime;
+			if (damageResultSet.finish)
 			{
 				MonoSingleton<EffectMng>.Instance.poolEffect(m_effectTrans, m_effectDelayDestoryTime);
 				m_effectTrans = null;
@@ -40,7 +40,7 @@ namespace SOLVATOR
 			{
 				if (m_damagedUnits.Contains(units[i])) continue;
 				var ret = calculateDamageResult(units[i]);
-				A.listDamageResult.Add(ret);
+				damageResultSet.listDamageResult.Add(ret);
 
 				if (ret.resultType == DamageResultType.Normal
 					|| ret.resultType == DamageResultType.CritDamage

@@ -22,7 +22,7 @@ namespace SOLVATOR
 
 		#region function
 
-		Vector3 calculateTracePosFun(IDamage A, float a, float B)
+		Vector3 calculateTracePosFun(IDamage damage, float a, float B)
 		{
 			var cur				= m_curPos;
 			if (m_traceUnit != null)
@@ -62,24 +62,24 @@ namespace SOLVATOR
 			return cur;
 		}
 
-		protected override bool isInDamageRange(Unit A)
+		protected override bool isInDamageRange(Unit unit)
 		{
-			var pos		= A.m_cachedTransform.localPosition;
-			pos.y		+= A.Height * 0.5f;
-			var radius	= A.Radius;
+			var pos		= unit.m_cachedTransform.localPosition;
+			pos.y		+= unit.Height * 0.5f;
+			var radius	= unit.Radius;
 			var radAdd	= radius + CurRadius;
 			if (pos.SqrDistance(CurPos) > radAdd * radAdd) return false;
 			return true;
 		}
 
-		protected override void	updateDamageResultSet(DamageResultSet A)
+		protected override void	updateDamageResultSet(DamageResultSet damageResultSet)
 		{
 			// 目标没了或时间到了
 			if (m_traceUnit == null || m_traceUnit.Equals(null) || m_timeElapse >= m_lifeTime - float.Epsilon)
 			{
 				MonoSingleton<EffectMng>.Instance.poolEffect(m_effectTrans, m_effectDelayDestoryTime);
 				m_effectTrans	= null;
-				A.finish		= true;
+				damageResultSet.finish		= true;
 				return;
 			}
 
@@ -106,7 +106,7 @@ namespace SOLVATOR
 			}
 
 			var ret	= calculateDamageResult(m_traceUnit);
-			A.listDamageResult.Add(ret);
+			damageResultSet.listDamageResult.Add(ret);
 
 			if (m_maxTargetCountWhenHit > 1)
 			{
@@ -117,13 +117,13 @@ namespace SOLVATOR
 				{
 					if (m_traceUnit.Equals(units[j])) continue;
 					ret	= calculateDamageResult(units[j]);
-					A.listDamageResult.Add(ret);
+					damageResultSet.listDamageResult.Add(ret);
 				}
 			}
 
 			MonoSingleton<EffectMng>.Instance.poolEffect(m_effectTrans, m_effectDelayDestoryTime);
 			m_effectTrans = null;
-			A.finish = true;
+			damageResultSet.finish = true;
 		}
 		#endregion
 	}

@@ -80,9 +80,9 @@ namespace SOLVATOR
 
 		#region function
 
-		protected override void updateDamageResultSet(DamageResultSet A)
+		protected override void updateDamageResultSet(DamageResultSet damageResultSet)
 		{
-			A.finish = (m_owner == null || m_owner.Equals(null) || m_timeElapse + float.Epsilon >= m_lifeTime);
+			damageResultSet.finish = (m_owner == null || m_owner.Equals(null) || m_timeElapse + float.Epsilon >= m_lifeTime);
 
 			if(IsForward)
 			{
@@ -93,7 +93,7 @@ namespace SOLVATOR
 				m_tempTimeDelta = m_timeDelta;
 			}
 
-			if (A.finish)
+			if (damageResultSet.finish)
 			{
 				MonoSingleton<EffectMng>.Instance.poolEffect(m_effectTrans, -1f);
 				m_effectTrans = null;
@@ -126,7 +126,7 @@ namespace SOLVATOR
 					continue;
 
 				var ret = calculateDamageResult(units[i]);
-				A.listDamageResult.Add(ret);
+				damageResultSet.listDamageResult.Add(ret);
 
 				if (ret.resultType == DamageResultType.Normal
 					|| ret.resultType == DamageResultType.CritDamage

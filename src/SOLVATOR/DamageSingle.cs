@@ -8,11 +8,11 @@ namespace SOLVATOR
 		public Unit m_targetUnit;
 		#endregion
 
-		protected override void updateDamageResultSet(DamageResultSet A)
+		protected override void updateDamageResultSet(DamageResultSet damageResultSet)
 		{
 			var ret = calculateDamageResult(m_targetUnit);
-			A.listDamageResult.Add(ret);
-			A.finish = true;
+			damageResultSet.listDamageResult.Add(ret);
+			damageResultSet.finish = true;
 		}
 	}
 }

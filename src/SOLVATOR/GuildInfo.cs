@@ -58,11 +58,11 @@ namespace SOLVATOR
 			}
 		}
 
-		public void mergeUpdate(GuildInfo A)
+		public void mergeUpdate(GuildInfo guildInfo)
 		{
 			using (MemoryStream ms = new MemoryStream())
 			{
-				Serializer.Serialize<GuildInfo>(ms, A);
+				Serializer.Serialize<GuildInfo>(ms, guildInfo);
 				ms.Seek(0L, SeekOrigin.Begin);
 				Serializer.Merge<GuildInfo>(ms, this);
 			}

@@ -90,7 +90,7 @@ namespace SOLVATOR
 			}
 		}
 
-		public virtual void show(object t, object t1, object t2)
+		public virtual void show(object param1, object param2, object param3)
 		{
 			// Check ScreenShare Left mode
 			switch (m_screenShareType)
@@ -226,9 +226,9 @@ namespace SOLVATOR
 			}
 
 			// reset
-			reset(t, t1, t2);
+			reset(param1, param2, param3);
 		}
-		public virtual void reset(object t, object t1, object t2)
+		public virtual void reset(object param1, object param2, object param3)
 		{
 		}
 		public virtual void hide()

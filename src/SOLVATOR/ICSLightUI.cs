@@ -61,16 +61,16 @@ namespace SOLVATOR
 		}
 
 		// Instance call
-		public override void show(object t, object t1, object t2)
+		public override void show(object param1, object param2, object param3)
 		{
-			MonoSingleton<CSLightMng>.Instance.callScriptMemberFun(m_csLightInstance, "show", t, t1, t2);
-			base.show(t, t1, t2);
+			MonoSingleton<CSLightMng>.Instance.callScriptMemberFun(m_csLightInstance, "show", param1, param2, param3);
+			base.show(param1, param2, param3);
 		}
 
-		public override void reset(object t, object t1, object t2)
+		public override void reset(object param1, object param2, object param3)
 		{
-			base.reset(t, t1, t2);
-			MonoSingleton<CSLightMng>.Instance.callScriptMemberFun(m_csLightInstance, "reset", t, t1, t2);
+			base.reset(param1, param2, param3);
+			MonoSingleton<CSLightMng>.Instance.callScriptMemberFun(m_csLightInstance, "reset", param1, param2, param3);
 		}
 
 		public override void clear()

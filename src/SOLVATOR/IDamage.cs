@@ -40,10 +40,10 @@ namespace SOLVATOR
 	public class IDamage
 	{
 		#region delegate
-		public delegate int		CalculateDamageFun	(IDamage A, UnitAttrSet a, UnitAttrSet B);
-		public delegate bool	CalculateMissFun	(IDamage A, UnitAttrSet a, UnitAttrSet B);
-		public delegate bool	CalculateCritFun	(IDamage A, UnitAttrSet a, UnitAttrSet B);
-		public delegate Vector3	CalculatePosFun		(IDamage A, float a, float B);
+		public delegate int		CalculateDamageFun	(IDamage damage, UnitAttrSet a, UnitAttrSet B);
+		public delegate bool	CalculateMissFun	(IDamage damage, UnitAttrSet a, UnitAttrSet B);
+		public delegate bool	CalculateCritFun	(IDamage damage, UnitAttrSet a, UnitAttrSet B);
+		public delegate Vector3	CalculatePosFun		(IDamage damage, float a, float B);
 		#endregion
 
 		#region members
@@ -93,21 +93,21 @@ namespace SOLVATOR
 		#endregion
 
 		#region operator
-		static int defaultCalculateDamageFun(IDamage A, UnitAttrSet a, UnitAttrSet B)
+		static int defaultCalculateDamageFun(IDamage damage, UnitAttrSet a, UnitAttrSet B)
 		{
 			return 0;
 		}
-		static bool defaultCalculateMissFun(IDamage A, UnitAttrSet a, UnitAttrSet B)
+		static bool defaultCalculateMissFun(IDamage damage, UnitAttrSet a, UnitAttrSet B)
 		{
 			return false;
 		}
-		static bool defaultCalculateCritFun(IDamage A, UnitAttrSet a, UnitAttrSet B)
+		static bool defaultCalculateCritFun(IDamage damage, UnitAttrSet a, UnitAttrSet B)
 		{
 			return false;
 		}
-		static Vector3 defaultCalculatePosFun(IDamage A, float a, float B)
+		static Vector3 defaultCalculatePosFun(IDamage damage, float a, float B)
 		{
-			return A.m_startPos + A.m_startDir * (A.m_flySpeed * a);
+			return damage.m_startPos + damage.m_startDir * (damage.m_flySpeed * a);
 		}
 		#endregion
 
@@ -171,13 +171,13 @@ namespace SOLVATOR
 
 			return ret;
 		}
-		protected virtual void	updateDamageResultSet(DamageResultSet A)
+		protected virtual void	updateDamageResultSet(DamageResultSet damageResultSet)
 		{
 		}
-		protected virtual bool	isInDamageRange(Unit A)
+		protected virtual bool	isInDamageRange(Unit unit)
 		{
-			var pos		= A.m_cachedTransform.localPosition;
-			var radius	= A.Radius;
+			var pos		= unit.m_cachedTransform.localPosition;
+			var radius	= unit.Radius;
 
 			var radAdd	= radius + CurRadius;
 			if (pos.SqrDistance(CurPos) > radAdd * radAdd) return false;
@@ -187,71 +187,71 @@ namespace SOLVATOR
 		/// <summary>
 		/// 计算对单体单位A的伤害结果
 		/// </summary>
-		protected virtual DamageResult	calculateDamageResult(Unit A)
+		protected virtual DamageResult	calculateDamageResult(Unit unit)
 		{
 			var ret = new DamageResult();
 
 			ret.damageUnit = null;
 
 			// 肯定不会碰到
-			if (A == null || A.Equals(null))
+			if (unit == null || unit.Equals(null))
 			{
 				ret.resultType = DamageResultType.Fall;
 				return ret;
 			}
 
-			m_tempTargetUnit = A;
-			ret.damageUnit	= A;
+			m_tempTargetUnit = unit;
+			ret.damageUnit	= unit;
 
 
 			// 是否在攻击范围内（粗略）
-			if (!isInDamageRange(A))
+			if (!isInDamageRange(unit))
 			{
 				ret.resultType = DamageResultType.Fall;
 				return ret;
 			}
 
 			// 根据阵营过滤
-			if ((m_campTypeSet & A.m_campType) != A.m_campType)
+			if ((m_campTypeSet & unit.m_campType) != unit.m_campType)
 			{
 				ret.resultType = DamageResultType.CampInvalid;
 				return ret;
 			}
 
-			if (!A.IsCanAttacked)
+			if (!unit.IsCanAttacked)
 			{
 				ret.resultType = DamageResultType.CantAttacked;
 				return ret;
 			}
 
 			// 计算是否miss
-			if (m_calculateMissFun(this, m_srcUnitAttrSet, A.FinalAttrSet))
+			if (m_calculateMissFun(this, m_srcUnitAttrSet, unit.FinalAttrSet))
 			{
 				ret.resultType = DamageResultType.Miss;
 				return ret;
 			}
 
 			// 计算是否暴击
-			m_tempCrit = m_calculateCritFun(this, m_srcUnitAttrSet, A.FinalAttrSet);
+			m_tempCrit = m_calculateCritFun(this, m_srcUnitAttrSet, unit.FinalAttrSet);
 
 			// 计算伤害
-			ret.hpChange = m_calculateDamageFun(this, m_srcUnitAttrSet, A.FinalAttrSet);
+			ret.hpChange = m_calculateDamageFun(this, m_srcUnitAttrSet, unit.FinalAttrSet);
 
 			// 系数加成 -- 若是恢复血量跳过
 			int oldDamage;
 			if (ret.hpChange > 0)
 			{
 				oldDamage			= ret.hpChange;
-				ret.hpChange		= calculateWeaponArmorAddtion(ret.hpChange, m_srcUnitWeaponType, A.m_armorType, m_srcUnitAttrSet, A.FinalAttrSet);
+				ret.hpChange		= calculateWeaponArmorAddtion(ret.hpChange, m_srcUnitWeaponType, unit.m_armorType, m_srcUnitAttrSet, unit.FinalAttrSet);
 				ret.hpWeaponExtra	= ret.hpChange - oldDamage;
 			}
 
 			// 血量检查
-			int curHP							= A.FinalAttrSet.curHP;
-			int maxHP							= A.FinalAttrSet.maxHP;
+			int curHP							= unit.FinalAttrSet.curHP;
+			int maxHP							= unit.FinalAttrSet.maxHP;
 			int tempHPChangeReal				= Mathf.Clamp(curHP - ret.hpChange, 0, maxHP);
 			ret.hpChangeReal					= curHP - tempHPChangeReal;
-			A.FinalAttrSet.curHP				= tempHPChangeReal;
+			unit.FinalAttrSet.curHP				= tempHPChangeReal;
 
 			// 结果类型
 			if (ret.hpChangeReal > 0)
@@ -265,13 +265,13 @@ namespace SOLVATOR
 					ret.resultType = m_tempCrit ? DamageResultType.CritDamage : DamageResultType.Normal;
 				}
 
-				if (A.FinalAttrSet.reflection > 0 && m_srcUnit != null && !m_srcUnit.Equals(null))
+				if (unit.FinalAttrSet.reflection > 0 && m_srcUnit != null && !m_srcUnit.Equals(null))
 				{
 					var refDamage					= new DamageSingle();
 					refDamage.m_targetUnit			= m_srcUnit;
-					var refVal = Mathf.Max(1, Mathf.FloorToInt(ret.hpChange * A.FinalAttrSet.reflection * 0.001f));
+					var refVal = Mathf.Max(1, Mathf.FloorToInt(ret.hpChange * unit.FinalAttrSet.reflection * 0.001f));
 					refDamage.m_calculateDamageFun	= (IDamage _A, UnitAttrSet a, UnitAttrSet B) => { return refVal; };
-					refDamage.m_campTypeSet			= A.m_canAttackCampTypeSet;
+					refDamage.m_campTypeSet			= unit.m_canAttackCampTypeSet;
 					refDamage.m_startPos			= m_srcUnit.m_cachedTransform.localPosition;
 				}
 			}
@@ -301,7 +301,7 @@ namespace SOLVATOR
 			return ret;
 		}
 
-		protected int	calculateWeaponArmorAddtion(int A, UnitWeaponType a, UnitArmorType B, UnitAttrSet b, UnitAttrSet C)
+		protected int	calculateWeaponArmorAddtion(int A, UnitWeaponType unitWeaponType, UnitArmorType unitArmorType, UnitAttrSet b, UnitAttrSet C)
 		{
 			if (s_weaponArmorTable == null)
 			{
@@ -321,7 +321,7 @@ namespace SOLVATOR
 			}
 
 			var attackFuck = (b == null ? 0 : b.fuck);
-			return Mathf.Max(1, Mathf.FloorToInt(A * s_weaponArmorTable[(int)a, (int)B] + (attackFuck - C.fuckDef) * 0.01f));
+			return Mathf.Max(1, Mathf.FloorToInt(A * s_weaponArmorTable[(int)unitWeaponType, (int)unitArmorType] + (attackFuck - C.fuckDef) * 0.01f));
 		}
 		#endregion
 	}

@@ -2,9 +2,9 @@ namespace SOLVATOR
 {
 	public partial class LocalMng : MonoSingleton<LocalMng>
 	{
-		private bool guidePVPWorldCup(GuideStep A)
+		private bool guidePVPWorldCup(GuideStep step)
 		{
-			GuideStep finishStep = A;
+			GuideStep finishStep = step;
 			if (IBaseUI<UITownPVP>.isSimpleShow())
 			{
 				if (IBaseUI<UITownPVP>.Instance.m_curMode == 0 || IBaseUI<UITownPVP>.Instance.m_curMode == 3)
@@ -45,9 +45,9 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideTopUnlock(GuideStep A)
+		private bool guideTopUnlock(GuideStep step)
 		{
-			GuideStep finishStep = A;
+			GuideStep finishStep = step;
 			if (!IBaseUI<UITownMain>.Instance.m_secondMenusOpen)
 			{
 				IBaseUI<UITownMain>.Instance.onClickSecondMenusToggle();
@@ -60,12 +60,12 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideTop(GuideStep A)
+		private bool guideTop(GuideStep step)
 		{
 			if (IBaseUI<UITownTop>.isSimpleShow())
 			{
 				IBaseUI<UIGuideTip>.simpleHide();
-				setGuideStep(A);
+				setGuideStep(step);
 			}
 			else if (IBaseUIShareData.s_curFullScreenUI != null)
 			{
@@ -82,9 +82,9 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideGemUnlock(GuideStep A)
+		private bool guideGemUnlock(GuideStep step)
 		{
-			GuideStep finishStep = A;
+			GuideStep finishStep = step;
 			System.Action callback = delegate
 			{
 				setGuideStep(finishStep);
@@ -93,9 +93,9 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideGemStory(GuideStep A)
+		private bool guideGemStory(GuideStep step)
 		{
-			GuideStep finishStep = A;
+			GuideStep finishStep = step;
 			System.Action callback = delegate
 			{
 				setGuideStep(finishStep);
@@ -105,13 +105,13 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideGem(GuideStep A)
+		private bool guideGem(GuideStep step)
 		{
 			Gem gem = m_roleInfo.vocations[0].gems[0];
 			if (gem.stage > 0)
 			{
 				IBaseUI<UIGuideTip>.simpleHide();
-				setGuideStep(A);
+				setGuideStep(step);
 			}
 			else if (IBaseUI<UITownPlayer>.isSimpleShow() && IBaseUI<UITownPlayer>.Instance.IsLocalPlayer && IBaseUI<UITownPlayer>.Instance.IsGemPanel)
 			{
@@ -141,9 +141,9 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideRecoverStory(GuideStep A)
+		private bool guideRecoverStory(GuideStep step)
 		{
-			GuideStep finishStep = A;
+			GuideStep finishStep = step;
 			System.Action callback = delegate
 			{
 				setGuideStep(finishStep);
@@ -152,9 +152,9 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideRecover(GuideStep A)
+		private bool guideRecover(GuideStep step)
 		{
-			GuideStep finishStep = A;
+			GuideStep finishStep = step;
 			if (IBaseUI<UITownRecover>.isSimpleShow())
 			{
 				System.Action callback = delegate
@@ -178,9 +178,9 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideDcmbUnlock(GuideStep A)
+		private bool guideDcmbUnlock(GuideStep step)
 		{
-			GuideStep finishStep = A;
+			GuideStep finishStep = step;
 			if (!IBaseUI<UITownMain>.Instance.m_secondMenusOpen)
 			{
 				IBaseUI<UITownMain>.Instance.onClickSecondMenusToggle();
@@ -193,9 +193,9 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideDcmbStory(GuideStep A)
+		private bool guideDcmbStory(GuideStep step)
 		{
-			GuideStep finishStep = A;
+			GuideStep finishStep = step;
 			System.Action callback = delegate
 			{
 				setGuideStep(finishStep);
@@ -205,12 +205,12 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideDcmb(GuideStep A)
+		private bool guideDcmb(GuideStep step)
 		{
 			if (IBaseUI<UITownDcmb>.isSimpleShow())
 			{
 				IBaseUI<UIGuideTip>.simpleHide();
-				setGuideStep(A);
+				setGuideStep(step);
 			}
 			else if (IBaseUIShareData.s_curFullScreenUI != null)
 			{
@@ -227,9 +227,9 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideDevilUnlock(GuideStep A)
+		private bool guideDevilUnlock(GuideStep step)
 		{
-			GuideStep finishStep = A;
+			GuideStep finishStep = step;
 			System.Action callback = delegate
 			{
 				setGuideStep(finishStep);
@@ -238,9 +238,9 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideDevilStory(GuideStep A)
+		private bool guideDevilStory(GuideStep step)
 		{
-			GuideStep finishStep = A;
+			GuideStep finishStep = step;
 			System.Action callback = delegate
 			{
 				setGuideStep(finishStep);
@@ -250,12 +250,12 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideDevil(GuideStep A)
+		private bool guideDevil(GuideStep step)
 		{
 			if (getFightDevilInfo(0) != null)
 			{
 				IBaseUI<UIGuideTip>.simpleHide();
-				setGuideStep(A);
+				setGuideStep(step);
 			}
 			else if (IBaseUI<UITownDevil>.isSimpleShow())
 			{
@@ -272,9 +272,9 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideWingUnlock(GuideStep A)
+		private bool guideWingUnlock(GuideStep step)
 		{
-			GuideStep finishStep = A;
+			GuideStep finishStep = step;
 			if (!IBaseUI<UITownMain>.Instance.m_secondMenusOpen)
 			{
 				IBaseUI<UITownMain>.Instance.onClickSecondMenusToggle();
@@ -287,12 +287,12 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideWing(GuideStep A)
+		private bool guideWing(GuideStep step)
 		{
 			if (IBaseUI<UITownWing>.isSimpleShow())
 			{
 				IBaseUI<UIGuideTip>.simpleHide();
-				setGuideStep(A);
+				setGuideStep(step);
 			}
 			else if (IBaseUIShareData.s_curFullScreenUI != null)
 			{
@@ -309,9 +309,9 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideMergeUnlock(GuideStep A)
+		private bool guideMergeUnlock(GuideStep step)
 		{
-			GuideStep finishStep = A;
+			GuideStep finishStep = step;
 			if (!IBaseUI<UITownMain>.Instance.m_secondMenusOpen)
 			{
 				IBaseUI<UITownMain>.Instance.onClickSecondMenusToggle();
@@ -324,9 +324,9 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideMergeStory(GuideStep A)
+		private bool guideMergeStory(GuideStep step)
 		{
-			GuideStep finishStep = A;
+			GuideStep finishStep = step;
 			System.Action callback = delegate
 			{
 				setGuideStep(finishStep);
@@ -336,12 +336,12 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideMerge(GuideStep A)
+		private bool guideMerge(GuideStep step)
 		{
 			if (IBaseUI<UITownMerge>.isSimpleShow())
 			{
 				IBaseUI<UIGuideTip>.simpleHide();
-				setGuideStep(A);
+				setGuideStep(step);
 			}
 			else if (IBaseUIShareData.s_curFullScreenUI != null)
 			{
@@ -358,9 +358,9 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideEmzcUnlock(GuideStep A)
+		private bool guideEmzcUnlock(GuideStep step)
 		{
-			GuideStep finishStep = A;
+			GuideStep finishStep = step;
 			if (!IBaseUI<UITownMain>.Instance.m_secondMenusOpen)
 			{
 				IBaseUI<UITownMain>.Instance.onClickSecondMenusToggle();
@@ -373,9 +373,9 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideEmzcStory(GuideStep A)
+		private bool guideEmzcStory(GuideStep step)
 		{
-			GuideStep finishStep = A;
+			GuideStep finishStep = step;
 			System.Action callback = delegate
 			{
 				setGuideStep(finishStep);
@@ -385,9 +385,9 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideEmzc(GuideStep A)
+		private bool guideEmzc(GuideStep step)
 		{
-			GuideStep finishStep = A;
+			GuideStep finishStep = step;
 			if (IBaseUI<UITownEmzc>.isSimpleShow())
 			{
 				if (IBaseUI<UITownEmzc>.Instance.m_groupLogoPanel.activeSelf)
@@ -425,9 +425,9 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideLandWarUnlock(GuideStep A)
+		private bool guideLandWarUnlock(GuideStep step)
 		{
-			GuideStep finishStep = A;
+			GuideStep finishStep = step;
 			if (!IBaseUI<UITownMain>.Instance.m_secondMenusOpen)
 			{
 				IBaseUI<UITownMain>.Instance.onClickSecondMenusToggle();
@@ -440,9 +440,9 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideLandWarStory(GuideStep A)
+		private bool guideLandWarStory(GuideStep step)
 		{
-			GuideStep finishStep = A;
+			GuideStep finishStep = step;
 			System.Action callback = delegate
 			{
 				setGuideStep(finishStep);
@@ -452,12 +452,12 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideLandWar(GuideStep A)
+		private bool guideLandWar(GuideStep step)
 		{
 			if (IBaseUI<UITownLandWar>.isSimpleShow())
 			{
 				IBaseUI<UIGuideTip>.simpleHide();
-				setGuideStep(A);
+				setGuideStep(step);
 			}
 			else if (IBaseUIShareData.s_curFullScreenUI != null)
 			{
@@ -474,9 +474,9 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideGuildUnlock(GuideStep A)
+		private bool guideGuildUnlock(GuideStep step)
 		{
-			GuideStep finishStep = A;
+			GuideStep finishStep = step;
 			System.Action callback = delegate
 			{
 				setGuideStep(finishStep);
@@ -485,9 +485,9 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideGuildStory(GuideStep A)
+		private bool guideGuildStory(GuideStep step)
 		{
-			GuideStep finishStep = A;
+			GuideStep finishStep = step;
 			System.Action callback = delegate
 			{
 				setGuideStep(finishStep);
@@ -497,12 +497,12 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideGuild(GuideStep A)
+		private bool guideGuild(GuideStep step)
 		{
 			if (IBaseUI<UITownGuild>.isSimpleShow())
 			{
 				IBaseUI<UIGuideTip>.simpleHide();
-				setGuideStep(A);
+				setGuideStep(step);
 			}
 			else if (IBaseUIShareData.s_curFullScreenUI != null)
 			{
@@ -515,9 +515,9 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideFlzdUnlock(GuideStep A)
+		private bool guideFlzdUnlock(GuideStep step)
 		{
-			GuideStep finishStep = A;
+			GuideStep finishStep = step;
 			if (!IBaseUI<UITownMain>.Instance.m_secondMenusOpen)
 			{
 				IBaseUI<UITownMain>.Instance.onClickSecondMenusToggle();
@@ -530,9 +530,9 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideFlzdStory(GuideStep A)
+		private bool guideFlzdStory(GuideStep step)
 		{
-			GuideStep finishStep = A;
+			GuideStep finishStep = step;
 			System.Action callback = delegate
 			{
 				setGuideStep(finishStep);
@@ -542,12 +542,12 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideFlzd(GuideStep A)
+		private bool guideFlzd(GuideStep step)
 		{
 			if (IBaseUI<UITownFlzd>.isSimpleShow())
 			{
 				IBaseUI<UIGuideTip>.simpleHide();
-				setGuideStep(A);
+				setGuideStep(step);
 			}
 			else if (IBaseUIShareData.s_curFullScreenUI != null)
 			{
@@ -564,9 +564,9 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideSpriteUnlock(GuideStep A)
+		private bool guideSpriteUnlock(GuideStep step)
 		{
-			GuideStep finishStep = A;
+			GuideStep finishStep = step;
 			if (!IBaseUI<UITownMain>.Instance.m_secondMenusOpen)
 			{
 				IBaseUI<UITownMain>.Instance.onClickSecondMenusToggle();
@@ -579,9 +579,9 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideSpriteStory(GuideStep A)
+		private bool guideSpriteStory(GuideStep step)
 		{
-			GuideStep finishStep = A;
+			GuideStep finishStep = step;
 			System.Action callback = delegate
 			{
 				setGuideStep(finishStep);
@@ -591,12 +591,12 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideSprite(GuideStep A)
+		private bool guideSprite(GuideStep step)
 		{
 			if (IBaseUI<UITownSprite>.isSimpleShow())
 			{
 				IBaseUI<UIGuideTip>.simpleHide();
-				setGuideStep(A);
+				setGuideStep(step);
 			}
 			else if (IBaseUIShareData.s_curFullScreenUI != null)
 			{
@@ -614,17 +614,17 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideSpriteStage(GuideStep A)
+		private bool guideSpriteStage(GuideStep step)
 		{
 			return true;
 		}
 
-		private bool guideSocial(GuideStep A)
+		private bool guideSocial(GuideStep step)
 		{
 			if (getSocialInfoCount() > 0)
 			{
 				IBaseUI<UIGuideTip>.simpleHide();
-				setGuideStep(A);
+				setGuideStep(step);
 			}
 			else if (IBaseUI<UITownSocial>.isSimpleShow())
 			{
@@ -660,9 +660,9 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideTitleUnlock(GuideStep A)
+		private bool guideTitleUnlock(GuideStep step)
 		{
-			GuideStep finishStep = A;
+			GuideStep finishStep = step;
 			if (!IBaseUI<UITownMain>.Instance.m_secondMenusOpen)
 			{
 				IBaseUI<UITownMain>.Instance.onClickSecondMenusToggle();
@@ -675,12 +675,12 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideTitle(GuideStep A)
+		private bool guideTitle(GuideStep step)
 		{
 			if (IBaseUI<UITownTitle>.isSimpleShow())
 			{
 				IBaseUI<UIGuideTip>.simpleHide();
-				setGuideStep(A);
+				setGuideStep(step);
 			}
 			else if (IBaseUIShareData.s_curFullScreenUI != null)
 			{
@@ -697,9 +697,9 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideEggUnlock(GuideStep A)
+		private bool guideEggUnlock(GuideStep step)
 		{
-			GuideStep finishStep = A;
+			GuideStep finishStep = step;
 			System.Action callback = delegate
 			{
 				setGuideStep(finishStep);
@@ -708,12 +708,12 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideEgg(GuideStep A)
+		private bool guideEgg(GuideStep step)
 		{
 			if (IBaseUI<UITownEgg>.isSimpleShow())
 			{
 				IBaseUI<UIGuideTip>.simpleHide();
-				setGuideStep(A);
+				setGuideStep(step);
 			}
 			else if (IBaseUIShareData.s_curFullScreenUI != null)
 			{
@@ -726,9 +726,9 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideRandomShopUnlock(GuideStep A)
+		private bool guideRandomShopUnlock(GuideStep step)
 		{
-			GuideStep finishStep = A;
+			GuideStep finishStep = step;
 			System.Action callback = delegate
 			{
 				setGuideStep(finishStep);
@@ -737,12 +737,12 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideRandomShop(GuideStep A)
+		private bool guideRandomShop(GuideStep step)
 		{
 			if (IBaseUI<UITownRandomShop>.isSimpleShow())
 			{
 				IBaseUI<UIGuideTip>.simpleHide();
-				setGuideStep(A);
+				setGuideStep(step);
 			}
 			else if (IBaseUIShareData.s_curFullScreenUI != null)
 			{
@@ -755,9 +755,9 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideLhmyUnlock(GuideStep A)
+		private bool guideLhmyUnlock(GuideStep step)
 		{
-			GuideStep finishStep = A;
+			GuideStep finishStep = step;
 			if (!IBaseUI<UITownMain>.Instance.m_secondMenusOpen)
 			{
 				IBaseUI<UITownMain>.Instance.onClickSecondMenusToggle();
@@ -770,12 +770,12 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideLhmy(GuideStep A)
+		private bool guideLhmy(GuideStep step)
 		{
 			if (IBaseUI<UITownLhmy>.isSimpleShow())
 			{
 				IBaseUI<UIGuideTip>.simpleHide();
-				setGuideStep(A);
+				setGuideStep(step);
 			}
 			else if (IBaseUIShareData.s_curFullScreenUI != null)
 			{
@@ -792,18 +792,18 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideTownToCityStory(GuideStep A)
+		private bool guideTownToCityStory(GuideStep step)
 		{
-			setGuideStep(A);
+			setGuideStep(step);
 			return true;
 		}
 
-		private bool guideActivity(GuideStep A)
+		private bool guideActivity(GuideStep step)
 		{
 			if (IBaseUI<UITownActivity>.isSimpleShow())
 			{
 				IBaseUI<UIGuideTip>.simpleHide();
-				setGuideStep(A);
+				setGuideStep(step);
 			}
 			else if (IBaseUIShareData.s_curFullScreenUI != null)
 			{

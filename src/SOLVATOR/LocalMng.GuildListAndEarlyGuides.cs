@@ -44,9 +44,9 @@ namespace SOLVATOR
 			sendMsg(new CMessage(CmdEnum.lGuildUpdate));
 		}
 
-		private bool guideStory(GuideStep A, int storyID, string voice)
+		private bool guideStory(GuideStep step, int storyID, string voice)
 		{
-			GuideStep finishStep = A;
+			GuideStep finishStep = step;
 			if (IBaseUIShareData.s_curFullScreenUI != null)
 			{
 				IBaseUI<UIGuideTip>.simpleShow("点击关闭", IBaseUIShareData.s_curFullScreenUI.findCloseBtn(false), null);
@@ -61,9 +61,9 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideUnlock(GuideStep A, UISprite icon, bool inSecondMenus)
+		private bool guideUnlock(GuideStep step, UISprite icon, bool inSecondMenus)
 		{
-			GuideStep finishStep = A;
+			GuideStep finishStep = step;
 			if (inSecondMenus && !IBaseUI<UITownMain>.Instance.m_secondMenusOpen)
 			{
 				IBaseUI<UITownMain>.Instance.onClickSecondMenusToggle();
@@ -77,12 +77,12 @@ namespace SOLVATOR
 		}
 
 		// the screen is open: done; else close the full screen one, open the second menus, point at the icon
-		private bool guideOpen(GuideStep A, bool isOpen, UISprite icon, bool inSecondMenus, string tip)
+		private bool guideOpen(GuideStep step, bool isOpen, UISprite icon, bool inSecondMenus, string tip)
 		{
 			if (isOpen)
 			{
 				IBaseUI<UIGuideTip>.simpleHide();
-				setGuideStep(A);
+				setGuideStep(step);
 			}
 			else if (IBaseUIShareData.s_curFullScreenUI != null)
 			{
@@ -100,13 +100,13 @@ namespace SOLVATOR
 		}
 
 		// inside an open screen: point at a button whose click finishes the step
-		private bool guideClick(GuideStep A, bool isOpen, string tip, UISprite target, UISprite icon, bool inSecondMenus, string openTip)
+		private bool guideClick(GuideStep step, bool isOpen, string tip, UISprite target, UISprite icon, bool inSecondMenus, string openTip)
 		{
 			if (!isOpen)
 			{
 				return guideOpen(GuideStep.eNone, false, icon, inSecondMenus, openTip);
 			}
-			GuideStep finishStep = A;
+			GuideStep finishStep = step;
 			System.Action callback = delegate
 			{
 				setGuideStep(finishStep);
@@ -115,56 +115,56 @@ namespace SOLVATOR
 			return true;
 		}
 
-		private bool guideEquipStory(GuideStep A)
+		private bool guideEquipStory(GuideStep step)
 		{
-			return guideStory(A, 1001, "se_guide_1");
+			return guideStory(step, 1001, "se_guide_1");
 		}
 
-		private bool guideEquip(GuideStep A)
+		private bool guideEquip(GuideStep step)
 		{
-			return guideOpen(A, IBaseUI<UITownPlayer>.isSimpleShow(), IBaseUI<UITownMain>.Instance.m_imgEquip, false, "点击装备");
+			return guideOpen(step, IBaseUI<UITownPlayer>.isSimpleShow(), IBaseUI<UITownMain>.Instance.m_imgEquip, false, "点击装备");
 		}
 
-		private bool guideEquipStrStory(GuideStep A)
+		private bool guideEquipStrStory(GuideStep step)
 		{
-			return guideStory(A, 1002, "se_guide_2");
+			return guideStory(step, 1002, "se_guide_2");
 		}
 
-		private bool guideEquipStr(GuideStep A)
+		private bool guideEquipStr(GuideStep step)
 		{
-			return guideOpen(A, IBaseUI<UITownEquipStr>.isSimpleShow(), IBaseUI<UITownMain>.Instance.m_imgEquipStr, false, "点击强化");
+			return guideOpen(step, IBaseUI<UITownEquipStr>.isSimpleShow(), IBaseUI<UITownMain>.Instance.m_imgEquipStr, false, "点击强化");
 		}
 
-		private bool guideEquipStrAll(GuideStep A)
+		private bool guideEquipStrAll(GuideStep step)
 		{
 			bool isOpen = IBaseUI<UITownEquipStr>.isSimpleShow();
-			return guideClick(A, isOpen, "点击全身强化", isOpen ? IBaseUI<UITownEquipStr>.Instance.m_btnStrAllOK.GetComponent<UISprite>() : null,
+			return guideClick(step, isOpen, "点击全身强化", isOpen ? IBaseUI<UITownEquipStr>.Instance.m_btnStrAllOK.GetComponent<UISprite>() : null,
 				IBaseUI<UITownMain>.Instance.m_imgEquipStr, false, "点击强化");
 		}
 
-		private bool guideSkillUnlock(GuideStep A)
+		private bool guideSkillUnlock(GuideStep step)
 		{
-			return guideUnlock(A, IBaseUI<UITownMain>.Instance.m_imgSkill, false);
+			return guideUnlock(step, IBaseUI<UITownMain>.Instance.m_imgSkill, false);
 		}
 
-		private bool guideSkillStory(GuideStep A)
+		private bool guideSkillStory(GuideStep step)
 		{
-			return guideStory(A, 1003, "se_guide_3");
+			return guideStory(step, 1003, "se_guide_3");
 		}
 
-		private bool guideSkill(GuideStep A)
+		private bool guideSkill(GuideStep step)
 		{
-			return guideOpen(A, IBaseUI<UITownSkill>.isSimpleShow(), IBaseUI<UITownMain>.Instance.m_imgSkill, false, "点击技能");
+			return guideOpen(step, IBaseUI<UITownSkill>.isSimpleShow(), IBaseUI<UITownMain>.Instance.m_imgSkill, false, "点击技能");
 		}
 
-		private bool guideSkillAll(GuideStep A)
+		private bool guideSkillAll(GuideStep step)
 		{
 			bool isOpen = IBaseUI<UITownSkill>.isSimpleShow();
-			return guideClick(A, isOpen, "点击一键强化", isOpen ? IBaseUI<UITownSkill>.Instance.m_btnUpgradeAll.GetComponent<UISprite>() : null,
+			return guideClick(step, isOpen, "点击一键强化", isOpen ? IBaseUI<UITownSkill>.Instance.m_btnUpgradeAll.GetComponent<UISprite>() : null,
 				IBaseUI<UITownMain>.Instance.m_imgSkill, false, "点击技能");
 		}
 
-		private bool guideViewRole(GuideStep A, int index, string tip)
+		private bool guideViewRole(GuideStep step, int index, string tip)
 		{
 			if (m_roleInfo.vocations == null || m_roleInfo.vocations.Count <= index)
 			{
@@ -173,119 +173,119 @@ namespace SOLVATOR
 			bool isOpen = IBaseUI<UITownPlayer>.isSimpleShow() && IBaseUI<UITownPlayer>.Instance.IsLocalPlayer;
 			if (isOpen && IBaseUI<UITownPlayer>.Instance.m_togJobs[index].value)
 			{
-				return guideOpen(A, true, null, false, null);
+				return guideOpen(step, true, null, false, null);
 			}
-			return guideClick(A, isOpen, tip, isOpen ? IBaseUI<UITownPlayer>.Instance.m_togJobs[index].GetComponentInChildren<UISprite>() : null,
+			return guideClick(step, isOpen, tip, isOpen ? IBaseUI<UITownPlayer>.Instance.m_togJobs[index].GetComponentInChildren<UISprite>() : null,
 				IBaseUI<UITownMain>.Instance.m_imgEquip, false, "点击装备");
 		}
 
-		private bool guideViewSecondRole(GuideStep A)
+		private bool guideViewSecondRole(GuideStep step)
 		{
-			return guideViewRole(A, 1, "查看第二角色");
+			return guideViewRole(step, 1, "查看第二角色");
 		}
 
-		private bool guideViewThirdRole(GuideStep A)
+		private bool guideViewThirdRole(GuideStep step)
 		{
-			return guideViewRole(A, 2, "查看第三角色");
+			return guideViewRole(step, 2, "查看第三角色");
 		}
 
-		private bool guideSignInUnlock(GuideStep A)
+		private bool guideSignInUnlock(GuideStep step)
 		{
-			return guideUnlock(A, IBaseUI<UITownMain>.Instance.m_imgSignIn, false);
+			return guideUnlock(step, IBaseUI<UITownMain>.Instance.m_imgSignIn, false);
 		}
 
-		private bool guideSignIn(GuideStep A)
+		private bool guideSignIn(GuideStep step)
 		{
-			return guideOpen(A, IBaseUI<UITownSignIn>.isSimpleShow(), IBaseUI<UITownMain>.Instance.m_imgSignIn, false, "点击签到");
+			return guideOpen(step, IBaseUI<UITownSignIn>.isSimpleShow(), IBaseUI<UITownMain>.Instance.m_imgSignIn, false, "点击签到");
 		}
 
-		private bool guideMissionUnlock(GuideStep A)
+		private bool guideMissionUnlock(GuideStep step)
 		{
-			return guideUnlock(A, IBaseUI<UITownMain>.Instance.m_imgMission, false);
+			return guideUnlock(step, IBaseUI<UITownMain>.Instance.m_imgMission, false);
 		}
 
-		private bool guideMissionStory(GuideStep A)
+		private bool guideMissionStory(GuideStep step)
 		{
-			return guideStory(A, 1004, "se_guide_4");
+			return guideStory(step, 1004, "se_guide_4");
 		}
 
-		private bool guideMission(GuideStep A)
+		private bool guideMission(GuideStep step)
 		{
-			return guideOpen(A, IBaseUI<UITownMission>.isSimpleShow(), IBaseUI<UITownMain>.Instance.m_imgMission, false, "点击任务");
+			return guideOpen(step, IBaseUI<UITownMission>.isSimpleShow(), IBaseUI<UITownMain>.Instance.m_imgMission, false, "点击任务");
 		}
 
-		private bool guideHard2MapUnlock(GuideStep A)
+		private bool guideHard2MapUnlock(GuideStep step)
 		{
-			return guideUnlock(A, IBaseUI<UITownMain>.Instance.m_imgMap, false);
+			return guideUnlock(step, IBaseUI<UITownMain>.Instance.m_imgMap, false);
 		}
 
-		private bool guidePVPUnlock(GuideStep A)
+		private bool guidePVPUnlock(GuideStep step)
 		{
-			return guideUnlock(A, IBaseUI<UITownMain>.Instance.m_imgPVP, true);
+			return guideUnlock(step, IBaseUI<UITownMain>.Instance.m_imgPVP, true);
 		}
 
-		private bool guidePVPStory(GuideStep A)
+		private bool guidePVPStory(GuideStep step)
 		{
-			return guideStory(A, 1007, "se_guide_10");
+			return guideStory(step, 1007, "se_guide_10");
 		}
 
-		private bool guidePVP(GuideStep A)
+		private bool guidePVP(GuideStep step)
 		{
-			return guideOpen(A, IBaseUI<UITownPVP>.isSimpleShow(), IBaseUI<UITownMain>.Instance.m_imgPVP, true, "前往战神殿");
+			return guideOpen(step, IBaseUI<UITownPVP>.isSimpleShow(), IBaseUI<UITownMain>.Instance.m_imgPVP, true, "前往战神殿");
 		}
 
-		private bool guidePVPWorldCupUnlock(GuideStep A)
+		private bool guidePVPWorldCupUnlock(GuideStep step)
 		{
-			return guideUnlock(A, IBaseUI<UITownMain>.Instance.m_imgPVP, true);
+			return guideUnlock(step, IBaseUI<UITownMain>.Instance.m_imgPVP, true);
 		}
 
-		private bool guidePVP3V3Unlock(GuideStep A)
+		private bool guidePVP3V3Unlock(GuideStep step)
 		{
-			return guideUnlock(A, IBaseUI<UITownMain>.Instance.m_imgPVP, true);
+			return guideUnlock(step, IBaseUI<UITownMain>.Instance.m_imgPVP, true);
 		}
 
-		private bool guidePVP3V3(GuideStep A)
+		private bool guidePVP3V3(GuideStep step)
 		{
 			bool isOpen = IBaseUI<UITownPVP>.isSimpleShow();
 			if (isOpen && IBaseUI<UITownPVP>.Instance.m_curMode == 2)
 			{
-				return guideOpen(A, true, null, false, null);
+				return guideOpen(step, true, null, false, null);
 			}
 			if (isOpen && !IBaseUI<UITownPVP>.Instance.m_groupModePanel.activeSelf)
 			{
 				IBaseUI<UIGuideTip>.simpleShow("点击关闭", IBaseUIShareData.s_curFullScreenUI.findCloseBtn(false), null);
 				return true;
 			}
-			return guideClick(A, isOpen, "点击大混战", isOpen ? IBaseUI<UITownPVP>.Instance.m_btnMode2.GetComponent<UISprite>() : null,
+			return guideClick(step, isOpen, "点击大混战", isOpen ? IBaseUI<UITownPVP>.Instance.m_btnMode2.GetComponent<UISprite>() : null,
 				IBaseUI<UITownMain>.Instance.m_imgPVP, true, "前往战神殿");
 		}
 
-		private bool guideLotteryUnlock(GuideStep A)
+		private bool guideLotteryUnlock(GuideStep step)
 		{
-			return guideUnlock(A, IBaseUI<UITownMain>.Instance.m_imgLottery, false);
+			return guideUnlock(step, IBaseUI<UITownMain>.Instance.m_imgLottery, false);
 		}
 
-		private bool guideLottery(GuideStep A)
+		private bool guideLottery(GuideStep step)
 		{
 			bool isOpen = IBaseUI<UITownLottery>.isSimpleShow();
-			return guideClick(A, isOpen, "点击抽奖", isOpen ? IBaseUI<UITownLottery>.Instance.m_btnLotteryCoin.GetComponent<UISprite>() : null,
+			return guideClick(step, isOpen, "点击抽奖", isOpen ? IBaseUI<UITownLottery>.Instance.m_btnLotteryCoin.GetComponent<UISprite>() : null,
 				IBaseUI<UITownMain>.Instance.m_imgLottery, false, "点击幸运抽奖");
 		}
 
-		private bool guideLottery2Unlock(GuideStep A)
+		private bool guideLottery2Unlock(GuideStep step)
 		{
-			return guideUnlock(A, IBaseUI<UITownMain>.Instance.m_imgLottery, false);
+			return guideUnlock(step, IBaseUI<UITownMain>.Instance.m_imgLottery, false);
 		}
 
-		private bool guideLottery2Story(GuideStep A)
+		private bool guideLottery2Story(GuideStep step)
 		{
-			return guideStory(A, 1008, "se_guide_11");
+			return guideStory(step, 1008, "se_guide_11");
 		}
 
-		private bool guideLottery2(GuideStep A)
+		private bool guideLottery2(GuideStep step)
 		{
 			bool isOpen = IBaseUI<UITownLottery>.isSimpleShow();
-			return guideClick(A, isOpen, "点击抽奖", isOpen ? IBaseUI<UITownLottery>.Instance.m_btnLotteryIngot.GetComponent<UISprite>() : null,
+			return guideClick(step, isOpen, "点击抽奖", isOpen ? IBaseUI<UITownLottery>.Instance.m_btnLotteryIngot.GetComponent<UISprite>() : null,
 				IBaseUI<UITownMain>.Instance.m_imgLottery, false, "点击幸运抽奖");
 		}
 	}

@@ -7,7 +7,7 @@ namespace SOLVATOR
 {
     public partial class LocalMng : MonoSingleton<LocalMng>
     {
-        void recvRoleInfoUpdate(RoleInfo A)
+        void recvRoleInfoUpdate(RoleInfo roleInfo)
         {
             if (m_roleInfo == null)
             {
@@ -16,12 +16,12 @@ namespace SOLVATOR
             }
 
             //根据接收到的信息判断是别人的还是自己的
-            if (A.dbid == m_roleInfo.dbid)
+            if (roleInfo.dbid == m_roleInfo.dbid)
             {
                 int oldLevel = m_roleInfo.level;
                 var oldVip = m_roleInfo.vip.GetValueOrDefault();
 
-                m_roleInfo.mergeUpdate(A);
+                m_roleInfo.mergeUpdate(roleInfo);
                 sendMsg(new CMessage(CmdEnum.lRoleInfoUpdate));
 
                 if (m_roleInfo.level > oldLevel)
@@ -41,12 +41,12 @@ namespace SOLVATOR
             }
             else
             {
-                var otherRoleInfo = getOtherRoleInfo(A.dbid, A.name, false);
-                otherRoleInfo.mergeUpdate(A);
+                var otherRoleInfo = getOtherRoleInfo(roleInfo.dbid, roleInfo.name, false);
+                otherRoleInfo.mergeUpdate(roleInfo);
             }
         }
 
-        void recvVocationDataUpdate(VocationData A)
+        void recvVocationDataUpdate(VocationData vocData)
         {
             if (m_roleInfo == null || m_roleInfo.vocations == null)
             {
@@ -56,15 +56,15 @@ namespace SOLVATOR
 
             foreach (var voc in m_roleInfo.vocations)
             {
-                if (voc.vocation == A.vocation)
+                if (voc.vocation == vocData.vocation)
                 {
-                    voc.mergeUpdate(A);
+                    voc.mergeUpdate(vocData);
                     sendMsg(new CMessage(CmdEnum.lRoleInfoUpdate));
                     return;
                 }
             }
 
-            m_roleInfo.vocations.Add(A);
+            m_roleInfo.vocations.Add(vocData);
             m_roleInfo.updateVocationData();
             sendMsg(new CMessage(CmdEnum.lRoleInfoUpdate));
         }
@@ -149,11 +149,11 @@ namespace SOLVATOR
             return false;
         }
 
-        public SkillIndex hasCanUpgradeSkill(VocationData A, bool a)
+        public SkillIndex hasCanUpgradeSkill(VocationData vocData, bool a)
         {
-            for (int i = 1, size = A.skillIDs.Count; i < size; ++i)
+            for (int i = 1, size = vocData.skillIDs.Count; i < size; ++i)
             {
-                if (isSkillCanUpgrade(A.skillIDs[i], a))
+                if (isSkillCanUpgrade(vocData.skillIDs[i], a))
                 {
                     return (SkillIndex)(i + (int)SkillIndex.Skill1 - 1);
                 }
@@ -177,15 +177,15 @@ namespace SOLVATOR
             return -1;
         }
 
-        void recvSkillUpgrade(CMessage A)
+        void recvSkillUpgrade(CMessage msg)
         {
-            var voc = (VocationData)A.GetProtoObj(typeof(VocationData));
+            var voc = (VocationData)msg.GetProtoObj(typeof(VocationData));
             var lastVocData = m_roleInfo.getVocData((Vocation)voc.vocation);
             var oldIDs = lastVocData.skillIDs;
 
             lastVocData.skillUpdate(voc);
             sendMsg(new CMessage(CmdEnum.lRoleInfoUpdate));
-            sendMsg(A);
+            sendMsg(msg);
 
             for (int i = 0, size = oldIDs.Count; i < size; ++i)
             {
@@ -278,19 +278,19 @@ namespace SOLVATOR
             loseMap();
         }
 
-        void recvSocialInfoList(CMessage A)
+        void recvSocialInfoList(CMessage msg)
         {
-            m_socialInfoList = (SocialInfoList)A.GetProtoObj(typeof(SocialInfoList));
+            m_socialInfoList = (SocialInfoList)msg.GetProtoObj(typeof(SocialInfoList));
             sendMsg(new CMessage(CmdEnum.lSocialUpdate));
         }
 
-        void recvRecommendSocialInfoList(CMessage A)
+        void recvRecommendSocialInfoList(CMessage msg)
         {
-            m_recommendSocialInfoList = (SocialInfoList)A.GetProtoObj(typeof(SocialInfoList));
+            m_recommendSocialInfoList = (SocialInfoList)msg.GetProtoObj(typeof(SocialInfoList));
             sendMsg(new CMessage(CmdEnum.lSocialUpdate));
         }
 
-        void recvSocialInfoAdd(CMessage A)
+        void recvSocialInfoAdd(CMessage msg)
         {
             if (m_socialInfoList == null)
             {
@@ -300,7 +300,7 @@ namespace SOLVATOR
             {
                 m_socialInfoList.socialInfos = new List<SocialInfo>();
             }
-            SocialInfo info = (SocialInfo)A.GetProtoObj(typeof(SocialInfo));
+            SocialInfo info = (SocialInfo)msg.GetProtoObj(typeof(SocialInfo));
             for (int i = (int)(m_socialInfoList.socialInfos.Count - 1); i >= 0; --i)
             {
                 if (m_socialInfoList.socialInfos[i].dbid == info.dbid)
@@ -313,7 +313,7 @@ namespace SOLVATOR
             sendMsg(new CMessage(CmdEnum.lSocialUpdate));
         }
 
-        void recvSocialInfoDel(CMessage A)
+        void recvSocialInfoDel(CMessage msg)
         {
             if (m_socialInfoList == null)
             {
@@ -323,7 +323,7 @@ namespace SOLVATOR
             {
                 return;
             }
-            SocialInfo info = (SocialInfo)A.GetProtoObj(typeof(SocialInfo));
+            SocialInfo info = (SocialInfo)msg.GetProtoObj(typeof(SocialInfo));
             for (int i = (int)(m_socialInfoList.socialInfos.Count - 1); i >= 0; --i)
             {
                 if (m_socialInfoList.socialInfos[i].dbid == info.dbid)
@@ -335,15 +335,15 @@ namespace SOLVATOR
             sendMsg(new CMessage(CmdEnum.lSocialUpdate));
         }
 
-        public void loadSpriteLevelTable(StringReader A)
+        public void loadSpriteLevelTable(StringReader reader)
         {
             SpriteLevelNeedExpList.Clear();
-            if (A == null)
+            if (reader == null)
                 return;
 
             string str;
             int nLine = 0;
-            while ((str = A.ReadLine()) != null)
+            while ((str = reader.ReadLine()) != null)
             {
                 ++nLine;
                 if (0 < str.Length && str[0] != '#')
@@ -360,7 +360,7 @@ namespace SOLVATOR
                     }
                 }
             }
-            A.Close();
+            reader.Close();
             return;
         }
 
@@ -442,12 +442,12 @@ namespace SOLVATOR
             return hasCanSpriteLevelUpgrade(A);
         }
 
-        void recvSpriteLevelUp(CMessage A)
+        void recvSpriteLevelUp(CMessage msg)
         {
             MonoSingleton<EffectMng>.Instance.playUIEffect("eft_ui_sprite_lv_up", new Vector3(0, 100, 0), null);
             MonoSingleton<AudioMng>.Instance.playUISE("se_ui_sprite_lv_up");
 
-            sendMsg(A);
+            sendMsg(msg);
         }
 
         //=================================================
@@ -494,7 +494,7 @@ namespace SOLVATOR
             }
         }
 
-        public List<StoreItem> getStoreItemsByType(StoreType A, bool a)
+        public List<StoreItem> getStoreItemsByType(StoreType storeType, bool a)
         {
             List<StoreItem> list = new List<StoreItem>();
             var items = getStoreItemList();
@@ -503,7 +503,7 @@ namespace SOLVATOR
                 foreach (var item in items.storeItems)
                 {
                     var info = MonoSingleton<ResTableMng>.Instance.getInfo<StoreInfoTab>(item.baseID);
-                    if (info != null && info.storeType == A)
+                    if (info != null && info.storeType == storeType)
                     {
                         list.Add(item);
                     }
@@ -577,13 +577,13 @@ namespace SOLVATOR
             MonoSingleton<NetMng>.Instance.SendProto(CmdEnum.StoreBuy, item);
         }
 
-        void recvStoreItemList(CMessage A)
+        void recvStoreItemList(CMessage msg)
         {
-            m_storeItemList = (StoreItemList)A.GetProtoObj(typeof(StoreItemList));
+            m_storeItemList = (StoreItemList)msg.GetProtoObj(typeof(StoreItemList));
             sendMsg(new CMessage(CmdEnum.lStoreUpdate));
         }
 
-        void recvStoreUpdate(StoreItemList A)
+        void recvStoreUpdate(StoreItemList storeItemList)
         {
             var allStores = getStoreItemList();
             if (allStores == null || allStores.storeItems == null)
@@ -591,11 +591,11 @@ namespace SOLVATOR
                 return;
             }
 
-            if (A.storeItems == null)
+            if (storeItemList.storeItems == null)
             {
                 return;
             }
-            foreach (var newStore in A.storeItems)
+            foreach (var newStore in storeItemList.storeItems)
             {
                 for (int i = 0, size = allStores.storeItems.Count; i < size; ++i)
                 {
@@ -611,7 +611,7 @@ namespace SOLVATOR
             sendMsg(new CMessage(CmdEnum.lStoreUpdate));
         }
 
-        void recvStoreRandomRefresh(CMessage A)
+        void recvStoreRandomRefresh(CMessage msg)
         {
             var allStores = getStoreItemList();
             if (allStores == null || allStores.storeItems == null)
@@ -619,7 +619,7 @@ namespace SOLVATOR
                 return;
             }
 
-            var refreshedStores = (StoreItemList)A.GetProtoObj(typeof(StoreItemList));
+            var refreshedStores = (StoreItemList)msg.GetProtoObj(typeof(StoreItemList));
             if (refreshedStores.storeItems == null || refreshedStores.storeItems.Count == 0)
             {
                 Debug.LogWarning("recvStoreRandomRefresh empty.");
@@ -646,10 +646,10 @@ namespace SOLVATOR
         //=================================================
         // 称号
         //=================================================
-        void recvTitleDressed(CMessage A)
+        void recvTitleDressed(CMessage msg)
         {
             sendMsg(new CMessage(CmdEnum.lRoleInfoUpdate));
-            sendMsg(A);
+            sendMsg(msg);
         }
 
         public bool isTitleGain(int A)
@@ -668,45 +668,45 @@ namespace SOLVATOR
             return false;
         }
 
-        public string getTitleAttr(UnitAttrSet A, TitleInfoTab a)
+        public string getTitleAttr(UnitAttrSet unitAttrSet, TitleInfoTab titleInfoTab)
         {
-            if (a == null)
+            if (titleInfoTab == null)
             {
                 return null;
             }
-            if (a.attrUps == null)
+            if (titleInfoTab.attrUps == null)
             {
                 return null;
             }
 
             string strAttrUps = string.Empty;
-            foreach (var item in a.attrUps)
+            foreach (var item in titleInfoTab.attrUps)
             {
-                strAttrUps += string.Format("{0} \n", LocalMng.Instance.genAttrFromCommonData(A, item, true));
+                strAttrUps += string.Format("{0} \n", LocalMng.Instance.genAttrFromCommonData(unitAttrSet, item, true));
             }
 
             return strAttrUps;
         }
 
-        public int getTitlePower(TitleInfoTab A)
+        public int getTitlePower(TitleInfoTab titleInfoTab)
         {
             int nRetPower = 0;
-            if (A == null)
+            if (titleInfoTab == null)
             {
                 return nRetPower;
             }
 
-            if (titlesPowerCache.ContainsKey(A.id))
+            if (titlesPowerCache.ContainsKey(titleInfoTab.id))
             {
-                titlesPowerCache.TryGetValue(A.id, out nRetPower);
+                titlesPowerCache.TryGetValue(titleInfoTab.id, out nRetPower);
                 return nRetPower;
             }
 
             UnitAttrSet attr = new UnitAttrSet();
             attr.zero();
-            getTitleAttr(attr, A);
+            getTitleAttr(attr, titleInfoTab);
             nRetPower = LocalMng.Instance.m_roleInfo.vocations.Count * (int)MonoSingleton<CSLightMng>.Instance.callScriptStaticFun("CSItemPower", "formula2", new object[] { attr });
-            titlesPowerCache.Add(A.id, nRetPower);
+            titlesPowerCache.Add(titleInfoTab.id, nRetPower);
             return nRetPower;
         }
 
@@ -748,20 +748,20 @@ namespace SOLVATOR
             }
         }
 
-        public TopPage getTopPage(TopType A, int a)//page从1开始
+        public TopPage getTopPage(TopType topType, int a)//page从1开始
         {
             TopPage[] topPages;
-            if (!m_dictTopPages.TryGetValue(A, out topPages))
+            if (!m_dictTopPages.TryGetValue(topType, out topPages))
             {
                 topPages = new TopPage[10];
-                m_dictTopPages.Add(A, topPages);
+                m_dictTopPages.Add(topType, topPages);
             }
             a = Mathf.Clamp(a, 1, 10);
             TopPage topPage = topPages[a - 1];
             if (topPage == null)
             {
                 topPage = new TopPage();
-                topPage.topType = A;
+                topPage.topType = topType;
                 topPage.page = a;
                 topPages[a - 1] = topPage;
             }
@@ -769,25 +769,25 @@ namespace SOLVATOR
             {
                 topPage.lastRequestTime = Time.realtimeSinceStartup;
                 var getAllTopPage = new TopPage();
-                getAllTopPage.topType = A;
+                getAllTopPage.topType = topType;
                 getAllTopPage.page = a;
                 MonoSingleton<NetMng>.Instance.SendProto(CmdEnum.GetTopPage, getAllTopPage);
             }
             return topPage;
         }
 
-        public TopInfo getSelfTopInfo(TopType A, bool a = true)
+        public TopInfo getSelfTopInfo(TopType topType, bool a = true)
         {
-            TopPage topPage = m_selfTopInfos[(int)A - 1];
+            TopPage topPage = m_selfTopInfos[(int)topType - 1];
             if (topPage == null)
             {
                 topPage = new TopPage();
-                topPage.topType = A;
+                topPage.topType = topType;
                 topPage.lastRequestTime = Time.realtimeSinceStartup;
-                m_selfTopInfos[(int)A - 1] = topPage;
+                m_selfTopInfos[(int)topType - 1] = topPage;
                 {
                     var getSelfTopInfo = new TopPage();
-                    getSelfTopInfo.topType = A;
+                    getSelfTopInfo.topType = topType;
                     MonoSingleton<NetMng>.Instance.SendProto(CmdEnum.SelfTopInfo, getSelfTopInfo);
                 }
                 return null;
@@ -796,7 +796,7 @@ namespace SOLVATOR
             {
                 topPage.lastRequestTime = Time.realtimeSinceStartup;
                 var getSelfTopInfo = new TopPage();
-                getSelfTopInfo.topType = A;
+                getSelfTopInfo.topType = topType;
                 MonoSingleton<NetMng>.Instance.SendProto(CmdEnum.SelfTopInfo, getSelfTopInfo);
             }
             if (topPage.topInfos != null && topPage.topInfos.Count > 0)
@@ -812,24 +812,24 @@ namespace SOLVATOR
             return null;
         }
 
-        public TopPage getSelfTopContext(TopType A, int a, bool B = true)
+        public TopPage getSelfTopContext(TopType topType, int a, bool B = true)
         {
-            TopPage topPage = m_selfTopContexts[(int)A - 1];
+            TopPage topPage = m_selfTopContexts[(int)topType - 1];
             if (topPage == null)
             {
                 topPage = new TopPage();
-                topPage.topType = A;
-                m_selfTopContexts[(int)A - 1] = topPage;
+                topPage.topType = topType;
+                m_selfTopContexts[(int)topType - 1] = topPage;
             }
             if (B || ((Time.realtimeSinceStartup - topPage.lastRequestTime) > 5.0f))
             {
-                var selfTopInfo = getSelfTopInfo(A, B);
+                var selfTopInfo = getSelfTopInfo(topType, B);
                 if (selfTopInfo != null)
                 {
                     topPage.lastRequestTime = Time.realtimeSinceStartup;
 
                     var getSelfTopContext = new TopPage();
-                    getSelfTopContext.topType = A;
+                    getSelfTopContext.topType = topType;
                     getSelfTopContext.startIndex = Mathf.Max(1, (int)selfTopInfo.rank - a);
                     getSelfTopContext.endIndex = getSelfTopContext.startIndex + a * 2;
                     MonoSingleton<NetMng>.Instance.SendProto(CmdEnum.SelfTopContext, getSelfTopContext);
@@ -848,9 +848,9 @@ namespace SOLVATOR
             return null;
         }
 
-        void recvTopPage(CMessage A)
+        void recvTopPage(CMessage msg)
         {
-            var top = (TopPage)A.GetProtoObj(typeof(TopPage));
+            var top = (TopPage)msg.GetProtoObj(typeof(TopPage));
             top.lastRequestTime = Time.realtimeSinceStartup;
 
             TopPage[] topPages;
@@ -863,18 +863,18 @@ namespace SOLVATOR
             sendMsg(new CMessage(CmdEnum.lTopUpdate));
         }
 
-        void recvSelfTopInfo(CMessage A)
+        void recvSelfTopInfo(CMessage msg)
         {
-            var top = (TopPage)A.GetProtoObj(typeof(TopPage));
+            var top = (TopPage)msg.GetProtoObj(typeof(TopPage));
             top.lastRequestTime = Time.realtimeSinceStartup;
             m_selfTopInfos[(int)top.topType - 1] = top;
 
             sendMsg(new CMessage(CmdEnum.lTopUpdate));
         }
 
-        void recvSelfTopContext(CMessage A)
+        void recvSelfTopContext(CMessage msg)
         {
-            var top = (TopPage)A.GetProtoObj(typeof(TopPage));
+            var top = (TopPage)msg.GetProtoObj(typeof(TopPage));
             top.lastRequestTime = Time.realtimeSinceStartup;
             m_selfTopContexts[(int)top.topType - 1] = top;
 

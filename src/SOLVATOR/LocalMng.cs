@@ -426,9 +426,9 @@ public partial class LocalMng : MonoSingleton<LocalMng>
         }
     }
 
-    private void recvNotice(GameNet.Protocol.CMessage A)
+    private void recvNotice(GameNet.Protocol.CMessage msg)
     {
-        NoticeRet noticeRet = (NoticeRet)A.GetProtoObj(typeof(NoticeRet));
+        NoticeRet noticeRet = (NoticeRet)msg.GetProtoObj(typeof(NoticeRet));
         switch (noticeRet.type)
         {
         case NoticeEnum.Msg:
@@ -463,31 +463,31 @@ public partial class LocalMng : MonoSingleton<LocalMng>
         }
     }
 
-    private void recvNotifyMsg(NoticeRet A, GameObject a = null, string B = null)
+    private void recvNotifyMsg(NoticeRet noticeRet, GameObject go = null, string B = null)
     {
-        if (A.ret == 0)
+        if (noticeRet.ret == 0)
         {
             if (IBaseUI<UITownMain>.isSimpleShow())
             {
-                if (A.str.Contains("金币不足"))
+                if (noticeRet.str.Contains("金币不足"))
                 {
                     IBaseUI<UITownMain>.Instance.checkCommonFlagDataCostEnough(new CommonFlagData(CommonFlag.CF_GoldDouble, int.MaxValue));
                     return;
                 }
-                if (A.str.Contains("钻石不足"))
+                if (noticeRet.str.Contains("钻石不足"))
                 {
                     IBaseUI<UITownMain>.Instance.checkCommonFlagDataCostEnough(new CommonFlagData(CommonFlag.CF_DiamondDouble, int.MaxValue));
                     return;
                 }
-                if (A.str.Contains("体力不足"))
+                if (noticeRet.str.Contains("体力不足"))
                 {
                     IBaseUI<UITownMain>.Instance.checkCommonFlagDataCostEnough(new CommonFlagData(CommonFlag.CF_FatigueDouble, int.MaxValue));
                     return;
                 }
-                if (A.str.Contains("物品不足"))
+                if (noticeRet.str.Contains("物品不足"))
                 {
-                    int start = A.str.IndexOf("物品不足") + "物品不足".Length;
-                    int itemID = ConfigUtility.ParseInt(A.str.Substring(start));
+                    int start = noticeRet.str.IndexOf("物品不足") + "物品不足".Length;
+                    int itemID = ConfigUtility.ParseInt(noticeRet.str.Substring(start));
                     ItemInfoTab itemInfo = MonoSingleton<ResTableMng>.Instance.getInfo<ItemInfoTab>(itemID);
                     if (itemInfo != null && !string.IsNullOrEmpty(itemInfo.quickObtain))
                     {
@@ -500,47 +500,47 @@ public partial class LocalMng : MonoSingleton<LocalMng>
                     return;
                 }
             }
-            IBaseUI<UIFloatMng>.Instance.genTopTip(A.str, 28);
+            IBaseUI<UIFloatMng>.Instance.genTopTip(noticeRet.str, 28);
         }
-        else if (A.ret == 1)
+        else if (noticeRet.ret == 1)
         {
             UIMsgbox.option.reset();
             UIMsgbox.option.style = UIMsgbox.Style.ONE_OK_BTN;
-            UIMsgbox.option.strContent = A.str;
-            UIMsgbox.option.callbackObj = a;
+            UIMsgbox.option.strContent = noticeRet.str;
+            UIMsgbox.option.callbackObj = go;
             UIMsgbox.option.callbackFun = B;
             IBaseUI<UIMsgbox>.simpleShow(0, 0, 0);
         }
-        else if (A.ret == 2)
+        else if (noticeRet.ret == 2)
         {
-            MonoSingleton<ChatMng>.Instance.addLocalChatRecord(ChatDefine.ChatEnum.eSystem, A.str);
+            MonoSingleton<ChatMng>.Instance.addLocalChatRecord(ChatDefine.ChatEnum.eSystem, noticeRet.str);
         }
-        else if (A.ret == 3)
+        else if (noticeRet.ret == 3)
         {
-            IBaseUI<UIFloatMng>.Instance.genBottomTip(A.str, 28);
+            IBaseUI<UIFloatMng>.Instance.genBottomTip(noticeRet.str, 28);
         }
-        else if (A.ret == 4)
+        else if (noticeRet.ret == 4)
         {
-            UIGlobal.s_listWorldMsg.Add(ChatDefine.ChatPrefix(ChatDefine.ChatEnum.eSpeaker) + A.str);
-            MonoSingleton<ChatMng>.Instance.addLocalChatRecord(ChatDefine.ChatEnum.eSystem, ChatDefine.ChatPrefix(ChatDefine.ChatEnum.eSpeaker) + A.str);
+            UIGlobal.s_listWorldMsg.Add(ChatDefine.ChatPrefix(ChatDefine.ChatEnum.eSpeaker) + noticeRet.str);
+            MonoSingleton<ChatMng>.Instance.addLocalChatRecord(ChatDefine.ChatEnum.eSystem, ChatDefine.ChatPrefix(ChatDefine.ChatEnum.eSpeaker) + noticeRet.str);
         }
-        else if (A.ret == 5)
+        else if (noticeRet.ret == 5)
         {
-            UIGlobal.s_listItemTip.Add(A.str);
+            UIGlobal.s_listItemTip.Add(noticeRet.str);
         }
-        else if (A.ret == 6)
+        else if (noticeRet.ret == 6)
         {
-            ItemList list = (ItemList)A.GetProtoObj(typeof(ItemList));
+            ItemList list = (ItemList)noticeRet.GetProtoObj(typeof(ItemList));
             IBaseUI<UIGotItemTip>.simpleShow(list.items, 0, 0);
         }
     }
 
-    private void recvKickMsg(NoticeRet A)
+    private void recvKickMsg(NoticeRet noticeRet)
     {
         NetMng.Instance.closeAllTcpSession();
-        string callback = (A.ret == 0) ? "callbackReturnLogin" : "callbackQuit";
-        A.ret = 1;
-        recvNotifyMsg(A, NetMng.Instance.gameObject, callback);
+        string callback = (noticeRet.ret == 0) ? "callbackReturnLogin" : "callbackQuit";
+        noticeRet.ret = 1;
+        recvNotifyMsg(noticeRet, NetMng.Instance.gameObject, callback);
     }
 
     // 有 m_devils 和 没有 的情况
@@ -591,10 +591,10 @@ public partial class LocalMng : MonoSingleton<LocalMng>
                 devils.Add(devilList.devils[i]);
         }
         if (fightOrder >= devils.Count) return null;
-        devils.Sort(delegate(DevilInfo A, DevilInfo B) {
-            if (A.fightOrder > B.fightOrder) return -1;
-            if (A.fightOrder < B.fightOrder) return 1;
-            if (A != B && A.fightOrder != 0) Debug.LogWarning("getFightDevilInfo: same order devil happend.");
+        devils.Sort(delegate(DevilInfo left, DevilInfo right) {
+            if (left.fightOrder > right.fightOrder) return -1;
+            if (left.fightOrder < right.fightOrder) return 1;
+            if (left != right && left.fightOrder != 0) Debug.LogWarning("getFightDevilInfo: same order devil happend.");
             return 0;
         });
         return devils[fightOrder];

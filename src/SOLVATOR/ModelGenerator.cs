@@ -29,25 +29,25 @@ public class ModelGenerator : MonoSingleton<ModelGenerator>
      * @param[in] A 文件
      * @return 是否成功
      **/
-    public GameObject generateStandalone(AssetBundle A, string a, string B)
+    public GameObject generateStandalone(AssetBundle assetBundle, string a, string B)
     {
         if (string.IsNullOrEmpty(a))
         {
             return null;
         }
-        UnityEngine.Object obj = A.Load(a, typeof(GameObject));
+        UnityEngine.Object obj = assetBundle.Load(a, typeof(GameObject));
         if (obj == null)
         {
-            Debug.LogWarning(string.Format("generateStandalone() AssetBundle {0} not has model:{1}", A.name, a));
+            Debug.LogWarning(string.Format("generateStandalone() AssetBundle {0} not has model:{1}", assetBundle.name, a));
             return null;
         }
         GameObject gameObject = Instantiate(obj) as GameObject;
         if (B.Length > 0)
         {
-            Material material = A.Load(B, typeof(Material)) as Material;
+            Material material = assetBundle.Load(B, typeof(Material)) as Material;
             if (material == null)
             {
-                Debug.LogWarning(string.Format("AssetBundle {0} not has material {1}", A.name, B));
+                Debug.LogWarning(string.Format("AssetBundle {0} not has material {1}", assetBundle.name, B));
             }
             else
             {
@@ -58,7 +58,7 @@ public class ModelGenerator : MonoSingleton<ModelGenerator>
                 }
                 else
                 {
-                    Debug.LogWarning(string.Format("AssetBundle {0} model {1} not has render componet", A.name, a));
+                    Debug.LogWarning(string.Format("AssetBundle {0} model {1} not has render componet", assetBundle.name, a));
                 }
             }
         }
@@ -73,48 +73,48 @@ public class ModelGenerator : MonoSingleton<ModelGenerator>
     * @param[in] A 文件
     * @return 是否成功
     **/
-    public GameObject generateCombine(GameObject A, AssetBundle a, List<string> B, List<string> b)
+    public GameObject generateCombine(GameObject go, AssetBundle assetBundle, List<string> B, List<string> b)
     {
         List<CombineInstance> list = new List<CombineInstance>();
         List<Material> list2 = new List<Material>();
         List<Transform> list3 = new List<Transform>();
-        if (A == null)
+        if (go == null)
         {
-            A = Instantiate(a.Load("#root", typeof(GameObject))) as GameObject;
+            go = Instantiate(assetBundle.Load("#root", typeof(GameObject))) as GameObject;
         }
-        Transform[] componentsInChildren = A.GetComponentsInChildren<Transform>();
+        Transform[] componentsInChildren = go.GetComponentsInChildren<Transform>();
         int i = 0;
         int count = B.Count;
         while (i < count)
         {
             if (!string.IsNullOrEmpty(B[i]))
             {
-                collectSkinnedMeshInfo(a, "#" + B[i], b[i], componentsInChildren, ref list, ref list2, ref list3);
+                collectSkinnedMeshInfo(assetBundle, "#" + B[i], b[i], componentsInChildren, ref list, ref list2, ref list3);
             }
             i++;
         }
-        SkinnedMeshRenderer skinnedMeshRenderer = A.GetComponent<SkinnedMeshRenderer>();
+        SkinnedMeshRenderer skinnedMeshRenderer = go.GetComponent<SkinnedMeshRenderer>();
         skinnedMeshRenderer.sharedMesh = new Mesh();
         skinnedMeshRenderer.sharedMesh.name = "dynamic";
         skinnedMeshRenderer.sharedMesh.CombineMeshes(list.ToArray(), false, false);
         skinnedMeshRenderer.materials = list2.ToArray();
         skinnedMeshRenderer.bones = list3.ToArray();
-        return A;
+        return go;
     }
 
    
-    private void collectSkinnedMeshInfo(AssetBundle A, string a, string B, Transform[] b, ref List<CombineInstance> C, ref List<Material> c, ref List<Transform> D)
+    private void collectSkinnedMeshInfo(AssetBundle assetBundle, string a, string B, Transform[] b, ref List<CombineInstance> C, ref List<Material> c, ref List<Transform> D)
     {
-        UnityEngine.Object obj = A.Load(a, typeof(GameObject));
+        UnityEngine.Object obj = assetBundle.Load(a, typeof(GameObject));
         if (obj == null)
         {
-            Debug.LogWarning(string.Format("AssetBundle {0} not has partModel {1}", A.name, a));
+            Debug.LogWarning(string.Format("AssetBundle {0} not has partModel {1}", assetBundle.name, a));
             return;
         }
-        StringHolder stringHolder = A.Load(a + "_bonenames", typeof(StringHolder)) as StringHolder;
+        StringHolder stringHolder = assetBundle.Load(a + "_bonenames", typeof(StringHolder)) as StringHolder;
         if (stringHolder == null)
         {
-            Debug.LogWarning(string.Format("AssetBundle {0} not has bonenames {1}", A.name, a + "_bonenames"));
+            Debug.LogWarning(string.Format("AssetBundle {0} not has bonenames {1}", assetBundle.name, a + "_bonenames"));
             return;
         }
         GameObject gameObject = Instantiate(obj) as GameObject;
@@ -128,10 +128,10 @@ public class ModelGenerator : MonoSingleton<ModelGenerator>
         }
         if (!string.IsNullOrEmpty(B))
         {
-            Material material = A.Load(B, typeof(Material)) as Material;
+            Material material = assetBundle.Load(B, typeof(Material)) as Material;
             if (material == null)
             {
-                Debug.LogWarning(string.Format("AssetBundle {0} not has material {1}", A.name, B));
+                Debug.LogWarning(string.Format("AssetBundle {0} not has material {1}", assetBundle.name, B));
                 c.Add(skinnedMeshRenderer.material);
             }
             else

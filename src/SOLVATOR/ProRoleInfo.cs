@@ -713,14 +713,14 @@ namespace SOLVATOR
 			return t;
 		}
 
-		public void mergeUpdate(RoleInfo A)
+		public void mergeUpdate(RoleInfo roleInfo)
 		{
 			using (MemoryStream memoryStream = new MemoryStream())
 			{
-				Serializer.Serialize<RoleInfo>(memoryStream, A);
+				Serializer.Serialize<RoleInfo>(memoryStream, roleInfo);
 				memoryStream.Seek(0L, SeekOrigin.Begin);
 				Serializer.Merge(memoryStream, this);
-				if (A.level != 0 || A.vocations != null || A.titles != null || A.spriteInfos != null)
+				if (roleInfo.level != 0 || roleInfo.vocations != null || roleInfo.titles != null || roleInfo.spriteInfos != null)
 				{
 					this.updateVocationData();
 				}
@@ -742,7 +742,7 @@ namespace SOLVATOR
 			}
 		}
 
-		public VocationData getVocData(Vocation A)
+		public VocationData getVocData(Vocation vocation)
 		{
 			if (this.vocations != null)
 			{
@@ -751,7 +751,7 @@ namespace SOLVATOR
 					while (enumerator.MoveNext())
 					{
 						VocationData current = enumerator.Current;
-						if (current.vocation == (uint)A)
+						if (current.vocation == (uint)vocation)
 						{
 							return current;
 						}
@@ -761,7 +761,7 @@ namespace SOLVATOR
 			return null;
 		}
 
-		public int getVocIndex(Vocation A)
+		public int getVocIndex(Vocation vocation)
 		{
 			if (this.vocations != null)
 			{
@@ -769,7 +769,7 @@ namespace SOLVATOR
 				int count = this.vocations.Count;
 				while (i < count)
 				{
-					if (this.vocations[i].vocation == (uint)A)
+					if (this.vocations[i].vocation == (uint)vocation)
 					{
 						return i;
 					}
@@ -801,47 +801,47 @@ namespace SOLVATOR
 			};
 		}
 
-		public int getMoney(CommonFlag A)
+		public int getMoney(CommonFlag commonFlag)
 		{
-			if (A == CommonFlag.eCoin)
+			if (commonFlag == CommonFlag.eCoin)
 			{
 				return (int)this.money.Value;
 			}
-			if (A == CommonFlag.eIngot)
+			if (commonFlag == CommonFlag.eIngot)
 			{
 				return (int)this.vipMoney.Value;
 			}
-			if (A == CommonFlag.ePVPScore)
+			if (commonFlag == CommonFlag.ePVPScore)
 			{
 				return (int)this.pvpScore.Value;
 			}
-			if (A == CommonFlag.eExp)
+			if (commonFlag == CommonFlag.eExp)
 			{
 				return (int)this.exp.Value;
 			}
-			if (A == CommonFlag.eFatigue)
+			if (commonFlag == CommonFlag.eFatigue)
 			{
 				return this.fatigueSimulation;
 			}
-			if (A == CommonFlag.eGuildMoney)
+			if (commonFlag == CommonFlag.eGuildMoney)
 			{
 				return (int)this.guildMoney.Value;
 			}
-			if (A == CommonFlag.eCupRaceMoney)
+			if (commonFlag == CommonFlag.eCupRaceMoney)
 			{
 				return (int)this.cupRaceMoney.Value;
 			}
-			if (A == CommonFlag.eLhmyMoney)
+			if (commonFlag == CommonFlag.eLhmyMoney)
 			{
 				return (int)this.lhmyMoney.Value;
 			}
 			return 0;
 		}
 
-		public int compareEquipPower(Item A)
+		public int compareEquipPower(Item item)
 		{
-			int power = A.power;
-			ItemInfoTab info = MonoSingleton<ResTableMng>.Instance.getInfo<ItemInfoTab>(A.baseID);
+			int power = item.power;
+			ItemInfoTab info = MonoSingleton<ResTableMng>.Instance.getInfo<ItemInfoTab>(item.baseID);
 			VocationData vocData = this.getVocData(info.needVocation);
 			if (vocData != null && vocData.equips != null && vocData.equips[(int)(info.equipPart - EquipPart.weapon)] != null)
 			{
@@ -850,13 +850,13 @@ namespace SOLVATOR
 			return power;
 		}
 
-		public bool isCanUse(Item A)
+		public bool isCanUse(Item item)
 		{
-			if (A == null || A.baseID == 0)
+			if (item == null || item.baseID == 0)
 			{
 				return false;
 			}
-			ItemInfoTab info = MonoSingleton<ResTableMng>.Instance.getInfo<ItemInfoTab>(A.baseID);
+			ItemInfoTab info = MonoSingleton<ResTableMng>.Instance.getInfo<ItemInfoTab>(item.baseID);
 			if (info == null)
 			{
 				return false;

@@ -244,11 +244,11 @@ namespace SOLVATOR
 			}
 		}
 
-		public void attachToUnit(Unit A)
+		public void attachToUnit(Unit unit)
 		{
-			if(m_attachUnit != A)
+			if(m_attachUnit != unit)
 			{
-				m_attachUnit = A;
+				m_attachUnit = unit;
 				if(m_attachUnit != null)
 				{
 					updateByAttachUnit(m_attachUnit, true);
@@ -297,50 +297,50 @@ namespace SOLVATOR
 			}
 		}
 
-		public void tempViewUnit(Unit A, float a, float B, float b)
+		public void tempViewUnit(Unit unit, float a, float B, float b)
 		{
-			m_tempViewUnit = A;
+			m_tempViewUnit = unit;
 			m_tempViewRemainTime = a;
 			m_tempViewBackRemainTime = B;
 			m_tempViewSmoothTime = b;
-			if(AttachUnit != null && A != null)
+			if(AttachUnit != null && unit != null)
 			{
-				A.m_cameraYaw = AttachUnit.m_cameraYaw;
-				A.m_cameraPitch = AttachUnit.m_cameraPitch;
-				A.m_cameraDis = AttachUnit.m_cameraDis;
-				A.m_cameraSmoothTime = b;
-				A.m_cameraFollowBack = AttachUnit.m_cameraFollowBack;
+				unit.m_cameraYaw = AttachUnit.m_cameraYaw;
+				unit.m_cameraPitch = AttachUnit.m_cameraPitch;
+				unit.m_cameraDis = AttachUnit.m_cameraDis;
+				unit.m_cameraSmoothTime = b;
+				unit.m_cameraFollowBack = AttachUnit.m_cameraFollowBack;
 			}
 		}
 
-		private void updateByAttachUnit(Unit A, bool a = false)
+		private void updateByAttachUnit(Unit unit, bool a = false)
 		{
-			Vector3 vector = A.m_cachedTransform.position;
+			Vector3 vector = unit.m_cachedTransform.position;
 			Vector3 lookAtPos = vector;
-			if(A.m_cameraLookAtPos == LookAtPos.Body)
+			if(unit.m_cameraLookAtPos == LookAtPos.Body)
 			{
-				lookAtPos.y += A.Height * 0.5f;
+				lookAtPos.y += unit.Height * 0.5f;
 			}
-			else if(A.m_cameraLookAtPos == LookAtPos.Head)
+			else if(unit.m_cameraLookAtPos == LookAtPos.Head)
 			{
-				lookAtPos.y += A.Height;
+				lookAtPos.y += unit.Height;
 			}
 			Vector3 vector2;
-			if(A.m_cameraFollowBack)
+			if(unit.m_cameraFollowBack)
 			{
-				A.m_cameraFollowBackYaw = Mathf.Repeat(A.m_cachedTransform.localRotation.eulerAngles.y + 180f, 360f);
-				vector2 = lookAtPos + ConfigUtility.toVector3xz(A.m_cameraFollowBackYaw, A.m_cameraFollowBackPitch, A.m_cameraFollowBackDis);
+				unit.m_cameraFollowBackYaw = Mathf.Repeat(unit.m_cachedTransform.localRotation.eulerAngles.y + 180f, 360f);
+				vector2 = lookAtPos + ConfigUtility.toVector3xz(unit.m_cameraFollowBackYaw, unit.m_cameraFollowBackPitch, unit.m_cameraFollowBackDis);
 			}
 			else
 			{
-				vector2 = lookAtPos + ConfigUtility.toVector3xz(A.m_cameraYaw, A.m_cameraPitch, A.m_cameraDis);
+				vector2 = lookAtPos + ConfigUtility.toVector3xz(unit.m_cameraYaw, unit.m_cameraPitch, unit.m_cameraDis);
 			}
 			if(a || !ConfigUtility.Equal(vector2, m_lastPos, 0.01f))
 			{
-				if(A.m_cameraCheckHit)
+				if(unit.m_cameraCheckHit)
 				{
 					Vector3 vector3 = vector;
-					vector3.y += A.Height * 0.5f;
+					vector3.y += unit.Height * 0.5f;
 					Vector3 vector4 = vector2 - vector3;
 					float distance = Vector3.Distance(vector2, vector3);
 					RaycastHit raycastHit;
@@ -349,29 +349,29 @@ namespace SOLVATOR
 						vector2 = Vector3.Lerp(raycastHit.point, vector3, 0.3f);
 					}
 				}
-				m_lastPos.x = ConfigUtility.SmoothDamp(m_lastPos.x, vector2.x, ref m_tempSmoothVelocityPos.x, A.m_cameraSmoothTime);
-				m_lastPos.y = ConfigUtility.SmoothDamp(m_lastPos.y, vector2.y, ref m_tempSmoothVelocityPos.y, A.m_cameraSmoothTime);
-				m_lastPos.z = ConfigUtility.SmoothDamp(m_lastPos.z, vector2.z, ref m_tempSmoothVelocityPos.z, A.m_cameraSmoothTime);
+				m_lastPos.x = ConfigUtility.SmoothDamp(m_lastPos.x, vector2.x, ref m_tempSmoothVelocityPos.x, unit.m_cameraSmoothTime);
+				m_lastPos.y = ConfigUtility.SmoothDamp(m_lastPos.y, vector2.y, ref m_tempSmoothVelocityPos.y, unit.m_cameraSmoothTime);
+				m_lastPos.z = ConfigUtility.SmoothDamp(m_lastPos.z, vector2.z, ref m_tempSmoothVelocityPos.z, unit.m_cameraSmoothTime);
 				m_cachedTransform.localPosition = m_lastPos;
-				m_lastLookAtPos.x = ConfigUtility.SmoothDamp(m_lastLookAtPos.x, lookAtPos.x, ref m_tempSmoothVelocityLook.x, A.m_cameraSmoothTime);
-				m_lastLookAtPos.y = ConfigUtility.SmoothDamp(m_lastLookAtPos.y, lookAtPos.y, ref m_tempSmoothVelocityLook.y, A.m_cameraSmoothTime);
-				m_lastLookAtPos.z = ConfigUtility.SmoothDamp(m_lastLookAtPos.z, lookAtPos.z, ref m_tempSmoothVelocityLook.z, A.m_cameraSmoothTime);
+				m_lastLookAtPos.x = ConfigUtility.SmoothDamp(m_lastLookAtPos.x, lookAtPos.x, ref m_tempSmoothVelocityLook.x, unit.m_cameraSmoothTime);
+				m_lastLookAtPos.y = ConfigUtility.SmoothDamp(m_lastLookAtPos.y, lookAtPos.y, ref m_tempSmoothVelocityLook.y, unit.m_cameraSmoothTime);
+				m_lastLookAtPos.z = ConfigUtility.SmoothDamp(m_lastLookAtPos.z, lookAtPos.z, ref m_tempSmoothVelocityLook.z, unit.m_cameraSmoothTime);
 				m_cachedTransform.LookAt(m_lastLookAtPos);
 			}
 			else if(!ConfigUtility.Equal(lookAtPos, m_lastLookAtPos, 0.01f))
 			{
-				m_lastLookAtPos.x = ConfigUtility.SmoothDamp(m_lastLookAtPos.x, lookAtPos.x, ref m_tempSmoothVelocityLook.x, A.m_cameraSmoothTime);
-				m_lastLookAtPos.y = ConfigUtility.SmoothDamp(m_lastLookAtPos.y, lookAtPos.y, ref m_tempSmoothVelocityLook.y, A.m_cameraSmoothTime);
-				m_lastLookAtPos.z = ConfigUtility.SmoothDamp(m_lastLookAtPos.z, lookAtPos.z, ref m_tempSmoothVelocityLook.z, A.m_cameraSmoothTime);
+				m_lastLookAtPos.x = ConfigUtility.SmoothDamp(m_lastLookAtPos.x, lookAtPos.x, ref m_tempSmoothVelocityLook.x, unit.m_cameraSmoothTime);
+				m_lastLookAtPos.y = ConfigUtility.SmoothDamp(m_lastLookAtPos.y, lookAtPos.y, ref m_tempSmoothVelocityLook.y, unit.m_cameraSmoothTime);
+				m_lastLookAtPos.z = ConfigUtility.SmoothDamp(m_lastLookAtPos.z, lookAtPos.z, ref m_tempSmoothVelocityLook.z, unit.m_cameraSmoothTime);
 				m_cachedTransform.LookAt(m_lastLookAtPos);
 			}
 		}
 
-		private void updateCloudTrans(Unit A)
+		private void updateCloudTrans(Unit unit)
 		{
 			if(m_cloudTransEnable)
 			{
-				Vector3 vector = A.m_cachedTransform.position;
+				Vector3 vector = unit.m_cachedTransform.position;
 				Vector3 position = m_cachedTransform.position;
 				for(int i = 0; i < m_cloudTransMats.Count; i++)
 				{
@@ -431,11 +431,11 @@ namespace SOLVATOR
 			}
 		}
 
-		private bool cloudContains(GameObject A)
+		private bool cloudContains(GameObject go)
 		{
 			for(int i = 0; i < m_cloudTransMats.Count; i++)
 			{
-				if(m_cloudTransMats[i].go == A)
+				if(m_cloudTransMats[i].go == go)
 				{
 					m_cloudTransMats[i].leave = false;
 					return true;

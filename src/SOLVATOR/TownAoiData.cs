@@ -218,11 +218,11 @@ namespace SOLVATOR
 
         #endregion
 
-        public bool isSameRender(TownAoiData A)
+        public bool isSameRender(TownAoiData townAoiData)
         {
             for (int i = 0; i < 10; i++)
             {
-                if (_compressBytes[i] != A._compressBytes[i])
+                if (_compressBytes[i] != townAoiData._compressBytes[i])
                 {
                     return false;
                 }
@@ -243,26 +243,26 @@ namespace SOLVATOR
             }
         }
 
-        public static TownAoiData fromVoctionData(VocationData A)
+        public static TownAoiData fromVoctionData(VocationData vocData)
         {
             TownAoiData data = new TownAoiData();
-            data.modelIDs = MonoSingleton<UnitGenerator>.Instance.getEquipModelIDArray(A, true);
-            data.boneEffects = A.equips[0].boneEffects;
-            Wing wing = A.curWing;
+            data.modelIDs = MonoSingleton<UnitGenerator>.Instance.getEquipModelIDArray(vocData, true);
+            data.boneEffects = vocData.equips[0].boneEffects;
+            Wing wing = vocData.curWing;
             data.wingID = wing == null || wing.isHided ? 0 : wing.baseID;
             data.hpPercent = 100;
-            data.vocation = (Vocation)A.vocation;
+            data.vocation = (Vocation)vocData.vocation;
             return data;
         }
 
-        public static TownAoiData fromRoleInfo(RoleInfo A, int a = 0)
+        public static TownAoiData fromRoleInfo(RoleInfo roleInfo, int a = 0)
         {
-            VocationData v = A.vocations[a];
+            VocationData v = roleInfo.vocations[a];
             TownAoiData data = fromVoctionData(v);
-            data.dbid = A.dbid;
-            data.name = A.name;
-            data.spriteInfo = A.fightSpriteInfo;
-            Title title = A.curTitle;
+            data.dbid = roleInfo.dbid;
+            data.name = roleInfo.name;
+            data.spriteInfo = roleInfo.fightSpriteInfo;
+            Title title = roleInfo.curTitle;
             data.titleID = title == null ? 0 : title.baseID;
             return data;
         }

@@ -19,13 +19,13 @@ namespace SOLVATOR {
 			IBaseUIShareData.regeditSceneReleaseUI(this);
 		}
 		
-		public override void reset(object A, object a, object B)
+		public override void reset(object param1, object param2, object param3)
 		{
-			base.reset(A, a, B);
+			base.reset(param1, param2, param3);
 			
-			m_callbackFadeIn = (Action) A;
-			m_callbackFadeOut = (Action) a;
-			m_durationTime = Convert.ToSingle(B);
+			m_callbackFadeIn = (Action) param1;
+			m_callbackFadeOut = (Action) param2;
+			m_durationTime = Convert.ToSingle(param3);
 			m_startTime = Time.realtimeSinceStartup;
 			m_lastTimeElapse = 0.0f;
 			

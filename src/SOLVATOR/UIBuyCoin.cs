@@ -28,9 +28,9 @@ namespace SOLVATOR {
 			}
 		}
 
-		public override void reset(object A, object a, object B)
+		public override void reset(object param1, object param2, object param3)
 		{
-			base.reset(A, a, B);
+			base.reset(param1, param2, param3);
 			
 			m_itemSlot.setData(null, null, null, "2120");
 			VipInfoTab curVIPInfo = MonoSingleton<LocalMng>.Instance.getCurBaseVip();

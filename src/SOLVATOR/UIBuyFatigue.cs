@@ -31,11 +31,11 @@ namespace SOLVATOR {
 			}
 		}
 
-		public override void reset(object A, object a, object B)
+		public override void reset(object param1, object param2, object param3)
 		{
-			base.reset(A, a, B);
+			base.reset(param1, param2, param3);
 			
-			m_curTab = (Tab) A;
+			m_curTab = (Tab) param1;
 			
 			VipInfoTab curVIPInfo = MonoSingleton<LocalMng>.Instance.getCurBaseVip();
 			int storeID = (int) MonoSingleton<CSLightMng>.Instance.callScriptStaticFun("CSVipCfg", "getBuyFatigueStoreID");

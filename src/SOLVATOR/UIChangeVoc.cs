@@ -54,10 +54,10 @@ namespace SOLVATOR {
 			}
 		}
 		
-		public override void reset(object A, object a, object B)
+		public override void reset(object param1, object param2, object param3)
 		{
-			base.reset(A, a, B);
-			m_vocOnly = (Vocation) A;
+			base.reset(param1, param2, param3);
+			m_vocOnly = (Vocation) param1;
 			Unit ctrlUnit = MonoSingleton<SceneCamera>.Instance.CtrlUnit;
 			if (ctrlUnit != null && ctrlUnit.m_playerData != null)
 			{

@@ -69,21 +69,21 @@ namespace SOLVATOR {
 			}
 		}
 
-		public override void show(object A, object a, object B)
+		public override void show(object param1, object param2, object param3)
 		{
-			base.show(A, a, B);
+			base.show(param1, param2, param3);
 			
 			MonoSingleton<ChatMng>.Instance.checkConnect();
 		}
 
-		public override void reset(object A, object a, object B)
+		public override void reset(object param1, object param2, object param3)
 		{
-			base.reset(A, a, B);
+			base.reset(param1, param2, param3);
 			
-			m_curChannel = (ChatMng.FProto) (byte) A;
-			if (a != null)
+			m_curChannel = (ChatMng.FProto) (byte) param1;
+			if (param2 != null)
 			{
-				m_inputMsg.value = (string) a;
+				m_inputMsg.value = (string) param2;
 			}
 			switch (m_curChannel) {
 				case ChatMng.FProto.eWorld:

@@ -45,11 +45,11 @@ namespace SOLVATOR
             }
         }
 
-        public override void reset(object A, object a, object B)
+        public override void reset(object param1, object param2, object param3)
         {
-            base.reset(A, a, B);
+            base.reset(param1, param2, param3);
 
-            m_mapDoneReward = (MapDoneReward)A;
+            m_mapDoneReward = (MapDoneReward)param1;
             m_chooseBuffBaseListList = m_mapDoneReward.chooseBuffBaseListList;
             m_labelTip.text = string.Format("{0}星评价获得{0}级BUFF", LocalMng.Instance.m_lastWinStarCount);
 

@@ -19,11 +19,11 @@ namespace SOLVATOR
             IBaseUIShareData.regeditSceneReleaseUI(this);
         }
 
-        public override void reset(object A, object a, object B)
+        public override void reset(object param1, object param2, object param3)
         {
-            base.reset(A, a, B);
+            base.reset(param1, param2, param3);
 
-            StartCoroutine(runCountDownAni(Mathf.Clamp((int)A, 1, 9)));
+            StartCoroutine(runCountDownAni(Mathf.Clamp((int)param1, 1, 9)));
         }
 
         IEnumerator runCountDownAni(int second = 9)

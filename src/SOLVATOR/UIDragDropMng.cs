@@ -13,19 +13,19 @@ namespace SOLVATOR
             IBaseUIShareData.regeditSceneReleaseUI(this);
         }
 
-        public override void reset(object A, object a, object B)
+        public override void reset(object param1, object param2, object param3)
         {
-            base.reset(A, a, B);
+            base.reset(param1, param2, param3);
 
-            if (m_dragIcon.spriteName != (string)A)
+            if (m_dragIcon.spriteName != (string)param1)
             {
-                m_dragIcon.spriteName = (string)A;
+                m_dragIcon.spriteName = (string)param1;
                 m_dragIcon.MakePixelPerfect();
 
                 m_dragIcon.width = Mathf.FloorToInt(m_dragIcon.width * 1.2f);
                 m_dragIcon.height = Mathf.FloorToInt(m_dragIcon.height * 1.2f);
             }
-            m_dragIcon.cachedTransform.localPosition = (Vector3)a;
+            m_dragIcon.cachedTransform.localPosition = (Vector3)param2;
         }
 
         void LateUpdate()

@@ -24,9 +24,9 @@ namespace SOLVATOR
             }
         }
 
-        public override void reset(object A, object a, object B)
+        public override void reset(object param1, object param2, object param3)
         {
-            base.reset(A, a, B);
+            base.reset(param1, param2, param3);
 
             int remainWave = (int)MonoSingleton<CSLightMng>.Instance.eval("return ((CSMap_emzc)CSMap_fight.s_me).remainWave();");
             int wholeWave = (int)MonoSingleton<CSLightMng>.Instance.eval("return ((CSMap_emzc)CSMap_fight.s_me).wholeWave();");

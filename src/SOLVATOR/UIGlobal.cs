@@ -48,9 +48,9 @@ public class UIGlobal : IBaseUI<UIGlobal>
 			}
 		}
 
-		public override void reset( object A , object a , object B )
+		public override void reset( object param1 , object param2 , object param3 )
 		{
-			base.reset( A , a , B );
+			base.reset( param1 , param2 , param3 );
 		}
 
 		protected override void Update()
@@ -149,14 +149,14 @@ public class UIGlobal : IBaseUI<UIGlobal>
 			}
 		}
 
-		private void onSendLocalMsg( CMessage A )
+		private void onSendLocalMsg( CMessage msg )
 		{
 			if( !isShow() )
 			{
 				return;
 			}
 
-			CmdEnum cmd = A.m_protoBody.cmd;
+			CmdEnum cmd = msg.m_protoBody.cmd;
 			if( cmd == CmdEnum.lChatUpdate )
 			{
 				m_lastSimpleChatTime = Time.time;

@@ -27,10 +27,10 @@ namespace SOLVATOR
 			base.Awake();
 		}
 
-		public override void reset( object A , object a , object B )
+		public override void reset( object param1 , object param2 , object param3 )
 		{
-			base.reset( A , a , B );
-			m_destPos = ( Vector3 )A;
+			base.reset( param1 , param2 , param3 );
+			m_destPos = ( Vector3 )param1;
 			m_reached = false;
 		}
 

@@ -26,16 +26,16 @@ namespace SOLVATOR
 			IBaseUIShareData.regeditSceneReleaseUI( this );
 		}
 
-		public override void show( object A , object a , object B )
+		public override void show( object param1 , object param2 , object param3 )
 		{
 			MonoSingleton<AudioMng>.Instance.playUISE( "se_equip" , -1.0f );
-			base.show( A , a , B );
+			base.show( param1 , param2 , param3 );
 		}
 
-		public override void reset( object A , object a , object B )
+		public override void reset( object param1 , object param2 , object param3 )
 		{
-			base.reset( A , a , B );
-			m_listItem = ( List<Item> )A;
+			base.reset( param1 , param2 , param3 );
+			m_listItem = ( List<Item> )param1;
 			int newCount = ( m_listItem == null ) ? 0 : m_listItem.Count;
 			int oldCount = m_itemGotTips.Count;
 			if( newCount == 0 )
@@ -84,15 +84,15 @@ namespace SOLVATOR
 			}
 		}
 
-		public void onClickEquip( ItemGotTip A )
+		public void onClickEquip( ItemGotTip itemGotTip )
 		{
 			Item item = new Item();
-			item.baseID = A.item.baseID;
-			item.dbid = A.item.dbid;
+			item.baseID = itemGotTip.item.baseID;
+			item.dbid = itemGotTip.item.dbid;
 			item.curCount = 1;
 			MonoSingleton<NetMng>.Instance.SendProto( CmdEnum.ItemUse , item );
 			MonoSingleton<AudioMng>.Instance.playUISE( "se_equip" , -1.0f );
-			m_listItem.Remove( A.item );
+			m_listItem.Remove( itemGotTip.item );
 			reset( m_listItem , 0 , 0 );
 		}
 	}

@@ -45,12 +45,12 @@ namespace SOLVATOR
 			IBaseUIShareData.regeditSceneReleaseUI( this );
 		}
 
-		public override void reset( object A , object a , object B )
+		public override void reset( object param1 , object param2 , object param3 )
 		{
-			base.reset( A , a , B );
-			m_text = A as string;
-			m_targetWidget = a as UIWidget;
-			m_callbackFun = B as System.Action;
+			base.reset( param1 , param2 , param3 );
+			m_text = param1 as string;
+			m_targetWidget = param2 as UIWidget;
+			m_callbackFun = param3 as System.Action;
 			m_tempTargetWidget = m_targetWidget;
 			if( m_targetWidget == null || string.IsNullOrEmpty( m_text ) )
 			{
@@ -205,33 +205,33 @@ namespace SOLVATOR
 			}
 		}
 
-		private void bindEvent( UIWidget A )
+		private void bindEvent( UIWidget widget )
 		{
 			UIButton btn = null;
 			UIEventTrigger trigger = null;
 			UIToggle toggle = null;
 
-			if( m_callbackFun != null && A != null )
+			if( m_callbackFun != null && widget != null )
 			{
-				btn = A.cachedTransform.GetComponent<UIButton>();
+				btn = widget.cachedTransform.GetComponent<UIButton>();
 				if( btn == null )
 				{
-					trigger = A.cachedTransform.GetComponent<UIEventTrigger>();
+					trigger = widget.cachedTransform.GetComponent<UIEventTrigger>();
 					if( trigger == null )
 					{
-						toggle = A.cachedTransform.GetComponent<UIToggle>();
+						toggle = widget.cachedTransform.GetComponent<UIToggle>();
 						if( toggle == null )
 						{
-							btn = A.cachedTransform.GetComponentInChildren<UIButton>();
+							btn = widget.cachedTransform.GetComponentInChildren<UIButton>();
 							if( btn == null )
 							{
-								trigger = A.cachedTransform.GetComponentInChildren<UIEventTrigger>();
+								trigger = widget.cachedTransform.GetComponentInChildren<UIEventTrigger>();
 								if( trigger == null )
 								{
-									toggle = A.cachedTransform.GetComponentInChildren<UIToggle>();
+									toggle = widget.cachedTransform.GetComponentInChildren<UIToggle>();
 									if( toggle == null )
 									{
-										Transform t1 = A.cachedTransform.parent;
+										Transform t1 = widget.cachedTransform.parent;
 										btn = t1.GetComponentInChildren<UIButton>();
 										if( btn == null )
 										{
@@ -241,7 +241,7 @@ namespace SOLVATOR
 												toggle = t1.GetComponentInChildren<UIToggle>();
 												if( toggle == null )
 												{
-													Debug.LogWarning( "Guide tip bind event failed: " + A , A );
+													Debug.LogWarning( "Guide tip bind event failed: " + widget , widget );
 												}
 											}
 										}

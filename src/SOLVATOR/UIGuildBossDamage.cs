@@ -37,9 +37,9 @@ namespace SOLVATOR
             }
         }
 
-        public override void reset(object A, object a, object B)
+        public override void reset(object param1, object param2, object param3)
         {
-            base.reset(A, a, B);
+            base.reset(param1, param2, param3);
 
             GuildBossDamage localDamage = GetLocalPlayerDamage();
 
@@ -125,13 +125,13 @@ namespace SOLVATOR
                 m_damages.damages.Add(pDamage);
             }
             pDamage.aoiData = TownAoiData.fromLocalCtrlUnit();
-            m_damages.damages.Sort((A, a)=>
+            m_damages.damages.Sort((left, right)=>
             {
-                if (A.damage > a.damage)
+                if (left.damage > right.damage)
                 {
                     return -1;
                 }
-                else if (A.damage < a.damage)
+                else if (left.damage < right.damage)
                 {
                     return 1;
                 }
@@ -143,19 +143,19 @@ namespace SOLVATOR
             return pDamage;
         }
 
-        private void OnUnitDamageResult(IDamage A, DamageResult a)
+        private void OnUnitDamageResult(IDamage damage, DamageResult damageResult)
         {
-            switch (a.resultType)
+            switch (damageResult.resultType)
             {
                 case DamageResultType.Damage:
                 case DamageResultType.CritDamage:
                 case DamageResultType.Kill:
                 case DamageResultType.CritKill:
                     {
-                        if (A.m_srcUnit != null && !A.m_srcUnit.Equals(null) && A.m_srcUnit.tag == "Player")
+                        if (damage.m_srcUnit != null && !damage.m_srcUnit.Equals(null) && damage.m_srcUnit.tag == "Player")
                         {
                             GuildBossDamage pDamage = GetLocalPlayerDamage();
-                            pDamage.damage += a.hpChange;
+                            pDamage.damage += damageResult.hpChange;
 
                             reset(null, null, null);
                         }
@@ -164,14 +164,14 @@ namespace SOLVATOR
             }
         }
         
-        private void onPostNetMsg(CMessage A)
+        private void onPostNetMsg(CMessage msg)
         {
-            CmdEnum eCmd = A.m_protoBody.cmd;
+            CmdEnum eCmd = msg.m_protoBody.cmd;
             switch (eCmd)
             {
                 case CmdEnum.GuildBossDamageRequest:
                     {
-                        m_damages = A.GetProtoObj(typeof(GuildBossDamageList)) as GuildBossDamageList;
+                        m_damages = msg.GetProtoObj(typeof(GuildBossDamageList)) as GuildBossDamageList;
                         reset(null, null, null);
 
                         UpdateOtherPlayerUnits();
@@ -327,12 +327,12 @@ namespace SOLVATOR
             return result;
         }
 
-        private Unit GetDamageUnit(GuildBossDamage A, List<Unit> a)
+        private Unit GetDamageUnit(GuildBossDamage guildBossDamage, List<Unit> a)
         {
             foreach (Unit item in a)
             {
                 TownAoiData mTownAoiData = item.m_customData as TownAoiData;
-                if (A.aoiData.dbid == mTownAoiData.dbid)
+                if (guildBossDamage.aoiData.dbid == mTownAoiData.dbid)
                 {
                     return item;
                 }
@@ -340,9 +340,9 @@ namespace SOLVATOR
             return null;
         }
 
-        private GuildBossDamage GetUnitDamage(Unit A)
+        private GuildBossDamage GetUnitDamage(Unit unit)
         {
-            TownAoiData mTownAoiData = A.m_customData as TownAoiData;
+            TownAoiData mTownAoiData = unit.m_customData as TownAoiData;
             foreach (GuildBossDamage damage in m_damages.damages)
             {
                 if (damage.aoiData.dbid == mTownAoiData.dbid)
@@ -360,33 +360,33 @@ namespace SOLVATOR
             return null;
         }
 
-        private Unit CreateAoiUnit(TownAoiData A)
+        private Unit CreateAoiUnit(TownAoiData townAoiData)
         { 
-            GameObject mGO = MonoSingleton<UnitGenerator>.Instance.generatePlayerModelOnly(A.modelIDs);
+            GameObject mGO = MonoSingleton<UnitGenerator>.Instance.generatePlayerModelOnly(townAoiData.modelIDs);
             mGO.layer = 8;
 
             Unit mUnit = mGO.AddComponent<Unit>();
             
             #region Unit.BoneEffect
             // 挂特效、武器、翅膀
-            for (int i = 0, icnt = A.boneEffects.Length; i < icnt; i++)
+            for (int i = 0, icnt = townAoiData.boneEffects.Length; i < icnt; i++)
             {
-                if (A.boneEffects[i] == 0)
+                if (townAoiData.boneEffects[i] == 0)
                     continue;
-                BoneEffectInfoTab BEIT = MonoSingleton<ResTableMng>.Instance.getInfo<BoneEffectInfoTab>(A.boneEffects[i]);
+                BoneEffectInfoTab BEIT = MonoSingleton<ResTableMng>.Instance.getInfo<BoneEffectInfoTab>(townAoiData.boneEffects[i]);
                 mUnit.addBoneEffect(BEIT.effectName, BEIT.boneName);
             }
 
             // 翅膀
-            if (A.wingID != 0)
+            if (townAoiData.wingID != 0)
             {
-                WingInfoTab WIT = MonoSingleton<ResTableMng>.Instance.getInfo<WingInfoTab>(A.wingID);
+                WingInfoTab WIT = MonoSingleton<ResTableMng>.Instance.getInfo<WingInfoTab>(townAoiData.wingID);
                 BoneEffectInfoTab BEIT = MonoSingleton<ResTableMng>.Instance.getInfo<BoneEffectInfoTab>(WIT.boneID);
                 mUnit.addBoneEffect(BEIT.effectName, BEIT.boneName);
             }
 
             // 技能
-            Vocation eVoc = A.vocation;
+            Vocation eVoc = townAoiData.vocation;
             mUnit.m_playerData = new VocationData();
             mUnit.m_playerData.vocation = (uint)eVoc;
             mUnit.m_playerData.skillIDs = new List<int>();
@@ -401,15 +401,15 @@ namespace SOLVATOR
 
             mUnit.TriggerEnable = false;
             mUnit.NavAvoidancePriority = 0;
-            mUnit.m_customData = A;
+            mUnit.m_customData = townAoiData;
             mUnit.m_guiShowName = true;
-            mUnit.name = "[00ff00]" + A.name;
+            mUnit.name = "[00ff00]" + townAoiData.name;
 
             mUnit.AIRadius = 999999f;
             mUnit.addBuff(UnitState.RageHP, 100000, -1f); // 发怒
             mUnit.addBuff(UnitState.RagePhyDef, 100000, -1f); // 发怒
             mUnit.FinalAttrSet.curHP = mUnit.FinalAttrSet.maxHP;
-            mUnit.setPosition(A.pos); // 设置位置
+            mUnit.setPosition(townAoiData.pos); // 设置位置
             return mUnit;
         }
 

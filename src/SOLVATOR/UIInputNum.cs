@@ -21,9 +21,9 @@ namespace SOLVATOR
         public UILabel m_labelOK;
         public static Option option = new Option();
 
-        public override void reset(object A, object a, object B)
+        public override void reset(object param1, object param2, object param3)
         {
-            base.reset(A, a, B);
+            base.reset(param1, param2, param3);
 
             m_labelTitle.text = option.strTitle;
             m_itemSlot.setData(option.viewItem);

@@ -153,9 +153,9 @@ namespace SOLVATOR
             m_isDrag = false;
         }
 
-        public override void reset(object A, object a, object B)
+        public override void reset(object param1, object param2, object param3)
         {
-            base.reset(A, a, B);
+            base.reset(param1, param2, param3);
 
             m_vSmoothDestPos = m_compass.cachedTransform.localPosition;
             m_vCurThumbPos = m_vSmoothDestPos;

@@ -24,13 +24,13 @@ namespace SOLVATOR
             
         }
 
-        public override void reset(object A, object a, object B)
+        public override void reset(object param1, object param2, object param3)
         {
-            base.reset(A, a, B);
+            base.reset(param1, param2, param3);
 
             // 获取人物等级
             int iUnitLevel = 1;
-            if (A == null)
+            if (param1 == null)
             {
                 if (MonoSingleton<LocalMng>.Instance.m_roleInfo != null)
                 {
@@ -39,7 +39,7 @@ namespace SOLVATOR
             }
             else
             {           
-                iUnitLevel = (int)A;
+                iUnitLevel = (int)param1;
             }
 
             string[] ArrInfo = MonoSingleton<LocalMng>.Instance.getNextGuildInfo(iUnitLevel);

@@ -107,14 +107,14 @@ namespace SOLVATOR
             m_flagTransCurve.AddKey(1.000f, 260);
         }
 
-        public override void show(object bFromHistory, object t1, object t2)
+        public override void show(object bFromHistory, object param2, object param3)
         {
-            base.show(bFromHistory, t1, t2);
+            base.show(bFromHistory, param2, param3);
         }
 
-        public override void reset(object bFromHistory, object t1, object t2)
+        public override void reset(object bFromHistory, object param2, object param3)
         {
-            base.reset(bFromHistory, t1, t2);
+            base.reset(bFromHistory, param2, param3);
             m_done = false;
             m_curWWWProcess = null;
             m_curAsyncProcess = null;

@@ -14,9 +14,9 @@ namespace SOLVATOR
             IBaseUIShareData.regeditSceneReleaseUI(this);
         }
 
-        public override void reset(object bFromHistory, object t1, object t2)
+        public override void reset(object bFromHistory, object param2, object param3)
         {
-            base.reset(bFromHistory, t1, t2);
+            base.reset(bFromHistory, param2, param3);
             int _impairMoney = (int)bFromHistory;
             if (_impairMoney > 0)
             {

@@ -62,11 +62,11 @@ namespace SOLVATOR
                 MonoSingleton<LocalMng>.Instance.releaseListener(onSendLocalMsg);
         }
 
-        public override void reset(object A, object a, object B)
+        public override void reset(object param1, object param2, object param3)
         {
             //base方法不能删
-            base.reset(A, a, B);
-            m_mapDoneReward = (MapDoneReward)A;
+            base.reset(param1, param2, param3);
+            m_mapDoneReward = (MapDoneReward)param1;
 
             //随机卡片显示
             int len = m_mapDoneReward.lotteryViewItems.Count;
@@ -258,15 +258,15 @@ namespace SOLVATOR
             }
         }
 
-        private void onSendLocalMsg(GameNet.Protocol.CMessage A)
+        private void onSendLocalMsg(GameNet.Protocol.CMessage msg)
         {
             if (!isShow())
                 return;
-            switch (A.m_protoBody.cmd)
+            switch (msg.m_protoBody.cmd)
             {
                 case CmdEnum.MapLottery:
                     {
-                        Item item = (Item)A.GetProtoObj(typeof(Item));
+                        Item item = (Item)msg.GetProtoObj(typeof(Item));
                         StartCoroutine(runAnimation2(item));
                     }
                     break;

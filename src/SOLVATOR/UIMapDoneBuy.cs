@@ -42,11 +42,11 @@ namespace SOLVATOR
             IBaseUIShareData.regeditSceneReleaseUI(this);
         }
 
-        public override void reset(object A, object a, object B)
+        public override void reset(object param1, object param2, object param3)
         {
             //base方法不能删
-            base.reset(A, a, B);
-            m_mapDoneReward = (MapDoneReward)A;
+            base.reset(param1, param2, param3);
+            m_mapDoneReward = (MapDoneReward)param1;
             resetChoose(0);
             StartCoroutine("runAnimation1");
         }

@@ -21,10 +21,10 @@ namespace SOLVATOR
             }
         }
 
-        public override void reset(object A, object a, object B)
+        public override void reset(object param1, object param2, object param3)
         {
-            base.reset(A, a, B);
-            m_mapDoneReward = (MapDoneReward)A;
+            base.reset(param1, param2, param3);
+            m_mapDoneReward = (MapDoneReward)param1;
             for (int i = 0; i < m_slots.Length; i++)
             {
                 StoreItem storeItem = i < m_mapDoneReward.buyLotteryItems.Count ? m_mapDoneReward.buyLotteryItems[i] : null;

@@ -25,23 +25,23 @@ namespace SOLVATOR
         bool hadShowTarget = false;
         private bool isShowScoreCond = true;
 
-        public override void reset(object A, object a, object B)
+        public override void reset(object param1, object param2, object param3)
         {
             //base方法不能删
-            base.reset(A, a, B);
+            base.reset(param1, param2, param3);
             if (!hadShowTarget)
             {
                 hadShowTarget = true;
-                m_txtTarget.text = (string)A;
+                m_txtTarget.text = (string)param1;
 
                 StopCoroutine("delayHideTaskTarget");
                 StartCoroutine("delayHideTaskTarget");
             }
 
             string condStr = string.Empty;
-            if (a != null)
+            if (param2 != null)
             {
-                string[] params1 = (string[])a;
+                string[] params1 = (string[])param2;
                 for (int i = 0, iMax = params1.Length - 1; i < iMax; ++i)
                 {
                     condStr += params1[i] + "\n";

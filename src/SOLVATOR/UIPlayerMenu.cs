@@ -52,10 +52,10 @@ namespace SOLVATOR
             }
         }
 
-        public override void reset(object A, object a, object B)
+        public override void reset(object param1, object param2, object param3)
         {
-            base.reset(A, a, B);
-            m_labelTitle.text = (string)A;
+            base.reset(param1, param2, param3);
+            m_labelTitle.text = (string)param1;
             for (int i = 0; i < m_btnMenus.Length; i++)
             {
                 m_btnMenus[i].gameObject.SetActive(i < option.menus.Count);

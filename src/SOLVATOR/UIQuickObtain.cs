@@ -18,10 +18,10 @@ namespace SOLVATOR
             IBaseUIShareData.regeditSceneReleaseUI(this);
         }
 
-        public override void reset(object A, object a, object B)
+        public override void reset(object param1, object param2, object param3)
         {
-            base.reset(A, a, B);
-            m_itemInfo = MonoSingleton<ResTableMng>.Instance.getInfo<ItemInfoTab>((int)A);
+            base.reset(param1, param2, param3);
+            m_itemInfo = MonoSingleton<ResTableMng>.Instance.getInfo<ItemInfoTab>((int)param1);
             m_slot.setData(null, m_itemInfo);
             m_labelName.text = m_itemInfo.formatName;
             m_labelObtain.text = m_itemInfo.quickObtain.Replace("\\n", "\n");

@@ -25,8 +25,8 @@ namespace SOLVATOR {
             }
         }
 
-        public override void reset(object A, object a, object B) {
-            base.reset(A, a, B);
+        public override void reset(object param1, object param2, object param3) {
+            base.reset(param1, param2, param3);
 
             Unit mainUnit = MonoSingleton<SceneCamera>.Instance.CtrlUnit;
             if (mainUnit != null) {
@@ -34,12 +34,12 @@ namespace SOLVATOR {
             }
         }
 
-        void onSendLocalMsg(GameNet.Protocol.CMessage A) {
+        void onSendLocalMsg(GameNet.Protocol.CMessage msg) {
             if (!isShow()) {
                 return;
             }
 
-            CmdEnum cmd = A.m_protoBody.cmd;
+            CmdEnum cmd = msg.m_protoBody.cmd;
             switch (cmd) {
             case CmdEnum.lCtrlUnit:
                 reset(0, 0, 0);

@@ -37,10 +37,10 @@ namespace SOLVATOR
 		}
 
 		// A: vocation index to choose, -1 = the account has no role yet
-		public override void reset(object A, object a, object B)
+		public override void reset(object param1, object param2, object param3)
 		{
-			base.reset(A, a, B);
-			int index = Mathf.Clamp((int)A, 0, s_vocations.Length - 1);
+			base.reset(param1, param2, param3);
+			int index = Mathf.Clamp((int)param1, 0, s_vocations.Length - 1);
 			m_curVocation = s_vocations[index];
 			for (int i = 0; i < m_toggleVocations.Length; i++)
 			{

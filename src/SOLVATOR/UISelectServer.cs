@@ -55,14 +55,14 @@ namespace SOLVATOR {
             }
         }
 
-        public override void reset(object A, object a, object B)
+        public override void reset(object param1, object param2, object param3)
 		{
-            base.reset(A, a, B);
+            base.reset(param1, param2, param3);
 
             ServerList serverList = MonoSingleton<LocalMng>.Instance.m_serverInfoList;
             int nServer = serverList.servers.Count;
-            int A_index = (int)A;
-            int a_index = (int)a;
+            int A_index = (int)param1;
+            int a_index = (int)param2;
             int historyIndex = -1;
 
             // set the history server
@@ -131,19 +131,19 @@ namespace SOLVATOR {
             }
         }
 
-		void onPostNetMsg(CMessage A)
+		void onPostNetMsg(CMessage msg)
 		{
             if (!isShow())
             {
                 return;
             }
-            if (A.m_socketHashCode != MonoSingleton<NetMng>.Instance.m_mainTcpSession.SocketHashCode)
+            if (msg.m_socketHashCode != MonoSingleton<NetMng>.Instance.m_mainTcpSession.SocketHashCode)
 			{
 				return;
 			}
 
 			// switch by cmd
-			CmdEnum cmd = A.m_protoBody.cmd;
+			CmdEnum cmd = msg.m_protoBody.cmd;
 			switch (cmd)
 			{
 			case CmdEnum.ConnectSucc:
@@ -159,7 +159,7 @@ namespace SOLVATOR {
 
             case CmdEnum.Login:
                 {
-                    NoticeRet noticeRet = (NoticeRet)A.GetProtoObj(typeof(NoticeRet));
+                    NoticeRet noticeRet = (NoticeRet)msg.GetProtoObj(typeof(NoticeRet));
                     int ret = noticeRet.ret;
                     if (ret == 0) {
                         // message waiting
@@ -175,7 +175,7 @@ namespace SOLVATOR {
             case CmdEnum.RoleList:
                 {
                     // load the role
-                    MonoSingleton<LocalMng>.Instance.m_roleInfo = (RoleInfo)A.GetProtoObj(typeof(RoleInfo));
+                    MonoSingleton<LocalMng>.Instance.m_roleInfo = (RoleInfo)msg.GetProtoObj(typeof(RoleInfo));
                     MonoSingleton<LocalMng>.Instance.m_roleInfo.updateVocationData();
                     if (MonoSingleton<LocalMng>.Instance.m_roleInfo.vocations == null) {
                         // show the role create UI

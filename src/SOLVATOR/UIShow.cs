@@ -14,12 +14,12 @@ namespace SOLVATOR {
 			m_itemShowPanel2.gameObject.SetActive(false);
 		}
 
-        public override void reset(object A, object a, object B) {
-            base.reset(A, a, B);
+        public override void reset(object param1, object param2, object param3) {
+            base.reset(param1, param2, param3);
 
             // all change to item data
-            Item item = (Item)A;
-            ItemInfoTab itemInfoTab = (ItemInfoTab)a;
+            Item item = (Item)param1;
+            ItemInfoTab itemInfoTab = (ItemInfoTab)param2;
             if (itemInfoTab == null && item != null && item.baseID > 0) {
                 itemInfoTab = MonoSingleton<ResTableMng>.Instance.getInfo<ItemInfoTab>(item.baseID);
             }

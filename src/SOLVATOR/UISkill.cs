@@ -65,18 +65,18 @@ namespace SOLVATOR {
 			}
 		}
 
-		public override void reset(object A, object a, object B)
+		public override void reset(object param1, object param2, object param3)
 		{
-			base.reset(A, a, B);
+			base.reset(param1, param2, param3);
 
-			m_flag = (int)A;
+			m_flag = (int)param1;
 			m_btnSkill1.gameObject.SetActive(m_flag >= 0);
 			m_btnSkill2.gameObject.SetActive(m_flag >= 1);
 			m_btnSkill3.gameObject.SetActive(m_flag >= 2);
 			m_btnSkill4.gameObject.SetActive(m_flag >= 3);
 			m_btnSkill5.gameObject.SetActive(m_flag >= 4);
 
-			m_autoAttack.gameObject.SetActive((int)a == 0);
+			m_autoAttack.gameObject.SetActive((int)param2 == 0);
 
 			Unit ctrlUnit = MonoSingleton<SceneCamera>.Instance.CtrlUnit;
 			if (ctrlUnit != null)
@@ -95,26 +95,26 @@ namespace SOLVATOR {
 			m_nextReadySkill = SkillIndex.None;
 		}
 
-		void resetComboGroup(Unit A)
+		void resetComboGroup(Unit unit)
 		{
-			SkillIndex lastUseSkill = A.getLaseUseSkill();
+			SkillIndex lastUseSkill = unit.getLaseUseSkill();
 
 			if (lastUseSkill == SkillIndex.SP1)
 			{
-				ISkill skill = A.getSkill(SkillIndex.SP1);
+				ISkill skill = unit.getSkill(SkillIndex.SP1);
 				if (Utility.curTime - skill.m_startTime < Unit.ComboValidGap)
 				{
-					ISkill skill2 = A.getSkill(SkillIndex.SP1_2);
+					ISkill skill2 = unit.getSkill(SkillIndex.SP1_2);
 					if (skill2 != null)
 					{
-						ISkill skill3 = A.getSkill(SkillIndex.SP1_3);
+						ISkill skill3 = unit.getSkill(SkillIndex.SP1_3);
 						if (skill3 != null)
 						{
-							subResetComboGroup(A, SkillIndex.SP1, SkillIndex.SP1_2, SkillIndex.SP1_3, true, false, false);
+							subResetComboGroup(unit, SkillIndex.SP1, SkillIndex.SP1_2, SkillIndex.SP1_3, true, false, false);
 						}
 						else
 						{
-							subResetComboGroup(A, SkillIndex.SP1, SkillIndex.SP1_2, SkillIndex.None, true, false, false);
+							subResetComboGroup(unit, SkillIndex.SP1, SkillIndex.SP1_2, SkillIndex.None, true, false, false);
 						}
 						return;
 					}
@@ -122,26 +122,26 @@ namespace SOLVATOR {
 			}
 			else if (lastUseSkill == SkillIndex.SP1_2)
 			{
-				ISkill skill = A.getSkill(SkillIndex.SP1_2);
+				ISkill skill = unit.getSkill(SkillIndex.SP1_2);
 				if (Utility.curTime - skill.m_startTime < Unit.ComboValidGap)
 				{
-					ISkill skill2 = A.getSkill(SkillIndex.SP1_3);
+					ISkill skill2 = unit.getSkill(SkillIndex.SP1_3);
 					if (skill2 != null)
 					{
-						subResetComboGroup(A, SkillIndex.SP1, SkillIndex.SP1_2, SkillIndex.SP1_3, false, true, true);
+						subResetComboGroup(unit, SkillIndex.SP1, SkillIndex.SP1_2, SkillIndex.SP1_3, false, true, true);
 						return;
 					}
 				}
 			}
 			else if (lastUseSkill == SkillIndex.SP2)
 			{
-				ISkill skill = A.getSkill(SkillIndex.SP2);
+				ISkill skill = unit.getSkill(SkillIndex.SP2);
 				if (Utility.curTime - skill.m_startTime < Unit.ComboValidGap)
 				{
-					ISkill skill2 = A.getSkill(SkillIndex.SP2_2);
+					ISkill skill2 = unit.getSkill(SkillIndex.SP2_2);
 					if (skill2 != null)
 					{
-						subResetComboGroup(A, SkillIndex.SP2, SkillIndex.SP2_2, SkillIndex.None, true, false, false);
+						subResetComboGroup(unit, SkillIndex.SP2, SkillIndex.SP2_2, SkillIndex.None, true, false, false);
 						return;
 					}
 				}
@@ -153,7 +153,7 @@ namespace SOLVATOR {
 			}
 		}
 
-		void subResetComboGroup(Unit A, SkillIndex a, SkillIndex B, SkillIndex b, bool C, bool c, bool D)
+		void subResetComboGroup(Unit unit, SkillIndex a, SkillIndex B, SkillIndex b, bool C, bool c, bool D)
 		{
 			if (!m_comboGroup.activeSelf)
 			{
@@ -170,9 +170,9 @@ namespace SOLVATOR {
 					m_imgComboIcon3.cachedTransform.localPosition = new Vector3(140, 190, 0);
 				}
 
-				m_imgComboIcon1.spriteName = A.getSkillIcon(a, false);
-				m_imgComboIcon2.spriteName = A.getSkillIcon(B, !D);
-				m_imgComboIcon3.spriteName = A.getSkillIcon(b, true);
+				m_imgComboIcon1.spriteName = unit.getSkillIcon(a, false);
+				m_imgComboIcon2.spriteName = unit.getSkillIcon(B, !D);
+				m_imgComboIcon3.spriteName = unit.getSkillIcon(b, true);
 
 				if (C != m_tweenArrow1.enabled)
 				{
@@ -195,8 +195,8 @@ namespace SOLVATOR {
 					m_imgComboIcon2.cachedTransform.localPosition = new Vector3(70, 190, 0);
 				}
 
-				m_imgComboIcon1.spriteName = A.getSkillIcon(a, false);
-				m_imgComboIcon2.spriteName = A.getSkillIcon(B, true);
+				m_imgComboIcon1.spriteName = unit.getSkillIcon(a, false);
+				m_imgComboIcon2.spriteName = unit.getSkillIcon(B, true);
 				if (C != m_tweenArrow1.enabled)
 				{
 					m_tweenArrow1.enabled = C;
@@ -205,14 +205,14 @@ namespace SOLVATOR {
 			}
 		}
 
-		void onSendLocalMsg(CMessage A)
+		void onSendLocalMsg(CMessage msg)
 		{
 			if (isShow() == false)
 			{
 				return;
 			}
 
-			if (A.m_protoBody.cmd == CmdEnum.lCtrlUnit)
+			if (msg.m_protoBody.cmd == CmdEnum.lCtrlUnit)
 			{
 				reset(m_flag, m_autoAttack.gameObject.activeSelf ? 0 : 1, 0);
 			}
@@ -249,7 +249,7 @@ namespace SOLVATOR {
 			resetComboGroup(ctrlUnit);
 		}
 
-		void updateNextReadySkill(Unit A)
+		void updateNextReadySkill(Unit unit)
 		{
 			bool skillV4 = false;
 			if (m_nextReadySkill != SkillIndex.None)
@@ -269,45 +269,45 @@ namespace SOLVATOR {
 
 				if (m_nextReadySkill == SkillIndex.SP4)
 				{
-					target = A.m_customData as Unit;
+					target = unit.m_customData as Unit;
 					if (target != null)
 					{
-						A = target;
+						unit = target;
 						skillV4 = true;
 					}
 				}
 
-				float length = A.getSkillUseDis(m_nextReadySkill) + 4;
+				float length = unit.getSkillUseDis(m_nextReadySkill) + 4;
 
-				target = MonoSingleton<UnitMng>.Instance.findNearAttackedUnitWithoutBox(A, length);
+				target = MonoSingleton<UnitMng>.Instance.findNearAttackedUnitWithoutBox(unit, length);
 				if (target == null)
 				{
-					target = MonoSingleton<UnitMng>.Instance.findNearAttackedUnit(A, length);
+					target = MonoSingleton<UnitMng>.Instance.findNearAttackedUnit(unit, length);
 				}
 				if (target != null)
 				{
-					A.delayAI(0.5f);
-					if (A.useSkill(m_nextReadySkill, target))
+					unit.delayAI(0.5f);
+					if (unit.useSkill(m_nextReadySkill, target))
 					{
 						if (skillV4)
 						{
-							MonoSingleton<SceneCamera>.Instance.tempViewUnit(A, 0.8f, 0.8f, 0.2f);
+							MonoSingleton<SceneCamera>.Instance.tempViewUnit(unit, 0.8f, 0.8f, 0.2f);
 							MonoSingleton<SceneCamera>.Instance.zoomScreen(1, 0.5f, 0.3f, -1f);
 						}
 
-						if (A.AIEnable)
+						if (unit.AIEnable)
 						{
-							if (m_nextReadySkill == SkillIndex.SP1 && A.getSkill(SkillIndex.SP1_2) != null)
+							if (m_nextReadySkill == SkillIndex.SP1 && unit.getSkill(SkillIndex.SP1_2) != null)
 							{
 								m_nextReadySkill = SkillIndex.SP1_2;
 								m_nextReadySkillTime = Time.time;
 							}
-							else if (m_nextReadySkill == SkillIndex.SP1_2 && A.getSkill(SkillIndex.SP1_3) != null)
+							else if (m_nextReadySkill == SkillIndex.SP1_2 && unit.getSkill(SkillIndex.SP1_3) != null)
 							{
 								m_nextReadySkill = SkillIndex.SP1_3;
 								m_nextReadySkillTime = Time.time;
 							}
-							else if (m_nextReadySkill == SkillIndex.SP2 && A.getSkill(SkillIndex.SP2_2) != null)
+							else if (m_nextReadySkill == SkillIndex.SP2 && unit.getSkill(SkillIndex.SP2_2) != null)
 							{
 								m_nextReadySkill = SkillIndex.SP2_2;
 								m_nextReadySkillTime = Time.time;
@@ -325,86 +325,86 @@ namespace SOLVATOR {
 			}
 		}
 
-		void applyUnitSkillIcon(Unit A, UIButton a, SkillIndex B)
+		void applyUnitSkillIcon(Unit unit, UIButton button, SkillIndex skillIndex)
 		{
 			string icon;
-			if (A.isValidSkill(B))
+			if (unit.isValidSkill(skillIndex))
 			{
-				a.isEnabled = true;
-				icon = A.getSkillIcon(B, false);
-				if (B == SkillIndex.SP1)
+				button.isEnabled = true;
+				icon = unit.getSkillIcon(skillIndex, false);
+				if (skillIndex == SkillIndex.SP1)
 				{
-					SkillIndex lastUseSkill = A.getLaseUseSkill();
+					SkillIndex lastUseSkill = unit.getLaseUseSkill();
 					if (lastUseSkill == SkillIndex.SP1)
 					{
-						ISkill skill = A.getSkill(lastUseSkill);
+						ISkill skill = unit.getSkill(lastUseSkill);
 
-						if (A.getSkill(SkillIndex.SP1_2) != null && Utility.curTime - skill.m_startTime < Unit.ComboValidGap)
+						if (unit.getSkill(SkillIndex.SP1_2) != null && Utility.curTime - skill.m_startTime < Unit.ComboValidGap)
 						{
-							icon = A.getSkillIcon(SkillIndex.SP1_2, false);
+							icon = unit.getSkillIcon(SkillIndex.SP1_2, false);
 						}
 					}
 					else if (lastUseSkill == SkillIndex.SP1_2)
 					{
-						ISkill skill = A.getSkill(lastUseSkill);
-						if (A.getSkill(SkillIndex.SP1_3) != null && Utility.curTime - skill.m_startTime < Unit.ComboValidGap)
+						ISkill skill = unit.getSkill(lastUseSkill);
+						if (unit.getSkill(SkillIndex.SP1_3) != null && Utility.curTime - skill.m_startTime < Unit.ComboValidGap)
 						{
-							icon = A.getSkillIcon(SkillIndex.SP1_3, false);
+							icon = unit.getSkillIcon(SkillIndex.SP1_3, false);
 						}
 					}
 				}
-				else if (B == SkillIndex.SP2)
+				else if (skillIndex == SkillIndex.SP2)
 				{
-					SkillIndex lastUseSkill = A.getLaseUseSkill();
+					SkillIndex lastUseSkill = unit.getLaseUseSkill();
 					if (lastUseSkill == SkillIndex.SP2)
 					{
-						ISkill skill = A.getSkill(lastUseSkill);
-						if (A.getSkill(SkillIndex.SP2_2) != null && Utility.curTime - skill.m_startTime < Unit.ComboValidGap)
+						ISkill skill = unit.getSkill(lastUseSkill);
+						if (unit.getSkill(SkillIndex.SP2_2) != null && Utility.curTime - skill.m_startTime < Unit.ComboValidGap)
 						{
-							icon = A.getSkillIcon(SkillIndex.SP2_2, false);
+							icon = unit.getSkillIcon(SkillIndex.SP2_2, false);
 						}
 					}
 				}
 
-				if (a.normalSprite != icon)
+				if (button.normalSprite != icon)
 				{
-					a.normalSprite = icon;
-					a.hoverSprite = icon;
-					a.pressedSprite = icon;
+					button.normalSprite = icon;
+					button.hoverSprite = icon;
+					button.pressedSprite = icon;
 				}
 			}
 			else
 			{
-				a.isEnabled = false;
+				button.isEnabled = false;
 			}
 		}
 
-		void applyUnitSkillCD(Unit A, UISprite a, UILabel B, SkillIndex b)
+		void applyUnitSkillCD(Unit unit, UISprite sprite, UILabel label, SkillIndex skillIndex)
 		{
-			if (A.isValidSkill(b))
+			if (unit.isValidSkill(skillIndex))
 			{
-				a.fillAmount = 1.0f - A.getSkillCD(b);
+				sprite.fillAmount = 1.0f - unit.getSkillCD(skillIndex);
 			}
 			else
 			{
-				a.fillAmount = 0.0f;
+				sprite.fillAmount = 0.0f;
 			}
 
-			if (B != null)
+			if (label != null)
 			{
-				ISkill skill = A.getSkill(b);
-				float time = skill == null ? 0 : a.fillAmount * skill.m_timeCD;
+				ISkill skill = unit.getSkill(skillIndex);
+				float time = skill == null ? 0 : sprite.fillAmount * skill.m_timeCD;
 				if (time >= 1.0f)
 				{
-					B.text = Mathf.CeilToInt(time).ToString();
+					label.text = Mathf.CeilToInt(time).ToString();
 				}
 				else if (time > float.Epsilon)
 				{
-					B.text = string.Format("{0:0.0}", time);
+					label.text = string.Format("{0:0.0}", time);
 				}
 				else
 				{
-					B.text = string.Empty;
+					label.text = string.Empty;
 				}
 			}
 		}

@@ -24,12 +24,12 @@ namespace SOLVATOR
 			regeditSceneReleaseUI(this);
 		}
 		
-		public override void reset (object A, object a, object B)
+		public override void reset (object param1, object param2, object param3)
 		{
-			base.reset (A, a, B);
+			base.reset (param1, param2, param3);
 			
-			m_curStoryBase = ResTableMng.Instance.getInfo<StoryInfoTab>((int)A);
-			m_callbackDele = (System.Action)a;
+			m_curStoryBase = ResTableMng.Instance.getInfo<StoryInfoTab>((int)param1);
+			m_callbackDele = (System.Action)param2;
 			m_curContentStartTime = Time.realtimeSinceStartup;
 			m_logo.spriteName = string.Empty;
 			resetStory();

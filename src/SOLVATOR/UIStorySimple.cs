@@ -16,12 +16,12 @@ namespace SOLVATOR
 			regeditSceneReleaseUI(this);
 		}
 		
-		public override void reset (object A, object a, object B)
+		public override void reset (object param1, object param2, object param3)
 		{
-			base.reset (A, a, B);
+			base.reset (param1, param2, param3);
 			
-			m_desc.text = System.Convert.ToString(A);
-			m_callbackAction = (System.Action)a;
+			m_desc.text = System.Convert.ToString(param1);
+			m_callbackAction = (System.Action)param2;
 			m_animator.Play("UIStorySimple");
 		}
 		

@@ -25,12 +25,12 @@ namespace SOLVATOR
 			regeditSceneReleaseUI(this);
 		}
 		
-		public override void show (object A, object a, object B)
+		public override void show (object param1, object param2, object param3)
 		{
-			base.show (A, a, B);
+			base.show (param1, param2, param3);
 			m_startTime = Utility.curTime;
-			m_vsMode = System.Convert.ToBoolean(A);
-			m_countDownTime = System.Convert.ToInt32(a);
+			m_vsMode = System.Convert.ToBoolean(param1);
+			m_countDownTime = System.Convert.ToInt32(param2);
 			m_timeRemain = 0;
 			m_pauseStartTime = -999;
 			m_tempTimeSeconds = -999;

@@ -67,11 +67,11 @@ namespace SOLVATOR
 			}
 		}
 
-		public override void reset (object A, object a, object B)
+		public override void reset (object param1, object param2, object param3)
 		{
-			base.reset (A, a, B);
+			base.reset (param1, param2, param3);
 			
-			int index = (int)A;
+			int index = (int)param1;
 			
 			RoleInfo roleInfo = LocalMng.Instance.m_roleInfo;
 			if (index < 0)
@@ -153,12 +153,12 @@ namespace SOLVATOR
 			imgLogo.spriteName = baseInfo.image;
 		}
 		
-		private void onSendLocalMsg(CMessage A)
+		private void onSendLocalMsg(CMessage msg)
 		{
 			if (!isShow())
 				return;
 			
-			switch (A.m_protoBody.cmd)
+			switch (msg.m_protoBody.cmd)
 			{
 			case CmdEnum.lRoleInfoUpdate:
 			case CmdEnum.lMapUpdate:

@@ -97,13 +97,13 @@ namespace SOLVATOR
             if (LocalMng.HasInstance) LocalMng.Instance.releaseListener(new LocalMng.OnSendLocalMsg(onSendLocalMsg));
         }
 
-        public override void reset(object A, object a, object B)
+        public override void reset(object param1, object param2, object param3)
         {
-            base.reset(A, a, B);
+            base.reset(param1, param2, param3);
 
-            m_curViewDevilID = (int)A;
-            m_curTab = (Tab)a;
-            bool bIsResetList = (bool)B;
+            m_curViewDevilID = (int)param1;
+            m_curTab = (Tab)param2;
+            bool bIsResetList = (bool)param3;
 
             if (m_curViewDevilID == 0)
             {
@@ -230,10 +230,10 @@ namespace SOLVATOR
             {
                 listBases.Add(item.Value);
             }
-            listBases.Sort(delegate(DevilInfoTab A, DevilInfoTab a)
+            listBases.Sort(delegate(DevilInfoTab left, DevilInfoTab right)
             {
-                DevilInfo d1 = LocalMng.Instance.getDevilInfo(A.id);
-                DevilInfo d2 = LocalMng.Instance.getDevilInfo(a.id);
+                DevilInfo d1 = LocalMng.Instance.getDevilInfo(left.id);
+                DevilInfo d2 = LocalMng.Instance.getDevilInfo(right.id);
 
                 if ((d1 != null) && (d2 == null)) return -1;
                 else if ((d1 == null) && (d2 != null)) return 1;
@@ -241,20 +241,20 @@ namespace SOLVATOR
                 {
                     if (d1.fightOrder > d2.fightOrder) return -1;
                     else if (d1.fightOrder < d2.fightOrder) return 1;
-                    else if (A.startStar > a.startStar) return -1;
-                    else if (A.startStar < a.startStar) return 1;
+                    else if (left.startStar > right.startStar) return -1;
+                    else if (left.startStar < right.startStar) return 1;
                 }
                 else
                 {
-                    float v1 = A.summonProcess;
-                    float v2 = a.summonProcess;
+                    float v1 = left.summonProcess;
+                    float v2 = right.summonProcess;
                     if (v1 > v2) return -1;
                     else if (v1 < v2) return 1;
                 }
-                if (A.startStar < a.startStar) return -1;
-                else if (A.startStar > a.startStar) return 1;
-                else if (A.id < a.id) return -1;
-                else if (A.id > a.id) return 1;
+                if (left.startStar < right.startStar) return -1;
+                else if (left.startStar > right.startStar) return 1;
+                else if (left.id < right.id) return -1;
+                else if (left.id > right.id) return 1;
                 return 0;
             });
             return listBases;
@@ -624,12 +624,12 @@ namespace SOLVATOR
             m_modelViewPanel.clear();
         }
 
-        private void onSendLocalMsg(CMessage A)
+        private void onSendLocalMsg(CMessage msg)
         {
             if (!isShow())
                 return;
 
-            switch (A.m_protoBody.cmd)
+            switch (msg.m_protoBody.cmd)
             {
                 case CmdEnum.lRoleInfoUpdate:
                 case CmdEnum.lBagItemUpdate:
@@ -695,9 +695,9 @@ namespace SOLVATOR
             }
         }
 
-        private void onClickDevil(ItemDevil A)
+        private void onClickDevil(ItemDevil itemDevil)
         {
-            reset(A.devilBase.id, Tab.eAttr, true);
+            reset(itemDevil.devilBase.id, Tab.eAttr, true);
         }
 
         public void onClickUpgrade()
@@ -793,9 +793,9 @@ namespace SOLVATOR
             }
         }
 
-        public void onClickSkill(ItemDevilSkill A)
+        public void onClickSkill(ItemDevilSkill itemDevilSkill)
         {
-            resetSkillView(A.skillID);
+            resetSkillView(itemDevilSkill.skillID);
         }
         public void onClickSkillClose()
         {

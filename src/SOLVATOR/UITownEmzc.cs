@@ -194,12 +194,12 @@ namespace SOLVATOR
             }
         }
 
-        public override void reset(object A, object a, object B)
+        public override void reset(object param1, object param2, object param3)
         {
-            base.reset(A, a, B);
-            this.m_curTab = (Tab) A;
-            this.m_curIndex = (int) a;
-            bool reset = Convert.ToBoolean(B);
+            base.reset(param1, param2, param3);
+            this.m_curTab = (Tab) param1;
+            this.m_curIndex = (int) param2;
+            bool reset = Convert.ToBoolean(param3);
             this.m_groupLogoPanel.SetActive(this.m_curTab == Tab.eLogo);
             this.m_groupEmzcInfoList.SetActive(this.m_curTab != Tab.eLogo);
             this.resetLogoPanel();

@@ -85,11 +85,11 @@ namespace SOLVATOR
 				LocalMng.Instance.releaseListener(new LocalMng.OnSendLocalMsg(this.onSendLocalMsg));
 			}
 		}
-		public override void reset(object A, object a, object B)
+		public override void reset(object param1, object param2, object param3)
 		{
-			base.reset(A, a, B);
-			this.m_curVocDataIndex = Mathf.Clamp((int)A, 0, LocalMng.Instance.m_roleInfo.vocations.Count - 1);
-			this.m_curSelectEp = ((a == null) ? this.m_curSelectEp : ((EquipPart)a));
+			base.reset(param1, param2, param3);
+			this.m_curVocDataIndex = Mathf.Clamp((int)param1, 0, LocalMng.Instance.m_roleInfo.vocations.Count - 1);
+			this.m_curSelectEp = ((param2 == null) ? this.m_curSelectEp : ((EquipPart)param2));
 			if (this.m_curSelectEp == EquipPart.None)
 			{
 				for (int i = 0; i < 8; i++)
@@ -147,7 +147,7 @@ namespace SOLVATOR
 				}
 			}
 		}
-		public void setData(VocationData A, EquipPart a)
+		public void setData(VocationData vocData, EquipPart equipPart)
 		{
 			this.m_objPanelStrFinish.gameObject.SetActive(false);
 			this.m_btnStrAllOK.isEnabled = false;
@@ -164,14 +164,14 @@ namespace SOLVATOR
 			};
 			for (int i = 0; i < 8; i++)
 			{
-				Item item = A.equips[i];
+				Item item = vocData.equips[i];
 				this.m_equipSlots[i].setData(item, null, null, array[i], null);
 				this.m_equipSlots[i].callBackObj = base.gameObject;
 				this.m_equipSlots[i].callBackFun = "onClickEquip";
 				this.m_equipFlags[i].gameObject.SetActive(LocalMng.Instance.isEquipCanUpgrade(item, true, false));
-				if (i == a - EquipPart.Weapon)
+				if (i == equipPart - EquipPart.Weapon)
 				{
-					this.select(a);
+					this.select(equipPart);
 				}
 				if (!this.m_btnStrAllOK.isEnabled && item != null && item.baseID != 0 && !item.isMaxLevel && !item.isCurMaxLevel)
 				{
@@ -179,18 +179,18 @@ namespace SOLVATOR
 				}
 			}
 		}
-		public void select(EquipPart A)
+		public void select(EquipPart equipPart)
 		{
 			for (int i = 0; i < 8; i++)
 			{
-				if (i == A - EquipPart.Weapon)
+				if (i == equipPart - EquipPart.Weapon)
 				{
 					this.m_imgSelected.gameObject.SetActive(true);
 					this.m_imgSelected.cachedTransform.parent = this.m_equipSlots[i].cacheTrans;
 					this.m_imgSelected.cachedTransform.localPosition = Vector3.zero;
 					this.m_imgSelected.cachedTransform.localRotation = Quaternion.identity;
 					this.m_imgSelected.cachedTransform.localScale = Vector3.one;
-					this.m_curSelectEp = A;
+					this.m_curSelectEp = equipPart;
 					this.resetDetailPanel();
 					return;
 				}
@@ -288,17 +288,17 @@ namespace SOLVATOR
 				}
 			}
 		}
-		private void onSendLocalMsg(CMessage A)
+		private void onSendLocalMsg(CMessage msg)
 		{
 			if (!base.gameObject.activeInHierarchy)
 			{
 				return;
 			}
-			switch (A.m_protoBody.cmd)
+			switch (msg.m_protoBody.cmd)
 			{
 			case CmdEnum.StrengthenEquip:
 			{
-				VocationData vocationData = (VocationData)A.GetProtoObj(typeof(VocationData));
+				VocationData vocationData = (VocationData)msg.GetProtoObj(typeof(VocationData));
 				List<Item> equips = vocationData.equips;
 				if (equips.Count == 1)
 				{
@@ -400,16 +400,16 @@ namespace SOLVATOR
 				this.reset(2, EquipPart.None, null);
 			}
 		}
-		private void onClickEquip(ItemSlot A)
+		private void onClickEquip(ItemSlot itemSlot)
 		{
-			if (A == null || A.item == null)
+			if (itemSlot == null || itemSlot.item == null)
 			{
 				return;
 			}
 			EquipPart ep = EquipPart.None;
 			for (int i = 0; i < 8; i++)
 			{
-				if (this.m_equipSlots[i] == A)
+				if (this.m_equipSlots[i] == itemSlot)
 				{
 					ep = (EquipPart)(1 + i);
 					break;

@@ -16,18 +16,18 @@ namespace SOLVATOR
 
         private static int s_viewItemGroupID = 0;
         private static string s_viewDesc = string.Empty;
-        public static void loadItemViews( StringReader A )
+        public static void loadItemViews( StringReader reader )
         {
             s_viewItemGroupID = 0;
-            if ( A == null ) return;
+            if ( reader == null ) return;
             
-            A.ReadLine();
+            reader.ReadLine();
 
-            string[] ts = A.ReadLine().Split( ',' );
+            string[] ts = reader.ReadLine().Split( ',' );
             s_viewItemGroupID = ts[ 0 ].ParseInt();
             s_viewDesc = ts[ 1 ];
 
-            A.Close();
+            reader.Close();
         }
 
         protected override void Awake()
@@ -37,9 +37,9 @@ namespace SOLVATOR
             IBaseUIShareData.regeditSceneReleaseUI( this );
         }
 
-        public override void reset(object A, object a, object B)
+        public override void reset(object param1, object param2, object param3)
         {
-            base.reset(A, a, B);
+            base.reset(param1, param2, param3);
 
             ItemGroupInfoTab infoGroup = ResTableMng.Instance.getInfo<ItemGroupInfoTab>( s_viewItemGroupID );
             int nItems = infoGroup.flagDatas.Length;

@@ -48,11 +48,11 @@ namespace SOLVATOR
 		/// <summary>
 		/// On Show.
 		/// </summary>
-		public override void show(object A, object a, object B)
+		public override void show(object param1, object param2, object param3)
 		{
 			MonoSingleton<LocalMng>.Instance.m_curFlzdInviteArms1 = null;
 			MonoSingleton<LocalMng>.Instance.m_curFlzdInviteArms2 = null;
-			base.show(A, a, B);
+			base.show(param1, param2, param3);
 		}
 
 		/// <summary>
@@ -61,11 +61,11 @@ namespace SOLVATOR
 		/// <param name="A">star.</param>
 		/// <param name="a">unused.</param>
 		/// <param name="B">bool-是否重置ListView.</param>
-		public override void reset(object A, object a, object B)
+		public override void reset(object param1, object param2, object param3)
 		{
-			base.reset(A, a, B);
-			int star = (int)A; // 难度
-			bool reInitScrollView = System.Convert.ToBoolean(B);
+			base.reset(param1, param2, param3);
+			int star = (int)param1; // 难度
+			bool reInitScrollView = System.Convert.ToBoolean(param3);
 
 			int flzdStartID = (int)MonoSingleton<CSLightMng>.Instance.callScriptStaticFun("CSVipCfg", "getFlzdStartMapID",
 				MonoSingleton<LocalMng>.Instance.m_roleInfo.level);

@@ -121,21 +121,21 @@ namespace SOLVATOR
             }
         }
 
-        public override void show(object A, object a, object B)
+        public override void show(object param1, object param2, object param3)
         {
             m_curGuildListPage = 1;
             m_groupGuildInputSearch.value = string.Empty;
             m_curGuildMathcSearch = string.Empty;
-            base.show(A, a, B);
+            base.show(param1, param2, param3);
             if(m_curTab!=Tab.eGuildList)
                 MonoSingleton<LocalMng>.Instance.getSelfGuildInfo(true);
         }
 
-        public override void reset(object A, object a, object B)
+        public override void reset(object param1, object param2, object param3)
         {
-            base.reset(A, a, B);
-            m_curTab = (Tab)A;
-            bool set = (bool)B;
+            base.reset(param1, param2, param3);
+            m_curTab = (Tab)param1;
+            bool set = (bool)param3;
             RoleInfo roleInfo = MonoSingleton<LocalMng>.Instance.m_roleInfo;
             if(roleInfo.guildMemberInfo == null || roleInfo.guildMemberInfo.guildID == 0)
             {
@@ -324,17 +324,17 @@ namespace SOLVATOR
         {
             GuildInfo guildInfo = MonoSingleton<LocalMng>.Instance.getSelfGuildInfo(false);
             if (guildInfo == null || guildInfo.guildMembers == null) return null;
-            guildInfo.guildMembers.Sort(delegate(RoleInfo A, RoleInfo a)
+            guildInfo.guildMembers.Sort(delegate(RoleInfo left, RoleInfo right)
             {
-                if (A.guildMemberInfo.job > a.guildMemberInfo.job) return -1;
-                if (A.guildMemberInfo.job < a.guildMemberInfo.job) return 1;
-                if (A.online && !a.online) return -1;
-                if (!A.online && a.online) return 1;
-                if (A.guildMemberInfo.selfWholePresent > a.guildMemberInfo.selfWholePresent) return -1;
-                if (A.guildMemberInfo.selfWholePresent < a.guildMemberInfo.selfWholePresent) return 1;
-                if (A.level > a.level) return -1;
-                if (A.level < a.level) return 1;
-                return string.Compare(A.name, a.name);
+                if (left.guildMemberInfo.job > right.guildMemberInfo.job) return -1;
+                if (left.guildMemberInfo.job < right.guildMemberInfo.job) return 1;
+                if (left.online && !right.online) return -1;
+                if (!left.online && right.online) return 1;
+                if (left.guildMemberInfo.selfWholePresent > right.guildMemberInfo.selfWholePresent) return -1;
+                if (left.guildMemberInfo.selfWholePresent < right.guildMemberInfo.selfWholePresent) return 1;
+                if (left.level > right.level) return -1;
+                if (left.level < right.level) return 1;
+                return string.Compare(left.name, right.name);
             });
             return guildInfo.guildMembers;
         }
@@ -374,13 +374,13 @@ namespace SOLVATOR
             {
                 guildMissionInfoTabs.Add(kvp.Value);
             }
-            guildMissionInfoTabs.Sort(delegate(GuildMissionInfoTab A, GuildMissionInfoTab a)
+            guildMissionInfoTabs.Sort(delegate(GuildMissionInfoTab left, GuildMissionInfoTab right)
             {
-                int V0 = A.remainCount, V1 = a.remainCount;
+                int V0 = left.remainCount, V1 = right.remainCount;
                 if (V0 > 0 && V1 == 0) return -1;
                 if (V0 == 0 && V1 > 0) return 1;
-                if (A.id < a.id) return -1;
-                if (A.id > a.id) return 1;
+                if (left.id < right.id) return -1;
+                if (left.id > right.id) return 1;
                 return 0;
             });
             return guildMissionInfoTabs;
@@ -560,10 +560,10 @@ namespace SOLVATOR
             }
         }
 
-        private void onSendLocalMsg(GameNet.Protocol.CMessage A)
+        private void onSendLocalMsg(GameNet.Protocol.CMessage msg)
         {
             if (!isShow()) return;
-            switch (A.m_protoBody.cmd)
+            switch (msg.m_protoBody.cmd)
             {
                 case CmdEnum.lRoleInfoUpdate:
                 case CmdEnum.lMapUpdate:
@@ -679,14 +679,14 @@ namespace SOLVATOR
             reset(Tab.eBoss, 0, true);
         }
 
-        private void onGuildMemberShow(ItemGuildMember A)
+        private void onGuildMemberShow(ItemGuildMember itemGuildMember)
         {
-            if (A.guildMemberInfo == null) return;
+            if (itemGuildMember.guildMemberInfo == null) return;
         }
 
-        private void onGuildMemberHide(ItemGuildMember A)
+        private void onGuildMemberHide(ItemGuildMember itemGuildMember)
         {
-            if (A.guildMemberInfo == null) return;
+            if (itemGuildMember.guildMemberInfo == null) return;
         }
 
         public void onGuildSetting()

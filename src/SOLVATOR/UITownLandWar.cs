@@ -81,14 +81,14 @@ namespace SOLVATOR {
             }
         }
 
-        public override void show(object A, object a, object B) {
+        public override void show(object param1, object param2, object param3) {
             m_curViewItemLandWar = null;
-            base.show(A, a, B);
+            base.show(param1, param2, param3);
         }
 
-        public override void reset(object A, object a, object B) {
-            base.reset(A, a, B);
-            m_curTab = (Tab)A;
+        public override void reset(object param1, object param2, object param3) {
+            base.reset(param1, param2, param3);
+            m_curTab = (Tab)param1;
             m_toggleSelfLand.value = (m_curTab == Tab.eSelfLand);
             m_toggleAttackLand.value = (m_curTab == Tab.eAttackLand);
             var role = LocalMng.Instance.m_roleInfo;

@@ -101,20 +101,20 @@ namespace SOLVATOR
             }
         }
         
-        public override void show(object A, object a, object B)
+        public override void show(object param1, object param2, object param3)
         {
             m_mapInfoPanel.gameObject.SetActive(false);
             m_topPanel.gameObject.SetActive(false);
             m_lhmyStorePanel.gameObject.SetActive(false);
             
-            base.show(A, a, B);
+            base.show(param1, param2, param3);
         }
-        public override void reset(object A, object a, object B)
+        public override void reset(object param1, object param2, object param3)
         {
-            base.reset(A, a, B);
+            base.reset(param1, param2, param3);
             
-            int section = (int)a;
-            int scoreMapIndex = (int)B;
+            int section = (int)param2;
+            int scoreMapIndex = (int)param3;
             if (section > 0 && !m_curSectionTemp)
             {
                 m_curSection = section;

@@ -30,9 +30,9 @@ namespace SOLVATOR
             }
         }
 
-        public override void reset(object A, object a, object B)
+        public override void reset(object param1, object param2, object param3)
         {
-            base.reset(A, a, B);
+            base.reset(param1, param2, param3);
             LocalMng lm = MonoSingleton<LocalMng>.Instance;
             m_labelFreeCoin.text = lm.hasFreeTownLotteryCoin() ? "本次免费" : string.Empty;
             m_labelFreeIngot.text = lm.hasFreeTownLotteryIngot() ? "本次免费" : string.Empty;

@@ -34,9 +34,9 @@ namespace SOLVATOR
             }
         }
 
-        public override void reset(object A, object a, object B)
+        public override void reset(object param1, object param2, object param3)
         {
-            base.reset(A, a, B);
+            base.reset(param1, param2, param3);
             MailList mailList = MonoSingleton<LocalMng>.Instance.getMailList();
             List<Mail> mails = (mailList == null || mailList.mails == null) ? new List<Mail>() : mailList.mails;
             if (mailList != null)

@@ -52,16 +52,16 @@ namespace SOLVATOR
         }
 
         // A: difficulty (0: normal), a: section (0: the last unlocked), B: map index to open (0: none)
-        public override void reset(object A, object a, object B)
+        public override void reset(object param1, object param2, object param3)
         {
-            base.reset(A, a, B);
+            base.reset(param1, param2, param3);
             LocalMng lm = MonoSingleton<LocalMng>.Instance;
-            m_curDifficulty = Mathf.Max(1, (int)A);
+            m_curDifficulty = Mathf.Max(1, (int)param1);
             SceneInfoTab lastMap = lm.getLastUnLockMap(m_curDifficulty);
-            m_curSection = (int)a > 0 ? (int)a : (lastMap == null ? 1 : lastMap.section);
+            m_curSection = (int)param2 > 0 ? (int)param2 : (lastMap == null ? 1 : lastMap.section);
             onClosePanels();
             refresh();
-            int index = (int)B;
+            int index = (int)param3;
             for (int i = 0; i < m_itemMaps.Count; i++)
             {
                 if (index > 0 && m_itemMaps[i].mapBase.index == index)

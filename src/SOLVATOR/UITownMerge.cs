@@ -48,11 +48,11 @@ namespace SOLVATOR
         }
 
         // A: vocation index, a: tab
-        public override void reset(object A, object a, object B)
+        public override void reset(object param1, object param2, object param3)
         {
-            base.reset(A, a, B);
-            m_curVocIndex = Mathf.Clamp((int)A, 0, 2);
-            m_curTab = (Tab)a;
+            base.reset(param1, param2, param3);
+            m_curVocIndex = Mathf.Clamp((int)param1, 0, 2);
+            m_curTab = (Tab)param2;
             for (int i = 0; i < m_toggleJobs.Length; i++)
             {
                 m_toggleJobs[i].value = i == m_curVocIndex;

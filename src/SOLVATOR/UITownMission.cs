@@ -28,10 +28,10 @@ namespace SOLVATOR
             }
         }
 
-        public override void reset(object A, object a, object B)
+        public override void reset(object param1, object param2, object param3)
         {
-            base.reset(A, a, B);
-            bool shouldResetScroll = !Convert.ToBoolean(B);
+            base.reset(param1, param2, param3);
+            bool shouldResetScroll = !Convert.ToBoolean(param3);
             int oldCount = m_itemMissions.Count;
             List<MissionInfoTab> missionInfoTabs = MonoSingleton<LocalMng>.Instance.getMissionBaseListByType(MissionType.eEveryDay);
             missionInfoTabs.Sort(delegate (MissionInfoTab m, MissionInfoTab n)

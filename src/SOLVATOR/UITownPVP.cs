@@ -47,10 +47,10 @@ namespace SOLVATOR
             }
         }
 
-        public override void reset(object A, object a, object B)
+        public override void reset(object param1, object param2, object param3)
         {
-            base.reset(A, a, B);
-            m_curMode = (int)A;
+            base.reset(param1, param2, param3);
+            m_curMode = (int)param1;
             m_groupModePanel.SetActive(m_curMode == 0);
             m_groupFightPanel.SetActive(m_curMode == 1 || m_curMode == 2);
             onClosePanel();

@@ -85,20 +85,20 @@ namespace SOLVATOR
 			}
 		}
 
-		public override void show(object A, object a, object B)
+		public override void show(object param1, object param2, object param3)
 		{
 			m_curBagItemFilters = uint.MaxValue;
-			base.show(A, a, B);
+			base.show(param1, param2, param3);
 			m_togBagItems[0].value = true;
 			playVocVoice((Vocation)CurVocData.vocation);
 		}
 		
-		public override void reset(object A, object a, object B)
+		public override void reset(object param1, object param2, object param3)
 		{
-			base.reset(A, a, B);
-			m_viewRoleInfo = A == null ? MonoSingleton<LocalMng>.Instance.m_roleInfo : (RoleInfo)A;
-			m_curTab = IsLocalPlayer ? (Tab)a : Tab.eGem;
-			m_curVocDataIndex = Mathf.Clamp((int)B, 0, VocDataCount-1);
+			base.reset(param1, param2, param3);
+			m_viewRoleInfo = param1 == null ? MonoSingleton<LocalMng>.Instance.m_roleInfo : (RoleInfo)param1;
+			m_curTab = IsLocalPlayer ? (Tab)param2 : Tab.eGem;
+			m_curVocDataIndex = Mathf.Clamp((int)param3, 0, VocDataCount-1);
 			if (m_curTab == Tab.eGem && m_curSelectedEP == EquipPart.None)
 			{
 				if (IsLocalPlayer)
@@ -360,13 +360,13 @@ namespace SOLVATOR
 			return bHide;
 		}
 		
-		private void playVocVoice(Vocation A)
+		private void playVocVoice(Vocation vocation)
 		{
-			if (A == Vocation.warrior)
+			if (vocation == Vocation.warrior)
 				MonoSingleton<AudioMng>.Instance.playUniqueSE("se_wa_v1");
-			else if (A == Vocation.assassin)
+			else if (vocation == Vocation.assassin)
 				MonoSingleton<AudioMng>.Instance.playUniqueSE("se_ga_v1");
-			else if (A == Vocation.magician)
+			else if (vocation == Vocation.magician)
 				MonoSingleton<AudioMng>.Instance.playUniqueSE("se_ra_v1");
 		}
 		
@@ -377,13 +377,13 @@ namespace SOLVATOR
 			m_modelViewPanel.clear();
 		}
 		
-		private void onSendLocalMsg(GameNet.Protocol.CMessage A)
+		private void onSendLocalMsg(GameNet.Protocol.CMessage msg)
 		{
 			if (!isShow())
 			{
 				return;
 			}
-			switch (A.m_protoBody.cmd)
+			switch (msg.m_protoBody.cmd)
 			{
 			case CmdEnum.lRoleInfoUpdate:
 			case CmdEnum.lBagItemUpdate:
@@ -495,10 +495,10 @@ namespace SOLVATOR
 			}
 		}
 
-		public void onClickItem(ItemSlot A)
+		public void onClickItem(ItemSlot itemSlot)
 		{
 			hideCurSecondPanel();
-			m_curViewItem = A.item;
+			m_curViewItem = itemSlot.item;
 			m_mainPanel.alpha = 0.3f;
 			m_cldLeft.SetActive(true);
 			m_itemViewPanel.gameObject.SetActive(true);
@@ -506,7 +506,7 @@ namespace SOLVATOR
 			m_itemViewPanel.m_btnClose.gameObject.SetActive(true);
 			resetItemViewPanel();
 			
-			if (A.itemBase.type == ItemType.Equip)
+			if (itemSlot.itemBase.type == ItemType.Equip)
 			{
 				m_equipStrPanel.gameObject.SetActive(true);
 				m_equipStrPanel.m_cacheTrans.localPosition = new Vector3(-468f, 0f, 0f);
@@ -515,10 +515,10 @@ namespace SOLVATOR
 			}
 		}
 
-		public void onClickEquip(ItemSlot A)
+		public void onClickEquip(ItemSlot itemSlot)
 		{
 			hideCurSecondPanel();
-			if (A.itemBase == null)
+			if (itemSlot.itemBase == null)
 			{
 				if (IsLocalPlayer)
 				{
@@ -536,7 +536,7 @@ namespace SOLVATOR
 				}
 				return;
 			}
-			m_curSelectedEP = A.itemBase.equipPart;
+			m_curSelectedEP = itemSlot.itemBase.equipPart;
 			m_gemStrPanel.Alpha = 0.3f;
 			m_bagItemsPanel.Alpha = 0.3f;
 			m_cldRight.SetActive(true);
@@ -572,18 +572,18 @@ namespace SOLVATOR
 			}
 		}
 		
-		public void onClickGem(EquipPart A)
+		public void onClickGem(EquipPart equipPart)
 		{
 			if (IsLocalPlayer)
 			{
 				hideCurSecondPanel();
-				m_curSelectedEP = A;
+				m_curSelectedEP = equipPart;
 				resetGemStrPanel();
 			}
 			else 
 			{
-				onClickEquip(m_gemsPanel.m_gemSlots[(byte)A-1]);
-				m_curSelectedEP = A;
+				onClickEquip(m_gemsPanel.m_gemSlots[(byte)equipPart-1]);
+				m_curSelectedEP = equipPart;
 				resetGemStrPanel();
 			}
 		}

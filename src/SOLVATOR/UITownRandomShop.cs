@@ -29,10 +29,10 @@ namespace SOLVATOR
 			}
 		}
 		
-		public override void reset(object A, object a, object B)
+		public override void reset(object param1, object param2, object param3)
 		{
-			base.reset(A, a, B);
-			bool bResetScroll = !System.Convert.ToBoolean(B);
+			base.reset(param1, param2, param3);
+			bool bResetScroll = !System.Convert.ToBoolean(param3);
 			m_labelMoney.text = MonoSingleton<LocalMng>.Instance.m_roleInfo.money.ToString();
 			m_labelVipMoney.text = MonoSingleton<LocalMng>.Instance.m_roleInfo.vipMoney.ToString();
 			List<StoreItem> storeItems = MonoSingleton<LocalMng>.Instance.getStoreItemsByType(StoreType.eRandomShop, true);
@@ -68,13 +68,13 @@ namespace SOLVATOR
 			}
 		}
 		
-		private void onSendLocalMsg(GameNet.Protocol.CMessage A)
+		private void onSendLocalMsg(GameNet.Protocol.CMessage msg)
 		{
 			if (!isShow())
 			{
 				return;
 			}
-			switch (A.m_protoBody.cmd)
+			switch (msg.m_protoBody.cmd)
 			{
 				case CmdEnum.lRoleInfoUpdate:
 				case CmdEnum.lStoreUpdate:

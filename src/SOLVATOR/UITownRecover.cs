@@ -50,12 +50,12 @@ namespace SOLVATOR
 			}
 		}
 
-		public override void reset(object A, object a, object B)
+		public override void reset(object param1, object param2, object param3)
 		{
-			base.reset(A, a, B);
+			base.reset(param1, param2, param3);
 
-			bool refreshData = System.Convert.ToBoolean(a);
-			bool anim = System.Convert.ToBoolean(B);
+			bool refreshData = System.Convert.ToBoolean(param2);
+			bool anim = System.Convert.ToBoolean(param3);
 
 			if (refreshData) {
 				m_listWholeItems.Clear();
@@ -128,8 +128,8 @@ namespace SOLVATOR
 						int cnt = resolves[j * 2 + 2];
 						if (itemID == 0 || cnt == 0)
 							continue;
-						System.Predicate<CommonFlagData> pred = (CommonFlagData A) => {
-							return A.ID == itemID;
+						System.Predicate<CommonFlagData> pred = (CommonFlagData commonFlagData) => {
+							return commonFlagData.ID == itemID;
 						};
 						CommonFlagData data = listResults.Find(pred);
 						if (data == null) {

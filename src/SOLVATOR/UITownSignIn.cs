@@ -16,22 +16,22 @@ namespace SOLVATOR
         private static List<int> s_doubleNeedVIPs = new List<int>();
 
         // SignInTable: a header line, then "day,reward,double need vip" a day
-        public static void loadRewardViews(StringReader A)
+        public static void loadRewardViews(StringReader reader)
         {
             s_rewards.Clear();
             s_doubleNeedVIPs.Clear();
-            if (A == null) return;
+            if (reader == null) return;
 
-            A.ReadLine();
+            reader.ReadLine();
             string line;
-            while ((line = A.ReadLine()) != null)
+            while ((line = reader.ReadLine()) != null)
             {
                 string[] ts = line.Split(',');
                 if (ts.Length < 3 || line.StartsWith("#")) continue;
                 s_rewards.Add(CommonFlagData.parseItem(ts[1]));
                 s_doubleNeedVIPs.Add(ts[2].ParseInt());
             }
-            A.Close();
+            reader.Close();
         }
 
         protected override void Awake()
@@ -51,9 +51,9 @@ namespace SOLVATOR
             }
         }
 
-        public override void reset(object A, object a, object B)
+        public override void reset(object param1, object param2, object param3)
         {
-            base.reset(A, a, B);
+            base.reset(param1, param2, param3);
             LocalMng lm = MonoSingleton<LocalMng>.Instance;
             m_labelDays.text = string.Format("本月已签到 {0} 天", lm.getSignInDays());
             m_gridRewards.Clear();

@@ -49,12 +49,12 @@ namespace SOLVATOR
         }
 
         // A: vocation index (-1: the first), a: SkillIndex to select
-        public override void reset(object A, object a, object B)
+        public override void reset(object param1, object param2, object param3)
         {
-            base.reset(A, a, B);
+            base.reset(param1, param2, param3);
             int count = MonoSingleton<LocalMng>.Instance.m_roleInfo.vocations.Count;
-            m_curVocIndex = Mathf.Clamp((int)A, 0, count - 1);
-            m_curSkill = Mathf.Clamp((int)(SkillIndex)a - (int)SkillIndex.Skill1 + 1, 1, CurVocData.skillIDs.Count - 1);
+            m_curVocIndex = Mathf.Clamp((int)param1, 0, count - 1);
+            m_curSkill = Mathf.Clamp((int)(SkillIndex)param2 - (int)SkillIndex.Skill1 + 1, 1, CurVocData.skillIDs.Count - 1);
             refresh();
         }
 

@@ -35,10 +35,10 @@ namespace SOLVATOR
         }
 
         // A: 1 = recommends
-        public override void reset(object A, object a, object B)
+        public override void reset(object param1, object param2, object param3)
         {
-            base.reset(A, a, B);
-            bool recommends = (int)A == 1;
+            base.reset(param1, param2, param3);
+            bool recommends = (int)param1 == 1;
             m_groupFriends.SetActive(!recommends);
             m_groupRecommends.SetActive(recommends);
             SocialInfoList list = recommends ? MonoSingleton<LocalMng>.Instance.getRecommendSocialInfoList() : MonoSingleton<LocalMng>.Instance.getSocialInfoList();

@@ -44,10 +44,10 @@ namespace SOLVATOR
             }
         }
 
-        public override void reset(object A, object a, object B)
+        public override void reset(object param1, object param2, object param3)
         {
-            base.reset(A, a, B);
-            m_curTab = (Tab)a;
+            base.reset(param1, param2, param3);
+            m_curTab = (Tab)param2;
             List<SpriteStageInfoTab> stages = new List<SpriteStageInfoTab>();
             foreach (SpriteStageInfoTab stage in MonoSingleton<ResTableMng>.Instance.getTable<SpriteStageInfoTab>().Values)
             {

@@ -66,10 +66,10 @@ namespace SOLVATOR
 			}
 		}
 
-		public override void reset(object A, object a, object B){
-			base.reset(A, a, B);
-			m_curStoreType = (StoreType)A;
-			bool init = !Convert.ToBoolean(B);
+		public override void reset(object param1, object param2, object param3){
+			base.reset(param1, param2, param3);
+			m_curStoreType = (StoreType)param1;
+			bool init = !Convert.ToBoolean(param3);
 			
 			if(ChargeStoreItemCount == 0){
 				if(m_curStoreType == StoreType.eCharge)
@@ -202,13 +202,13 @@ namespace SOLVATOR
 		}
 		
 
-		private void onSendLocalMsg(CMessage A)
+		private void onSendLocalMsg(CMessage msg)
 		{
 			//在窗口没有显示的时候，不做处理
 			if(! isShow()){
 				return ;
 			}
-			switch(A.m_protoBody.cmd) {
+			switch(msg.m_protoBody.cmd) {
 			case CmdEnum.lMissionUpdate:
 			case CmdEnum.lStoreUpdate:
 				reset(m_curStoreType, 0, true);

@@ -23,9 +23,9 @@ namespace SOLVATOR
             }
         }
 
-        public override void reset(object A, object a, object B)
+        public override void reset(object param1, object param2, object param3)
         {
-            base.reset(A, a, B);
+            base.reset(param1, param2, param3);
             // the toggles take the settings as they are: nothing is applied meanwhile
             m_resetting = true;
             m_toggleBG.value = MonoSingleton<AudioMng>.Instance.EnableBG;

@@ -41,10 +41,10 @@ namespace SOLVATOR
         }
 
         // A: Tab.none = all titles, Tab.eGot = only the gained ones
-        public override void reset(object A, object a, object B)
+        public override void reset(object param1, object param2, object param3)
         {
-            base.reset(A, a, B);
-            m_curTab = (Tab)A;
+            base.reset(param1, param2, param3);
+            m_curTab = (Tab)param1;
             LocalMng lm = MonoSingleton<LocalMng>.Instance;
             List<TitleInfoTab> titles = new List<TitleInfoTab>();
             foreach (TitleInfoTab title in MonoSingleton<ResTableMng>.Instance.getTable<TitleInfoTab>().Values)

@@ -95,8 +95,8 @@ namespace SOLVATOR
             LocalMng.Instance.regeditListener(onSendLocalMsg);
         }
 
-        public override void show(object A, object a, object B) {
-            base.show(A, a, B);
+        public override void show(object param1, object param2, object param3) {
+            base.show(param1, param2, param3);
             m_curTopPage = 1;
         }
 
@@ -140,8 +140,8 @@ namespace SOLVATOR
             }
         }
 
-        public override void reset(object A, object a, object B) {
-            bool bSendToServer = (A != null) ? (bool)A : false;
+        public override void reset(object param1, object param2, object param3) {
+            bool bSendToServer = (param1 != null) ? (bool)param1 : false;
             if (bSendToServer) {
                 NetMng.Instance.SendProto(CmdEnum.GetCupInfo);
             }

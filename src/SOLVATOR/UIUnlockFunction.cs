@@ -18,11 +18,11 @@ namespace SOLVATOR
             IBaseUIShareData.regeditSceneReleaseUI(this);
         }
 
-        public override void reset(object A, object a, object B)
+        public override void reset(object param1, object param2, object param3)
         {
-            base.reset(A, a, B);
-            m_imgTarget = (UISprite)A;
-            m_callbackFun = (Action)a;
+            base.reset(param1, param2, param3);
+            m_imgTarget = (UISprite)param1;
+            m_callbackFun = (Action)param2;
             if (m_imgTarget == null)
             {
                 hide();

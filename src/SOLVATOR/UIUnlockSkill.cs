@@ -19,11 +19,11 @@ namespace SOLVATOR
             IBaseUIShareData.regeditSceneReleaseUI(this);
         }
 
-        public override void reset(object A, object a, object B)
+        public override void reset(object param1, object param2, object param3)
         {
-            base.reset(A, a, B);
-            m_vocation = (Vocation)(int)A;
-            m_skillID = (int)a;
+            base.reset(param1, param2, param3);
+            m_vocation = (Vocation)(int)param1;
+            m_skillID = (int)param2;
             if (m_vocation == Vocation.warrior)
             {
                 m_imgPhoto.spriteName = "5030";

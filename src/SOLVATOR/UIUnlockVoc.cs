@@ -98,15 +98,15 @@ namespace SOLVATOR
             IBaseUIShareData.regeditSceneReleaseUI(this);
         }
 
-        public override void show(object A, object a, object B)
+        public override void show(object param1, object param2, object param3)
         {
             IBaseUI<UIStageUp>.simpleHide();
-            base.show(A, a, B);
+            base.show(param1, param2, param3);
         }
 
-        public override void reset(object A, object a, object B)
+        public override void reset(object param1, object param2, object param3)
         {
-            base.reset(A, a, B);
+            base.reset(param1, param2, param3);
             if (m_isDoing)
             {
                 m_options.Add(option.clone());

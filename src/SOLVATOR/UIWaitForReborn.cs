@@ -52,9 +52,9 @@ namespace SOLVATOR
             }
         }
 
-        public override void reset(object A, object a, object B)
+        public override void reset(object param1, object param2, object param3)
         {
-            base.reset(A, a, B);
+            base.reset(param1, param2, param3);
 
             m_freeCountDownEnd = Utility.curTime + freeCountDown;
             m_freeCountDown.text = string.Format(
@@ -67,13 +67,13 @@ namespace SOLVATOR
             );
         }
 
-        private void onPostNetMsg(CMessage A)
+        private void onPostNetMsg(CMessage msg)
         {
             if (!isShow())
             {
                 return;
             }
-            CmdEnum cmd = A.m_protoBody.cmd;
+            CmdEnum cmd = msg.m_protoBody.cmd;
             switch (cmd)
             {
                 case CmdEnum.MapReborn:

@@ -33,11 +33,11 @@ namespace SOLVATOR
             IBaseUIShareData.regeditSceneReleaseUI(this);
         }
 
-        public override void reset(object A, object a, object B)
+        public override void reset(object param1, object param2, object param3)
         {
-            base.reset(A, a, B);
+            base.reset(param1, param2, param3);
 
-            m_land = (Land)A;
+            m_land = (Land)param1;
             m_money.text = string.Format("+{0}", m_land.baseMoney);
             m_vipMoney.text = string.Format("+{0}", m_land.vipMoney);
             m_inputMsg.value = string.Format("{0}金币我收下了哈~", m_land.baseMoney);

@@ -26,12 +26,12 @@ namespace SOLVATOR
             IBaseUIShareData.regeditSceneReleaseUI(this);
         }
 
-        public override void reset(object A,object a,object B)
+        public override void reset(object param1,object param2,object param3)
         {
-            base.reset(A, a, B);
+            base.reset(param1, param2, param3);
 
             //set map done reward data
-            m_mapDoneReward = (MapDoneReward)A;
+            m_mapDoneReward = (MapDoneReward)param1;
             if (m_mapDoneReward == null)
             {
                 Debug.LogWarning("map reward is null.");

@@ -22,10 +22,10 @@ public class UnitGenerator : MonoSingleton<UnitGenerator>
     public int[] CreateModelsRole2 = new int[5];
     public int[] CreateModelsRole3 = new int[5];
 
-    public delegate void unitGeneratorDone(Unit A);
+    public delegate void unitGeneratorDone(Unit unit);
 
     //异步加载后执行的回调
-    public delegate void modelGeneratorDone(GameObject A);
+    public delegate void modelGeneratorDone(GameObject go);
 
     private class CacheUnitPrefab
     {
@@ -57,51 +57,51 @@ public class UnitGenerator : MonoSingleton<UnitGenerator>
     private Dictionary<int/*modelid*/, CacheUnitPrefab> m_cacheNormalUnitPrefabs = new Dictionary<int, CacheUnitPrefab>();
     private float m_lastGenNormalUnitTime = -999f;
 
-    public void loadDefaultModelsTable(StringReader A)
+    public void loadDefaultModelsTable(StringReader reader)
     {
-        if (A != null)
+        if (reader != null)
         {
-            A.ReadLine();
-            string[] femaleModels = A.ReadLine().Split(',');
-            string[] maleModels = A.ReadLine().Split(',');
-            string[] foxModels = A.ReadLine().Split(',');
+            reader.ReadLine();
+            string[] femaleModels = reader.ReadLine().Split(',');
+            string[] maleModels = reader.ReadLine().Split(',');
+            string[] foxModels = reader.ReadLine().Split(',');
             for (int i = 0; i < 5; ++i)
             {
                 DefaultModelsRole1[i] = int.Parse(femaleModels[i]);
                 DefaultModelsRole2[i] = int.Parse(maleModels[i]);
                 DefaultModelsRole3[i] = int.Parse(foxModels[i]);
             }
-            A.Close();
+            reader.Close();
         }
     }
 
-    public void loadCreateModelsTable(StringReader A)
+    public void loadCreateModelsTable(StringReader reader)
     {
-        if (A != null)
+        if (reader != null)
         {
-            A.ReadLine();
-            string[] femaleModels = A.ReadLine().Split(',');
-            string[] maleModels = A.ReadLine().Split(',');
-            string[] foxModels = A.ReadLine().Split(',');
+            reader.ReadLine();
+            string[] femaleModels = reader.ReadLine().Split(',');
+            string[] maleModels = reader.ReadLine().Split(',');
+            string[] foxModels = reader.ReadLine().Split(',');
             for (int i = 0; i < 5; ++i)
             {
                 CreateModelsRole1[i] = int.Parse(femaleModels[i]);
                 CreateModelsRole2[i] = int.Parse(maleModels[i]);
                 CreateModelsRole3[i] = int.Parse(foxModels[i]);
             }
-            A.Close();
+            reader.Close();
         }
     }
     
-    public int[] getEquipModelIDArray(VocationData A, bool isEquipOnly = true)
+    public int[] getEquipModelIDArray(VocationData vocData, bool isEquipOnly = true)
     {
         int[] array = new int[5];
         //首先优先收集时分
-        if (isEquipOnly && A.fashions != null)
+        if (isEquipOnly && vocData.fashions != null)
         {
             for (int i = 0; i < 8; ++i)
             {
-                int baseID = A.fashions[i].baseID;
+                int baseID = vocData.fashions[i].baseID;
                 if (baseID == 0)
                 {
                     continue;
@@ -132,11 +132,11 @@ public class UnitGenerator : MonoSingleton<UnitGenerator>
             }
         }
 
-        if (A.equips != null)
+        if (vocData.equips != null)
         {
             for (int k = 0; k < 8; ++k)
             {
-                int baseID2 = A.equips[k].baseID;
+                int baseID2 = vocData.equips[k].baseID;
                 if (baseID2 == 0)
                 {
                     continue;
@@ -176,7 +176,7 @@ public class UnitGenerator : MonoSingleton<UnitGenerator>
             {
                 continue;
             }
-            switch (A.vocation)
+            switch (vocData.vocation)
             {
                 case (uint)SOLVATOR.Vocation.warrior:
                     array[m] = DefaultModelsRole1[m];
@@ -197,14 +197,14 @@ public class UnitGenerator : MonoSingleton<UnitGenerator>
     /**
      * @brief 给定spawnobj创建playerUnit
      */
-    public Unit generatePlayerUnit(Unit A, VocationData a)
+    public Unit generatePlayerUnit(Unit A, VocationData vocData)
     {
         Unit unit = null;
         GameObject gameObject = null;
         Vector3 localPosition = Vector3.zero;
         if (A != null)
         {
-            if(null != A.m_playerData && A.m_playerData.vocation != a.vocation)
+            if(null != A.m_playerData && A.m_playerData.vocation != vocData.vocation)
             {
                 //如果新旧数据不同职业
                 localPosition = A.m_cachedTransform.localPosition;
@@ -216,9 +216,9 @@ public class UnitGenerator : MonoSingleton<UnitGenerator>
                 unit = A;
             }
         }
-        if (unit == null || unit.m_playerData == null || !unit.m_playerData.isSameModel(a))
+        if (unit == null || unit.m_playerData == null || !unit.m_playerData.isSameModel(vocData))
         {
-            gameObject = generatePlayerModelOnly(this.getEquipModelIDArray(a, true), gameObject);
+            gameObject = generatePlayerModelOnly(this.getEquipModelIDArray(vocData, true), gameObject);
             gameObject.layer = 8;
             if (unit == null)
             {
@@ -232,18 +232,18 @@ public class UnitGenerator : MonoSingleton<UnitGenerator>
                 unit.reCollectMaterials();
             }
         }
-        if (unit.m_playerData == null || !unit.m_playerData.isSameEquipEffect(a))
+        if (unit.m_playerData == null || !unit.m_playerData.isSameEquipEffect(vocData))
         {
             unit.clearBoneEffects(false);
-            if (a.equips != null)
+            if (vocData.equips != null)
             {
-                for (int i = 0; i < a.equips.Count; ++i)
+                for (int i = 0; i < vocData.equips.Count; ++i)
                 {
-                    if (a.equips[i] == null)
+                    if (vocData.equips[i] == null)
                     {
                         continue;
                     }
-                    int[] boneEffectInfos = a.equips[i].boneEffects;
+                    int[] boneEffectInfos = vocData.equips[i].boneEffects;
                     if (boneEffectInfos != null)
                     {
                         for (int j = 0; j < boneEffectInfos.Length; ++j)
@@ -265,8 +265,8 @@ public class UnitGenerator : MonoSingleton<UnitGenerator>
         }
 
         //翅膀先简略点判断
-        if (unit.m_playerData == null || unit.m_playerData.curWing == null || (a.curWing != null && unit.m_playerData.curWing.baseID != a.curWing.baseID 
-            || a.curWing != null && unit.m_playerData.curWing.isHided != a.curWing.isHided))
+        if (unit.m_playerData == null || unit.m_playerData.curWing == null || (vocData.curWing != null && unit.m_playerData.curWing.baseID != vocData.curWing.baseID 
+            || vocData.curWing != null && unit.m_playerData.curWing.isHided != vocData.curWing.isHided))
         {
             if (unit.m_playerData != null && unit.m_playerData.curWing != null)
             {
@@ -280,9 +280,9 @@ public class UnitGenerator : MonoSingleton<UnitGenerator>
                     }
                 }
             }
-            if (a.curWing != null && !a.curWing.isHided)
+            if (vocData.curWing != null && !vocData.curWing.isHided)
             {
-                WingInfoTab wingTab = MonoSingleton<ResTableMng>.Instance.getInfo<WingInfoTab>(a.curWing.baseID);
+                WingInfoTab wingTab = MonoSingleton<ResTableMng>.Instance.getInfo<WingInfoTab>(vocData.curWing.baseID);
                 if (wingTab != null)
                 {
                     BoneEffectInfoTab tab = MonoSingleton<ResTableMng>.Instance.getInfo<BoneEffectInfoTab>(wingTab.boneID);
@@ -293,7 +293,7 @@ public class UnitGenerator : MonoSingleton<UnitGenerator>
                 }
             }
         }
-        unit.m_playerData = a.clone();
+        unit.m_playerData = vocData.clone();
         return unit;
     }
 
@@ -302,7 +302,7 @@ public class UnitGenerator : MonoSingleton<UnitGenerator>
      * @param[in] A 模块id数组
      * @return 
      **/
-    public GameObject generatePlayerModelOnly(int[] A, GameObject a = null)
+    public GameObject generatePlayerModelOnly(int[] A, GameObject go = null)
     {
         AssetBundle data = null;
         int length = A.Length;
@@ -326,7 +326,7 @@ public class UnitGenerator : MonoSingleton<UnitGenerator>
                 }
             }
         }
-        return MonoSingleton<ModelGenerator>.Instance.generateCombine(a, data, list, list2);
+        return MonoSingleton<ModelGenerator>.Instance.generateCombine(go, data, list, list2);
     }
 
     /**
@@ -471,10 +471,10 @@ public class UnitGenerator : MonoSingleton<UnitGenerator>
         MonoSingleton<CSLightMng>.Instance.runGenUnitDele(unitgendone, i,timeGap);
     }
 
-    public static void genScriptPlayer(Unit A, VocationData a, unitGeneratorDone B)//c#层生成playerUnit不用时间
+    public static void genScriptPlayer(Unit A, VocationData vocData, unitGeneratorDone B)//c#层生成playerUnit不用时间
     {
-        string arg = string.Format("CSUnit_{0}", (Vocation)a.vocation);
-        Unit unit = MonoSingleton<UnitGenerator>.Instance.generatePlayerUnit(A, a);
+        string arg = string.Format("CSUnit_{0}", (Vocation)vocData.vocation);
+        Unit unit = MonoSingleton<UnitGenerator>.Instance.generatePlayerUnit(A, vocData);
         MonoSingleton<CSLightMng>.Instance.callScriptStaticFun(arg, "init", unit, B);
     }
 

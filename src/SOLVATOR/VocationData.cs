@@ -59,9 +59,9 @@ namespace SOLVATOR
             }
         }
 
-        public static string staticName(Vocation A)
+        public static string staticName(Vocation vocation)
         {
-            switch (A)
+            switch (vocation)
             {
                 case Vocation.warrior:
                     return "狂剑士";
@@ -102,9 +102,9 @@ namespace SOLVATOR
             }
         }
 
-        public static Sex staticSex(Vocation A)
+        public static Sex staticSex(Vocation vocation)
         {
-            switch (A)
+            switch (vocation)
             {
                 case Vocation.warrior:
                     return Sex.Boy;
@@ -124,9 +124,9 @@ namespace SOLVATOR
             }
         }
 
-        public static string staticPhoto(Vocation A)
+        public static string staticPhoto(Vocation vocation)
         {
-            switch (A)
+            switch (vocation)
             {
                 case Vocation.warrior:
                     return "5030";
@@ -146,9 +146,9 @@ namespace SOLVATOR
             }
         }
 
-        public static string staticLogo(Vocation A)
+        public static string staticLogo(Vocation vocation)
         {
-            switch (A)
+            switch (vocation)
             {
                 case Vocation.warrior:
                     return "r_w";
@@ -374,47 +374,47 @@ namespace SOLVATOR
         /// <summary>
         /// 单个数据段更新
         /// </summary>
-        public void mergeUpdate(VocationData A)
+        public void mergeUpdate(VocationData vocData)
         {
-            if (A.equips != null)
+            if (vocData.equips != null)
             {
-                equipUpdate(A);
+                equipUpdate(vocData);
             }
-            if (A.fashions != null)
+            if (vocData.fashions != null)
             {
-                fashions = A.fashions;
+                fashions = vocData.fashions;
             }
-            if (A.skillIDs != null)
+            if (vocData.skillIDs != null)
             {
-                skillIDs = A.skillIDs;
+                skillIDs = vocData.skillIDs;
             }
-            if (A.gems != null)
+            if (vocData.gems != null)
             {
-                gemUpdate(A);
+                gemUpdate(vocData);
             }
-            if (A.eggs != null)
+            if (vocData.eggs != null)
             {
-                eggUpdate(A);
+                eggUpdate(vocData);
             }
-            if (A.titles != null)
+            if (vocData.titles != null)
             {
-                titleUpdate(A);
+                titleUpdate(vocData);
             }
-            if (A.devilInfo != null)
+            if (vocData.devilInfo != null)
             {
-                devilInfo = A.devilInfo;
+                devilInfo = vocData.devilInfo;
             }
             _cacheAttrSet = null;
             _cachePower = 0;
         }
 
-        public void equipUpdate(VocationData A)
+        public void equipUpdate(VocationData vocData)
         {
-            if (A.equips == null)
+            if (vocData.equips == null)
             {
                 return;
             }
-            foreach (Item equip in A.equips)
+            foreach (Item equip in vocData.equips)
             {
                 if (equip.baseID == 0)
                 {
@@ -427,25 +427,25 @@ namespace SOLVATOR
             _cachePower = 0;
         }
 
-        public void skillUpdate(VocationData A)
+        public void skillUpdate(VocationData vocData)
         {
-            if (A.skillIDs == null)
+            if (vocData.skillIDs == null)
             {
                 return;
             }
-            skillIDs = A.skillIDs;
+            skillIDs = vocData.skillIDs;
 
             _cacheAttrSet = null;
             _cachePower = 0;
         }
 
-        public void gemUpdate(VocationData A)
+        public void gemUpdate(VocationData vocData)
         {
-            if (A.gems == null)
+            if (vocData.gems == null)
             {
                 return;
             }
-            foreach (Gem gem in A.gems)
+            foreach (Gem gem in vocData.gems)
             {
                 if (gem.baseID == 0)
                 {
@@ -458,54 +458,54 @@ namespace SOLVATOR
             _cachePower = 0;
         }
 
-        public void eggUpdate(VocationData A)
+        public void eggUpdate(VocationData vocData)
         {
-            if (A.eggs == null)
+            if (vocData.eggs == null)
             {
                 return;
             }
-            eggs = A.eggs;
+            eggs = vocData.eggs;
 
             _cacheAttrSet = null;
             _cachePower = 0;
         }
 
-        public void titleUpdate(VocationData A)
+        public void titleUpdate(VocationData vocData)
         {
-            if (A.titles == null)
+            if (vocData.titles == null)
             {
                 return;
             }
-            titles = A.titles;
+            titles = vocData.titles;
 
             _cacheAttrSet = null;
             _cachePower = 0;
         }
 
-        public void wingUpdate(VocationData A)
+        public void wingUpdate(VocationData vocData)
         {
-            if (A == null || A.wings == null)
+            if (vocData == null || vocData.wings == null)
             {
                 return;
             }
-            wings = A.wings;
+            wings = vocData.wings;
 
             _cacheAttrSet = null;
             _cachePower = 0;
         }
 
-        public void ownerUpdate(RoleInfo A)
+        public void ownerUpdate(RoleInfo roleInfo)
         {
-            spriteInfos = A.spriteInfos;
-            level = A.level;
-            eggs = A.eggs;
-            titles = A.titles;
+            spriteInfos = roleInfo.spriteInfos;
+            level = roleInfo.level;
+            eggs = roleInfo.eggs;
+            titles = roleInfo.titles;
             devilInfo = null;
-            for (int i = A.vocations.Count - 1; i >= 0; --i)
+            for (int i = roleInfo.vocations.Count - 1; i >= 0; --i)
             {
-                if (A.vocations[i].vocation == vocation)
+                if (roleInfo.vocations[i].vocation == vocation)
                 {
-                    List<DevilInfo> arr = A.fightDevils;
+                    List<DevilInfo> arr = roleInfo.fightDevils;
                     if(arr != null && i < arr.Count)
                     {
                         devilInfo = arr[i];
@@ -518,23 +518,23 @@ namespace SOLVATOR
             _cachePower = 0;
         }
 
-        public Item getEquip(EquipPart A)
+        public Item getEquip(EquipPart equipPart)
         {
-            return equips[(byte)A - 1];
+            return equips[(byte)equipPart - 1];
         }
 
-        public Gem getGem(EquipPart A, int a)
+        public Gem getGem(EquipPart equipPart, int a)
         {
-            return gems[(byte)A + a * 8 - 1];
+            return gems[(byte)equipPart + a * 8 - 1];
         }
 
-        public bool isSameRender(VocationData A)
+        public bool isSameRender(VocationData vocData)
         {
-            if (!isSameModel(A))
+            if (!isSameModel(vocData))
             {
                 return false;
             }
-            if (!isSameEquipEffect(A))
+            if (!isSameEquipEffect(vocData))
             {
                 return false;
             }
@@ -544,10 +544,10 @@ namespace SOLVATOR
             }
         }
 
-        public bool isSameModel(VocationData A)
+        public bool isSameModel(VocationData vocData)
         {
             int[] modelIDs = MonoSingleton<UnitGenerator>.Instance.getEquipModelIDArray(this, true);
-            int[] theOtherModelIDs = MonoSingleton<UnitGenerator>.Instance.getEquipModelIDArray(A, true);
+            int[] theOtherModelIDs = MonoSingleton<UnitGenerator>.Instance.getEquipModelIDArray(vocData, true);
             for (int i = 0; i < 5; i++)
             {
                 if (modelIDs[i] != theOtherModelIDs[i])
@@ -558,13 +558,13 @@ namespace SOLVATOR
             return true;
         }
 
-        public bool isSameEquipEffect(VocationData A)
+        public bool isSameEquipEffect(VocationData vocData)
         {
-            if (equips == A.equips)
+            if (equips == vocData.equips)
             {
                 return true;
             }
-            if (equips == null || A.equips == null)
+            if (equips == null || vocData.equips == null)
             {
                 return false;
             }
@@ -572,7 +572,7 @@ namespace SOLVATOR
             for (int i = 0, len = equips.Count; i < len; i++)
             {
                 int[] bones = equips[i].boneEffects;
-                int[] otherBones = A.equips[i].boneEffects;
+                int[] otherBones = vocData.equips[i].boneEffects;
                 if (bones != otherBones)
                 {
                     if (bones == null || otherBones == null)
