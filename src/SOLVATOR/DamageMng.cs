@@ -277,12 +277,12 @@ namespace SOLVATOR {
 						Unit unit = (damage.m_srcUnit != null && !damage.m_srcUnit.Equals(null)) ? damage.m_srcUnit : null;
 						if (unit == null || unit.tag == "Player" || result.damageUnit.tag == "Player")
 						{
-							(damage.m_srcUnit as Unit).guiMissFloatText();
+							damage.m_srcUnit.guiMissFloatText();
 						}
 					}
 					else
 					{
-						(damage.m_srcUnit as Unit).guiMissFloatText();
+						damage.m_srcUnit.guiMissFloatText();
 					}
 				}
 			}
@@ -296,9 +296,9 @@ namespace SOLVATOR {
 				}
 			}
 
-			if (damage.m_srcUnit != null && !damage.m_srcUnit.Equals(null) && (damage.m_srcUnit as Unit).AIEnable && !(damage.m_srcUnit as Unit).AIListenAllDamage)
+			if (damage.m_srcUnit != null && !damage.m_srcUnit.Equals(null) && damage.m_srcUnit.AIEnable && !damage.m_srcUnit.AIListenAllDamage)
 			{
-				(damage.m_srcUnit as Unit).onUnitDamagedAI(damage, result);
+				damage.m_srcUnit.onUnitDamagedAI(damage, result);
 			}
 
 			if (result.damageUnit != null && !result.damageUnit.Equals(null) && result.damageUnit.AIEnable && !result.damageUnit.AIListenAllDamage)

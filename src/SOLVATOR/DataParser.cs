@@ -127,7 +127,7 @@ namespace SOLVATOR
         public float getFloat()
         {
             float ret = System.BitConverter.ToSingle(m_bytes, m_cur);
-            m_cur += (ushort)sizeof(float);
+            m_cur += sizeof(float);
             return ret;
         }
     }

@@ -89,7 +89,7 @@ namespace SOLVATOR
 				{
 					return 0f;
 				}
-				return ConfigUtility.safeDivide((float)MonoSingleton<LocalMng>.Instance.getBagItemCountByID(this.tab.starStuffID), (float)MonoSingleton<LocalMng>.Instance.getDevilStarCost(this.star + 1));
+				return ConfigUtility.safeDivide(MonoSingleton<LocalMng>.Instance.getBagItemCountByID(this.tab.starStuffID), MonoSingleton<LocalMng>.Instance.getDevilStarCost(this.star + 1));
 			}
 		}
 
@@ -102,7 +102,7 @@ namespace SOLVATOR
 					return 0f;
 				}
 				LocalMng lm = MonoSingleton<LocalMng>.Instance;
-				return ConfigUtility.safeDivide((float)lm.getBagItemCountByID(lm.getDevilStageStuffID(this.stage + 1)), (float)lm.getDevilStageCost(this.stage + 1));
+				return ConfigUtility.safeDivide(lm.getBagItemCountByID(lm.getDevilStageStuffID(this.stage + 1)), lm.getDevilStageCost(this.stage + 1));
 			}
 		}
 
@@ -115,7 +115,7 @@ namespace SOLVATOR
 				{
 					return 0f;
 				}
-				return ConfigUtility.safeDivide((float)lm.m_roleInfo.getMoney(CommonFlag.eCoin), (float)lm.getDevilLevelCost(this.level + 1));
+				return ConfigUtility.safeDivide(lm.m_roleInfo.getMoney(CommonFlag.eCoin), lm.getDevilLevelCost(this.level + 1));
 			}
 		}
 

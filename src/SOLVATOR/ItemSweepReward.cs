@@ -117,7 +117,7 @@ namespace SOLVATOR
                     if (i < itemCount)
                     {
                         rewardSlots[i].setData(mapDoneReward.rewardItems[i]);
-                        StartCoroutine(runSlotAnimation(rewardSlots[i], (float)i * 0.3f));
+                        StartCoroutine(runSlotAnimation(rewardSlots[i], i * 0.3f));
                     }
                     else
                     {

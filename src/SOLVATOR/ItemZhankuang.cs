@@ -127,9 +127,9 @@ namespace SOLVATOR
 				ConfigUtility.A(m_myVoc1,meData.photos[0], meData.photos[0],meData.photos[0],meData.photos[0]);
 				ConfigUtility.A(m_myVoc2,meData.photos[1], meData.photos[1],meData.photos[1],meData.photos[1]);
 				ConfigUtility.A(m_myVoc3,meData.photos[2], meData.photos[2],meData.photos[2],meData.photos[2]);
-				m_myVoc1HP.fillAmount = (float)meData.hpRemain / 100f;
-				m_myVoc2HP.fillAmount = (float)meData.hpRemain2 / 100f;
-				m_myVoc3HP.fillAmount = (float)meData.hpRemain3 / 100f;
+				m_myVoc1HP.fillAmount = meData.hpRemain / 100f;
+				m_myVoc2HP.fillAmount = meData.hpRemain2 / 100f;
+				m_myVoc3HP.fillAmount = meData.hpRemain3 / 100f;
 				m_myVsResult.spriteName = (meData.hpRemain != 0 || meData.hpRemain2 != 0 || meData.hpRemain3 != 0) ? "shengli" : "shibai"; 
 
 
@@ -139,9 +139,9 @@ namespace SOLVATOR
 				ConfigUtility.A(m_enemyVoc1,enemyData.photos[0], enemyData.photos[0],enemyData.photos[0],enemyData.photos[0]);
 				ConfigUtility.A(m_enemyVoc2,enemyData.photos[1], enemyData.photos[1],enemyData.photos[1],enemyData.photos[1]);
 				ConfigUtility.A(m_enemyVoc3,enemyData.photos[2], enemyData.photos[2],enemyData.photos[2],enemyData.photos[2]);
-				m_enemyVoc1HP.fillAmount = (float)enemyData.hpRemain / 100f;
-				m_enemyVoc2HP.fillAmount = (float)enemyData.hpRemain2 / 100f;
-				m_enemyVoc3HP.fillAmount = (float)enemyData.hpRemain3 / 100f;
+				m_enemyVoc1HP.fillAmount = enemyData.hpRemain / 100f;
+				m_enemyVoc2HP.fillAmount = enemyData.hpRemain2 / 100f;
+				m_enemyVoc3HP.fillAmount = enemyData.hpRemain3 / 100f;
 				m_enemyVsResult.spriteName = (enemyData.hpRemain != 0 || enemyData.hpRemain2 != 0 || enemyData.hpRemain3 != 0) ? "shengli" : "shibai"; 
 
 			}

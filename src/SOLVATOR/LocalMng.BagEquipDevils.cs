@@ -467,7 +467,7 @@ namespace SOLVATOR
                     if (egg.stage > curStage) return false; //以当前阶段为最高不能提升
                     if (getBagItemCountByID(c.ID) < c.Count) return false;//不可提升，材料不足
                     if (egg.stage > curStage) return false; //以当前阶段为最高不能提升
-                    if (!isScoreEnough((int)curStage)) return false; //分数不足提升
+                    if (!isScoreEnough(curStage)) return false; //分数不足提升
                 }
                 return true;
             }

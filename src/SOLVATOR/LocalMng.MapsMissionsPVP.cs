@@ -370,13 +370,13 @@ namespace SOLVATOR
 				}
 			}
 
-			if (pMap.baseID > m_lastFinishMapBaseIDs[(int)pMap.difficulty])
+			if (pMap.baseID > m_lastFinishMapBaseIDs[pMap.difficulty])
 			{
-				m_lastFinishMapBaseIDs[(int)pMap.difficulty] = pMap.baseID;
+				m_lastFinishMapBaseIDs[pMap.difficulty] = pMap.baseID;
 			}
-			if (pMap.baseID > m_lastHistoryFinishMapBaseIDs[(int)pMap.difficulty])
+			if (pMap.baseID > m_lastHistoryFinishMapBaseIDs[pMap.difficulty])
 			{
-				m_lastHistoryFinishMapBaseIDs[(int)pMap.difficulty] = pMap.baseID;
+				m_lastHistoryFinishMapBaseIDs[pMap.difficulty] = pMap.baseID;
 			}
 			sendMsg(new CMessage(CmdEnum.lMapUpdate));
 		}

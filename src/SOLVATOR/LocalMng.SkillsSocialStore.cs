@@ -227,7 +227,7 @@ namespace SOLVATOR
                 getSocialInfoList();
                 return 0;
             }
-            return m_socialInfoList.socialInfos == null ? 0 : (int)m_socialInfoList.socialInfos.Count;
+            return m_socialInfoList.socialInfos == null ? 0 : m_socialInfoList.socialInfos.Count;
         }
 
         public SocialInfoList getRecommendSocialInfoList(bool A = false)
@@ -243,7 +243,7 @@ namespace SOLVATOR
         public bool isFriendByDbid(uint A)
         {
             var list = getSocialInfoList();
-            for (int i = 0, count = (list == null || list.socialInfos == null) ? 0 : (int)list.socialInfos.Count; i < count; ++i)
+            for (int i = 0, count = (list == null || list.socialInfos == null) ? 0 : list.socialInfos.Count; i < count; ++i)
             {
                 if (list.socialInfos[i].dbid == A)
                 {
@@ -256,7 +256,7 @@ namespace SOLVATOR
         public bool isFriendByName(string A)
         {
             var list = getSocialInfoList();
-            for (int i = 0, count = (list == null || list.socialInfos == null) ? 0 : (int)list.socialInfos.Count; i < count; ++i)
+            for (int i = 0, count = (list == null || list.socialInfos == null) ? 0 : list.socialInfos.Count; i < count; ++i)
             {
                 if (list.socialInfos[i].name == A)
                 {
@@ -301,7 +301,7 @@ namespace SOLVATOR
                 m_socialInfoList.socialInfos = new List<SocialInfo>();
             }
             SocialInfo info = (SocialInfo)msg.GetProtoObj(typeof(SocialInfo));
-            for (int i = (int)(m_socialInfoList.socialInfos.Count - 1); i >= 0; --i)
+            for (int i = m_socialInfoList.socialInfos.Count - 1; i >= 0; --i)
             {
                 if (m_socialInfoList.socialInfos[i].dbid == info.dbid)
                 {
@@ -324,7 +324,7 @@ namespace SOLVATOR
                 return;
             }
             SocialInfo info = (SocialInfo)msg.GetProtoObj(typeof(SocialInfo));
-            for (int i = (int)(m_socialInfoList.socialInfos.Count - 1); i >= 0; --i)
+            for (int i = m_socialInfoList.socialInfos.Count - 1; i >= 0; --i)
             {
                 if (m_socialInfoList.socialInfos[i].dbid == info.dbid)
                 {
@@ -551,7 +551,7 @@ namespace SOLVATOR
                     int maxNum = 9999;
                     if (storeInfo.buyCountWithVIP > 0)
                     {
-                        maxNum = (storeItem == null ? 0 : (int)storeItem.remainCount);
+                        maxNum = (storeItem == null ? 0 : storeItem.remainCount);
                     }
                     UIInputNum.option.reset();
                     UIInputNum.option.strTitle = "购买商品";

@@ -244,7 +244,7 @@ namespace SOLVATOR
             //还有免费次数且冷却时间已到
             if (m_roleInfo.lotteryRemainCount != null && m_roleInfo.lotteryRemainCount > 0)
             {
-                UInt32 tempt = MonoSingleton<NetMng>.Instance.utcToLocalTime((UInt32)m_roleInfo.lotteryNextTime);
+                UInt32 tempt = MonoSingleton<NetMng>.Instance.utcToLocalTime(m_roleInfo.lotteryNextTime);
                 if (tempt <= newtime)
                 {
                     return true;
@@ -257,7 +257,7 @@ namespace SOLVATOR
                 //无法进vip抽奖
                 return false;
             }
-            UInt32 templt = MonoSingleton<NetMng>.Instance.utcToLocalTime((UInt32)m_roleInfo.vipLotteryNextTime);
+            UInt32 templt = MonoSingleton<NetMng>.Instance.utcToLocalTime(m_roleInfo.vipLotteryNextTime);
             if (templt <= newtime)
             {
                 return true;
@@ -272,7 +272,7 @@ namespace SOLVATOR
             //还有免费次数且冷却时间已到
             if (m_roleInfo.lotteryRemainCount != null && m_roleInfo.lotteryRemainCount > 0)
             {
-                UInt32 tempt = MonoSingleton<NetMng>.Instance.utcToLocalTime((UInt32)m_roleInfo.lotteryNextTime);
+                UInt32 tempt = MonoSingleton<NetMng>.Instance.utcToLocalTime(m_roleInfo.lotteryNextTime);
                 if (tempt <= newtime)
                 {
                     return true;
@@ -286,7 +286,7 @@ namespace SOLVATOR
             UInt32 newtime = MonoSingleton<NetMng>.Instance.CurServerTime32;
 
             //如果是VIP抽奖
-            UInt32 templt = MonoSingleton<NetMng>.Instance.utcToLocalTime((UInt32)m_roleInfo.vipLotteryNextTime);
+            UInt32 templt = MonoSingleton<NetMng>.Instance.utcToLocalTime(m_roleInfo.vipLotteryNextTime);
             if (templt <= newtime)
             {
                 return true;

@@ -217,8 +217,8 @@ public partial class LocalMng : MonoSingleton<LocalMng>
 
     void Update()
     {
-        DayOfWeek start = TCPSession.GetDayOfWeek((double)(m_enterGameStartTime - NetMng.TomorrowDelaySecond));
-        DayOfWeek now = TCPSession.GetDayOfWeek((double)(NetMng.Instance.CurServerTime32 - NetMng.TomorrowDelaySecond));
+        DayOfWeek start = TCPSession.GetDayOfWeek(m_enterGameStartTime - NetMng.TomorrowDelaySecond);
+        DayOfWeek now = TCPSession.GetDayOfWeek(NetMng.Instance.CurServerTime32 - NetMng.TomorrowDelaySecond);
         if (start != now && SceneMng.Instance.isTownScene)
         {
             clearYesterdayData();

@@ -24,7 +24,7 @@ namespace SOLVATOR
 
 			Application.backgroundLoadingPriority = ThreadPriority.High;
 			Application.runInBackground = true;
-			Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+			Screen.sleepTimeout = SleepTimeout.NeverSleep;
 			Application.targetFrameRate = 30;
 			QualitySettings.SetQualityLevel(2);
 			

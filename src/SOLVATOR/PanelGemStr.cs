@@ -190,7 +190,7 @@ namespace SOLVATOR
 				if (isLocalPlayer)
 				{
 					int stuffID = curGemStrengthenCost[1];
-					int stuffRequire = (int)curGemStrengthenCost[2];
+					int stuffRequire = curGemStrengthenCost[2];
 					int stuffState = MonoSingleton<LocalMng>.Instance.getBagItemCountByID(stuffID); 
 					ItemInfoTab baseStuff = MonoSingleton<ResTableMng>.Instance.getInfo<ItemInfoTab>(stuffID);
 					m_gemStrStuffSlot.setData(null, baseStuff, null, null, null);

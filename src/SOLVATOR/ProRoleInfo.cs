@@ -540,7 +540,7 @@ namespace SOLVATOR
 					return 0;
 				}
 				int num = (int)MonoSingleton<CSLightMng>.Instance.callScriptStaticFun("CSVipCfg", "getFullFatigue", new object[0]);
-				if (this.fatigue != null && (long)((ulong)this.fatigue.Value) >= (long)num)
+				if (this.fatigue != null && (long)((ulong)this.fatigue.Value) >= num)
 				{
 					return (int)this.fatigue.Value;
 				}
@@ -565,7 +565,7 @@ namespace SOLVATOR
 					return 0;
 				}
 				int num = (int)MonoSingleton<CSLightMng>.Instance.callScriptStaticFun("CSVipCfg", "getFullFatigue", new object[0]);
-				if (this.fatigue != null && (long)((ulong)this.fatigue.Value) >= (long)num)
+				if (this.fatigue != null && (long)((ulong)this.fatigue.Value) >= num)
 				{
 					return 0;
 				}
@@ -595,7 +595,7 @@ namespace SOLVATOR
 					return 0;
 				}
 				int num = (int)MonoSingleton<CSLightMng>.Instance.callScriptStaticFun("CSVipCfg", "getFullFatigue", new object[0]);
-				if (this.fatigue != null && (long)((ulong)this.fatigue.Value) >= (long)num)
+				if (this.fatigue != null && (long)((ulong)this.fatigue.Value) >= num)
 				{
 					return 0;
 				}
@@ -792,7 +792,7 @@ namespace SOLVATOR
 			}
 			Item tempItem = Item.fromBase64String(A.ToString());
 			VocationData vocData = this.getVocData(info.needVocation);
-			Item item = (vocData == null) ? null : vocData.equips[(int)(info.equipPart - EquipPart.weapon)];
+			Item item = (vocData == null) ? null : vocData.equips[info.equipPart - EquipPart.weapon];
 			tempItem.level = ((item == null) ? 0u : item.level);
 			return new Item[]
 			{
@@ -843,9 +843,9 @@ namespace SOLVATOR
 			int power = item.power;
 			ItemInfoTab info = MonoSingleton<ResTableMng>.Instance.getInfo<ItemInfoTab>(item.baseID);
 			VocationData vocData = this.getVocData(info.needVocation);
-			if (vocData != null && vocData.equips != null && vocData.equips[(int)(info.equipPart - EquipPart.weapon)] != null)
+			if (vocData != null && vocData.equips != null && vocData.equips[info.equipPart - EquipPart.weapon] != null)
 			{
-				return power - vocData.equips[(int)(info.equipPart - EquipPart.weapon)].power;
+				return power - vocData.equips[info.equipPart - EquipPart.weapon].power;
 			}
 			return power;
 		}

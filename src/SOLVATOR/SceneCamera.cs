@@ -454,7 +454,7 @@ namespace SOLVATOR
 			if(num > m_shakerMinDis)
 			{
 				float num2 = 1f - (num - m_shakerMinDis) / (m_shakerMaxDis - m_shakerMinDis);
-				A = Mathf.Max(1, Mathf.RoundToInt((float)A * num2));
+				A = Mathf.Max(1, Mathf.RoundToInt(A * num2));
 			}
 			shakeScreen(A, B, b);
 		}
@@ -538,11 +538,11 @@ namespace SOLVATOR
 				float timed = Time.time - startTime;
 				if(timed < a)
 				{
-					AttachUnit.m_cameraDis = Mathf.Lerp(AttachUnit.m_cameraDis, disMin, Mathf.Pow(timed / a, (float)A));
+					AttachUnit.m_cameraDis = Mathf.Lerp(AttachUnit.m_cameraDis, disMin, Mathf.Pow(timed / a, A));
 				}
 				else if(timed < a + B)
 				{
-					AttachUnit.m_cameraDis = Mathf.Lerp(disMin, oriDis, Mathf.Pow((timed - a) / B, (float)A));
+					AttachUnit.m_cameraDis = Mathf.Lerp(disMin, oriDis, Mathf.Pow((timed - a) / B, A));
 				}
 				else
 				{

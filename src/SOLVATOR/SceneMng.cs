@@ -273,7 +273,7 @@ namespace SOLVATOR
                     return;
             
                 m_nextLoadingSceneID = sceneID;
-                DebugLog.Warn(D.z.E, (object)("loadSceneAsync() multi called by scene id: " + sceneID));
+                DebugLog.Warn(D.z.E, "loadSceneAsync() multi called by scene id: " + sceneID);
                 return;
             }
                        

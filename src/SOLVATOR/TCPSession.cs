@@ -147,14 +147,14 @@ namespace SOLVATOR
         {
             get
             {
-                return GetDayOfWeek((double)this.CurClientTime32);
+                return GetDayOfWeek(CurClientTime32);
             }
         }
         public DayOfWeek CurServerDayOfWeek
         {
             get
             {
-                return GetDayOfWeek((double)this.CurServerTime32);
+                return GetDayOfWeek(CurServerTime32);
             }
         }
         public uint CurClientDaySeconds
@@ -307,7 +307,7 @@ namespace SOLVATOR
                     return false;
                 }
                 this.m_hadRecvMsg = true;
-                if ((int)message.m_protoBody.cmd == 0)
+                if (message.m_protoBody.cmd == 0)
                 {
                     SOLVATOR.HeartMsg msg = (SOLVATOR.HeartMsg)message.GetProtoObj(typeof(SOLVATOR.HeartMsg));
                     this.m_lastRecvHeartMsgTime = ConfigUtility.time;

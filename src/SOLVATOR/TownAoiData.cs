@@ -41,9 +41,9 @@ namespace SOLVATOR
                 const float MaxY = 12;
                 const float MaxZ = 100;
 
-                float cx = (float)(_compressPos & 0x0fff) * 0.1f - MaxX;
-                float cy = (float)((_compressPos >> 12) & 0x0ff) * 0.1f - MaxY;
-                float cz = (float)((_compressPos >> 20) & 0x0fff) * 0.1f - MaxZ;
+                float cx = (_compressPos & 0x0fff) * 0.1f - MaxX;
+                float cy = ((_compressPos >> 12) & 0x0ff) * 0.1f - MaxY;
+                float cz = ((_compressPos >> 20) & 0x0fff) * 0.1f - MaxZ;
                 return new Vector3(cx, cy, cz);
             }
             set

@@ -345,7 +345,7 @@ namespace SOLVATOR
             {
                 Vector2 vMinCompass = (Vector2)UICamera.mainCamera.WorldToScreenPoint(m_compass.cachedTransform.position);
                 Vector2 vMinDir = (UICamera.currentTouch.pos - vMinCompass).normalized;
-                Vector2 vMinOffset = (Vector2)UICamera.currentTouch.pos - vTarget;
+                Vector2 vMinOffset = UICamera.currentTouch.pos - vTarget;
 
                 if (m_compassFollowEnable)
                 {
@@ -365,7 +365,7 @@ namespace SOLVATOR
                     }
 
                     m_vSmoothDestPos = m_compass.cachedTransform.localPosition;
-                    m_vSmoothDestPos += (Vector2)vMinOffset;
+                    m_vSmoothDestPos += vMinOffset;
                 }
 
 

@@ -149,10 +149,10 @@ namespace SOLVATOR {
             uint scrollMoney = 0;
             while (true) {
                 // for exp
-                remain = (uint)(m_mapDoneReward.exp - scrollExp);
+                remain = m_mapDoneReward.exp - scrollExp;
                 val = 0;
                 while (remain > 0) {
-                    val = (uint)(val == 0 ? 1 : val * 10);
+                    val = val == 0 ? 1 : val * 10;
                     if (remain % 10 != 0) {
                         break;
                     }
@@ -160,10 +160,10 @@ namespace SOLVATOR {
                 }
                 scrollExp += val;
                 // for money
-                remain = (uint)(m_mapDoneReward.money - scrollMoney);
+                remain = m_mapDoneReward.money - scrollMoney;
                 val = 0;
                 while (remain > 0) {
-                    val = (uint)(val == 0 ? 1 : val * 10);
+                    val = val == 0 ? 1 : val * 10;
                     if (remain % 10 != 0) {
                         break;
                     }

@@ -91,7 +91,7 @@ namespace SOLVATOR
             if (isReset)
             {
                 this.m_emzcInfoListScrollView.InvalidateBounds();
-                this.m_emzcInfoListScrollView.SetDragAmount(0f, ((float) this.m_curIndex) / ((float) infoCount), false);
+                this.m_emzcInfoListScrollView.SetDragAmount(0f, m_curIndex / ((float) infoCount), false);
             }
             this.m_emzcSelected.cachedTransform.parent = this.m_emzcItems[this.m_curIndex].cacheTrans;
             this.m_emzcSelected.cachedTransform.localPosition = Vector3.zero;
@@ -172,7 +172,7 @@ namespace SOLVATOR
         {
             if (this.m_groupLogoPanel.activeSelf)
             {
-                DayOfWeek week = TCPSession.GetDayOfWeek((double) (MonoSingleton<NetMng>.Instance.CurServerTime32 - NetMng.TomorrowDelaySecond));
+                DayOfWeek week = TCPSession.GetDayOfWeek(MonoSingleton<NetMng>.Instance.CurServerTime32 - NetMng.TomorrowDelaySecond);
                 this.m_logoLeftBtn.isEnabled = ((week == DayOfWeek.Sunday) || (week == DayOfWeek.Monday)) || ((week == DayOfWeek.Wednesday) || (week == DayOfWeek.Friday));
                 this.m_logoRightBtn.isEnabled = ((week == DayOfWeek.Sunday) || (week == DayOfWeek.Tuesday)) || ((week == DayOfWeek.Thursday) || (week == DayOfWeek.Saturday));
             }

@@ -273,13 +273,13 @@ namespace SOLVATOR
 						}
 					}
 				}
-				float x = (float)((num - 1) * -60);
+				float x = (num - 1) * -60;
 				for (int i = 0; i < this.m_stuffSlots.Length; i++)
 				{
 					if (i < num)
 					{
 						this.m_stuffSlots[i].gameObject.SetActive(true);
-						this.m_stuffSlots[i].cacheTrans.localPosition = new Vector3(x + (float)(i * 120), this.m_stuffSlots[i].cacheTrans.localPosition.y, 0f);
+						this.m_stuffSlots[i].cacheTrans.localPosition = new Vector3(x + i * 120, this.m_stuffSlots[i].cacheTrans.localPosition.y, 0f);
 					}
 					else
 					{
@@ -564,7 +564,7 @@ namespace SOLVATOR
 			StoreItem storeItem = LocalMng.Instance.getStoreItem(storeInfoTab.id);
 			if (storeItem != null && storeItem.rebate > 0u)
 			{
-				num = Mathf.CeilToInt((float)(storeInfoTab.singlePrice.Count * (long)((ulong)storeItem.rebate)) / 10f);
+				num = Mathf.CeilToInt(storeInfoTab.singlePrice.Count * (long)((ulong)storeItem.rebate) / 10f);
 			}
 			this.m_stuffItemLackStoreID = storeInfoTab.id;
 			UIInputNum.option.reset();

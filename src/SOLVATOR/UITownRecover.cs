@@ -122,7 +122,7 @@ namespace SOLVATOR
 			foreach (Item item in m_listRecoverItem) {
 				int[] resolves = item.resolves;
 				if (resolves != null) {
-					listResults[0].Count += (int)resolves[0];
+					listResults[0].Count += resolves[0];
 					for (int j=0, jmax=(resolves.Length - 1) / 2; j<jmax; ++j) {
 						int itemID = resolves[j * 2 + 1];
 						int cnt = resolves[j * 2 + 2];

@@ -48,7 +48,7 @@ namespace SOLVATOR
             if (vipLevel < maxi)
             {
                 VipInfoTab baseVipN = MonoSingleton<LocalMng>.Instance.getBaseVipByVipLevel(vipLevelN);
-                m_nextVipProcessBar.value = ConfigUtility.safeDivide((float)roleInfo.totalChargeRmb, (float)baseVipN.needRMB);
+                m_nextVipProcessBar.value = ConfigUtility.safeDivide(roleInfo.totalChargeRmb, baseVipN.needRMB);
                 m_nextVipProcessLabel.text = string.Format("{0}/{1}", roleInfo.totalChargeRmb, baseVipN.needRMB);
                 m_nextVip.text = string.Format("再冲{0}元成为VIP{1}", baseVipN.needRMB - roleInfo.totalChargeRmb,
                     vipLevelN);

@@ -130,11 +130,11 @@ namespace SOLVATOR
             int startX = 0;
             if (starCount % 2 != 0)
             {
-                startX -= ((int)starCount / 2) * 36;
+                startX -= (starCount / 2) * 36;
             }
             else
             {
-                startX -= ((int)starCount / 2) * 36 - 18;
+                startX -= (starCount / 2) * 36 - 18;
             }
 
             for (int i = 0, len = m_stars.Length; i < len; ++i)

@@ -85,11 +85,11 @@ namespace SOLVATOR
             int startX = 0;
             if (itemCount % 2 != 0)
             {
-                startX -= ((int)itemCount / 2) * 100;
+                startX -= (itemCount / 2) * 100;
             }
             else
             {
-                startX -= ((int)itemCount / 2) * 100 - 50;
+                startX -= (itemCount / 2) * 100 - 50;
             }
             for (int i = 0, len = m_itemSlots.Length; i < len; ++i)
             {

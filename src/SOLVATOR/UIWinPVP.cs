@@ -100,7 +100,7 @@ namespace SOLVATOR
                     val = 0;
                     while (remain > 0)
                     {
-                        val = (uint)((val == 0) ? 1 : (val * 10));
+                        val = (val == 0) ? 1 : (val * 10);
                         if (remain % 10 == 0)
                         {
                             remain /= 10;
@@ -117,7 +117,7 @@ namespace SOLVATOR
                     val = 0;
                     while (remain > 0)
                     {
-                        val = (uint)((val == 0) ? 1 : (val * 10));
+                        val = (val == 0) ? 1 : (val * 10);
                         if (remain % 10 == 0)
                         {
                             remain /= 10;

@@ -421,7 +421,7 @@ namespace SOLVATOR
                     continue;
                 }
                 ItemInfoTab itemInfo = MonoSingleton<ResTableMng>.Instance.getInfo<ItemInfoTab>(equip.baseID);
-                equips[(int)((byte)itemInfo.equipPart - 1)] = equip;
+                equips[(byte)itemInfo.equipPart - 1] = equip;
             }
             _cacheAttrSet = null;
             _cachePower = 0;

@@ -61,7 +61,7 @@ namespace SOLVATOR
             {
                 int count = MonoSingleton<LocalMng>.Instance.getBagItemCountByID(starStuffID);
                 int cost = MonoSingleton<LocalMng>.Instance.getDevilStarCost(startStar);
-                return ConfigUtility.safeDivide((float)count, (float)cost) + float.Epsilon;
+                return ConfigUtility.safeDivide(count, cost) + float.Epsilon;
             }
         }
 

@@ -218,7 +218,7 @@ namespace SOLVATOR
                 foreach (HistoryServerCfg historyServerCfg in historyAccountCfg.listServerCfg)
                 {
                     Dictionary<string, object> serverCfg = new Dictionary<string, object>();
-                    serverCfgList.Add((object)serverCfg);
+                    serverCfgList.Add(serverCfg);
                     serverCfg.Add("name", historyServerCfg.serverInfo.serverName);
                     List<object> roleCfgList = new List<object>();
                     serverCfg.Add("history_role", roleCfgList);
@@ -226,11 +226,11 @@ namespace SOLVATOR
                     foreach (RoleInfo historyRoleCfg in historyServerCfg.listRoleCfg)
                     {
                         Dictionary<string, object> roleCfg = new Dictionary<string, object>();
-                        roleCfg.Add("dbid", (uint)historyRoleCfg.dbid);
-                        roleCfgList.Add((object)roleCfg);
+                        roleCfg.Add("dbid", historyRoleCfg.dbid);
+                        roleCfgList.Add(roleCfg);
                     }
                 }
-                historyAccountList.Add((object)accountCfg);
+                historyAccountList.Add(accountCfg);
             }
 
             saveObj.Add("sys_BG", MonoSingleton<AudioMng>.Instance.EnableBG);

@@ -86,7 +86,7 @@ namespace d
                 this.m_socket = new System.Net.Sockets.Socket(pip.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
                 this.m_socket.ReceiveBufferSize = 8192;
                 this.m_socket.SendBufferSize = 4096;
-                int zhash = (this.m_socket as object).GetHashCode();
+                int zhash = m_socket.GetHashCode();
                 this.m_socketHashCode = zhash;
                 this.m_connectEventArgs = new SocketAsyncEventArgs();
                 this.m_connectEventArgs.Completed += new EventHandler<SocketAsyncEventArgs>(this.CallBackConnect);
