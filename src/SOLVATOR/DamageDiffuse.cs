@@ -51,13 +51,13 @@ namespace SOLVATOR
 			}
 		}
 
-		protected int	calculateDiffuseDamage(IDamage damage, UnitAttrSet a, UnitAttrSet B)
+		protected int	calculateDiffuseDamage(IDamage damage, UnitAttrSet srcAttr, UnitAttrSet dstAttr)
 		{
 			float elapse	= m_diffuseSpeed * m_timeElapse;
 			float weakness	= m_weakenPercent * elapse;
 			float ratio		= 1.0f - Mathf.Clamp01(weakness * 0.01f);
 
-			int oriDamage	= m_oriCalculateDamageFun(damage, a, B);
+			int oriDamage	= m_oriCalculateDamageFun(damage, srcAttr, dstAttr);
 			return Mathf.Max(1, Mathf.FloorToInt(oriDamage * ratio));
 		}
 		#endregion

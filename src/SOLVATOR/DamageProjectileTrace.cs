@@ -22,7 +22,7 @@ namespace SOLVATOR
 
 		#region function
 
-		Vector3 calculateTracePosFun(IDamage damage, float a, float B)
+		Vector3 calculateTracePosFun(IDamage damage, float timeElapse, float timeDelta)
 		{
 			var cur				= m_curPos;
 			if (m_traceUnit != null)
@@ -43,7 +43,7 @@ namespace SOLVATOR
 						if (!pointPos.NearEqual(cur, 0.01f))
 						{
 							Vector3 speed	= ((pointPos - cur).normalized * m_flySpeed);
-							cur				+= speed * B;
+							cur				+= speed * timeDelta;
 						}
 					}
 					else
@@ -52,7 +52,7 @@ namespace SOLVATOR
 						if (!pointPos.NearEqual(cur, 0.01f))
 						{
 							Vector3 speed	= ((pointPos - cur).normalized * m_flySpeed);
-							cur				+= speed * B;
+							cur				+= speed * timeDelta;
 						}
 					}
 				}

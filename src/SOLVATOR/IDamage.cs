@@ -40,10 +40,10 @@ namespace SOLVATOR
 	public class IDamage
 	{
 		#region delegate
-		public delegate int		CalculateDamageFun	(IDamage damage, UnitAttrSet a, UnitAttrSet B);
-		public delegate bool	CalculateMissFun	(IDamage damage, UnitAttrSet a, UnitAttrSet B);
-		public delegate bool	CalculateCritFun	(IDamage damage, UnitAttrSet a, UnitAttrSet B);
-		public delegate Vector3	CalculatePosFun		(IDamage damage, float a, float B);
+		public delegate int		CalculateDamageFun	(IDamage damage, UnitAttrSet srcAttr, UnitAttrSet dstAttr);
+		public delegate bool	CalculateMissFun	(IDamage damage, UnitAttrSet srcAttr, UnitAttrSet dstAttr);
+		public delegate bool	CalculateCritFun	(IDamage damage, UnitAttrSet srcAttr, UnitAttrSet dstAttr);
+		public delegate Vector3	CalculatePosFun		(IDamage damage, float timeElapse, float timeDelta);
 		#endregion
 
 		#region members
@@ -93,21 +93,21 @@ namespace SOLVATOR
 		#endregion
 
 		#region operator
-		static int defaultCalculateDamageFun(IDamage damage, UnitAttrSet a, UnitAttrSet B)
+		static int defaultCalculateDamageFun(IDamage damage, UnitAttrSet srcAttr, UnitAttrSet dstAttr)
 		{
 			return 0;
 		}
-		static bool defaultCalculateMissFun(IDamage damage, UnitAttrSet a, UnitAttrSet B)
+		static bool defaultCalculateMissFun(IDamage damage, UnitAttrSet srcAttr, UnitAttrSet dstAttr)
 		{
 			return false;
 		}
-		static bool defaultCalculateCritFun(IDamage damage, UnitAttrSet a, UnitAttrSet B)
+		static bool defaultCalculateCritFun(IDamage damage, UnitAttrSet srcAttr, UnitAttrSet dstAttr)
 		{
 			return false;
 		}
-		static Vector3 defaultCalculatePosFun(IDamage damage, float a, float B)
+		static Vector3 defaultCalculatePosFun(IDamage damage, float timeElapse, float timeDelta)
 		{
-			return damage.m_startPos + damage.m_startDir * (damage.m_flySpeed * a);
+			return damage.m_startPos + damage.m_startDir * (damage.m_flySpeed * timeElapse);
 		}
 		#endregion
 
@@ -156,12 +156,12 @@ namespace SOLVATOR
 		#endregion
 
 		#region function
-		public DamageResultSet	updateDamage(float A)
+		public DamageResultSet	updateDamage(float curTime)
 		{
 			var ret			= new DamageResultSet();
 			float oldTime	= m_timeElapse;
 
-			m_timeElapse	= A - m_lastUpdateTime;
+			m_timeElapse	= curTime - m_lastUpdateTime;
 			if (m_lifeTime > 0)
 				m_timeElapse = Mathf.Min(m_lifeTime, m_timeElapse);
 
@@ -270,7 +270,7 @@ namespace SOLVATOR
 					var refDamage					= new DamageSingle();
 					refDamage.m_targetUnit			= m_srcUnit;
 					var refVal = Mathf.Max(1, Mathf.FloorToInt(ret.hpChange * unit.FinalAttrSet.reflection * 0.001f));
-					refDamage.m_calculateDamageFun	= (IDamage _A, UnitAttrSet a, UnitAttrSet B) => { return refVal; };
+					refDamage.m_calculateDamageFun	= (IDamage _A, UnitAttrSet srcAttr, UnitAttrSet dstAttr) => { return refVal; };
 					refDamage.m_campTypeSet			= unit.m_canAttackCampTypeSet;
 					refDamage.m_startPos			= m_srcUnit.m_cachedTransform.localPosition;
 				}
@@ -301,7 +301,7 @@ namespace SOLVATOR
 			return ret;
 		}
 
-		protected int	calculateWeaponArmorAddtion(int A, UnitWeaponType unitWeaponType, UnitArmorType unitArmorType, UnitAttrSet b, UnitAttrSet C)
+		protected int	calculateWeaponArmorAddtion(int damage, UnitWeaponType unitWeaponType, UnitArmorType unitArmorType, UnitAttrSet srcAttr, UnitAttrSet dstAttr)
 		{
 			if (s_weaponArmorTable == null)
 			{
@@ -320,8 +320,8 @@ namespace SOLVATOR
 				stringReader.Close();
 			}
 
-			var attackFuck = (b == null ? 0 : b.fuck);
-			return Mathf.Max(1, Mathf.FloorToInt(A * s_weaponArmorTable[(int)unitWeaponType, (int)unitArmorType] + (attackFuck - C.fuckDef) * 0.01f));
+			var attackFuck = (srcAttr == null ? 0 : srcAttr.fuck);
+			return Mathf.Max(1, Mathf.FloorToInt(damage * s_weaponArmorTable[(int)unitWeaponType, (int)unitArmorType] + (attackFuck - dstAttr.fuckDef) * 0.01f));
 		}
 		#endregion
 	}

@@ -99,12 +99,12 @@ namespace SOLVATOR
             return count;
         }
 
-        public int getSignInGetFlag(int A)
+        public int getSignInGetFlag(int day)
         {
             int days = getSignInDays();
-            if (A <= days)
+            if (day <= days)
             {
-                if ((m_roleInfo.signInGetFlag & (1 << A)) == 0)
+                if ((m_roleInfo.signInGetFlag & (1 << day)) == 0)
                 {
                     return (int)SignInGetFlag.SignInGetFlag_Unget;
                 }
@@ -129,14 +129,14 @@ namespace SOLVATOR
         //=================================================
         // 技能
         //=================================================
-        public bool isSkillCanUpgrade(int A, bool a)
+        public bool isSkillCanUpgrade(int skillID, bool checkCost)
         {
             SkillInfoTab info;
-            if (MonoSingleton<ResTableMng>.Instance.tryGetInfo(A + 1, out info))
+            if (MonoSingleton<ResTableMng>.Instance.tryGetInfo(skillID + 1, out info))
             {
                 if (info.learnLevel <= m_roleInfo.level)
                 {
-                    if (a == true)
+                    if (checkCost == true)
                     {
                         if (checkCommonFlagDataCount(info.learnCost) == false)
                         {
@@ -161,13 +161,13 @@ namespace SOLVATOR
             return SkillIndex.None;
         }
 
-        public int hasCanUpgradeSkillVocation(bool A)
+        public int hasCanUpgradeSkillVocation(bool checkCost)
         {
             if (m_roleInfo.vocations != null)
             {
                 for (int i = 0, size = m_roleInfo.vocations.Count; i < size; ++i)
                 {
-                    if (hasCanUpgradeSkill(m_roleInfo.vocations[i], A) != SkillIndex.None)
+                    if (hasCanUpgradeSkill(m_roleInfo.vocations[i], checkCost) != SkillIndex.None)
                     {
                         return i;
                     }
@@ -230,9 +230,9 @@ namespace SOLVATOR
             return m_socialInfoList.socialInfos == null ? 0 : m_socialInfoList.socialInfos.Count;
         }
 
-        public SocialInfoList getRecommendSocialInfoList(bool A = false)
+        public SocialInfoList getRecommendSocialInfoList(bool force = false)
         {
-            if ((A == true) || (Time.time - m_lastRecommendRequestSocialTime) > 30.0f)   //改为30秒，不然UI打开的时候会重复调用
+            if ((force == true) || (Time.time - m_lastRecommendRequestSocialTime) > 30.0f)   //改为30秒，不然UI打开的时候会重复调用
             {
                 m_lastRecommendRequestSocialTime = Time.time;
                 MonoSingleton<NetMng>.Instance.waitSendProto(CmdEnum.RecommendFriendList);
@@ -240,12 +240,12 @@ namespace SOLVATOR
             return m_recommendSocialInfoList;
         }
 
-        public bool isFriendByDbid(uint A)
+        public bool isFriendByDbid(uint dbid)
         {
             var list = getSocialInfoList();
             for (int i = 0, count = (list == null || list.socialInfos == null) ? 0 : list.socialInfos.Count; i < count; ++i)
             {
-                if (list.socialInfos[i].dbid == A)
+                if (list.socialInfos[i].dbid == dbid)
                 {
                     return true;
                 }
@@ -253,12 +253,12 @@ namespace SOLVATOR
             return false;
         }
 
-        public bool isFriendByName(string A)
+        public bool isFriendByName(string name)
         {
             var list = getSocialInfoList();
             for (int i = 0, count = (list == null || list.socialInfos == null) ? 0 : list.socialInfos.Count; i < count; ++i)
             {
-                if (list.socialInfos[i].name == A)
+                if (list.socialInfos[i].name == name)
                 {
                     return true;
                 }
@@ -381,13 +381,13 @@ namespace SOLVATOR
             }
         }
 
-        public SpriteInfo getSpriteInfo(int A)
+        public SpriteInfo getSpriteInfo(int baseID)
         {
             if (m_roleInfo.spriteInfos != null)
             {
                 foreach (var info in m_roleInfo.spriteInfos)
                 {
-                    if (info.baseID == A)
+                    if (info.baseID == baseID)
                     {
                         return info;
                     }
@@ -395,22 +395,22 @@ namespace SOLVATOR
             }
 
             SpriteInfo ret = new SpriteInfo();
-            ret.baseID = A;
+            ret.baseID = baseID;
             ret.level = 1;
             return ret;
         }
 
-        public uint getSpriteLevelExp(int A)
+        public uint getSpriteLevelExp(int level)
         {
-            if (A >= 1 && A <= MaxSpriteLevel)
+            if (level >= 1 && level <= MaxSpriteLevel)
             {
-                return SpriteLevelNeedExpList[A - 1];
+                return SpriteLevelNeedExpList[level - 1];
             }
 
             return 0;
         }
 
-        public bool hasCanSpriteLevelUpgrade(bool A)
+        public bool hasCanSpriteLevelUpgrade(bool checkCost)
         {
             if (m_roleInfo.spriteInfos != null)
             {
@@ -420,7 +420,7 @@ namespace SOLVATOR
 
                     if (tempInfo.level < m_roleInfo.level)
                     {
-                        if (A == true)
+                        if (checkCost == true)
                         {
                             if (MonoSingleton<LocalMng>.Instance.getBagItemCountByID(202001) > 0)
                             {
@@ -437,9 +437,9 @@ namespace SOLVATOR
             return false;
         }
 
-        public bool hasCanSpriteImprove(bool A)
+        public bool hasCanSpriteImprove(bool checkCost)
         {
-            return hasCanSpriteLevelUpgrade(A);
+            return hasCanSpriteLevelUpgrade(checkCost);
         }
 
         void recvSpriteLevelUp(CMessage msg)
@@ -459,14 +459,14 @@ namespace SOLVATOR
             m_lastRequestStoreTime = -999;
         }
 
-        public StoreItem getStoreItem(int A)
+        public StoreItem getStoreItem(int baseID)
         {
             var items = getStoreItemList();
             if ((items != null) && (items.storeItems != null))
             {
                 for (int i = 0, size = items.storeItems.Count; i < size; ++i)
                 {
-                    if (items.storeItems[i].baseID == A)
+                    if (items.storeItems[i].baseID == baseID)
                         return items.storeItems[i];
                 }
             }
@@ -531,14 +531,14 @@ namespace SOLVATOR
             return list;
         }
 
-        public void quickStoreBuy(int A)
+        public void quickStoreBuy(int storeID)
         {
-            var storeInfo = MonoSingleton<ResTableMng>.Instance.getInfo<StoreInfoTab>(A);
+            var storeInfo = MonoSingleton<ResTableMng>.Instance.getInfo<StoreInfoTab>(storeID);
             if (storeInfo != null)
             {
                 if (storeInfo.storeType == StoreType.eCharge)
                 {
-                    MonoSingleton<PlatformMng>.Instance.Pay(A);
+                    MonoSingleton<PlatformMng>.Instance.Pay(storeID);
                 }
                 else
                 {
@@ -567,10 +567,10 @@ namespace SOLVATOR
             }
         }
 
-        void callbackQuickStoreBuy(System.Object[] A)
+        void callbackQuickStoreBuy(System.Object[] args)
         {
-            int count = (int)A[1];
-            var storeInfo = (StoreInfoTab)A[2];
+            int count = (int)args[1];
+            var storeInfo = (StoreInfoTab)args[2];
             var item = new StoreItem();
             item.baseID = storeInfo.id;
             item.buyCount = (uint)count;
@@ -652,7 +652,7 @@ namespace SOLVATOR
             sendMsg(msg);
         }
 
-        public bool isTitleGain(int A)
+        public bool isTitleGain(int titleID)
         {
             if (LocalMng.Instance.m_roleInfo.titles == null)
             {
@@ -660,7 +660,7 @@ namespace SOLVATOR
             }
             foreach (var item in LocalMng.Instance.m_roleInfo.titles)
             {
-                if (item.baseID == A && !item.isTimeout)
+                if (item.baseID == titleID && !item.isTimeout)
                 {
                     return true;
                 }
@@ -812,7 +812,7 @@ namespace SOLVATOR
             return null;
         }
 
-        public TopPage getSelfTopContext(TopType topType, int a, bool B = true)
+        public TopPage getSelfTopContext(TopType topType, int range, bool force = true)
         {
             TopPage topPage = m_selfTopContexts[(int)topType - 1];
             if (topPage == null)
@@ -821,17 +821,17 @@ namespace SOLVATOR
                 topPage.topType = topType;
                 m_selfTopContexts[(int)topType - 1] = topPage;
             }
-            if (B || ((Time.realtimeSinceStartup - topPage.lastRequestTime) > 5.0f))
+            if (force || ((Time.realtimeSinceStartup - topPage.lastRequestTime) > 5.0f))
             {
-                var selfTopInfo = getSelfTopInfo(topType, B);
+                var selfTopInfo = getSelfTopInfo(topType, force);
                 if (selfTopInfo != null)
                 {
                     topPage.lastRequestTime = Time.realtimeSinceStartup;
 
                     var getSelfTopContext = new TopPage();
                     getSelfTopContext.topType = topType;
-                    getSelfTopContext.startIndex = Mathf.Max(1, (int)selfTopInfo.rank - a);
-                    getSelfTopContext.endIndex = getSelfTopContext.startIndex + a * 2;
+                    getSelfTopContext.startIndex = Mathf.Max(1, (int)selfTopInfo.rank - range);
+                    getSelfTopContext.endIndex = getSelfTopContext.startIndex + range * 2;
                     MonoSingleton<NetMng>.Instance.SendProto(CmdEnum.SelfTopContext, getSelfTopContext);
                 }
             }

@@ -463,7 +463,7 @@ public partial class LocalMng : MonoSingleton<LocalMng>
         }
     }
 
-    private void recvNotifyMsg(NoticeRet noticeRet, GameObject go = null, string B = null)
+    private void recvNotifyMsg(NoticeRet noticeRet, GameObject go = null, string callback = null)
     {
         if (noticeRet.ret == 0)
         {
@@ -508,7 +508,7 @@ public partial class LocalMng : MonoSingleton<LocalMng>
             UIMsgbox.option.style = UIMsgbox.Style.ONE_OK_BTN;
             UIMsgbox.option.strContent = noticeRet.str;
             UIMsgbox.option.callbackObj = go;
-            UIMsgbox.option.callbackFun = B;
+            UIMsgbox.option.callbackFun = callback;
             IBaseUI<UIMsgbox>.simpleShow(0, 0, 0);
         }
         else if (noticeRet.ret == 2)

@@ -51,12 +51,12 @@ namespace SOLVATOR
 			}
 		}
 
-		public void mergeUpdate(Map A)
+		public void mergeUpdate(Map map)
 		{
-			this.starCount = Math.Max(this.starCount, A.starCount);
-			if (A.hadPassCount != null)
+			this.starCount = Math.Max(this.starCount, map.starCount);
+			if (map.hadPassCount != null)
 			{
-				this.hadPassCount = A.hadPassCount;
+				this.hadPassCount = map.hadPassCount;
 			}
 		}
 	}

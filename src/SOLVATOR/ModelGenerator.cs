@@ -14,12 +14,12 @@ public class ModelGenerator : MonoSingleton<ModelGenerator>
      * @param[in] A 文件
      * @return 是否成功
      **/
-    public GameObject generateStandaloneFromResMap(string A, string a, string B)
+    public GameObject generateStandaloneFromResMap(string key, string modelName, string matName)
     {
-        d.BundleRes info = MonoSingleton<WWWResourceMng>.Instance.getRes(A);
+        d.BundleRes info = MonoSingleton<WWWResourceMng>.Instance.getRes(key);
         if (info != null)
         {
-            return generateStandalone(info.bundle, a, B);
+            return generateStandalone(info.bundle, modelName, matName);
         }
         return null;
     }
@@ -29,25 +29,25 @@ public class ModelGenerator : MonoSingleton<ModelGenerator>
      * @param[in] A 文件
      * @return 是否成功
      **/
-    public GameObject generateStandalone(AssetBundle assetBundle, string a, string B)
+    public GameObject generateStandalone(AssetBundle assetBundle, string modelName, string matName)
     {
-        if (string.IsNullOrEmpty(a))
+        if (string.IsNullOrEmpty(modelName))
         {
             return null;
         }
-        UnityEngine.Object obj = assetBundle.Load(a, typeof(GameObject));
+        UnityEngine.Object obj = assetBundle.Load(modelName, typeof(GameObject));
         if (obj == null)
         {
-            Debug.LogWarning(string.Format("generateStandalone() AssetBundle {0} not has model:{1}", assetBundle.name, a));
+            Debug.LogWarning(string.Format("generateStandalone() AssetBundle {0} not has model:{1}", assetBundle.name, modelName));
             return null;
         }
         GameObject gameObject = Instantiate(obj) as GameObject;
-        if (B.Length > 0)
+        if (matName.Length > 0)
         {
-            Material material = assetBundle.Load(B, typeof(Material)) as Material;
+            Material material = assetBundle.Load(matName, typeof(Material)) as Material;
             if (material == null)
             {
-                Debug.LogWarning(string.Format("AssetBundle {0} not has material {1}", assetBundle.name, B));
+                Debug.LogWarning(string.Format("AssetBundle {0} not has material {1}", assetBundle.name, matName));
             }
             else
             {
@@ -58,7 +58,7 @@ public class ModelGenerator : MonoSingleton<ModelGenerator>
                 }
                 else
                 {
-                    Debug.LogWarning(string.Format("AssetBundle {0} model {1} not has render componet", assetBundle.name, a));
+                    Debug.LogWarning(string.Format("AssetBundle {0} model {1} not has render componet", assetBundle.name, modelName));
                 }
             }
         }
@@ -73,7 +73,7 @@ public class ModelGenerator : MonoSingleton<ModelGenerator>
     * @param[in] A 文件
     * @return 是否成功
     **/
-    public GameObject generateCombine(GameObject go, AssetBundle assetBundle, List<string> B, List<string> b)
+    public GameObject generateCombine(GameObject go, AssetBundle assetBundle, List<string> modelNames, List<string> matNames)
     {
         List<CombineInstance> list = new List<CombineInstance>();
         List<Material> list2 = new List<Material>();
@@ -84,12 +84,12 @@ public class ModelGenerator : MonoSingleton<ModelGenerator>
         }
         Transform[] componentsInChildren = go.GetComponentsInChildren<Transform>();
         int i = 0;
-        int count = B.Count;
+        int count = modelNames.Count;
         while (i < count)
         {
-            if (!string.IsNullOrEmpty(B[i]))
+            if (!string.IsNullOrEmpty(modelNames[i]))
             {
-                collectSkinnedMeshInfo(assetBundle, "#" + B[i], b[i], componentsInChildren, ref list, ref list2, ref list3);
+                collectSkinnedMeshInfo(assetBundle, "#" + modelNames[i], matNames[i], componentsInChildren, ref list, ref list2, ref list3);
             }
             i++;
         }
@@ -103,18 +103,18 @@ public class ModelGenerator : MonoSingleton<ModelGenerator>
     }
 
    
-    private void collectSkinnedMeshInfo(AssetBundle assetBundle, string a, string B, Transform[] b, ref List<CombineInstance> C, ref List<Material> c, ref List<Transform> D)
+    private void collectSkinnedMeshInfo(AssetBundle assetBundle, string modelName, string matName, Transform[] allBones, ref List<CombineInstance> combines, ref List<Material> materials, ref List<Transform> bones)
     {
-        UnityEngine.Object obj = assetBundle.Load(a, typeof(GameObject));
+        UnityEngine.Object obj = assetBundle.Load(modelName, typeof(GameObject));
         if (obj == null)
         {
-            Debug.LogWarning(string.Format("AssetBundle {0} not has partModel {1}", assetBundle.name, a));
+            Debug.LogWarning(string.Format("AssetBundle {0} not has partModel {1}", assetBundle.name, modelName));
             return;
         }
-        StringHolder stringHolder = assetBundle.Load(a + "_bonenames", typeof(StringHolder)) as StringHolder;
+        StringHolder stringHolder = assetBundle.Load(modelName + "_bonenames", typeof(StringHolder)) as StringHolder;
         if (stringHolder == null)
         {
-            Debug.LogWarning(string.Format("AssetBundle {0} not has bonenames {1}", assetBundle.name, a + "_bonenames"));
+            Debug.LogWarning(string.Format("AssetBundle {0} not has bonenames {1}", assetBundle.name, modelName + "_bonenames"));
             return;
         }
         GameObject gameObject = Instantiate(obj) as GameObject;
@@ -124,34 +124,34 @@ public class ModelGenerator : MonoSingleton<ModelGenerator>
             CombineInstance combineInstance = default(CombineInstance);
             combineInstance.mesh = skinnedMeshRenderer.sharedMesh;
             combineInstance.subMeshIndex = i;
-            C.Add(combineInstance);
+            combines.Add(combineInstance);
         }
-        if (!string.IsNullOrEmpty(B))
+        if (!string.IsNullOrEmpty(matName))
         {
-            Material material = assetBundle.Load(B, typeof(Material)) as Material;
+            Material material = assetBundle.Load(matName, typeof(Material)) as Material;
             if (material == null)
             {
-                Debug.LogWarning(string.Format("AssetBundle {0} not has material {1}", assetBundle.name, B));
-                c.Add(skinnedMeshRenderer.material);
+                Debug.LogWarning(string.Format("AssetBundle {0} not has material {1}", assetBundle.name, matName));
+                materials.Add(skinnedMeshRenderer.material);
             }
             else
             {
-                c.Add(material);
+                materials.Add(material);
             }
         }
         else
         {
-            c.Add(skinnedMeshRenderer.material);
+            materials.Add(skinnedMeshRenderer.material);
         }
         string[] content = stringHolder.content;
         foreach (var text in content)
         {
-            Transform[] array2 = b;
+            Transform[] array2 = allBones;
             foreach (Transform transform in array2)
             {
                 if (transform.name == text)
                 {
-                    D.Add(transform);
+                    bones.Add(transform);
                     break;
                 }
             }
@@ -160,9 +160,9 @@ public class ModelGenerator : MonoSingleton<ModelGenerator>
     }
 
     //模型相关数据
-    public Vector3 getModelScale(int A)
+    public Vector3 getModelScale(int modelID)
     {
-        ModelInfoTab A2 = MonoSingleton<ResTableMng>.Instance.getInfo<ModelInfoTab>(A);
+        ModelInfoTab A2 = MonoSingleton<ResTableMng>.Instance.getInfo<ModelInfoTab>(modelID);
         if (A2 != null)
         {
             return new Vector3(A2.scale, A2.scale, A2.scale);
@@ -170,9 +170,9 @@ public class ModelGenerator : MonoSingleton<ModelGenerator>
         return Vector3.one;
     }
 
-    public float getModelFixHeight(int A)
+    public float getModelFixHeight(int modelID)
     {
-        ModelInfoTab A2 = MonoSingleton<ResTableMng>.Instance.getInfo<ModelInfoTab>(A);
+        ModelInfoTab A2 = MonoSingleton<ResTableMng>.Instance.getInfo<ModelInfoTab>(modelID);
         if (A2 != null)
         {
             return A2.fixHeight;
@@ -180,18 +180,18 @@ public class ModelGenerator : MonoSingleton<ModelGenerator>
         return 0.0f;
     }
 
-    public Vector3 getModelUIViewScale(int A)
+    public Vector3 getModelUIViewScale(int modelID)
     {
-        ModelInfoTab A2 = MonoSingleton<ResTableMng>.Instance.getInfo<ModelInfoTab>(A);
+        ModelInfoTab A2 = MonoSingleton<ResTableMng>.Instance.getInfo<ModelInfoTab>(modelID);
         if (A2 != null)
         {
             return new Vector3(A2.uiViewScale, A2.uiViewScale, A2.uiViewScale);
         }
         return Vector3.one;
     }
-    public float getModelUIViewFixHeight(int A)
+    public float getModelUIViewFixHeight(int modelID)
     {
-        ModelInfoTab A2 = MonoSingleton<ResTableMng>.Instance.getInfo<ModelInfoTab>(A);
+        ModelInfoTab A2 = MonoSingleton<ResTableMng>.Instance.getInfo<ModelInfoTab>(modelID);
         if (A2 != null)
         {
             return A2.uiViewFixHeight;
@@ -199,18 +199,18 @@ public class ModelGenerator : MonoSingleton<ModelGenerator>
         return 0.0f;
     }
 
-    public Vector3 getModelDialogueScale(int A)
+    public Vector3 getModelDialogueScale(int modelID)
     {
-        ModelInfoTab A2 = MonoSingleton<ResTableMng>.Instance.getInfo<ModelInfoTab>(A);
+        ModelInfoTab A2 = MonoSingleton<ResTableMng>.Instance.getInfo<ModelInfoTab>(modelID);
         if (A2 != null)
         {
             return new Vector3(A2.dialogueScale, A2.dialogueScale, A2.dialogueScale);
         }
         return Vector3.one;
     }
-    public float getModelDialogueFixHeight(int A)
+    public float getModelDialogueFixHeight(int modelID)
     {
-        ModelInfoTab A2 = MonoSingleton<ResTableMng>.Instance.getInfo<ModelInfoTab>(A);
+        ModelInfoTab A2 = MonoSingleton<ResTableMng>.Instance.getInfo<ModelInfoTab>(modelID);
         if (A2 != null)
         {
             return A2.dialogueHeight;

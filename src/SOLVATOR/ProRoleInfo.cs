@@ -779,18 +779,18 @@ namespace SOLVATOR
 			return -1;
 		}
 
-		public Item[] getTempItemWithEquiped(Item A)
+		public Item[] getTempItemWithEquiped(Item srcItem)
 		{
-			ItemInfoTab info = MonoSingleton<ResTableMng>.Instance.getInfo<ItemInfoTab>(A.baseID);
+			ItemInfoTab info = MonoSingleton<ResTableMng>.Instance.getInfo<ItemInfoTab>(srcItem.baseID);
 			if (info == null || info.type != ItemType.Equip || info.needVocation == Vocation.None)
 			{
 				return new Item[]
 				{
-					A,
+					srcItem,
 					null
 				};
 			}
-			Item tempItem = Item.fromBase64String(A.ToString());
+			Item tempItem = Item.fromBase64String(srcItem.ToString());
 			VocationData vocData = this.getVocData(info.needVocation);
 			Item item = (vocData == null) ? null : vocData.equips[info.equipPart - EquipPart.weapon];
 			tempItem.level = ((item == null) ? 0u : item.level);

@@ -257,58 +257,58 @@ namespace SOLVATOR
 			}
 		}
 
-		public void setViewYaw(float A)
+		public void setViewYaw(float yaw)
 		{
 			if(AttachUnit != null)
 			{
-				AttachUnit.m_cameraYaw = A;
+				AttachUnit.m_cameraYaw = yaw;
 			}
 		}
 
-		public void setViewPitch(float A)
+		public void setViewPitch(float pitch)
 		{
 			if(AttachUnit != null)
 			{
-				AttachUnit.m_cameraPitch = A;
+				AttachUnit.m_cameraPitch = pitch;
 			}
 		}
 
-		public void setViewHeight(float A)
+		public void setViewHeight(float dis)
 		{
 			if(AttachUnit != null)
 			{
-				AttachUnit.m_cameraDis = A;
+				AttachUnit.m_cameraDis = dis;
 			}
 		}
 
-		public void setSmoothTime(float A)
+		public void setSmoothTime(float smoothTime)
 		{
 			if(AttachUnit != null)
 			{
-				AttachUnit.m_cameraSmoothTime = A;
+				AttachUnit.m_cameraSmoothTime = smoothTime;
 			}
 		}
 
-		public void setFollowBack(bool A)
+		public void setFollowBack(bool followBack)
 		{
 			if(AttachUnit != null)
 			{
-				AttachUnit.m_cameraFollowBack = A;
+				AttachUnit.m_cameraFollowBack = followBack;
 			}
 		}
 
-		public void tempViewUnit(Unit unit, float a, float B, float b)
+		public void tempViewUnit(Unit unit, float remainTime, float backTime, float smoothTime)
 		{
 			m_tempViewUnit = unit;
-			m_tempViewRemainTime = a;
-			m_tempViewBackRemainTime = B;
-			m_tempViewSmoothTime = b;
+			m_tempViewRemainTime = remainTime;
+			m_tempViewBackRemainTime = backTime;
+			m_tempViewSmoothTime = smoothTime;
 			if(AttachUnit != null && unit != null)
 			{
 				unit.m_cameraYaw = AttachUnit.m_cameraYaw;
 				unit.m_cameraPitch = AttachUnit.m_cameraPitch;
 				unit.m_cameraDis = AttachUnit.m_cameraDis;
-				unit.m_cameraSmoothTime = b;
+				unit.m_cameraSmoothTime = smoothTime;
 				unit.m_cameraFollowBack = AttachUnit.m_cameraFollowBack;
 			}
 		}
@@ -444,9 +444,9 @@ namespace SOLVATOR
 			return false;
 		}
 
-		public void shakeScreen3D(int A, Vector3 a, float B = 1f, float b = -1f)
+		public void shakeScreen3D(int level, Vector3 pos, float duration = 1f, float delay = -1f)
 		{
-			float num = Vector3.Distance(a, m_cachedTransform.position);
+			float num = Vector3.Distance(pos, m_cachedTransform.position);
 			if(num > m_shakerMaxDis)
 			{
 				return;
@@ -454,14 +454,14 @@ namespace SOLVATOR
 			if(num > m_shakerMinDis)
 			{
 				float num2 = 1f - (num - m_shakerMinDis) / (m_shakerMaxDis - m_shakerMinDis);
-				A = Mathf.Max(1, Mathf.RoundToInt(A * num2));
+				level = Mathf.Max(1, Mathf.RoundToInt(level * num2));
 			}
-			shakeScreen(A, B, b);
+			shakeScreen(level, duration, delay);
 		}
 
-		public void shakeScreen(int A, float a = 1f, float B = -1f)
+		public void shakeScreen(int level, float duration = 1f, float delay = -1f)
 		{
-			if(A > 0)
+			if(level > 0)
 			{
 				iTween component = m_shakerObj.GetComponent<iTween>();
 				if(component != null)
@@ -469,15 +469,15 @@ namespace SOLVATOR
 					UnityEngine.Object.Destroy(component);
 					m_shakerObj.transform.localPosition = Vector3.zero;
 				}
-				StartCoroutine(shakeScreenCoroutine(A, a, B));
+				StartCoroutine(shakeScreenCoroutine(level, duration, delay));
 			}
 		}
 
-		private IEnumerator shakeScreenCoroutine(int A, float a, float B)
+		private IEnumerator shakeScreenCoroutine(int level, float duration, float delay)
 		{
-			if(B > 0f)
+			if(delay > 0f)
 			{
-				yield return new WaitForSeconds(B);
+				yield return new WaitForSeconds(delay);
 			}
 			else
 			{
@@ -486,34 +486,34 @@ namespace SOLVATOR
 			iTween.ShakePosition(m_shakerObj, iTween.Hash(new object[]
 			{
 				"amount",
-				0.05f * Vector3.one * Mathf.Min(10, A),
+				0.05f * Vector3.one * Mathf.Min(10, level),
 				"time",
-				a
+				duration
 			}));
 			yield return 0;
 		}
 
-		public void zoomScreen(int A, float a = 0.5f, float B = 0.3f, float b = -1f)
+		public void zoomScreen(int power, float inTime = 0.5f, float outTime = 0.3f, float delay = -1f)
 		{
-			if(A != 0)
+			if(power != 0)
 			{
 				m_zoomHash++;
-				StartCoroutine(zoomScreenCoroutine(A, a, B, b, m_zoomHash));
+				StartCoroutine(zoomScreenCoroutine(power, inTime, outTime, delay, m_zoomHash));
 			}
 		}
 
-		private IEnumerator zoomScreenCoroutine(int A, float a, float B, float b, int C)
+		private IEnumerator zoomScreenCoroutine(int power, float inTime, float outTime, float delay, int zoomHash)
 		{
-			if(b > 0f)
+			if(delay > 0f)
 			{
-				yield return new WaitForSeconds(b);
+				yield return new WaitForSeconds(delay);
 			}
 			if(AttachUnit == null)
 			{
 				yield break;
 			}
 			yield return 0;
-			if(m_zoomHash != C)
+			if(m_zoomHash != zoomHash)
 			{
 				yield break;
 			}
@@ -530,19 +530,19 @@ namespace SOLVATOR
 				{
 					yield break;
 				}
-				if(m_zoomHash != C)
+				if(m_zoomHash != zoomHash)
 				{
 					AttachUnit.m_cameraDis = oriDis;
 					yield break;
 				}
 				float timed = Time.time - startTime;
-				if(timed < a)
+				if(timed < inTime)
 				{
-					AttachUnit.m_cameraDis = Mathf.Lerp(AttachUnit.m_cameraDis, disMin, Mathf.Pow(timed / a, A));
+					AttachUnit.m_cameraDis = Mathf.Lerp(AttachUnit.m_cameraDis, disMin, Mathf.Pow(timed / inTime, power));
 				}
-				else if(timed < a + B)
+				else if(timed < inTime + outTime)
 				{
-					AttachUnit.m_cameraDis = Mathf.Lerp(disMin, oriDis, Mathf.Pow((timed - a) / B, A));
+					AttachUnit.m_cameraDis = Mathf.Lerp(disMin, oriDis, Mathf.Pow((timed - inTime) / outTime, power));
 				}
 				else
 				{

@@ -159,10 +159,10 @@ namespace SOLVATOR
             UIInputNum.simpleShow(0, 0, 0);
         }
 
-        private void onBuyOK(object[] A)
+        private void onBuyOK(object[] args)
         {
-            int buyCount = (int)A[1];
-            StoreItem sI = (StoreItem)A[2];
+            int buyCount = (int)args[1];
+            StoreItem sI = (StoreItem)args[2];
             StoreItem sendStoreItem = new StoreItem();
             sendStoreItem.baseID = sI.baseID;
             sendStoreItem.buyCount = (uint)buyCount;

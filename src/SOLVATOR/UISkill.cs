@@ -153,14 +153,14 @@ namespace SOLVATOR {
 			}
 		}
 
-		void subResetComboGroup(Unit unit, SkillIndex a, SkillIndex B, SkillIndex b, bool C, bool c, bool D)
+		void subResetComboGroup(Unit unit, SkillIndex skill1, SkillIndex skill2, SkillIndex skill3, bool enableArrow1, bool enableArrow2, bool skill2Used)
 		{
 			if (!m_comboGroup.activeSelf)
 			{
 				m_comboGroup.SetActive(true);
 			}
 
-			if (b != SkillIndex.None)
+			if (skill3 != SkillIndex.None)
 			{
 				if (!m_imgComboIcon3.gameObject.activeSelf)
 				{
@@ -170,20 +170,20 @@ namespace SOLVATOR {
 					m_imgComboIcon3.cachedTransform.localPosition = new Vector3(140, 190, 0);
 				}
 
-				m_imgComboIcon1.spriteName = unit.getSkillIcon(a, false);
-				m_imgComboIcon2.spriteName = unit.getSkillIcon(B, !D);
-				m_imgComboIcon3.spriteName = unit.getSkillIcon(b, true);
+				m_imgComboIcon1.spriteName = unit.getSkillIcon(skill1, false);
+				m_imgComboIcon2.spriteName = unit.getSkillIcon(skill2, !skill2Used);
+				m_imgComboIcon3.spriteName = unit.getSkillIcon(skill3, true);
 
-				if (C != m_tweenArrow1.enabled)
+				if (enableArrow1 != m_tweenArrow1.enabled)
 				{
-					m_tweenArrow1.enabled = C;
-					m_imgComboArrow1.spriteName = C ? "next_skill" : "next_skill_disable";
+					m_tweenArrow1.enabled = enableArrow1;
+					m_imgComboArrow1.spriteName = enableArrow1 ? "next_skill" : "next_skill_disable";
 				}
 
-				if (c != m_tweenArrow2.enabled)
+				if (enableArrow2 != m_tweenArrow2.enabled)
 				{
-					m_tweenArrow2.enabled = c;
-					m_imgComboArrow2.spriteName = c ? "next_skill" : "next_skill_disable";
+					m_tweenArrow2.enabled = enableArrow2;
+					m_imgComboArrow2.spriteName = enableArrow2 ? "next_skill" : "next_skill_disable";
 				}
 			}
 			else
@@ -195,12 +195,12 @@ namespace SOLVATOR {
 					m_imgComboIcon2.cachedTransform.localPosition = new Vector3(70, 190, 0);
 				}
 
-				m_imgComboIcon1.spriteName = unit.getSkillIcon(a, false);
-				m_imgComboIcon2.spriteName = unit.getSkillIcon(B, true);
-				if (C != m_tweenArrow1.enabled)
+				m_imgComboIcon1.spriteName = unit.getSkillIcon(skill1, false);
+				m_imgComboIcon2.spriteName = unit.getSkillIcon(skill2, true);
+				if (enableArrow1 != m_tweenArrow1.enabled)
 				{
-					m_tweenArrow1.enabled = C;
-					m_imgComboArrow1.spriteName = C ? "next_skill" : "next_skill_disable";
+					m_tweenArrow1.enabled = enableArrow1;
+					m_imgComboArrow1.spriteName = enableArrow1 ? "next_skill" : "next_skill_disable";
 				}
 			}
 		}

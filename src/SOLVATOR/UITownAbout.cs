@@ -25,9 +25,9 @@ namespace SOLVATOR
 			setDesc(s_descContent);
 		}
 		
-		private void setDesc(string A)
+		private void setDesc(string desc)
 		{
-			s_descContent = A;
+			s_descContent = desc;
 			if (s_descContent != null)
 			{
 				m_labelDesc.text = s_descContent;

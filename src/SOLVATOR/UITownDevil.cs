@@ -138,7 +138,7 @@ namespace SOLVATOR
             }
         }
 
-        private void resetDevilList(bool A)
+        private void resetDevilList(bool isReset)
         {
             List<DevilInfoTab> listBases = getSortDevilBases();
             int nLen1 = listBases.Count;
@@ -171,7 +171,7 @@ namespace SOLVATOR
                     m_devilItems[i].setData(null, null);
                 }
             }
-            if (A)
+            if (isReset)
             {
                 m_devilListScrollView.InvalidateBounds();
                 m_devilListScrollView.SetDragAmount(0, 0, false);
@@ -260,7 +260,7 @@ namespace SOLVATOR
             return listBases;
         }
 
-        private void resetModelView(bool A)
+        private void resetModelView(bool isReset)
         {
             DevilInfoTab devilInfoTab = ResTableMng.Instance.getInfo<DevilInfoTab>(m_curViewDevilID);
             DevilInfo devilInfo = LocalMng.Instance.getDevilInfo(m_curViewDevilID);
@@ -378,7 +378,7 @@ namespace SOLVATOR
             m_labelPower.text = string.Format("战斗力: {0}", devilInfo.power);
         }
 
-        private void resetAttrView(bool A)
+        private void resetAttrView(bool isReset)
         {
             DevilInfoTab devilInfoTab = ResTableMng.Instance.getInfo<DevilInfoTab>(m_curViewDevilID);
             DevilInfo devilInfo = LocalMng.Instance.getDevilInfo(m_curViewDevilID);
@@ -425,7 +425,7 @@ namespace SOLVATOR
             m_groupAttrViewScrollView.SetDragAmount(0, 0, false);
         }
 
-        private void resetSkillList(bool A)
+        private void resetSkillList(bool isReset)
         {
             m_groupSkillView.SetActive(false);
 
@@ -455,18 +455,18 @@ namespace SOLVATOR
             {
                 m_groupSkillItems[i].setData(0, 0, 0);
             }
-            if (A)
+            if (isReset)
             {
                 m_skillScrollView.InvalidateBounds();
                 m_skillScrollView.SetDragAmount(0, 0, false);
             }
         }
 
-        private void resetSkillView(int A)
+        private void resetSkillView(int skillID)
         {
             m_groupSkillView.SetActive(true);
 
-            SkillInfoTab skillInfo1 = ResTableMng.Instance.getInfo<SkillInfoTab>(A);
+            SkillInfoTab skillInfo1 = ResTableMng.Instance.getInfo<SkillInfoTab>(skillID);
             if (skillInfo1 == null)
             {
                 m_groupSkillView.SetActive(false);
@@ -475,7 +475,7 @@ namespace SOLVATOR
             m_groupSkillViewTitle.text = skillInfo1.name;
 
             SkillInfoTab skillInfo2;
-            ResTableMng.Instance.tryGetInfo<SkillInfoTab>(A + 1, out skillInfo2);
+            ResTableMng.Instance.tryGetInfo<SkillInfoTab>(skillID + 1, out skillInfo2);
             if (skillInfo1.level > 0)
             {
                 m_groupSkillViewLv.text = string.Format("Lv.{0}", skillInfo1.level);
@@ -511,7 +511,7 @@ namespace SOLVATOR
             }
         }
 
-        private void resetStarUp(bool A)
+        private void resetStarUp(bool isReset)
         {
             DevilInfoTab devilInfoTab = ResTableMng.Instance.getInfo<DevilInfoTab>(m_curViewDevilID);
             DevilInfo devilInfo = LocalMng.Instance.getDevilInfo(m_curViewDevilID);
@@ -552,7 +552,7 @@ namespace SOLVATOR
             }
         }
 
-        private void resetSuperSkill(bool A)
+        private void resetSuperSkill(bool isReset)
         {
             DevilInfoTab devilInfoTab = ResTableMng.Instance.getInfo<DevilInfoTab>(m_curViewDevilID);
             DevilInfo devilInfo = LocalMng.Instance.getDevilInfo(m_curViewDevilID);
@@ -660,10 +660,10 @@ namespace SOLVATOR
             }
         }
 
-        private void onChangeFightDevil(ItemDragDrop[] A)
+        private void onChangeFightDevil(ItemDragDrop[] dragDrops)
         {
-            DevilInfo d1 = A[0].userData as DevilInfo;
-            DevilInfo d2 = A[1].userData as DevilInfo;
+            DevilInfo d1 = dragDrops[0].userData as DevilInfo;
+            DevilInfo d2 = dragDrops[1].userData as DevilInfo;
 
             if (d1 == null)
             {
@@ -678,7 +678,7 @@ namespace SOLVATOR
                 if (d2 == null)
                 {
                     DevilInfo newInfo1 = d1.clone();
-                    newInfo1.fightOrder = (int)A[1].userData2;
+                    newInfo1.fightOrder = (int)dragDrops[1].userData2;
                     infoList.devils.Add(newInfo1);
                 }
                 else
@@ -736,11 +736,11 @@ namespace SOLVATOR
 
             IBaseUI<UIQuickObtain>.simpleShow(stuffID, null);
         }
-        private void callbackStageStuffGet(UIMsgbox.Ret A)
+        private void callbackStageStuffGet(UIMsgbox.Ret ret)
         {
-            if (A.bOK)
+            if (ret.bOK)
             {
-                ItemInfoTab itemInfo = (ItemInfoTab)A.callBackParam;
+                ItemInfoTab itemInfo = (ItemInfoTab)ret.callBackParam;
                 itemInfo.checkSourceMapID(itemInfo.quality, LocalMng.Instance.m_roleInfo.level, false);
             }
         }
@@ -752,11 +752,11 @@ namespace SOLVATOR
             if (itemInfo != null)
                 IBaseUI<UIQuickObtain>.simpleShow(itemInfo.id, null);
         }
-        private void callbackStarStuffGet(UIMsgbox.Ret A)
+        private void callbackStarStuffGet(UIMsgbox.Ret ret)
         {
-            if (A.bOK)
+            if (ret.bOK)
             {
-                ItemInfoTab itemInfo = (ItemInfoTab)A.callBackParam;
+                ItemInfoTab itemInfo = (ItemInfoTab)ret.callBackParam;
                 itemInfo.checkSourceMapID(itemInfo.quality, LocalMng.Instance.m_roleInfo.level, false);
             }
         }

@@ -376,21 +376,21 @@ namespace SOLVATOR
             this.showPanel(ShowPanel.eggDesc);
         }
 
-        private void showPanel(ShowPanel A)
+        private void showPanel(ShowPanel panel)
         {
             this.m_eggPanel.gameObject.SetActive(true);
             this.m_eggDescPanel.gameObject.SetActive(false);
             this.m_goHowToGet.gameObject.SetActive(false);
             this.m_eggShowPanel.gameObject.SetActive(false);
-            if (A == ShowPanel.eggDesc)
+            if (panel == ShowPanel.eggDesc)
             {
                 this.m_eggDescPanel.gameObject.SetActive(true);
             }
-            else if (A == ShowPanel.eggShow)
+            else if (panel == ShowPanel.eggShow)
             {
                 this.m_eggShowPanel.gameObject.SetActive(true);
             }
-            else if (A == ShowPanel.howToGet)
+            else if (panel == ShowPanel.howToGet)
             {
                 this.m_goHowToGet.gameObject.SetActive(true);
             }

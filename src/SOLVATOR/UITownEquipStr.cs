@@ -333,7 +333,7 @@ namespace SOLVATOR
 				break;
 			}
 		}
-		private IEnumerator showPanelStrFinishLate(List<Item> A)
+		private IEnumerator showPanelStrFinishLate(List<Item> equips)
 		{
 			yield return new WaitForSeconds(2f);
 			this.m_objPanelStrFinish.gameObject.SetActive(true);
@@ -343,12 +343,12 @@ namespace SOLVATOR
 			this.m_psf_txtMoney.text = string.Format("{0}", this.oldMoney - num);
 			uint num2 = 0u;
 			int i = 0;
-			int count = A.Count;
+			int count = equips.Count;
 			while (i < count)
 			{
-				if (A[i].baseID != 0)
+				if (equips[i].baseID != 0)
 				{
-					num2 += A[i].level;
+					num2 += equips[i].level;
 				}
 				i++;
 			}
@@ -533,9 +533,9 @@ namespace SOLVATOR
 		{
 			this.reset(this.m_curVocDataIndex, this.m_curSelectEp, null);
 		}
-		private void callbackBuyStuff(UIMsgbox.Ret A)
+		private void callbackBuyStuff(UIMsgbox.Ret ret)
 		{
-			if (A.bOK)
+			if (ret.bOK)
 			{
 				this.ShowBuyStuffWnd();
 				return;
@@ -577,13 +577,13 @@ namespace SOLVATOR
 			UIInputNum.option.compareMoney = true;
 			IBaseUI<UIInputNum>.simpleShow(0, 0, 0);
 		}
-		private void onBuyOK(object[] A)
+		private void onBuyOK(object[] args)
 		{
 			if (this.m_stuffItemLackStoreID < 0)
 			{
 				return;
 			}
-			int num = (int)A[1];
+			int num = (int)args[1];
 			StoreItem storeItem = new StoreItem();
 			storeItem.baseID = this.m_stuffItemLackStoreID;
 			storeItem.buyCount = new uint?((uint)num);

@@ -173,7 +173,7 @@ namespace SOLVATOR
             resetGuildBoss(set);
         }
 
-        private void resetGuildList(bool A)
+        private void resetGuildList(bool isReset)
         {
             if (m_curTab != Tab.eGuildList) return;
             GuildInfoPage guildInfoPage = MonoSingleton<LocalMng>.Instance.getGuildInfoPage(m_curGuildListPage, m_curGuildMathcSearch);
@@ -240,7 +240,7 @@ namespace SOLVATOR
                     m_itemMoreDown.gameObject.SetActive(false);
                 }
             }
-            if (A)
+            if (isReset)
             {
                 m_groupGuildListScrollView.InvalidateBounds();
                 m_groupGuildListScrollView.SetDragAmount(0f, 0f, false);
@@ -249,7 +249,7 @@ namespace SOLVATOR
             m_groupGuildBtnCreate.gameObject.SetActive(!isHasGuild);
         }
 
-        private void resetGuildBase(bool A)
+        private void resetGuildBase(bool isReset)
         {
             if (m_curTab == Tab.eGuildList) return;
             GuildInfo guildInfo = MonoSingleton<LocalMng>.Instance.getSelfGuildInfo(false);
@@ -299,7 +299,7 @@ namespace SOLVATOR
             }
         }
 
-        private void resetGuildInfo(bool A)
+        private void resetGuildInfo(bool isReset)
         {
             if (m_curTab != Tab.eInfo) return;
             List<RoleInfo> roleInfos = getSortGuildMemberInfos();
@@ -313,7 +313,7 @@ namespace SOLVATOR
                 m_groupGuildMemberGrid.AddItem(i.ToString(), gdi);
             }
 
-            if (A)
+            if (isReset)
             {
                 m_groupGuildMemberScrollView.InvalidateBounds();
                 m_groupGuildMemberScrollView.SetDragAmount(0f, 0f, false);
@@ -339,7 +339,7 @@ namespace SOLVATOR
             return guildInfo.guildMembers;
         }
 
-        private void resetGuildMission(bool A)
+        private void resetGuildMission(bool isReset)
         {
             if (m_curTab != Tab.eMission) return;
             List<GuildMissionInfoTab> guildMissionInfoTabs = getSortGuildMissionInfos();
@@ -359,7 +359,7 @@ namespace SOLVATOR
                 }
             }
 
-            if (A)
+            if (isReset)
             {
                 m_groupGuildMissionScrollView.InvalidateBounds();
                 m_groupGuildMissionScrollView.SetDragAmount(0f, 0f, false);
@@ -385,7 +385,7 @@ namespace SOLVATOR
             });
             return guildMissionInfoTabs;
         }
-        private void resetGuildShop(bool A)
+        private void resetGuildShop(bool isReset)
         {
             if (m_curTab != Tab.eShop) return;
             m_groupGuildShopMoney.text = string.Format("{0}{1}", new CommonFlagData(CommonFlag.eGuildMoney).ColorCode, MonoSingleton<LocalMng>.Instance.m_roleInfo.guildMoney);
@@ -416,21 +416,21 @@ namespace SOLVATOR
                 }
             }
 
-            if (A)
+            if (isReset)
             {
                 m_groupGuildShopScrollView.InvalidateBounds();
                 m_groupGuildShopScrollView.SetDragAmount(0f, 0f, false);
             }
         }
 
-        private void resetGuildSkill(bool A)
+        private void resetGuildSkill(bool isReset)
         {
             m_toggleSkill.gameObject.SetActive(false);
             if (m_curTab != Tab.eSkill) return;
 
         }
 
-        private void resetGuildBoss(bool A)
+        private void resetGuildBoss(bool isReset)
         {
             if (m_curTab != Tab.eBoss) return;
 
@@ -476,7 +476,7 @@ namespace SOLVATOR
             int numOfPersons = MonoSingleton<LocalMng>.Instance.getTotalAttendPerson();
             int need = MonoSingleton<LocalMng>.Instance.getNextStageNeedPerson(numOfPersons);
             m_bossTotalPerson.text = string.Format("参战人次{0}\n还差[ff0000]{1}[-]人次，奖励升级", numOfPersons.ToString(), need.ToString());
-            if (A)
+            if (isReset)
             {
                 m_bossDamageListScoreView.InvalidateBounds();
                 m_bossDamageListScoreView.SetDragAmount(0f, 0f, false);
@@ -489,7 +489,7 @@ namespace SOLVATOR
             if (false == m_guildRulePanel.gameObject.activeSelf) return;
         }
 
-        private void resetGuildBossReward(bool A)
+        private void resetGuildBossReward(bool isReset)
         {
             if (m_groupGuildBoss.gameObject.activeSelf == false)
             {
@@ -553,7 +553,7 @@ namespace SOLVATOR
                 m_itemBossTopRewards[i].setData(null);
             }
 
-            if (A)
+            if (isReset)
             {
                 m_bossTopRewardView.InvalidateBounds();
                 m_bossTopRewardView.SetDragAmount(0f, 0f, false);
@@ -724,9 +724,9 @@ namespace SOLVATOR
             UIMsgbox.Instance.setParentUI(this);
         }
 
-        private void callbackLeaveGuild(UIMsgbox.Ret A)
+        private void callbackLeaveGuild(UIMsgbox.Ret ret)
         {
-            if (A.bOK == false) return;
+            if (ret.bOK == false) return;
             RoleInfo roleInfo = new RoleInfo();
             roleInfo.dbid = MonoSingleton<LocalMng>.Instance.m_roleInfo.dbid;
             MonoSingleton<NetMng>.Instance.SendProto(CmdEnum.GuildMemberKick, roleInfo);
@@ -768,9 +768,9 @@ namespace SOLVATOR
             UIMsgbox.Instance.setParentUI(this);
         }
 
-        private void callbackGuildDelete(UIMsgbox.Ret A)
+        private void callbackGuildDelete(UIMsgbox.Ret ret)
         {
-            if (A.bOK == false) return;
+            if (ret.bOK == false) return;
             MonoSingleton<NetMng>.Instance.SendProto(CmdEnum.GuildDelete);
         }
 
@@ -878,9 +878,9 @@ namespace SOLVATOR
             MonoSingleton<NetMng>.Instance.SendProto(CmdEnum.GuildBossStart);
         }
 
-        private void callbackRefreshByMoney(UIMsgbox.Ret A)
+        private void callbackRefreshByMoney(UIMsgbox.Ret ret)
         {
-            if (A.bOK == false) return;
+            if (ret.bOK == false) return;
             ProtoInt protoInt = new ProtoInt();
             protoInt.param = 0;
             protoInt.param2 = 5;

@@ -325,7 +325,7 @@ namespace SOLVATOR
 			}
 		}
 		
-		private bool hideCurSecondPanel(bool A = true)
+		private bool hideCurSecondPanel(bool hideAttrView = true)
 		{
 			bool bHide = false;
 			if (m_equipStrPanel.gameObject.activeSelf)
@@ -333,7 +333,7 @@ namespace SOLVATOR
 				m_equipStrPanel.gameObject.SetActive(false);
 				bHide = true;
 			}
-			if (A && m_attrViewPanel.gameObject.activeSelf)
+			if (hideAttrView && m_attrViewPanel.gameObject.activeSelf)
 			{
 				m_attrViewPanel.gameObject.SetActive(false);
 				bHide = true;

@@ -100,9 +100,9 @@ namespace SOLVATOR
 			IBaseUI<UIMsgbox>.Instance.setParentUI(this);
 		}
 		
-		private void callbackRefreshByItem(UIMsgbox.Ret A)
+		private void callbackRefreshByItem(UIMsgbox.Ret ret)
 		{
-			if (A.bOK)
+			if (ret.bOK)
 			{
 				ProtoInt param = new ProtoInt();
 				param.param = 1;
@@ -126,9 +126,9 @@ namespace SOLVATOR
 			IBaseUI<UIMsgbox>.Instance.setParentUI(this);
 		}
 		
-		private void callbackRefreshByMoney(UIMsgbox.Ret A)
+		private void callbackRefreshByMoney(UIMsgbox.Ret ret)
 		{
-			if (A.bOK)
+			if (ret.bOK)
 			{
 				ProtoInt param = new ProtoInt();
 				param.param = 0;

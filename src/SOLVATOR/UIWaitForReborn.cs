@@ -122,9 +122,9 @@ namespace SOLVATOR
         }
         #endregion
 
-        private void CallbackQuit(bool A, object a)
+        private void CallbackQuit(bool ret, object param)
         {
-            if (A)
+            if (ret)
             {
                 hide();
                 MonoSingleton<SceneMng>.Instance.loadSceneAsync(SceneMng.TownSceneID, 0.0f, false);

@@ -197,23 +197,23 @@ public class UnitGenerator : MonoSingleton<UnitGenerator>
     /**
      * @brief 给定spawnobj创建playerUnit
      */
-    public Unit generatePlayerUnit(Unit A, VocationData vocData)
+    public Unit generatePlayerUnit(Unit oldUnit, VocationData vocData)
     {
         Unit unit = null;
         GameObject gameObject = null;
         Vector3 localPosition = Vector3.zero;
-        if (A != null)
+        if (oldUnit != null)
         {
-            if(null != A.m_playerData && A.m_playerData.vocation != vocData.vocation)
+            if(null != oldUnit.m_playerData && oldUnit.m_playerData.vocation != vocData.vocation)
             {
                 //如果新旧数据不同职业
-                localPosition = A.m_cachedTransform.localPosition;
-                Destroy(A.gameObject);
+                localPosition = oldUnit.m_cachedTransform.localPosition;
+                Destroy(oldUnit.gameObject);
             }
             else
             {
-                gameObject = A.gameObject;
-                unit = A;
+                gameObject = oldUnit.gameObject;
+                unit = oldUnit;
             }
         }
         if (unit == null || unit.m_playerData == null || !unit.m_playerData.isSameModel(vocData))
@@ -302,15 +302,15 @@ public class UnitGenerator : MonoSingleton<UnitGenerator>
      * @param[in] A 模块id数组
      * @return 
      **/
-    public GameObject generatePlayerModelOnly(int[] A, GameObject go = null)
+    public GameObject generatePlayerModelOnly(int[] modelIDs, GameObject go = null)
     {
         AssetBundle data = null;
-        int length = A.Length;
+        int length = modelIDs.Length;
         List<string> list = new List<string>();
         List<string> list2 = new List<string>();
         for (int i = 0; i < length; i++)
         {
-            int num2 = A[i];
+            int num2 = modelIDs[i];
             if (num2 == 0)
             {
                 continue;
@@ -435,15 +435,8 @@ public class UnitGenerator : MonoSingleton<UnitGenerator>
         m_lastGenNormalUnitTime = -999f;
     }
 
-    public static void genScriptUnit(int A, int a, Vector3 B, float b, bool C, List<Unit> c, unitGeneratorDone D)
+    public static void genScriptUnit(int index, int level, Vector3 pos, float angle, bool startActive, List<Unit> container, unitGeneratorDone doneFun)
     {
-        Vector3 pos = B;
-        float angle = b;
-        int index = A;
-        int level = a;
-        bool startActive = C;
-        List<Unit> container = c;
-        unitGeneratorDone doneFun = D;
         string unitClass = string.Format("CSUnit_{0:000}", index);
         int i=(int)MonoSingleton<CSLightMng>.Instance.callScriptStaticFun(unitClass, "getModelID");
         float timeGap=(float)MonoSingleton<CSLightMng>.Instance.callScriptStaticFun(unitClass, "getTimeGap");
@@ -471,19 +464,15 @@ public class UnitGenerator : MonoSingleton<UnitGenerator>
         MonoSingleton<CSLightMng>.Instance.runGenUnitDele(unitgendone, i,timeGap);
     }
 
-    public static void genScriptPlayer(Unit A, VocationData vocData, unitGeneratorDone B)//c#层生成playerUnit不用时间
+    public static void genScriptPlayer(Unit oldUnit, VocationData vocData, unitGeneratorDone done)//c#层生成playerUnit不用时间
     {
         string arg = string.Format("CSUnit_{0}", (Vocation)vocData.vocation);
-        Unit unit = MonoSingleton<UnitGenerator>.Instance.generatePlayerUnit(A, vocData);
-        MonoSingleton<CSLightMng>.Instance.callScriptStaticFun(arg, "init", unit, B);
+        Unit unit = MonoSingleton<UnitGenerator>.Instance.generatePlayerUnit(oldUnit, vocData);
+        MonoSingleton<CSLightMng>.Instance.callScriptStaticFun(arg, "init", unit, done);
     }
 
-    public static void genScriptSprite(SpriteInfo A, Vector3 a, float B, unitGeneratorDone b)
+    public static void genScriptSprite(SpriteInfo spriteInfo, Vector3 pos, float angle, unitGeneratorDone doneFun)
     {
-        Vector3 pos = a;
-        float angle = B;
-        SpriteInfo spriteInfo = A;
-        unitGeneratorDone doneFun = b;
         int num = spriteInfo.scriptUnitIndex;
         string unitClass =string.Format("CSUnit_{0:000}", num);
         int i = (int)MonoSingleton<CSLightMng>.Instance.callScriptStaticFun(unitClass, "getModelID");
@@ -504,12 +493,8 @@ public class UnitGenerator : MonoSingleton<UnitGenerator>
         MonoSingleton<CSLightMng>.Instance.runGenUnitDele(gendane,i, timeGap);
     }
 
-    public static void genScriptDevil(DevilInfo A, Vector3 a, float B, unitGeneratorDone b)
+    public static void genScriptDevil(DevilInfo devilInfo, Vector3 pos, float angle, unitGeneratorDone doneFun)
     {
-        Vector3 pos = a;
-        float angle =B;
-        DevilInfo devilInfo = A;
-        unitGeneratorDone doneFun = b;
         int IndexNum = devilInfo.scriptUnitIndex;
         string unitClass=string.Format("CSUnit_{0:000}", IndexNum);
         int modelid = (int)MonoSingleton<CSLightMng>.Instance.callScriptStaticFun(unitClass, "getModelID");
