@@ -305,14 +305,14 @@ namespace SOLVATOR
 		{
 			if (s_weaponArmorTable == null)
 			{
-				s_weaponArmorTable = new float[5, 8];
+				s_weaponArmorTable = new float[5, 9];
 				var S = (string)MonoSingleton<CSLightMng>.Instance.callScriptStaticFun("CSWeaponArmor", "getTable");
 				var stringReader = new System.IO.StringReader(S.Replace("%", string.Empty));
 				stringReader.ReadLine();
 				for (int i = 0; i < 5; ++i)
 				{
 					var reads = stringReader.ReadLine().Split(',');
-					for (int j = 0; j < 8; ++j)
+					for (int j = 0; j < 9; ++j)
 					{
 						s_weaponArmorTable[i, j] = reads[j + 1].Trim().ParseNum() * 0.01f;
 					}

@@ -43,6 +43,8 @@ namespace Game.Tests
 			MonoSingleton<DamageMng>.Instance.regeditDamageResultFun(seen);
 			try
 			{
+				// the monsters wear the last armor type, the weapon/armor table's last column
+				foreach (Unit monster in MonoSingleton<UnitMng>.Instance.getUnitsByCamp(CampType.Monster)) monster.m_armorType = UnitArmorType.DevilOrange;
 				Vector3 start = hero.m_cachedTransform.localPosition + new Vector3(8f, 0f, 0f);
 				hero.setPosition(start);
 				hero.AIEnable = true;
